@@ -1,0 +1,19 @@
+using Foundation;
+using UIKit;
+
+namespace VelriDor
+{
+    /// <summary>
+    /// Process entry point that hands control to UIKit with the delegate class named AppDelegate.
+    /// </summary>
+    public class Application
+    {
+        // This is the main entry point of the application.
+        static void Main(string[] args)
+        {
+            // if you want to use a different Application Delegate class from "AppDelegate"
+            // you can specify it here.
+            UIApplication.Main(args, null, "AppDelegate");
+        }
+    }
+}
