@@ -1,0 +1,6 @@
+namespace JallaTra.Core.Models
+{
+    public interface ISalary
+    {
+    }
+}
