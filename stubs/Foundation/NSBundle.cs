@@ -6,7 +6,7 @@ using System.Xml.Linq;
 
 namespace Foundation
 {
-	public class NSBundle : NSObject
+	public partial class NSBundle : NSObject
 	{
 		static NSBundle main;
 

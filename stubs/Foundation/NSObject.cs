@@ -11,7 +11,7 @@ namespace ObjCRuntime
 namespace Foundation
 {
 	/// <summary>The root object; a handle constructor exists as on iOS, where storyboards call it.</summary>
-	public class NSObject : IDisposable
+	public partial class NSObject : IDisposable
 	{
 		public NSObject() { }
 		public NSObject(IntPtr handle) { Handle = handle; }

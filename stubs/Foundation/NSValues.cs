@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace Foundation
 {
-	public class NSString : NSObject
+	public partial class NSString : NSObject
 	{
 		readonly string value;
 
@@ -19,7 +19,7 @@ namespace Foundation
 		public static explicit operator NSString(string s) => s == null ? null : new NSString(s);
 	}
 
-	public class NSNumber : NSObject
+	public partial class NSNumber : NSObject
 	{
 		readonly double value;
 
@@ -35,7 +35,7 @@ namespace Foundation
 		public override string ToString() => value.ToString(System.Globalization.CultureInfo.InvariantCulture);
 	}
 
-	public class NSArray : NSObject
+	public partial class NSArray : NSObject
 	{
 		internal readonly List<NSObject> items;
 
@@ -49,7 +49,7 @@ namespace Foundation
 		}
 	}
 
-	public class NSDictionary : NSObject
+	public partial class NSDictionary : NSObject
 	{
 		internal readonly Dictionary<string, NSObject> items = new Dictionary<string, NSObject>();
 

@@ -6,13 +6,13 @@ using Foundation;
 
 namespace UIKit
 {
-	public class UIResponder : NSObject
+	public partial class UIResponder : NSObject
 	{
 		public UIResponder() { }
 		public UIResponder(IntPtr handle) : base(handle) { }
 	}
 
-	public class UIApplicationDelegate : UIResponder
+	public partial class UIApplicationDelegate : UIResponder
 	{
 		public UIApplicationDelegate() { }
 		public UIApplicationDelegate(IntPtr handle) : base(handle) { }
@@ -20,7 +20,7 @@ namespace UIKit
 		public virtual bool FinishedLaunching(UIApplication application, NSDictionary launchOptions) => true;
 	}
 
-	public class UIApplication : UIResponder
+	public partial class UIApplication : UIResponder
 	{
 		public static UIApplication SharedApplication { get; } = new UIApplication();
 

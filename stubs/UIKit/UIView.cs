@@ -1,0 +1,48 @@
+// Stand-in for Apple's UIKit (iOS): a view keeps its frame, subviews and colours; nothing is drawn.
+using System;
+using System.Collections.Generic;
+using CoreGraphics;
+using Foundation;
+
+namespace UIKit
+{
+	public partial class UIView : UIResponder
+	{
+		readonly List<UIView> subviews = new List<UIView>();
+
+		public UIView() { }
+		public UIView(CGRect frame) { Frame = frame; }
+		public UIView(IntPtr handle) : base(handle) { }
+
+		public virtual CGRect Frame { get; set; }
+		public virtual CGRect Bounds
+		{
+			get => new CGRect(0, 0, Frame.Width, Frame.Height);
+			set => Frame = new CGRect(Frame.X, Frame.Y, value.Width, value.Height);
+		}
+
+		public UIView Superview { get; private set; }
+		public UIView[] Subviews => subviews.ToArray();
+
+		public virtual bool Hidden { get; set; }
+		public virtual nfloat Alpha { get; set; } = 1;
+		public virtual UIColor BackgroundColor { get; set; }
+		public virtual nint Tag { get; set; }
+		public virtual bool UserInteractionEnabled { get; set; } = true;
+
+		public virtual void AddSubview(UIView view)
+		{
+			if (view == null || view == this)
+				return;
+			view.RemoveFromSuperview();
+			subviews.Add(view);
+			view.Superview = this;
+		}
+
+		public virtual void RemoveFromSuperview()
+		{
+			Superview?.subviews.Remove(this);
+			Superview = null;
+		}
+	}
+}
