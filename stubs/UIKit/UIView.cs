@@ -46,3 +46,25 @@ namespace UIKit
 		}
 	}
 }
+
+namespace UIKit
+{
+	// The screen stand-in's contract: the `screen` command walks the key window's (or the topmost presented
+	// controller's) view tree through Subviews, printing each visible view's type and ScreenText; a view whose
+	// ScreenTouchable is true gets a number, and `tap N` calls its ScreenTouch. Table and collection views
+	// keep a cell as a subview for each row they show, so their rows are walked like any view.
+	public partial class UIView
+	{
+		/// <summary>The text the `screen` command shows for this view, or null for its type name alone.</summary>
+		internal virtual string ScreenText => null;
+
+		/// <summary>True when `tap` can touch this view.</summary>
+		internal virtual bool ScreenTouchable => false;
+
+		/// <summary>Touches this view as a finger would (control events, a row's selection, a tap gesture).</summary>
+		internal virtual void ScreenTouch() { }
+
+		/// <summary>`type N TEXT`: enters text, where the view takes text.</summary>
+		internal virtual void ScreenType(string text) { }
+	}
+}
