@@ -29,8 +29,8 @@ namespace ZenteTec
             parlayClient:    new HttpClient("https://parlay-api.example/"),
 
 			settingsManager:	new SettingsManager(),
-			sitesList:			DataManager._StockSites,
-			sportsList:			DataManager._SAOStockSports,
+			sitesList:			StockDataLoader.SitesFromConfiguration(ConfigurationKeys.Stock.Sites),
+			sportsList:			StockDataLoader.SportsFromConfiguration(ConfigurationKeys.Stock.Sports),
             isObreRa: true
 		);
 
@@ -115,7 +115,7 @@ namespace ZenteTec
     /// <summary>
     /// Builds stock sites and sports from arrays of dictionaries in the app configuration.
     /// </summary>
-    internal static class StockDataLoader
+    public static class StockDataLoader
 	{
 		public static System.Collections.Generic.IList<JallaTra.Core.Models.ISport> SportsFromConfiguration(string key)
 		{

@@ -5,7 +5,6 @@ using AppsFlyerXamarinBinding;
 using CoreAnimation;
 using CoreGraphics;
 using Microsoft.AppCenter.Analytics;
-using Microsoft.Maui.Platform;
 
 
 using UIKit;

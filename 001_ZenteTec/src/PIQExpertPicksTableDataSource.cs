@@ -4,7 +4,6 @@ using UIKit;
 using System.Linq;
 using Foundation;
 using JallaTra.Core.Models;
-using ObjCRuntime;
 using JallaTra.Core.Data;
 
 namespace ZenteTec

@@ -2,11 +2,9 @@ using ZenteTec;
 
 using UIKit;
 using System;
-using JallaTra.Core.Enums;
 using JallaTra.Core.Models;
 using JallaTra.Core.Data;
 using Foundation;
-using Firebase.Analytics;
 using System.Web;
 using CoreGraphics;
 using System.Net.Http;

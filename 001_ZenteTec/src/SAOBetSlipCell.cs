@@ -2,13 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Assets.Strings;
 using CoreGraphics;
 using Foundation;
-using JallaTra.Core.Constants;
 using JallaTra.Core.Models;
-using JallaTra.Core.ViewModels;
-using Strings;
 using UIKit;
 
 namespace ZenteTec

@@ -5,9 +5,8 @@ using UIKit;
 using Foundation;
 using CoreGraphics;
 using JallaTra.Core.Data;
-using Constants;
+using static ZenteTec.Constants;
 using JallaTra.Core.Models;
-using ObjCRuntime;
 
 namespace ZenteTec
 {

@@ -5,14 +5,11 @@ using Foundation;
 using System.Collections.Generic;
 using System.Linq;
 using CoreAnimation;
-using Constants;
+using static ZenteTec.Constants;
 using Newtonsoft.Json;
 using JallaTra.Core.Models;
 using JallaTra.Core.Data;
 using System.Threading.Tasks;
-using Microsoft.AppCenter;
-using Microsoft.AppCenter.Analytics;
-using Microsoft.AppCenter.Crashes;
 
 namespace ZenteTec
 {

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Foundation;
-using JallaTra.Core.Constants;
 using JallaTra.Core.Models;
-using JallaTra.Core.ViewModels;
 using UIKit;
 
 namespace ZenteTec

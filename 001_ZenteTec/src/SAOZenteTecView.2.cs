@@ -1,20 +1,14 @@
 using System;
 using System.Collections.Generic;
-using AppsFlyerBinding;
 using CoreAnimation;
 using CoreGraphics;
 using Foundation;
 using JallaTra.Core.Models;
 using JallaTra.Core.Data;
-using JallaTra.Core.UI;
 using JallaTra.Core.Networking;
-using JallaTra.Core.UI.Theme;
-using JallaTra.Core.Utilities;
-using Security;
 using UIKit;
 using System.Threading.Tasks;
 using System.Linq;
-using ModernHttpClient;
 
 namespace ZenteTec
 {

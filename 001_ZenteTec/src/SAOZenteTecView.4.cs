@@ -3,9 +3,7 @@ using System.Threading.Tasks;
 using System.Timers;
 using CoreGraphics;
 using JallaTra.Core.Data;
-using JallaTra.Core.Facades;
 using JallaTra.Core.Models;
-using JallaTra.DataBindings;
 using UIKit;
 
 namespace ZenteTec

@@ -12,7 +12,6 @@ using System.Threading.Tasks;
 using System.Linq;
 using System.Text.Json;
 using JallaTra.Core.Data;
-using ZenteTec.iOSBindings;
 
 namespace ZenteTec
 {

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CoreFoundation;
 using Foundation;
-using Microsoft.AppCenter.Analytics;
-using Microsoft.AppCenter.Crashes;
 using UIKit;
 using JallaTra.Core;
 using JallaTra.Core.Data;

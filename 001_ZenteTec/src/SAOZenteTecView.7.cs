@@ -7,11 +7,9 @@ using JallaTra.Core.Models;
 using JallaTra.Core.Networking;
 using Newtonsoft.Json;
 using System.Linq;
-using JallaTra.Core.Repository;
 using System.Threading.Tasks;
 using System.Linq.Expressions;
 using CoreGraphics;
-using Microsoft.AppCenter.Crashes;
 using Microsoft.AppCenter.Analytics;
 using System.Runtime.CompilerServices;
 

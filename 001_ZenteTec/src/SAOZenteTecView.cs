@@ -1,7 +1,5 @@
 using CoreGraphics;
 using Foundation;
-using MBProgressHUD;
-using ModernHttpClient;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
 using StoreKit;
@@ -11,7 +9,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using UIKit;
-using static Constants;
+using static ZenteTec.Constants;
 
 namespace ZenteTec
 {

@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using JallaTra.Core.Models;
+using Microsoft.AppCenter.Analytics;
+using UIKit;
+
+namespace ZenteTec
+{
+	/// <summary>
+	/// Helpers shared by the screens of both apps: labels, dates, analytics and the bet slip toggle.
+	/// The keychain helpers are in AppHelper.Keychain.cs.
+	/// </summary>
+	public static partial class AppHelper
+	{
+		public static UILabel getLabel(UIFont font, string text, UITextAlignment alignment, UIColor color, int lines)
+		{
+			UILabel label = new UILabel();
+			label.Font = font;
+			label.Text = text;
+			label.TextAlignment = alignment;
+			label.TextColor = color;
+			label.Lines = lines;
+			return label;
+		}
+
+		/// <summary>
+		/// Feed dates are seconds since 1970 (UTC); the result is in the device's local time.
+		/// </summary>
+		public static DateTime UnixTimeStampToDateTime(double unixTimeStamp)
+		{
+			return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(unixTimeStamp).ToLocalTime();
+		}
+
+		/// <summary>
+		/// Logs a screen or event with the class that logged it; keys and values, when given, are
+		/// paired by index into the event's properties.
+		/// </summary>
+		public static void LogEvent(string name, string screenClass, List<Foundation.NSString> keys = null, List<Foundation.NSString> values = null)
+		{
+			Dictionary<string, string> properties = new Dictionary<string, string> { { "ScreenClass", screenClass } };
+			for (int i = 0; keys != null && values != null && i < keys.Count && i < values.Count; i++)
+			{
+				properties[keys[i].ToString()] = values[i].ToString();
+			}
+			Analytics.TrackEvent(name, properties);
+		}
+
+		/// <summary>
+		/// Adds the market to the bet slip, or takes it off when it is already there.
+		/// </summary>
+		public static void HandleBetClick(SAOParlayMarket market)
+		{
+			if (PIQManager.Manager.CheckBet(market))
+			{
+				PIQManager.Manager.RemoveBetFromBetSlip(market);
+			}
+			else
+			{
+				PIQManager.Manager.AddBetToBetSlip(market);
+			}
+		}
+
+		/// <summary>
+		/// Betting links are offered only in a state whose entry in the odds provider's list is
+		/// active; with no state or no list, none are.
+		/// </summary>
+		public static bool isLegalState(Dictionary<string, SAOGibObject> oddsCompareGib, string state)
+		{
+			if (oddsCompareGib == null || string.IsNullOrEmpty(state))
+			{
+				return false;
+			}
+			return oddsCompareGib.TryGetValue(state, out SAOGibObject gib) && gib != null && gib.active;
+		}
+	}
+}
