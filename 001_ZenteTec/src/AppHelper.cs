@@ -72,5 +72,44 @@ namespace ZenteTec
 			}
 			return oddsCompareGib.TryGetValue(state, out SAOGibObject gib) && gib != null && gib.active;
 		}
+
+		/// <summary>
+		/// Seconds since 1970 (UTC), now.
+		/// </summary>
+		public static long GetCurrentUnixTimestamp()
+		{
+			return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		}
+
+		/// <summary>
+		/// 1 gives "1st", 2 "2nd", 3 "3rd", 11 to 13 and the rest "th".
+		/// </summary>
+		public static string GetOrdinal(int number)
+		{
+			if (number % 100 >= 11 && number % 100 <= 13)
+			{
+				return number + "th";
+			}
+			switch (number % 10)
+			{
+				case 1: return number + "st";
+				case 2: return number + "nd";
+				case 3: return number + "rd";
+				default: return number + "th";
+			}
+		}
+
+		/// <summary>
+		/// A coin toss, for showing one of two variants of a screen.
+		/// </summary>
+		public static bool IsRandomNumberEven()
+		{
+			return Random.Shared.Next() % 2 == 0;
+		}
+
+		public static void LogException(string name, string details)
+		{
+			Analytics.TrackEvent(name, new Dictionary<string, string> { { "Exception", details } });
+		}
 	}
 }

@@ -384,6 +384,26 @@ namespace ZenteTec
             return att_string;
         }
 
+        /// <summary>
+        /// Five parts, the second and fourth in the accent colour and bold, as in the three-part
+        /// form.
+        /// </summary>
+        public NSMutableAttributedString setDescriptions(string first, string second, string third, string fourth, string fifth)
+        {
+            NSMutableAttributedString att_string = setDescriptions(first, second, third + fourth + fifth);
+
+            UIStringAttributes accent = new UIStringAttributes()
+            {
+                ForegroundColor = Constants.Color.SAOLightAccent,
+                BackgroundColor = UIColor.Clear,
+                Font = UIFont.SystemFontOfSize(11, UIFontWeight.Bold)
+            };
+
+            att_string.SetAttributes(accent.Dictionary, new NSRange(first.Length + second.Length + third.Length, fourth.Length));
+
+            return att_string;
+        }
+
 
         void showBetslip()
         {
