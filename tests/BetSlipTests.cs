@@ -27,6 +27,7 @@ namespace Tests
             Assert.True(slip.CheckBet(homeAgain));
             Assert.False(slip.CheckBet(away));
             Assert.False(slip.CheckBet(null));
+            Assert.True(new PIQManager().CheckBet(home));              // every manager works on the app's one slip
 
             slip.AddBetToBetSlip(new SAOParlayMarket("nfl") { side = "home" }); // no market: not added
             Assert.Single(slip.currentBets);

@@ -47,7 +47,7 @@ namespace Tests
                     var topic = WebUtility.UrlDecode(path.Split('/').Last());
                     string answer = null;
                     if (request.HttpMethod == "PUT")
-                        answer = new JObject { ["id"] = "0aff", ["applicationId"] = JObject.Parse(body)["applicationId"] }.ToString();
+                        answer = new JObject { ["id"] = path.Split('/').Last() }.ToString();
                     else if (request.HttpMethod == "GET")
                         answer = new JArray(topics.Values).ToString();
                     else if (request.HttpMethod == "POST")

@@ -54,7 +54,7 @@ namespace JallaTra.Core.Data
         /// Same market and side. Markets without an id (some line sets) only match the same odds
         /// object.
         /// </summary>
-        public static bool IsSameBet(SAOParlayMarket a, SAOParlayMarket b)
+        static bool IsSameBet(SAOParlayMarket a, SAOParlayMarket b)
         {
             if (a?.odds == null || b?.odds == null || a.side != b.side)
             {
@@ -64,10 +64,11 @@ namespace JallaTra.Core.Data
         }
 
         /// <summary>
-        /// Builds a leg for one side of a market. Sides "home" and "away" (spread, moneyline) and
-        /// the stats "total", "spread" and "moneyline" are game lines, "team total" or a market of
-        /// a team alone is a team prop, a market of a player is a player prop. Without a percent,
-        /// it is the side's simulated hit rate (parity) as a whole percent, truncated: 0.537 is 53.
+        /// Builds a leg for one side of a market. Sides "home" and "away" (spread, moneyline), the
+        /// stats "total", "spread" and "moneyline" and a line without stat, player or team are game
+        /// lines; "team total" or a market of a team alone is a team prop; any other is a player
+        /// prop. Without a percent, it is the side's simulated hit rate (parity) as a whole percent,
+        /// truncated: 0.537 is 53.
         /// </summary>
         public static SAOParlayMarket CreateParlayMarket(string sport, SAOGame game, string book, SAOOdds odds, string side, long? percent = null)
         {
@@ -84,19 +85,16 @@ namespace JallaTra.Core.Data
         static string MarketType(SAOOdds odds, string side)
         {
             var stat = odds?.stat?.ToLower();
-            if (side == "home" || side == "away" || stat == "total" || stat == "spread" || stat == "moneyline")
+            if (side == "home" || side == "away" || stat == "total" || stat == "spread" || stat == "moneyline"
+                || (stat == null && odds?.player == null && odds?.team == null))
             {
                 return "game_line";
             }
-            if (odds?.player != null)
-            {
-                return "player_prop";
-            }
-            if (stat == "team total" || odds?.team != null)
+            if (stat == "team total" || (odds?.player == null && odds?.team != null))
             {
                 return "team_prop";
             }
-            return stat == null ? "game_line" : "player_prop";
+            return "player_prop";
         }
 
         static double? ParityFor(SAOOdds odds, string side)

@@ -1,7 +1,7 @@
 // The push service's REST API, as this client calls it ({base} is Info.plist Push.BaseUrl without a
 // trailing "/"; {deviceId} and {topic} are URL-escaped; bodies are JSON):
 //   PUT    {base}/devices/{deviceId}                 {"applicationId":"..."}
-//          -> 200 {"id":"<deviceId>","applicationId":"..."}           registers (or re-registers) the device
+//          -> 200 {"id":"<deviceId>"}                                 registers (or re-registers) the device
 //   GET    {base}/devices/{deviceId}/topics          -> 200 [{"topic":"...","userId":"..."|null}, ...]
 //                                                      (404 for an unknown device)
 //   POST   {base}/devices/{deviceId}/topics/{topic}  {"userId":"..."|null,"tags":{"k":"v"}|null}

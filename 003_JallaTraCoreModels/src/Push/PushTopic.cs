@@ -54,7 +54,6 @@ namespace JallaTra.Core.Push
     public class PushDevice
     {
         public string id { get; set; }
-        public string applicationId { get; set; }
     }
 
     /// <summary>
