@@ -19,7 +19,7 @@ namespace JallaTra.Core.Push
 {
     public class PushApiClient
     {
-        readonly HttpClient http;
+        readonly System.Net.Http.HttpClient http;
         readonly string baseUri;
 
         /// <summary>
@@ -30,7 +30,7 @@ namespace JallaTra.Core.Push
         public PushApiClient(string baseUri, HttpMessageHandler handler)
         {
             this.baseUri = (baseUri ?? "").TrimEnd('/');
-            http = new HttpClient(handler);
+            http = new System.Net.Http.HttpClient(handler);
         }
 
         public async Task<PushDevice> RegisterDevice(string applicationId, string deviceId)
