@@ -111,5 +111,45 @@ namespace ZenteTec
 		{
 			Analytics.TrackEvent(name, new Dictionary<string, string> { { "Exception", details } });
 		}
+
+		/// <summary>
+		/// The legs of a game's current lines, as the user's book offers them: the top row is the
+		/// away side (the over for the total), the bottom row the home side (the under).
+		/// </summary>
+		public static SAOParlayMarket GetSpreadTopMarket(SAOGame game)
+		{
+			return GameLineMarket(game, game?.odds?.current?.spread, "away");
+		}
+
+		public static SAOParlayMarket GetSpreadBottomMarket(SAOGame game)
+		{
+			return GameLineMarket(game, game?.odds?.current?.spread, "home");
+		}
+
+		public static SAOParlayMarket GetTotalTopMarket(SAOGame game)
+		{
+			return GameLineMarket(game, game?.odds?.current?.total, "over");
+		}
+
+		public static SAOParlayMarket GetTotalBottomMarket(SAOGame game)
+		{
+			return GameLineMarket(game, game?.odds?.current?.total, "under");
+		}
+
+		public static SAOParlayMarket GetMoneyLineTopMarket(SAOGame game)
+		{
+			return GameLineMarket(game, game?.odds?.current?.moneyline, "away");
+		}
+
+		public static SAOParlayMarket GetMoneyLineBottomMarket(SAOGame game)
+		{
+			return GameLineMarket(game, game?.odds?.current?.moneyline, "home");
+		}
+
+		static SAOParlayMarket GameLineMarket(SAOGame game, SAOOdds odds, string side)
+		{
+			string book = DataManager.Manager?.userPreferenceData?.primaryBook?.name?.ToLower() ?? "fanduel";
+			return PIQManager.CreateParlayMarket(DataManager.Manager.PreferredSport.Hashtag.ToLower(), game, book, odds, side);
+		}
 	}
 }

@@ -32,7 +32,7 @@ namespace ZenteTec
 		/// </summary>
 		public bool checkBet(SAOOdds odds, string side)
 		{
-			return PIQManager.Manager.currentBets.Any(arg => arg?.odds?.id != null && arg.odds.id.Equals(odds?.id) && side.Equals(arg.side));
+			return PIQManager.Manager.CheckBet(PIQManager.CreateParlayMarket(DataManager.Manager.PreferredSport.Hashtag.ToLower(), thisGame, bookname, odds, side));
 		}
 
 		public override nint NumberOfSections(UITableView tableView)
