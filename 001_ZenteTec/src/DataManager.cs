@@ -3,6 +3,7 @@ using System.Linq;
 
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
+using JallaTra.Core.Networking;
 
 namespace ZenteTec
 {

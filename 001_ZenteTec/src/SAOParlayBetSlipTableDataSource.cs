@@ -42,7 +42,7 @@ namespace ZenteTec
 			myTable = tableView;
 			tableView.SeparatorStyle = UITableViewCellSeparatorStyle.None;
 			SAOBetSlipCell cell = new SAOBetSlipCell(new NSString("SAOBetSlipCell")) { dataSource = this };
-			cell.UpdateCell(propsList[indexPath.Section][indexPath.Row]);
+			cell.UpdateCell(propsList[(int)indexPath.Section][(int)indexPath.Row]);
 			return cell;
 		}
 

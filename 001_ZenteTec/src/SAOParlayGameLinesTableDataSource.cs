@@ -52,7 +52,7 @@ namespace ZenteTec
 		public override UITableViewCell GetCell(UITableView tableView, NSIndexPath indexPath)
 		{
 			tableView.SeparatorStyle = UITableViewCellSeparatorStyle.None;
-			SAOOdds odds = propsList[indexPath.Section][indexPath.Row];
+			SAOOdds odds = propsList[(int)indexPath.Section][(int)indexPath.Row];
 			if (type.Equals("game_line"))
 			{
 				PIQGameLinesTableCell lineCell = new PIQGameLinesTableCell(new NSString("PIQGameLinesTableCell")) { dataSource = this };

@@ -123,12 +123,12 @@ namespace ZenteTec
             team_color = new UIView();
             team_color.BackgroundColor = Color.SAOBoxOutline;
             team_color.Layer.CornerRadius = 5;
-            team_color.Layer.MaskedCorners = CoreAnimation.CACornerMask.MaxXMinY;
+            team_color.Layer.MaskedCorners = CoreAnimation.CACornerMask.MaxXMinYCorner;
 
             team_secondary_color = new UIView();
             team_secondary_color.BackgroundColor = Color.SAOBoxOutline;
             team_secondary_color.Layer.CornerRadius = 5;
-            team_secondary_color.Layer.MaskedCorners = CoreAnimation.CACornerMask.MaxXMaxY;
+            team_secondary_color.Layer.MaskedCorners = CoreAnimation.CACornerMask.MaxXMaxYCorner;
 
             odds_box = new UIButton();
             odds_box.BackgroundColor = UIColor.White;

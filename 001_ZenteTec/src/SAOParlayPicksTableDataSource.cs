@@ -36,7 +36,7 @@ namespace ZenteTec
 		{
 			SAOPicksTableCell cell = new SAOPicksTableCell(new NSString("SAOPicksTableCell")) { dataSource = this };
 			tableView.SeparatorStyle = UITableViewCellSeparatorStyle.None;
-			cell.UpdateCell(propsList[indexPath.Row], tableView);
+			cell.UpdateCell(propsList[(int)indexPath.Row], tableView);
 			return cell;
 		}
 
@@ -45,15 +45,15 @@ namespace ZenteTec
 		/// </summary>
 		public override nfloat GetHeightForRow(UITableView tableView, NSIndexPath indexPath)
 		{
-			return hasExpertPick(propsList[indexPath.Row]) ? 110 : 60;
+			return hasExpertPick(propsList[(int)indexPath.Row]) ? 110 : 60;
 		}
 
 		public override void RowSelected(UITableView tableView, NSIndexPath indexPath)
 		{
 			tableView.DeselectRow(indexPath, false);
-			if (thisView != null && hasExpertPick(propsList[indexPath.Row]))
+			if (thisView != null && hasExpertPick(propsList[(int)indexPath.Row]))
 			{
-				thisView.showPremiumPick(propsList[indexPath.Row]);
+				thisView.showPremiumPick(propsList[(int)indexPath.Row]);
 			}
 		}
 
