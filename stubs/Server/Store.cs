@@ -1,0 +1,68 @@
+// Stand-in for the data feeds, stores, ad servers and the iTunes lookup: objects kept under host, path and query.
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace Server
+{
+	public class Store
+	{
+		readonly ConcurrentDictionary<string, byte[]> objects = new ConcurrentDictionary<string, byte[]>();
+
+		static string Key(string host, string path, string query) => host + path + Uri.UnescapeDataString(query ?? "");
+
+		// The data folder is laid out as host/path: the file data/HOST/a/b answers http(s)://HOST/a/b, and a
+		// query maps to the file name after an '@': data/HOST/a/b@x=1&y=2 answers HOST/a/b?x=1&y=2.
+		public int Load(string folder)
+		{
+			var root = Path.GetFullPath(folder);
+			int n = 0;
+			foreach (var file in Directory.EnumerateFiles(root, "*", SearchOption.AllDirectories))
+			{
+				var rel = Path.GetRelativePath(root, file).Replace(Path.DirectorySeparatorChar, '/');
+				int slash = rel.IndexOf('/');
+				if (slash < 0) continue;
+				var rest = rel.Substring(slash);
+				int at = rest.LastIndexOf('@');
+				string path = at >= 0 ? rest.Substring(0, at) : rest, query = at >= 0 ? "?" + rest.Substring(at + 1) : "";
+				objects[Key(rel.Substring(0, slash).ToLowerInvariant(), path, query)] = File.ReadAllBytes(file);
+				n++;
+			}
+			return n;
+		}
+
+		public Response Handle(Request req)
+		{
+			var key = Key(req.Host, req.Path, req.Query);
+			switch (req.Method)
+			{
+				case "PUT":
+					objects[key] = req.Body;
+					return Response.Json(200, "{}");
+				case "GET":
+				case "HEAD":
+					if (!objects.TryGetValue(key, out var body)) return Response.Json(404, "{\"errors\":{\"path\":\"not found\"}}");
+					var etag = Convert.ToHexString(MD5.HashData(body)).ToLowerInvariant();
+					if (req.Headers.TryGetValue("If-None-Match", out var match) && match.Trim('"', ' ') == etag)
+						return new Response { Status = 304, ETag = etag };
+					return new Response { ContentType = Guess(body), Body = body, ETag = etag };
+				default:
+					return Response.Json(405, "{\"errors\":{\"method\":\"" + req.Method + " is not served here\"}}");
+			}
+		}
+
+		static string Guess(byte[] body)
+		{
+			if (body.Length >= 4 && body[0] == 0x89 && body[1] == 'P' && body[2] == 'N' && body[3] == 'G') return "image/png";
+			if (body.Length >= 3 && body[0] == 0xFF && body[1] == 0xD8 && body[2] == 0xFF) return "image/jpeg";
+			if (body.Length >= 4 && body[0] == 'G' && body[1] == 'I' && body[2] == 'F') return "image/gif";
+			var text = Encoding.UTF8.GetString(body, 0, Math.Min(body.Length, 256)).TrimStart('\uFEFF', ' ', '\t', '\r', '\n');
+			if (text.StartsWith("{") || text.StartsWith("[")) return "application/json";
+			if (text.StartsWith("<?xml")) return "application/xml";
+			if (text.StartsWith("<")) return "text/html";
+			return "text/plain; charset=utf-8";
+		}
+	}
+}
