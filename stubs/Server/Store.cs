@@ -13,8 +13,9 @@ namespace Server
 
 		static string Key(string host, string path, string query) => host + path + Uri.UnescapeDataString(query ?? "");
 
-		// The data folder is laid out as host/path: the file data/HOST/a/b answers http(s)://HOST/a/b, and a
-		// query maps to the file name after an '@': data/HOST/a/b@x=1&y=2 answers HOST/a/b?x=1&y=2.
+		// The data folder is laid out as host/path: the file data/HOST/a/b answers http(s)://HOST/a/b; a query
+		// maps to the file name after an '@' (data/HOST/a/b@x=1&y=2 answers HOST/a/b?x=1&y=2), and a file
+		// named "_" answers its folder's own path (data/HOST/a/_ answers HOST/a). Symbolic links are followed.
 		public int Load(string folder)
 		{
 			var root = Path.GetFullPath(folder);
@@ -27,6 +28,7 @@ namespace Server
 				var rest = rel.Substring(slash);
 				int at = rest.LastIndexOf('@');
 				string path = at >= 0 ? rest.Substring(0, at) : rest, query = at >= 0 ? "?" + rest.Substring(at + 1) : "";
+				if (path.EndsWith("/_")) path = path.Substring(0, path.Length - 2);
 				objects[Key(rel.Substring(0, slash).ToLowerInvariant(), path, query)] = File.ReadAllBytes(file);
 				n++;
 			}
