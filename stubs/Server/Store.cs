@@ -45,7 +45,9 @@ namespace Server
 					return Response.Json(200, "{}");
 				case "GET":
 				case "HEAD":
-					if (!objects.TryGetValue(key, out var body)) return Response.Json(404, "{\"errors\":{\"path\":\"not found\"}}");
+					// An object stored without a query also answers that path with any query (e.g. a slate for any ?date=).
+					if (!objects.TryGetValue(key, out var body) && !objects.TryGetValue(Key(req.Host, req.Path, ""), out body))
+						return Response.Json(404, "{\"errors\":{\"path\":\"not found\"}}");
 					var etag = Convert.ToHexString(MD5.HashData(body)).ToLowerInvariant();
 					if (req.Headers.TryGetValue("If-None-Match", out var match) && match.Trim('"', ' ') == etag)
 						return new Response { Status = 304, ETag = etag };
