@@ -1,1 +1,1 @@
-{"resultCount":1,"results":[{"bundleId":"com.velridor.app","version":"1.0","currentVersionReleaseDate":"2025-12-01T08:00:00Z"}]}
+{"resultCount":1,"results":[{"bundleId":"com.velridor.app","version":"1.0","currentVersionReleaseDate":"2026-12-01T08:00:00Z"}]}
