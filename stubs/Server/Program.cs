@@ -1,4 +1,6 @@
 // Stand-in for every remote host the apps call (feeds, stores, accounts, receipt checks, push, ads): a local HTTP(S) proxy.
+// Start: dotnet run --project stubs/Server -- --port 8899 --ca /tmp/jallatra-ca.pem --data stubs/data (prints "ready: ...").
+// A program points at it with HTTP_PROXY=HTTPS_PROXY=http://127.0.0.1:8899 and SSL_CERT_FILE=/tmp/jallatra-ca.pem.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
