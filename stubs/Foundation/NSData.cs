@@ -152,7 +152,7 @@ namespace Foundation
 	{
 		public string BundleIdentifier => InfoDictionary["CFBundleIdentifier"]?.ToString();
 
-		/// <summary>Where the App Store receipt would lie in the bundle; the stand-in ships none, so reading it gives null.</summary>
-		public NSUrl AppStoreReceiptUrl => NSUrl.FromFilename(System.IO.Path.Combine(BundlePath, "StoreKit", "receipt"));
+		/// <summary>The App Store receipt in the app's own folder (StandInStore.Folder); there is none until a purchase completes.</summary>
+		public NSUrl AppStoreReceiptUrl => NSUrl.FromFilename(System.IO.Path.Combine(StandInStore.Folder, "StoreKit", "receipt"));
 	}
 }

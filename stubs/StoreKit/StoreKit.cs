@@ -165,9 +165,15 @@ namespace StoreKit
 
 		public void FinishTransaction(SKPaymentTransaction transaction) { lock (open) open.Remove(transaction); }
 
-		/// <summary>For tests only: completes one purchase of the product, as the store would after payment.</summary>
+		/// <summary>
+		/// For tests only: completes one purchase of the product, as the store would after payment: the receipt
+		/// (naming the product) is written where NSBundle.AppStoreReceiptUrl points, then observers hear of it.
+		/// </summary>
 		public static SKPaymentTransaction TestCompletePurchase(string productIdentifier)
 		{
+			var receipt = new Uri(NSBundle.MainBundle.AppStoreReceiptUrl.AbsoluteString).LocalPath;
+			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(receipt));
+			System.IO.File.WriteAllText(receipt, "{\"product_id\":\"" + productIdentifier + "\",\"purchase_date\":\"" + DateTime.UtcNow.ToString("o") + "\"}");
 			var transaction = new SKPaymentTransaction(SKPayment.CreateFrom(new SKProduct(productIdentifier)), SKPaymentTransactionState.Purchased, null);
 			DefaultQueue.Deliver(transaction);
 			return transaction;

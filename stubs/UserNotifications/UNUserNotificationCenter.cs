@@ -72,12 +72,6 @@ namespace UserNotifications
 			return done.Task;
 		}
 
-		public void GetNotificationSettings(Action<UNNotificationSettings> completionHandler)
-		{
-			var settings = new UNNotificationSettings(AuthorizationStatus);
-			Task.Run(() => completionHandler?.Invoke(settings));
-		}
-
 		public Task<UNNotificationSettings> GetNotificationSettingsAsync() => Task.FromResult(new UNNotificationSettings(AuthorizationStatus));
 	}
 }
