@@ -65,8 +65,6 @@ namespace Foundation
 
 		public static NSData FromFile(string path) => path != null && File.Exists(path) ? new NSData(File.ReadAllBytes(path)) : null;
 
-		public static NSData FromString(string s) => FromString(s, NSStringEncoding.UTF8);
-
 		public static NSData FromString(string s, NSStringEncoding encoding)
 		{
 			return new NSData(GetEncoding(encoding).GetBytes(s ?? ""));

@@ -52,7 +52,6 @@ namespace ObjCRuntime
 	{
 		public Selector(string name) { Name = name; }
 		public string Name { get; }
-		public IntPtr Handle => GetHandle(Name);
 
 		/// <summary>A stable handle per selector name (the runtime's registered selector).</summary>
 		public static IntPtr GetHandle(string name) => (IntPtr)(name ?? "").GetHashCode();

@@ -53,7 +53,6 @@ namespace Foundation
 		readonly decimal number;
 
 		public NSDecimalNumber(decimal value) : base((double)value) { number = value; }
-		public NSDecimalNumber(string value) : this(decimal.Parse(value, CultureInfo.InvariantCulture)) { }
 
 		public override string ToString() => number.ToString(CultureInfo.InvariantCulture);
 	}
