@@ -22,7 +22,7 @@ namespace UIKit
 		}
 
 		public UIView Superview { get; private set; }
-		public UIView[] Subviews => subviews.ToArray();
+		public virtual UIView[] Subviews => subviews.ToArray();
 
 		public virtual bool Hidden { get; set; }
 		public virtual nfloat Alpha { get; set; } = 1;
@@ -37,6 +37,7 @@ namespace UIKit
 			view.RemoveFromSuperview();
 			subviews.Add(view);
 			view.Superview = this;
+			SetNeedsLayout();
 		}
 
 		public virtual void RemoveFromSuperview()
@@ -59,12 +60,148 @@ namespace UIKit
 		internal virtual string ScreenText => null;
 
 		/// <summary>True when `tap` can touch this view.</summary>
-		internal virtual bool ScreenTouchable => false;
+		internal virtual bool ScreenTouchable => TapRecognizer != null;
 
 		/// <summary>Touches this view as a finger would (control events, a row's selection, a tap gesture).</summary>
-		internal virtual void ScreenTouch() { }
+		internal virtual void ScreenTouch() { TapRecognizer?.Fire(); }
 
 		/// <summary>`type N TEXT`: enters text, where the view takes text.</summary>
 		internal virtual void ScreenType(string text) { }
+	}
+}
+
+namespace UIKit
+{
+	// Layers, layout, animation and gestures: state is kept, layout runs when asked, animations end at once.
+	public partial class UIView
+	{
+		CoreAnimation.CALayer layer;
+		bool needsLayout = true;
+		readonly List<UIGestureRecognizer> gestures = new List<UIGestureRecognizer>();
+
+		public CoreAnimation.CALayer Layer { get => layer ??= new CoreAnimation.CALayer(); set => layer = value; }
+		public virtual bool ClipsToBounds { get; set; }
+		public virtual UIColor TintColor { get; set; }
+		public virtual UIViewContentMode ContentMode { get; set; }
+		public virtual CGAffineTransform Transform { get; set; } = CGAffineTransform.MakeIdentity();
+		public virtual bool TranslatesAutoresizingMaskIntoConstraints { get; set; } = true;
+		public virtual UIViewAutoresizing AutoresizingMask { get; set; }
+		public virtual UISemanticContentAttribute SemanticContentAttribute { get; set; }
+
+		public virtual CGPoint Center
+		{
+			get => new CGPoint(Frame.X + Frame.Width / 2, Frame.Y + Frame.Height / 2);
+			set => Frame = new CGRect(value.X - Frame.Width / 2, value.Y - Frame.Height / 2, Frame.Width, Frame.Height);
+		}
+
+		public void AddSubviews(params UIView[] views)
+		{
+			foreach (var v in views)
+				AddSubview(v);
+		}
+
+		public virtual void InsertSubview(UIView view, nint atIndex)
+		{
+			if (view == null || view == this)
+				return;
+			view.RemoveFromSuperview();
+			subviews.Insert(Math.Clamp((int)atIndex, 0, subviews.Count), view);
+			view.Superview = this;
+		}
+
+		public virtual void InsertSubviewBelow(UIView view, UIView siblingSubview) => InsertSubview(view, Math.Max(0, subviews.IndexOf(siblingSubview)));
+		public virtual void InsertSubviewAbove(UIView view, UIView siblingSubview) => InsertSubview(view, subviews.IndexOf(siblingSubview) + 1);
+
+		public virtual void BringSubviewToFront(UIView view)
+		{
+			if (view != null && subviews.Remove(view))
+				subviews.Add(view);
+		}
+
+		public virtual void SendSubviewToBack(UIView view)
+		{
+			if (view != null && subviews.Remove(view))
+				subviews.Insert(0, view);
+		}
+
+		public virtual void LayoutSubviews() { }
+		public virtual void SetNeedsLayout() { needsLayout = true; }
+		public virtual void SetNeedsDisplay() { }
+		public virtual void Draw(CGRect rect) { }
+
+		/// <summary>Runs LayoutSubviews where a layout is due, then in the subviews, as iOS's layout pass does.</summary>
+		public virtual void LayoutIfNeeded()
+		{
+			if (needsLayout)
+			{
+				needsLayout = false;
+				LayoutSubviews();
+			}
+			foreach (var v in subviews.ToArray())
+				v.LayoutIfNeeded();
+		}
+
+		public virtual CGSize SizeThatFits(CGSize size) => Frame.Size;
+		public virtual void SizeToFit()
+		{
+			var size = SizeThatFits(new CGSize(nfloat.MaxValue, nfloat.MaxValue));
+			Frame = new CGRect(Frame.X, Frame.Y, size.Width, size.Height);
+		}
+
+		public virtual bool EndEditing(bool force)
+		{
+			foreach (var v in subviews.ToArray())
+				v.EndEditing(force);
+			return true;
+		}
+
+		public UIView ViewWithTag(nint tag)
+		{
+			if (Tag == tag)
+				return this;
+			foreach (var v in subviews)
+			{
+				var found = v.ViewWithTag(tag);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		public UIGestureRecognizer[] GestureRecognizers => gestures.ToArray();
+
+		public virtual void AddGestureRecognizer(UIGestureRecognizer gestureRecognizer)
+		{
+			if (gestureRecognizer != null && !gestures.Contains(gestureRecognizer))
+			{
+				gestures.Add(gestureRecognizer);
+				gestureRecognizer.View = this;
+			}
+		}
+
+		public virtual void RemoveGestureRecognizer(UIGestureRecognizer gestureRecognizer)
+		{
+			if (gestures.Remove(gestureRecognizer))
+				gestureRecognizer.View = null;
+		}
+
+		/// <summary>The first enabled tap recognizer, which a touch of the view fires.</summary>
+		internal UITapGestureRecognizer TapRecognizer => gestures.Find(g => g is UITapGestureRecognizer && g.Enabled) as UITapGestureRecognizer;
+
+		public static void Animate(double duration, Action animation) => Animate(duration, 0, UIViewAnimationOptions.TransitionNone, animation, null);
+		public static void Animate(double duration, Action animation, Action completion) => Animate(duration, 0, UIViewAnimationOptions.TransitionNone, animation, completion);
+
+		/// <summary>Applies the changes at once and then runs the completion, as an animation that has ended.</summary>
+		public static void Animate(double duration, double delay, UIViewAnimationOptions options, Action animation, Action completion)
+		{
+			animation?.Invoke();
+			completion?.Invoke();
+		}
+
+		public static void Transition(UIView withView, double duration, UIViewAnimationOptions options, Action animation, Action completion)
+		{
+			animation?.Invoke();
+			completion?.Invoke();
+		}
 	}
 }

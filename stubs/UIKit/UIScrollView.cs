@@ -1,0 +1,53 @@
+// Stand-in for Apple's UIKit (iOS): a scroll view keeps its content size and offset; setting the offset reports a scroll.
+using System;
+using CoreGraphics;
+using Foundation;
+
+namespace UIKit
+{
+	public partial interface IUIScrollViewDelegate { }
+
+	public partial class UIScrollView : UIView
+	{
+		CGPoint contentOffset;
+
+		public UIScrollView() { }
+		public UIScrollView(CGRect frame) : base(frame) { }
+		public UIScrollView(IntPtr handle) : base(handle) { }
+
+		public virtual CGSize ContentSize { get; set; }
+		public virtual UIEdgeInsets ContentInset { get; set; }
+		public virtual bool Bounces { get; set; } = true;
+		public virtual bool PagingEnabled { get; set; }
+		public virtual bool ScrollEnabled { get; set; } = true;
+		public virtual bool ShowsVerticalScrollIndicator { get; set; } = true;
+		public virtual bool ShowsHorizontalScrollIndicator { get; set; } = true;
+		public virtual IUIScrollViewDelegate Delegate { get; set; }
+		public virtual UIRefreshControl RefreshControl { get; set; }
+
+		public virtual CGPoint ContentOffset
+		{
+			get => contentOffset;
+			set { contentOffset = value; OnScrolled(); }
+		}
+
+		public virtual void SetContentOffset(CGPoint contentOffset, bool animated) { ContentOffset = contentOffset; }
+
+		/// <summary>Raised when the content offset changes, as iOS's scrollViewDidScroll.</summary>
+		public event EventHandler Scrolled;
+
+		protected virtual void OnScrolled() => Scrolled?.Invoke(this, EventArgs.Empty);
+	}
+
+	public partial class UIRefreshControl : UIControl
+	{
+		public bool Refreshing { get; private set; }
+		public void BeginRefreshing() { Refreshing = true; }
+		public void EndRefreshing() { Refreshing = false; }
+	}
+
+	public partial class UIView
+	{
+		public void Add(UIView view) => AddSubview(view);
+	}
+}
