@@ -62,6 +62,7 @@ namespace UIKit
 		public UIFont Font { get => Get<UIFont>(UIStringAttributeKey.Font); set => values[UIStringAttributeKey.Font] = value; }
 		public UIColor ForegroundColor { get => Get<UIColor>(UIStringAttributeKey.ForegroundColor); set => values[UIStringAttributeKey.ForegroundColor] = value; }
 		public UIColor BackgroundColor { get => Get<UIColor>(UIStringAttributeKey.BackgroundColor); set => values[UIStringAttributeKey.BackgroundColor] = value; }
+		public float? KerningAdjustment { get => Get<float?>(UIStringAttributeKey.KerningAdjustment); set => values[UIStringAttributeKey.KerningAdjustment] = value; }
 		public NSUnderlineStyle? UnderlineStyle { get => Get<NSUnderlineStyle?>(UIStringAttributeKey.UnderlineStyle); set => values[UIStringAttributeKey.UnderlineStyle] = value; }
 
 		public NSDictionary Dictionary
@@ -70,7 +71,7 @@ namespace UIKit
 			{
 				var d = new NSDictionary();
 				foreach (var kv in values)
-					d.items[kv.Key] = kv.Value as NSObject ?? (kv.Value == null ? null : new NSNumber(Convert.ToInt64(kv.Value)));
+					d.items[kv.Key] = kv.Value as NSObject ?? (kv.Value is float f ? new NSNumber(f) : kv.Value == null ? null : new NSNumber(Convert.ToInt64(kv.Value)));
 				return d;
 			}
 		}
@@ -82,6 +83,7 @@ namespace UIKit
 		public static readonly NSString ForegroundColor = new NSString("NSColor");
 		public static readonly NSString BackgroundColor = new NSString("NSBackgroundColor");
 		public static readonly NSString UnderlineStyle = new NSString("NSUnderline");
+		public static readonly NSString KerningAdjustment = new NSString("NSKern");
 	}
 
 	public enum NSUnderlineStyle : long { None = 0, Single = 1, Thick = 2, Double = 9 }

@@ -27,6 +27,7 @@ namespace UIKit
 		public UILabel TitleLabel => titleLabel ??= new UILabel { Text = CurrentTitle };
 		public UIImageView ImageView => imageView ??= new UIImageView(CurrentImage);
 		public virtual UIEdgeInsets ContentEdgeInsets { get; set; }
+		public virtual UIFont Font { get => TitleLabel.Font; set => TitleLabel.Font = value; }
 		public virtual UIEdgeInsets TitleEdgeInsets { get; set; }
 		public virtual UIEdgeInsets ImageEdgeInsets { get; set; }
 

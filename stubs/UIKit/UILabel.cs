@@ -34,6 +34,7 @@ namespace UIKit
 		public virtual bool AdjustsFontSizeToFitWidth { get; set; }
 		public virtual nfloat MinimumScaleFactor { get; set; }
 		public virtual bool Enabled { get; set; } = true;
+		public virtual nfloat PreferredMaxLayoutWidth { get; set; }
 
 		/// <summary>A rough measure: an average glyph is 0.55 of the font size wide; lines wrap at the width given.</summary>
 		public override CGSize SizeThatFits(CGSize size) => TextSize(text, Font, size.Width, Lines);

@@ -25,6 +25,9 @@ namespace UIKit
 		public UITableView(IntPtr handle) : base(handle) { }
 
 		public UITableViewStyle Style { get; }
+
+		/// <summary>The class's appearance proxy, which the code sends messages to by its handle.</summary>
+		public static NSObject Appearance { get; } = new NSObject();
 		public virtual UITableViewSource Source { get => source; set { source = value; loaded = false; } }
 		public virtual nfloat RowHeight { get; set; } = 44;
 		public virtual nfloat EstimatedRowHeight { get; set; }

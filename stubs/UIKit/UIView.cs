@@ -87,6 +87,8 @@ namespace UIKit
 		public virtual bool TranslatesAutoresizingMaskIntoConstraints { get; set; } = true;
 		public virtual UIViewAutoresizing AutoresizingMask { get; set; }
 		public virtual UISemanticContentAttribute SemanticContentAttribute { get; set; }
+		public virtual bool ExclusiveTouch { get; set; }
+		public virtual string AccessibilityIdentifier { get; set; }
 
 		public virtual CGPoint Center
 		{

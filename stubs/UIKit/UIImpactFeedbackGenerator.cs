@@ -1,0 +1,18 @@
+// Stand-in for Apple's UIKit (iOS): haptic feedback, which a machine without a body does nothing for.
+using System;
+using Foundation;
+
+namespace UIKit
+{
+	public partial class UIImpactFeedbackGenerator : NSObject
+	{
+		public UIImpactFeedbackGenerator(UIImpactFeedbackStyle style) { Style = style; }
+
+		public UIImpactFeedbackStyle Style { get; }
+
+		public void Prepare() { }
+		public void ImpactOccurred() { }
+	}
+
+	public enum UIImpactFeedbackStyle : long { Light, Medium, Heavy, Soft, Rigid }
+}
