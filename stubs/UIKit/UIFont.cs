@@ -15,7 +15,7 @@ namespace UIKit
 		public nfloat LineHeight => PointSize * 1.2f;
 
 		public static UIFont SystemFontOfSize(nfloat size) => new UIFont(".SFUI", size, UIFontWeight.Regular);
-		public static UIFont SystemFontOfSize(nfloat size, UIFontWeight weight) => new UIFont(".SFUI", size, weight);
+		public static UIFont SystemFontOfSize(nfloat size, UIFontWeight fontWeight) => new UIFont(".SFUI", size, fontWeight);
 		public static UIFont BoldSystemFontOfSize(nfloat size) => new UIFont(".SFUI", size, UIFontWeight.Bold);
 		/// <summary>Any named font is there: nothing is drawn.</summary>
 		public static UIFont FromName(string name, nfloat size) => new UIFont(name, size, UIFontWeight.Regular);

@@ -10,9 +10,10 @@ namespace UIKit
 		string text;
 		NSAttributedString attributedText;
 
-		public UILabel() { }
-		public UILabel(CGRect frame) : base(frame) { }
-		public UILabel(IntPtr handle) : base(handle) { }
+		// As on iOS, a label takes no touches until asked to.
+		public UILabel() { UserInteractionEnabled = false; }
+		public UILabel(CGRect frame) : base(frame) { UserInteractionEnabled = false; }
+		public UILabel(IntPtr handle) : base(handle) { UserInteractionEnabled = false; }
 
 		public virtual string Text
 		{

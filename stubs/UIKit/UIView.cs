@@ -60,10 +60,10 @@ namespace UIKit
 		internal virtual string ScreenText => null;
 
 		/// <summary>True when `tap` can touch this view.</summary>
-		internal virtual bool ScreenTouchable => TapRecognizer != null;
+		internal virtual bool ScreenTouchable => TapRecognizer != null && UserInteractionEnabled;
 
 		/// <summary>Touches this view as a finger would (control events, a row's selection, a tap gesture).</summary>
-		internal virtual void ScreenTouch() { TapRecognizer?.Fire(); }
+		internal virtual void ScreenTouch() { if (UserInteractionEnabled) TapRecognizer?.Fire(); }
 
 		/// <summary>`type N TEXT`: enters text, where the view takes text.</summary>
 		internal virtual void ScreenType(string text) { }
@@ -88,6 +88,8 @@ namespace UIKit
 		public virtual UIViewAutoresizing AutoresizingMask { get; set; }
 		public virtual UISemanticContentAttribute SemanticContentAttribute { get; set; }
 		public virtual bool ExclusiveTouch { get; set; }
+		/// <summary>No bars or notch cut into a view here; a window may say otherwise.</summary>
+		public virtual UIEdgeInsets SafeAreaInsets => UIEdgeInsets.Zero;
 		public virtual string AccessibilityIdentifier { get; set; }
 
 		public virtual CGPoint Center
