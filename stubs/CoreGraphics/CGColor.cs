@@ -8,8 +8,7 @@ namespace CoreGraphics
 	{
 		public CGColor(nfloat red, nfloat green, nfloat blue, nfloat alpha) { Components = new[] { red, green, blue, alpha }; }
 
-		public nfloat[] Components { get; }
-		public nfloat Alpha => Components[3];
+		internal nfloat[] Components { get; }
 
 		public override bool Equals(object obj) => obj is CGColor c && c.Components.AsSpan().SequenceEqual(Components);
 		public override int GetHashCode() => HashCode.Combine(Components[0], Components[1], Components[2], Components[3]);
@@ -21,7 +20,6 @@ namespace CoreGraphics
 
 		public CGAffineTransform(nfloat a, nfloat b, nfloat c, nfloat d, nfloat tx, nfloat ty) { A = a; B = b; C = c; D = d; Tx = tx; Ty = ty; }
 
-		public static CGAffineTransform MakeIdentity() => new CGAffineTransform(1, 0, 0, 1, 0, 0);
 		public static CGAffineTransform MakeRotation(nfloat angle) =>
 			new CGAffineTransform((nfloat)Math.Cos(angle), (nfloat)Math.Sin(angle), -(nfloat)Math.Sin(angle), (nfloat)Math.Cos(angle), 0, 0);
 	}

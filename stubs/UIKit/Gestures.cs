@@ -16,10 +16,7 @@ namespace UIKit
 
 		public UIView View { get; internal set; }
 		public virtual bool Enabled { get; set; } = true;
-		public virtual bool CancelsTouchesInView { get; set; } = true;
 		public virtual UIGestureRecognizerState State { get; protected set; } = UIGestureRecognizerState.Possible;
-
-		public virtual CGPoint LocationInView(UIView view) => CGPoint.Empty;
 
 		/// <summary>Recognizes the gesture once: Began, Ended, with the target called as iOS does.</summary>
 		internal void Fire()
@@ -54,7 +51,6 @@ namespace UIKit
 
 		public virtual CGPoint TranslationInView(UIView view) => CGPoint.Empty;
 		public virtual CGPoint VelocityInView(UIView view) => CGPoint.Empty;
-		public virtual void SetTranslation(CGPoint translation, UIView view) { }
 	}
 
 	public enum UIGestureRecognizerState : long { Possible, Began, Changed, Ended, Cancelled, Failed, Recognized = Ended }

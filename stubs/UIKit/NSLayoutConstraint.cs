@@ -13,7 +13,7 @@ namespace UIKit
 
 		internal NSLayoutAnchor First { get; }
 		internal NSLayoutAnchor Second { get; }
-		public nfloat Constant { get; set; }
+		internal nfloat Constant { get; }
 
 		/// <summary>Activating a constant width or height gives the view that size; other constraints are kept, not solved.</summary>
 		public bool Active

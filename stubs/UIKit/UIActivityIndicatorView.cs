@@ -15,7 +15,6 @@ namespace UIKit
 		public virtual UIActivityIndicatorViewStyle ActivityIndicatorViewStyle { get; set; }
 		public virtual UIColor Color { get; set; }
 		public virtual bool HidesWhenStopped { get; set; } = true;
-		public virtual bool IsAnimating => animating;
 
 		public virtual void StartAnimating() { animating = true; if (HidesWhenStopped) Hidden = false; }
 		public virtual void StopAnimating() { animating = false; if (HidesWhenStopped) Hidden = true; }

@@ -14,19 +14,14 @@ namespace UIKit
 		readonly Dictionary<UIControlState, UIImage> images = new Dictionary<UIControlState, UIImage>();
 		readonly Dictionary<UIControlState, UIImage> backgroundImages = new Dictionary<UIControlState, UIImage>();
 		UILabel titleLabel;
-		UIImageView imageView;
 
 		public UIButton() { }
 		public UIButton(CGRect frame) : base(frame) { }
 		public UIButton(IntPtr handle) : base(handle) { }
 		public UIButton(UIButtonType type) { ButtonType = type; }
 
-		public static UIButton FromType(UIButtonType type) => new UIButton(type);
-
-		public UIButtonType ButtonType { get; }
+		internal UIButtonType ButtonType { get; }
 		public UILabel TitleLabel => titleLabel ??= new UILabel { Text = CurrentTitle };
-		public UIImageView ImageView => imageView ??= new UIImageView(CurrentImage);
-		public virtual UIEdgeInsets ContentEdgeInsets { get; set; }
 		public virtual UIFont Font { get => TitleLabel.Font; set => TitleLabel.Font = value; }
 		public virtual UIEdgeInsets TitleEdgeInsets { get; set; }
 		public virtual UIEdgeInsets ImageEdgeInsets { get; set; }
@@ -47,21 +42,12 @@ namespace UIKit
 			attributedTitles[state] = title;
 			if (titleLabel != null) titleLabel.Text = CurrentTitle;
 		}
-		public virtual NSAttributedString GetAttributedTitle(UIControlState state) => ForState(attributedTitles, state);
 		public virtual void SetTitleColor(UIColor color, UIControlState forState) { titleColors[forState] = color; }
-		public virtual UIColor TitleColor(UIControlState state) => ForState(titleColors, state);
-		public virtual void SetImage(UIImage image, UIControlState forState)
-		{
-			images[forState] = image;
-			if (imageView != null) imageView.Image = CurrentImage;
-		}
-		public virtual UIImage ImageForState(UIControlState state) => ForState(images, state);
+		public virtual void SetImage(UIImage image, UIControlState forState) { images[forState] = image; }
 		public virtual void SetBackgroundImage(UIImage image, UIControlState forState) { backgroundImages[forState] = image; }
-		public virtual UIImage BackgroundImageForState(UIControlState state) => ForState(backgroundImages, state);
 
-		UIControlState ShownState => Selected ? UIControlState.Selected : !Enabled ? UIControlState.Disabled : UIControlState.Normal;
+		UIControlState ShownState => Selected ? UIControlState.Selected : UIControlState.Normal;
 		public string CurrentTitle => ForState(attributedTitles, ShownState)?.Value ?? ForState(titles, ShownState);
-		public UIImage CurrentImage => ForState(images, ShownState);
 
 		public override bool Selected
 		{

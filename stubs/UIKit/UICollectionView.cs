@@ -22,7 +22,7 @@ namespace UIKit
 		public UICollectionView(CGRect frame, UICollectionViewLayout layout) : base(frame) { CollectionViewLayout = layout; }
 		public UICollectionView(IntPtr handle) : base(handle) { }
 
-		public UICollectionViewLayout CollectionViewLayout { get; set; }
+		internal UICollectionViewLayout CollectionViewLayout { get; }
 		public virtual IUICollectionViewDataSource DataSource { get => dataSource; set { dataSource = value; loaded = false; } }
 		public new virtual IUICollectionViewDelegate Delegate { get; set; }
 
@@ -89,7 +89,7 @@ namespace UIKit
 				var items = source.GetItemsCount(this, section);
 				for (nint item = 0; item < items; item++)
 				{
-					var path = NSIndexPath.FromItemSection(item, section);
+					var path = NSIndexPath.FromRowSection(item, section);
 					var cell = source.GetCell(this, path);
 					if (cell == null)
 						continue;
@@ -124,12 +124,6 @@ namespace UIKit
 		public virtual void ItemSelected(UICollectionView collectionView, NSIndexPath indexPath) { }
 	}
 
-	public partial class UICollectionViewDelegateFlowLayout : UICollectionViewDelegate
-	{
-		public virtual CGSize GetSizeForItem(UICollectionView collectionView, UICollectionViewLayout layout, NSIndexPath indexPath) =>
-			(layout as UICollectionViewFlowLayout)?.ItemSize ?? CGSize.Empty;
-	}
-
 	public partial class UICollectionViewCell : UIView
 	{
 		UIView contentView;
@@ -138,7 +132,7 @@ namespace UIKit
 		public UICollectionViewCell(CGRect frame) : base(frame) { }
 		public UICollectionViewCell(IntPtr handle) : base(handle) { }
 
-		public string ReuseIdentifier { get; internal set; }
+		internal string ReuseIdentifier { get; set; }
 		public virtual bool Selected { get; set; }
 
 		public UIView ContentView
@@ -180,7 +174,6 @@ namespace UIKit
 	public partial class UICollectionViewFlowLayout : UICollectionViewLayout
 	{
 		public virtual CGSize ItemSize { get; set; } = new CGSize(50, 50);
-		public virtual CGSize EstimatedItemSize { get; set; }
 		public virtual nfloat MinimumLineSpacing { get; set; } = 10;
 		public virtual nfloat MinimumInteritemSpacing { get; set; } = 10;
 		public virtual UIEdgeInsets SectionInset { get; set; }

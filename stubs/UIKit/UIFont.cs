@@ -8,19 +8,16 @@ namespace UIKit
 	{
 		UIFont(string name, nfloat size, UIFontWeight weight) { Name = name; PointSize = size; Weight = weight; }
 
-		public string Name { get; }
-		public string FamilyName => Name;
-		public nfloat PointSize { get; }
-		public UIFontWeight Weight { get; }
-		public nfloat LineHeight => PointSize * 1.2f;
+		internal string Name { get; }
+		internal nfloat PointSize { get; }
+		internal UIFontWeight Weight { get; }
+		internal nfloat LineHeight => PointSize * 1.2f;
 
 		public static UIFont SystemFontOfSize(nfloat size) => new UIFont(".SFUI", size, UIFontWeight.Regular);
 		public static UIFont SystemFontOfSize(nfloat size, UIFontWeight fontWeight) => new UIFont(".SFUI", size, fontWeight);
 		public static UIFont BoldSystemFontOfSize(nfloat size) => new UIFont(".SFUI", size, UIFontWeight.Bold);
 		/// <summary>Any named font is there: nothing is drawn.</summary>
 		public static UIFont FromName(string name, nfloat size) => new UIFont(name, size, UIFontWeight.Regular);
-
-		public UIFont WithSize(nfloat size) => new UIFont(Name, size, Weight);
 	}
 
 	public enum UIFontWeight { UltraLight, Thin, Light, Regular, Medium, Semibold, Bold, Heavy, Black }

@@ -12,16 +12,15 @@ namespace UIKit
 		internal UIImage(string name, CGSize size) { Name = name; Size = size; }
 
 		/// <summary>The name or file the image came from, or null for a drawn one.</summary>
-		public string Name { get; }
+		internal string Name { get; }
 		public CGSize Size { get; }
-		public UIImageRenderingMode RenderingMode { get; private set; }
 
 		/// <summary>An image of the app's bundle; one it lacks is a blank image, so a screen still shows.</summary>
 		public static UIImage FromBundle(string name) => new UIImage(name, CGSize.Empty);
 		public static UIImage FromFile(string filename) => new UIImage(filename, CGSize.Empty);
 
-		public UIImage ImageWithRenderingMode(UIImageRenderingMode renderingMode) =>
-			new UIImage(Name, Size) { RenderingMode = renderingMode };
+		/// <summary>The same image; how it is tinted matters only when drawn.</summary>
+		public UIImage ImageWithRenderingMode(UIImageRenderingMode renderingMode) => new UIImage(Name, Size);
 
 		public override string ToString() => Name ?? "image";
 	}

@@ -13,7 +13,5 @@ namespace UIKit
 		public UIImageView(IntPtr handle) : base(handle) { }
 
 		public virtual UIImage Image { get; set; }
-		public virtual UIImage HighlightedImage { get; set; }
-		public virtual bool Highlighted { get; set; }
 	}
 }

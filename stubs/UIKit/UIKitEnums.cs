@@ -18,7 +18,6 @@ namespace UIKit
 	}
 
 	public enum UIControlContentHorizontalAlignment : long { Center, Left, Right, Fill, Leading, Trailing }
-	public enum UIControlContentVerticalAlignment : long { Center, Top, Bottom, Fill }
 
 	public enum UIViewContentMode : long
 	{

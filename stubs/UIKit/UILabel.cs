@@ -32,9 +32,6 @@ namespace UIKit
 		public virtual UITextAlignment TextAlignment { get; set; } = UITextAlignment.Natural;
 		public virtual nint Lines { get; set; } = 1;
 		public virtual UILineBreakMode LineBreakMode { get; set; } = UILineBreakMode.TailTruncation;
-		public virtual bool AdjustsFontSizeToFitWidth { get; set; }
-		public virtual nfloat MinimumScaleFactor { get; set; }
-		public virtual bool Enabled { get; set; } = true;
 		public virtual nfloat PreferredMaxLayoutWidth { get; set; }
 
 		/// <summary>A rough measure: an average glyph is 0.55 of the font size wide; lines wrap at the width given.</summary>

@@ -16,14 +16,11 @@ namespace UIKit
 		public UIScrollView(IntPtr handle) : base(handle) { }
 
 		public virtual CGSize ContentSize { get; set; }
-		public virtual UIEdgeInsets ContentInset { get; set; }
 		public virtual bool Bounces { get; set; } = true;
 		public virtual bool PagingEnabled { get; set; }
 		public virtual bool ScrollEnabled { get; set; } = true;
 		public virtual bool ShowsVerticalScrollIndicator { get; set; } = true;
 		public virtual bool ShowsHorizontalScrollIndicator { get; set; } = true;
-		public virtual IUIScrollViewDelegate Delegate { get; set; }
-		public virtual UIRefreshControl RefreshControl { get; set; }
 
 		public virtual CGPoint ContentOffset
 		{
@@ -41,9 +38,9 @@ namespace UIKit
 
 	public partial class UIRefreshControl : UIControl
 	{
-		public bool Refreshing { get; private set; }
-		public void BeginRefreshing() { Refreshing = true; }
-		public void EndRefreshing() { Refreshing = false; }
+		/// <summary>The spinner a pull shows; nothing spins here.</summary>
+		public void BeginRefreshing() { }
+		public void EndRefreshing() { }
 	}
 
 	public partial class UIView

@@ -1,17 +1,13 @@
 // Stand-in for Apple's UIKit (iOS): a stack view keeps its arranged subviews in order; nothing is laid out.
 using System;
-using System.Collections.Generic;
 using CoreGraphics;
 
 namespace UIKit
 {
 	public partial class UIStackView : UIView
 	{
-		readonly List<UIView> arranged = new List<UIView>();
-
 		public UIStackView() { }
 		public UIStackView(CGRect frame) : base(frame) { }
-		public UIStackView(UIView[] views) { foreach (var v in views) AddArrangedSubview(v); }
 
 		public virtual UILayoutConstraintAxis Axis { get; set; }
 		public virtual UIStackViewDistribution Distribution { get; set; }
@@ -19,14 +15,8 @@ namespace UIKit
 		public virtual nfloat Spacing { get; set; }
 		public virtual bool LayoutMarginsRelativeArrangement { get; set; }
 		public virtual NSDirectionalEdgeInsets DirectionalLayoutMargins { get; set; }
-		public UIView[] ArrangedSubviews => arranged.ToArray();
 
-		public virtual void AddArrangedSubview(UIView view)
-		{
-			arranged.Remove(view);
-			arranged.Add(view);
-			AddSubview(view);
-		}
+		public virtual void AddArrangedSubview(UIView view) => AddSubview(view);
 	}
 
 	public enum UILayoutConstraintAxis : long { Horizontal, Vertical }

@@ -18,7 +18,7 @@ namespace UIKit
 
 		internal override void ScreenTouch()
 		{
-			if (!Enabled || !UserInteractionEnabled)
+			if (!UserInteractionEnabled)
 				return;
 			On = !On;
 			SendActionForControlEvents(UIControlEvent.ValueChanged);

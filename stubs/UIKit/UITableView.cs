@@ -13,33 +13,19 @@ namespace UIKit
 	{
 		UITableViewSource source;
 		bool loaded;
-		UIView tableHeaderView, tableFooterView;
 		readonly List<UIView> rowViews = new List<UIView>();
 		readonly Dictionary<NSIndexPath, UITableViewCell> cells = new Dictionary<NSIndexPath, UITableViewCell>();
 		readonly Dictionary<string, Stack<UITableViewCell>> reusable = new Dictionary<string, Stack<UITableViewCell>>();
-		readonly Dictionary<string, Type> registered = new Dictionary<string, Type>();
 
 		public UITableView() { }
 		public UITableView(CGRect frame) : base(frame) { }
-		public UITableView(CGRect frame, UITableViewStyle style) : base(frame) { Style = style; }
 		public UITableView(IntPtr handle) : base(handle) { }
 
-		public UITableViewStyle Style { get; }
 
 		/// <summary>The class's appearance proxy, which the code sends messages to by its handle.</summary>
 		public static NSObject Appearance { get; } = new NSObject();
 		public virtual UITableViewSource Source { get => source; set { source = value; loaded = false; } }
-		public virtual nfloat RowHeight { get; set; } = 44;
-		public virtual nfloat EstimatedRowHeight { get; set; }
-		public virtual nfloat SectionHeaderHeight { get; set; }
-		public virtual nfloat SectionFooterHeight { get; set; }
 		public virtual UITableViewCellSeparatorStyle SeparatorStyle { get; set; } = UITableViewCellSeparatorStyle.SingleLine;
-		public virtual UIColor SeparatorColor { get; set; }
-		public virtual bool AllowsSelection { get; set; } = true;
-		public virtual NSIndexPath IndexPathForSelectedRow { get; private set; }
-
-		public virtual UIView TableHeaderView { get => tableHeaderView; set { tableHeaderView = value; loaded = false; } }
-		public virtual UIView TableFooterView { get => tableFooterView; set { tableFooterView = value; loaded = false; } }
 
 		/// <summary>The rows are there once the table has been laid out or reloaded, as on iOS.</summary>
 		public override UIView[] Subviews
@@ -90,7 +76,6 @@ namespace UIKit
 				AddSubview(view);
 			}
 
-			Place(tableHeaderView, tableHeaderView?.Frame.Height ?? 0);
 			var sections = source.NumberOfSections(this);
 			for (nint section = 0; section < sections; section++)
 			{
@@ -111,14 +96,10 @@ namespace UIKit
 				var footer = source.GetViewForFooter(this, section);
 				Place(footer, footer == null ? 0 : source.GetHeightForFooter(this, section));
 			}
-			Place(tableFooterView, tableFooterView?.Frame.Height ?? 0);
 			ContentSize = new CGSize(Frame.Width, y);
 		}
 
-		public virtual void RegisterClassForCellReuse(Type cellType, string reuseIdentifier) => registered[reuseIdentifier] = cellType;
-		public virtual void RegisterClassForCellReuse(Type cellType, NSString reuseIdentifier) => registered[reuseIdentifier] = cellType;
-
-		/// <summary>A cell given back by an earlier reload, or a new one of the class registered; null where there is neither.</summary>
+		/// <summary>A cell given back by an earlier reload, or null.</summary>
 		public virtual UITableViewCell DequeueReusableCell(string identifier)
 		{
 			if (identifier != null && reusable.TryGetValue(identifier, out var stack) && stack.Count > 0)
@@ -127,8 +108,6 @@ namespace UIKit
 				cell.PrepareForReuse();
 				return cell;
 			}
-			if (identifier != null && registered.TryGetValue(identifier, out var type))
-				return UITableViewCell.Create(type, identifier);
 			return null;
 		}
 
@@ -145,13 +124,9 @@ namespace UIKit
 
 		public virtual nint NumberOfRowsInSection(nint section) => source?.RowsInSection(this, section) ?? 0;
 
-		public virtual void SelectRow(NSIndexPath indexPath, bool animated, UITableViewScrollPosition scrollPosition) { IndexPathForSelectedRow = indexPath; }
+		/// <summary>Rows are not kept selected here, so there is nothing to clear.</summary>
+		public virtual void DeselectRow(NSIndexPath indexPath, bool animated) { }
 
-		public virtual void DeselectRow(NSIndexPath indexPath, bool animated)
-		{
-			if (Equals(IndexPathForSelectedRow, indexPath))
-				IndexPathForSelectedRow = null;
-		}
 
 		public virtual void BeginUpdates() { }
 		public virtual void EndUpdates() { }
@@ -159,10 +134,7 @@ namespace UIKit
 		/// <summary>A finger on a row: the row becomes selected and the Source hears of it.</summary>
 		internal void TouchRow(NSIndexPath indexPath)
 		{
-			if (!AllowsSelection || source == null)
-				return;
-			IndexPathForSelectedRow = indexPath;
-			source.RowSelected(this, indexPath);
+			source?.RowSelected(this, indexPath);
 		}
 	}
 
@@ -174,40 +146,26 @@ namespace UIKit
 		public abstract nint RowsInSection(UITableView tableview, nint section);
 		public abstract UITableViewCell GetCell(UITableView tableView, NSIndexPath indexPath);
 		public virtual void RowSelected(UITableView tableView, NSIndexPath indexPath) { }
-		public virtual nfloat GetHeightForRow(UITableView tableView, NSIndexPath indexPath) => tableView.RowHeight;
-		public virtual nfloat EstimatedHeight(UITableView tableView, NSIndexPath indexPath) => tableView.EstimatedRowHeight;
+		public virtual nfloat GetHeightForRow(UITableView tableView, NSIndexPath indexPath) => 44;
+		public virtual nfloat EstimatedHeight(UITableView tableView, NSIndexPath indexPath) => 0;
 		public virtual UIView GetViewForHeader(UITableView tableView, nint section) => null;
-		public virtual nfloat GetHeightForHeader(UITableView tableView, nint section) => tableView.SectionHeaderHeight;
+		public virtual nfloat GetHeightForHeader(UITableView tableView, nint section) => 28;
 		public virtual UIView GetViewForFooter(UITableView tableView, nint section) => null;
-		public virtual nfloat GetHeightForFooter(UITableView tableView, nint section) => tableView.SectionFooterHeight;
+		public virtual nfloat GetHeightForFooter(UITableView tableView, nint section) => 28;
 	}
 
 	public partial class UITableViewCell : UIView
 	{
 		UIView contentView;
-		UILabel textLabel, detailTextLabel;
-		UIImageView imageView;
 
 		public UITableViewCell() { }
 		public UITableViewCell(CGRect frame) : base(frame) { }
 		public UITableViewCell(IntPtr handle) : base(handle) { }
-		public UITableViewCell(UITableViewCellStyle style, string reuseIdentifier) { Style = style; ReuseIdentifier = reuseIdentifier; }
+		public UITableViewCell(UITableViewCellStyle style, string reuseIdentifier) { ReuseIdentifier = reuseIdentifier; }
 		public UITableViewCell(UITableViewCellStyle style, NSString reuseIdentifier) : this(style, (string)reuseIdentifier) { }
 
-		/// <summary>Creates a cell of a registered class, by the constructors iOS would call.</summary>
-		internal static UITableViewCell Create(Type type, string reuseIdentifier)
-		{
-			var cell = type.GetConstructor(new[] { typeof(NSString) }) != null ? (UITableViewCell)Activator.CreateInstance(type, new NSString(reuseIdentifier))
-				: type.GetConstructor(new[] { typeof(UITableViewCellStyle), typeof(string) }) != null ? (UITableViewCell)Activator.CreateInstance(type, UITableViewCellStyle.Default, reuseIdentifier)
-				: (UITableViewCell)Activator.CreateInstance(type);
-			cell.ReuseIdentifier ??= reuseIdentifier;
-			return cell;
-		}
-
-		public UITableViewCellStyle Style { get; }
-		public string ReuseIdentifier { get; private set; }
+		internal string ReuseIdentifier { get; }
 		public virtual UITableViewCellSelectionStyle SelectionStyle { get; set; } = UITableViewCellSelectionStyle.Default;
-		public virtual UITableViewCellAccessory Accessory { get; set; }
 		public virtual bool Selected { get; set; }
 
 		public override CGRect Frame
@@ -234,10 +192,6 @@ namespace UIKit
 			}
 		}
 
-		public UILabel TextLabel { get { if (textLabel == null) ContentView.AddSubview(textLabel = new UILabel()); return textLabel; } }
-		public UILabel DetailTextLabel { get { if (detailTextLabel == null) ContentView.AddSubview(detailTextLabel = new UILabel()); return detailTextLabel; } }
-		public UIImageView ImageView { get { if (imageView == null) ContentView.AddSubview(imageView = new UIImageView()); return imageView; } }
-
 		public virtual void PrepareForReuse() { }
 		public virtual bool ShouldRecognizeSimultaneously(UIGestureRecognizer gestureRecognizer, UIGestureRecognizer otherGestureRecognizer) => false;
 
@@ -261,21 +215,18 @@ namespace UIKit
 			}
 		}
 
-		internal override bool ScreenTouchable => Table != null && Table.AllowsSelection && Table.Source != null || base.ScreenTouchable;
+		internal override bool ScreenTouchable => Table?.Source != null || base.ScreenTouchable;
 
 		internal override void ScreenTouch()
 		{
-			if (Table != null && Table.AllowsSelection && Table.Source != null)
+			if (Table?.Source != null)
 				Table.TouchRow(IndexPath);
 			else
 				base.ScreenTouch();
 		}
 	}
 
-	public enum UITableViewStyle : long { Plain, Grouped, InsetGrouped }
 	public enum UITableViewCellStyle : long { Default, Value1, Value2, Subtitle }
 	public enum UITableViewCellSeparatorStyle : long { None, SingleLine, SingleLineEtched, DoubleLineEtched = SingleLineEtched }
 	public enum UITableViewCellSelectionStyle : long { None, Blue, Gray, Default }
-	public enum UITableViewCellAccessory : long { None, DisclosureIndicator, DetailDisclosureButton, Checkmark, DetailButton }
-	public enum UITableViewScrollPosition : long { None, Top, Middle, Bottom }
 }

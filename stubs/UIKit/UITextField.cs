@@ -30,8 +30,6 @@ namespace UIKit
 		public virtual NSString TextContentType { get; set; }
 		public virtual UIView LeftView { get; set; }
 		public virtual UITextFieldViewMode LeftViewMode { get; set; }
-		public virtual UIView RightView { get; set; }
-		public virtual UITextFieldViewMode RightViewMode { get; set; }
 
 		/// <summary>Asked when Return is pressed.</summary>
 		public UITextFieldCondition ShouldReturn { get; set; }
@@ -56,8 +54,6 @@ namespace UIKit
 			}
 			return true;
 		}
-
-		public override bool EndEditing(bool force) => ResignFirstResponder();
 
 		public event EventHandler Ended;
 

@@ -37,7 +37,7 @@ namespace UIKit
 			view.RemoveFromSuperview();
 			subviews.Add(view);
 			view.Superview = this;
-			SetNeedsLayout();
+			needsLayout = true;
 		}
 
 		public virtual void RemoveFromSuperview()
@@ -83,7 +83,7 @@ namespace UIKit
 		public virtual bool ClipsToBounds { get; set; }
 		public virtual UIColor TintColor { get; set; }
 		public virtual UIViewContentMode ContentMode { get; set; }
-		public virtual CGAffineTransform Transform { get; set; } = CGAffineTransform.MakeIdentity();
+		public virtual CGAffineTransform Transform { get; set; } = new CGAffineTransform(1, 0, 0, 1, 0, 0);
 		public virtual bool TranslatesAutoresizingMaskIntoConstraints { get; set; } = true;
 		public virtual UIViewAutoresizing AutoresizingMask { get; set; }
 		public virtual UISemanticContentAttribute SemanticContentAttribute { get; set; }
@@ -113,8 +113,8 @@ namespace UIKit
 			view.Superview = this;
 		}
 
+
 		public virtual void InsertSubviewBelow(UIView view, UIView siblingSubview) => InsertSubview(view, Math.Max(0, subviews.IndexOf(siblingSubview)));
-		public virtual void InsertSubviewAbove(UIView view, UIView siblingSubview) => InsertSubview(view, subviews.IndexOf(siblingSubview) + 1);
 
 		public virtual void BringSubviewToFront(UIView view)
 		{
@@ -122,16 +122,7 @@ namespace UIKit
 				subviews.Add(view);
 		}
 
-		public virtual void SendSubviewToBack(UIView view)
-		{
-			if (view != null && subviews.Remove(view))
-				subviews.Insert(0, view);
-		}
-
 		public virtual void LayoutSubviews() { }
-		public virtual void SetNeedsLayout() { needsLayout = true; }
-		public virtual void SetNeedsDisplay() { }
-		public virtual void Draw(CGRect rect) { }
 
 		/// <summary>Runs LayoutSubviews where a layout is due, then in the subviews, as iOS's layout pass does.</summary>
 		public virtual void LayoutIfNeeded()
@@ -152,28 +143,6 @@ namespace UIKit
 			Frame = new CGRect(Frame.X, Frame.Y, size.Width, size.Height);
 		}
 
-		public virtual bool EndEditing(bool force)
-		{
-			foreach (var v in subviews.ToArray())
-				v.EndEditing(force);
-			return true;
-		}
-
-		public UIView ViewWithTag(nint tag)
-		{
-			if (Tag == tag)
-				return this;
-			foreach (var v in subviews)
-			{
-				var found = v.ViewWithTag(tag);
-				if (found != null)
-					return found;
-			}
-			return null;
-		}
-
-		public UIGestureRecognizer[] GestureRecognizers => gestures.ToArray();
-
 		public virtual void AddGestureRecognizer(UIGestureRecognizer gestureRecognizer)
 		{
 			if (gestureRecognizer != null && !gestures.Contains(gestureRecognizer))
@@ -181,12 +150,6 @@ namespace UIKit
 				gestures.Add(gestureRecognizer);
 				gestureRecognizer.View = this;
 			}
-		}
-
-		public virtual void RemoveGestureRecognizer(UIGestureRecognizer gestureRecognizer)
-		{
-			if (gestures.Remove(gestureRecognizer))
-				gestureRecognizer.View = null;
 		}
 
 		/// <summary>The first enabled tap recognizer, which a touch of the view fires.</summary>
