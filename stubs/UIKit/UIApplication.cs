@@ -1,11 +1,22 @@
 // Stand-in for Apple's UIKit (iOS): the application object and its start, as iOS runs it.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Foundation;
 
 namespace UIKit
 {
+	public enum UIApplicationState : long { Active, Inactive, Background }
+	public enum UIBackgroundFetchResult : ulong { NewData, NoData, Failed }
+	public enum UIStatusBarStyle : long { Default = 0, LightContent = 1, DarkContent = 3 }
+
+	[Flags]
+	public enum UIUserNotificationType : ulong { None = 0, Badge = 1, Sound = 2, Alert = 4 }
+
+	[Flags]
+	public enum UIRemoteNotificationType : ulong { None = 0, Badge = 1, Sound = 2, Alert = 4 }
+
 	public partial class UIResponder : NSObject
 	{
 		public UIResponder() { }
@@ -17,18 +28,86 @@ namespace UIKit
 		public UIApplicationDelegate() { }
 		public UIApplicationDelegate(IntPtr handle) : base(handle) { }
 
+		public virtual UIWindow Window { get; set; }
+
 		public virtual bool FinishedLaunching(UIApplication application, NSDictionary launchOptions) => true;
+		public virtual void DidEnterBackground(UIApplication application) { }
+		public virtual void WillEnterForeground(UIApplication application) { }
+		public virtual void ReceivedRemoteNotification(UIApplication application, NSDictionary userInfo) { }
+		public virtual void DidReceiveRemoteNotification(UIApplication application, NSDictionary userInfo, Action<UIBackgroundFetchResult> completionHandler) { }
+		public virtual void DidRegisterUserNotificationSettings(UIApplication application, UIUserNotificationSettings notificationSettings) { }
+	}
+
+	/// <summary>What the user allowed for notifications; the stand-in grants what is asked.</summary>
+	public partial class UIUserNotificationSettings : NSObject
+	{
+		public UIUserNotificationType Types { get; private set; }
+
+		public static UIUserNotificationSettings GetSettingsForTypes(UIUserNotificationType types, NSObject categories)
+			=> new UIUserNotificationSettings { Types = types };
 	}
 
 	public partial class UIApplication : UIResponder
 	{
 		public static UIApplication SharedApplication { get; } = new UIApplication();
 
+		public static readonly NSString OpenSettingsUrlString = new NSString("app-settings:");
+		public static readonly NSString DidBecomeActiveNotification = new NSString("UIApplicationDidBecomeActiveNotification");
+		public static readonly NSString WillResignActiveNotification = new NSString("UIApplicationWillResignActiveNotification");
+		public static readonly NSString WillEnterForegroundNotification = new NSString("UIApplicationWillEnterForegroundNotification");
+
+		internal readonly List<UIWindow> windows = new List<UIWindow>();
+		internal bool launched;
+
 		public UIApplicationDelegate Delegate { get; set; }
+		public UIWindow KeyWindow { get; internal set; }
+		public UIWindow[] Windows => windows.ToArray();
+		public UIApplicationState ApplicationState { get; private set; } = UIApplicationState.Inactive;
+		public bool IdleTimerDisabled { get; set; }
+		public UIStatusBarStyle StatusBarStyle { get; private set; }
+
+		public void SetStatusBarStyle(UIStatusBarStyle statusBarStyle, bool animated) { StatusBarStyle = statusBarStyle; }
+
+		/// <summary>The URLs the program asked to open, in order; nothing leaves the machine.</summary>
+		public List<string> OpenedUrls { get; } = new List<string>();
+
+		// The URL parameters take NSObject so that any NSUrl passes; the stand-in keeps the URL's text.
+		public bool OpenUrl(NSObject url)
+		{
+			if (url == null)
+				return false;
+			OpenedUrls.Add(url.ToString());
+			Console.WriteLine("open url: " + url);
+			return true;
+		}
+
+		public void OpenUrl(NSObject url, NSDictionary options, Action<bool> completion)
+		{
+			var opened = OpenUrl(url);
+			completion?.Invoke(opened);
+		}
+
+		public bool CanOpenUrl(NSObject url) => url != null;
+
+		public UIUserNotificationSettings CurrentUserNotificationSettings { get; private set; } = UIUserNotificationSettings.GetSettingsForTypes(UIUserNotificationType.None, null);
+		public bool IsRegisteredForRemoteNotifications { get; private set; }
+
+		public void RegisterUserNotificationSettings(UIUserNotificationSettings notificationSettings)
+		{
+			CurrentUserNotificationSettings = notificationSettings;
+			MainLoop.Post(() => Delegate?.DidRegisterUserNotificationSettings(this, notificationSettings));
+		}
+
+		/// <summary>Records the wish; there is no push service to hand out a device token.</summary>
+		public void RegisterForRemoteNotifications() { IsRegisteredForRemoteNotifications = true; }
+
+		public void RegisterForRemoteNotificationTypes(UIRemoteNotificationType types) { IsRegisteredForRemoteNotifications = true; }
 
 		/// <summary>
 		/// Does what iOS does at a start: reads Info.plist, creates the delegate class found by its
-		/// [Register] name, calls FinishedLaunching, then runs the main loop until it is told to end.
+		/// [Register] name, loads the main storyboard's initial controller into a window, calls
+		/// FinishedLaunching, shows the key window's root controller, then runs the main loop (with
+		/// the screen-and-touch commands read from standard input) until it is told to end.
 		/// </summary>
 		public static void Main(string[] args, string principalClassName, string delegateClassName)
 		{
@@ -40,14 +119,44 @@ namespace UIKit
 				return;
 			}
 			var app = SharedApplication;
-			app.Delegate = (UIApplicationDelegate)Activator.CreateInstance(type);
-			app.Delegate.FinishedLaunching(app, new NSDictionary());
+			MainLoop.Post(() =>
+			{
+				app.Delegate = (UIApplicationDelegate)Activator.CreateInstance(type);
+				UIWindow storyboardWindow = null;
+				var storyboardName = info["UIMainStoryboardFile"]?.ToString();
+				if (!string.IsNullOrEmpty(storyboardName))
+				{
+					storyboardWindow = new UIWindow(UIScreen.MainScreen.Bounds);
+					storyboardWindow.RootViewController = UIStoryboard.FromName(storyboardName, NSBundle.MainBundle).InstantiateInitialViewController();
+					app.Delegate.Window = storyboardWindow;
+				}
+				app.Delegate.FinishedLaunching(app, new NSDictionary());
+				// iOS makes the storyboard's window key itself when the delegate made no window key.
+				if (app.KeyWindow == null)
+					storyboardWindow?.MakeKeyAndVisible();
+				app.launched = true;
+				app.KeyWindow?.ShowRoot();
+				app.ApplicationState = UIApplicationState.Active;
+				PostNotification(DidBecomeActiveNotification);
+			});
+			Screen.Run();
+		}
+
+		/// <summary>Posts an application notification through NSNotificationCenter, where the program has one.</summary>
+		static void PostNotification(NSString name)
+		{
+			var center = typeof(NSObject).Assembly.GetType("Foundation.NSNotificationCenter");
+			var defaultCenter = center?.GetProperty("DefaultCenter", BindingFlags.Public | BindingFlags.Static)?.GetValue(null);
+			var post = center?.GetMethod("PostNotificationName", new[] { typeof(NSString), typeof(NSObject) });
+			post?.Invoke(defaultCenter, new object[] { name, SharedApplication });
 		}
 
 		/// <summary>Finds a class by its [Register] name, or by its own name where it has none, in the loaded assemblies.</summary>
 		public static Type FindRegisteredType(string name)
 		{
 			var entry = Assembly.GetEntryAssembly();
+			foreach (var reference in entry?.GetReferencedAssemblies() ?? new AssemblyName[0])
+				try { Assembly.Load(reference); } catch (Exception) { }
 			var assemblies = AppDomain.CurrentDomain.GetAssemblies().OrderBy(a => a == entry ? 0 : 1);
 			foreach (var assembly in assemblies)
 			{

@@ -1,12 +1,25 @@
 // Stand-in for Apple's UIKit (iOS): a controller loads its view once and goes through the lifecycle calls.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Foundation;
 
 namespace UIKit
 {
+	public enum UIModalPresentationStyle : long { FullScreen = 0, PageSheet, FormSheet, CurrentContext, Custom, OverFullScreen, OverCurrentContext, Popover, None = -1, Automatic = -2 }
+	public enum UIInterfaceOrientation : long { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeRight = 3, LandscapeLeft = 4 }
+
+	[Flags]
+	public enum UIInterfaceOrientationMask : ulong { Portrait = 2, LandscapeLeft = 16, LandscapeRight = 8, PortraitUpsideDown = 4, All = 30 }
+
+	[Flags]
+	public enum UIRectEdge : ulong { None = 0, Top = 1, Left = 2, Bottom = 4, Right = 8, All = 15 }
+
 	public partial class UIViewController : UIResponder
 	{
 		UIView view;
+		readonly List<UIViewController> children = new List<UIViewController>();
+		UIViewController presentingViewController;
 
 		public UIViewController() { }
 		public UIViewController(IntPtr handle) : base(handle) { }
@@ -31,7 +44,12 @@ namespace UIKit
 
 		public bool IsViewLoaded => view != null;
 
-		internal static CoreGraphics.CGRect UIScreenBounds => new CoreGraphics.CGRect(0, 0, 390, 844);
+		internal static CoreGraphics.CGRect UIScreenBounds => UIScreen.MainScreen.Bounds;
+
+		public virtual string Title { get; set; }
+		public UIModalPresentationStyle ModalPresentationStyle { get; set; } = UIModalPresentationStyle.Automatic;
+		public UIRectEdge EdgesForExtendedLayout { get; set; } = UIRectEdge.All;
+		public UITabBarItem TabBarItem { get; set; }
 
 		public virtual void LoadView() { view = new UIView(UIScreenBounds); }
 		public virtual void ViewDidLoad() { }
@@ -39,5 +57,152 @@ namespace UIKit
 		public virtual void ViewDidAppear(bool animated) { }
 		public virtual void ViewWillDisappear(bool animated) { }
 		public virtual void ViewDidDisappear(bool animated) { }
+		public virtual void ViewDidLayoutSubviews() { }
+		public virtual void DidReceiveMemoryWarning() { }
+
+		public virtual UIStatusBarStyle PreferredStatusBarStyle() => UIStatusBarStyle.Default;
+		public virtual bool ShouldAutorotate() => true;
+		public virtual UIInterfaceOrientationMask GetSupportedInterfaceOrientations() => UIInterfaceOrientationMask.Portrait;
+		public virtual UIInterfaceOrientation PreferredInterfaceOrientationForPresentation() => UIInterfaceOrientation.Portrait;
+
+		/// <summary>The status bar takes the style of the controller that asks.</summary>
+		public void SetNeedsStatusBarAppearanceUpdate() => UIApplication.SharedApplication.SetStatusBarStyle(PreferredStatusBarStyle(), false);
+
+		// Containment: children get the appearance calls of their parent.
+		public UIViewController ParentViewController { get; private set; }
+		public UIViewController[] ChildViewControllers => children.ToArray();
+
+		public void AddChildViewController(UIViewController childController)
+		{
+			if (childController == null || childController.ParentViewController == this)
+				return;
+			childController.RemoveFromParentViewController();
+			children.Add(childController);
+			childController.ParentViewController = this;
+		}
+
+		public void RemoveFromParentViewController()
+		{
+			ParentViewController?.children.Remove(this);
+			ParentViewController = null;
+		}
+
+		public virtual void DidMoveToParentViewController(UIViewController parent) { }
+
+		// Presentation: a controller presents one other at a time, over itself or its outermost parent.
+		public UIViewController PresentedViewController { get; private set; }
+		public UIViewController PresentingViewController => presentingViewController ?? ParentViewController?.PresentingViewController;
+		public UIViewController ModalViewController => PresentedViewController;
+		public UIPopoverPresentationController PopoverPresentationController { get; } = new UIPopoverPresentationController();
+
+		bool Covers => ModalPresentationStyle == UIModalPresentationStyle.FullScreen || ModalPresentationStyle == UIModalPresentationStyle.CurrentContext;
+
+		public virtual void PresentViewController(UIViewController viewControllerToPresent, bool animated, Action completionHandler)
+		{
+			if (viewControllerToPresent == null)
+				return;
+			var presenter = this;
+			while (presenter.ParentViewController != null)
+				presenter = presenter.ParentViewController;
+			if (presenter.PresentedViewController != null || viewControllerToPresent.presentingViewController != null)
+			{
+				Console.Error.WriteLine($"Warning: Attempt to present {viewControllerToPresent.GetType().Name} on {presenter.GetType().Name} which is already presenting");
+				return;
+			}
+			presenter.PresentedViewController = viewControllerToPresent;
+			viewControllerToPresent.presentingViewController = presenter;
+			viewControllerToPresent.View.Frame = UIScreenBounds;
+			var covers = viewControllerToPresent.Covers;
+			if (covers)
+				presenter.BeginDisappearance(animated);
+			viewControllerToPresent.BeginAppearance(animated);
+			MainLoop.Post(() =>
+			{
+				if (covers)
+					presenter.EndDisappearance(animated);
+				viewControllerToPresent.EndAppearance(animated);
+				completionHandler?.Invoke();
+			});
+		}
+
+		public void PresentModalViewController(UIViewController modalViewController, bool animated) => PresentViewController(modalViewController, animated, null);
+
+		/// <summary>Dismisses what this controller presents, or, when it presents nothing, this controller itself.</summary>
+		public virtual void DismissViewController(bool animated, Action completionHandler)
+		{
+			var presenter = PresentedViewController != null ? this : PresentingViewController;
+			if (presenter == null || presenter.PresentedViewController == null)
+			{
+				completionHandler?.Invoke();
+				return;
+			}
+			var gone = new List<UIViewController>();
+			for (var c = presenter.PresentedViewController; c != null; c = c.PresentedViewController)
+				gone.Insert(0, c);
+			var covered = gone.Any(c => c.Covers);
+			foreach (var c in gone)
+				c.BeginDisappearance(animated);
+			if (covered)
+				presenter.BeginAppearance(animated);
+			foreach (var c in gone)
+			{
+				c.presentingViewController = null;
+				c.PresentedViewController = null;
+			}
+			presenter.PresentedViewController = null;
+			MainLoop.Post(() =>
+			{
+				foreach (var c in gone)
+					c.EndDisappearance(animated);
+				if (covered)
+					presenter.EndAppearance(animated);
+				completionHandler?.Invoke();
+			});
+		}
+
+		public void DismissModalViewController(bool animated) => DismissViewController(animated, null);
+
+		/// <summary>What the `screen` command lists for this controller: its view tree.</summary>
+		internal virtual void ScreenList(Screen.Listing listing) => listing.Walk(View, 0);
+
+		internal void BeginAppearance(bool animated)
+		{
+			var _ = View;
+			ViewWillAppear(animated);
+			ViewDidLayoutSubviews();
+			foreach (var child in children.ToArray())
+				child.BeginAppearance(animated);
+		}
+
+		internal void EndAppearance(bool animated)
+		{
+			ViewDidAppear(animated);
+			foreach (var child in children.ToArray())
+				child.EndAppearance(animated);
+		}
+
+		internal void BeginDisappearance(bool animated)
+		{
+			ViewWillDisappear(animated);
+			foreach (var child in children.ToArray())
+				child.BeginDisappearance(animated);
+		}
+
+		internal void EndDisappearance(bool animated)
+		{
+			ViewDidDisappear(animated);
+			foreach (var child in children.ToArray())
+				child.EndDisappearance(animated);
+		}
+	}
+
+	[Flags]
+	public enum UIPopoverArrowDirection : ulong { Up = 1, Down = 2, Left = 4, Right = 8, Any = 15 }
+
+	/// <summary>Where an action sheet or share sheet would point on a tablet; kept, not used on a phone.</summary>
+	public partial class UIPopoverPresentationController : NSObject
+	{
+		public UIPopoverArrowDirection PermittedArrowDirections { get; set; } = UIPopoverArrowDirection.Any;
+		public UIView SourceView { get; set; }
 	}
 }

@@ -1,0 +1,124 @@
+// Stand-in for the iOS screen and touch: commands on standard input show the topmost controller and touch its views.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Foundation;
+
+namespace UIKit
+{
+	/// <summary>
+	/// Reads lines from standard input and runs each between main-loop items, when the loop is idle:
+	/// `screen`, `tap N`, `tap TEXT`, `type N TEXT`, `quit`. The end of input ends the program.
+	/// </summary>
+	internal static class Screen
+	{
+		/// <summary>The lines of one screen: each with its depth, text, and what a touch or typing does.</summary>
+		internal class Listing
+		{
+			internal readonly List<(int Depth, string Text, Action Touch, Action<string> Type)> Items = new List<(int, string, Action, Action<string>)>();
+
+			public void Add(int depth, string text, Action touch, Action<string> type = null) => Items.Add((depth, text, touch, type));
+
+			/// <summary>Adds the visible views of a tree, each indented by its depth.</summary>
+			public void Walk(UIView view, int depth)
+			{
+				if (view == null || view.Hidden || view.Alpha <= 0)
+					return;
+				var text = view.ScreenText;
+				Add(depth, view.GetType().Name + (text == null ? "" : ": " + text), view.ScreenTouchable ? view.ScreenTouch : null, view.ScreenType);
+				foreach (var subview in view.Subviews)
+					Walk(subview, depth + 1);
+			}
+
+			/// <summary>The touchable lines, numbered from 1 in the order they are shown.</summary>
+			public List<(int Depth, string Text, Action Touch, Action<string> Type)> Touchables => Items.Where(i => i.Touch != null).ToList();
+		}
+
+		internal static UIViewController TopController()
+		{
+			var controller = UIApplication.SharedApplication.KeyWindow?.RootViewController;
+			while (controller?.PresentedViewController != null)
+				controller = controller.PresentedViewController;
+			return controller;
+		}
+
+		static Listing Current()
+		{
+			var listing = new Listing();
+			TopController()?.ScreenList(listing);
+			return listing;
+		}
+
+		/// <summary>Runs the main loop, taking one command from standard input whenever the loop is idle.</summary>
+		internal static void Run()
+		{
+			var commands = new BlockingCollection<string>();
+			var reader = new Thread(() =>
+			{
+				string line;
+				while ((line = Console.In.ReadLine()) != null)
+					commands.Add(line);
+				commands.CompleteAdding();
+			}) { IsBackground = true, Name = "stdin" };
+			reader.Start();
+			MainLoop.Run(() =>
+			{
+				if (commands.TryTake(out var line))
+				{
+					Command(line.Trim());
+					return true;
+				}
+				return !commands.IsCompleted;
+			});
+		}
+
+		internal static void Command(string line)
+		{
+			var parts = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+			var argument = parts.Length > 1 ? parts[1].Trim() : "";
+			switch (parts.FirstOrDefault())
+			{
+				case null:
+					return;
+				case "screen":
+					Print(Current());
+					break;
+				case "tap":
+					var touchables = Current().Touchables;
+					var thing = int.TryParse(argument, out var n) ? (n >= 1 && n <= touchables.Count ? touchables[n - 1] : default)
+						: touchables.FirstOrDefault(t => argument.Length > 0 && t.Text.Contains(argument, StringComparison.OrdinalIgnoreCase));
+					if (thing.Touch == null)
+						Console.WriteLine("tap: nothing touchable is " + argument);
+					else
+						thing.Touch();
+					break;
+				case "type":
+					var typeParts = argument.Split(' ', 2);
+					var items = Current().Touchables;
+					if (int.TryParse(typeParts[0], out var k) && k >= 1 && k <= items.Count && items[k - 1].Type != null)
+						items[k - 1].Type(typeParts.Length > 1 ? typeParts[1] : "");
+					else
+						Console.WriteLine("type: no field numbered " + typeParts[0]);
+					break;
+				case "quit":
+					MainLoop.Stop();
+					break;
+				default:
+					Console.WriteLine("commands: screen | tap N | tap TEXT | type N TEXT | quit");
+					break;
+			}
+			Console.Out.Flush();
+		}
+
+		static void Print(Listing listing)
+		{
+			if (listing.Items.Count == 0)
+				Console.WriteLine("(nothing on the screen)");
+			var number = 0;
+			foreach (var item in listing.Items)
+				Console.WriteLine(new string(' ', item.Depth * 2) + (item.Touch != null ? "[" + ++number + "] " : "") + item.Text);
+		}
+	}
+}
