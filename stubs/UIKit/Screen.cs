@@ -38,10 +38,7 @@ namespace UIKit
 
 		internal static UIViewController TopController()
 		{
-			var controller = UIApplication.SharedApplication.KeyWindow?.RootViewController;
-			while (controller?.PresentedViewController != null)
-				controller = controller.PresentedViewController;
-			return controller;
+			return UIViewController.Presented.LastOrDefault() ?? UIApplication.SharedApplication.KeyWindow?.RootViewController;
 		}
 
 		static Listing Current()

@@ -12,9 +12,6 @@ namespace UIKit
 	[Flags]
 	public enum UIInterfaceOrientationMask : ulong { Portrait = 2, LandscapeLeft = 16, LandscapeRight = 8, PortraitUpsideDown = 4, All = 30 }
 
-	[Flags]
-	public enum UIRectEdge : ulong { None = 0, Top = 1, Left = 2, Bottom = 4, Right = 8, All = 15 }
-
 	public partial class UIViewController : UIResponder
 	{
 		UIView view;
@@ -48,7 +45,6 @@ namespace UIKit
 
 		public virtual string Title { get; set; }
 		public UIModalPresentationStyle ModalPresentationStyle { get; set; } = UIModalPresentationStyle.Automatic;
-		public UIRectEdge EdgesForExtendedLayout { get; set; } = UIRectEdge.All;
 		public UITabBarItem TabBarItem { get; set; }
 
 		public virtual void LoadView() { view = new UIView(UIScreenBounds); }
@@ -91,6 +87,9 @@ namespace UIKit
 
 		// Presentation: a controller presents one other at a time, over itself or its outermost parent.
 		public UIViewController PresentedViewController { get; private set; }
+
+		/// <summary>Every controller now presented, in the order presented (a presenter may be detached from the window).</summary>
+		internal static readonly List<UIViewController> Presented = new List<UIViewController>();
 		public UIViewController PresentingViewController => presentingViewController ?? ParentViewController?.PresentingViewController;
 		public UIViewController ModalViewController => PresentedViewController;
 		public UIPopoverPresentationController PopoverPresentationController { get; } = new UIPopoverPresentationController();
@@ -111,6 +110,7 @@ namespace UIKit
 			}
 			presenter.PresentedViewController = viewControllerToPresent;
 			viewControllerToPresent.presentingViewController = presenter;
+			Presented.Add(viewControllerToPresent);
 			viewControllerToPresent.View.Frame = UIScreenBounds;
 			var covers = viewControllerToPresent.Covers;
 			if (covers)
@@ -146,6 +146,7 @@ namespace UIKit
 				presenter.BeginAppearance(animated);
 			foreach (var c in gone)
 			{
+				Presented.Remove(c);
 				c.presentingViewController = null;
 				c.PresentedViewController = null;
 			}
