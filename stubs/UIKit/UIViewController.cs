@@ -75,6 +75,15 @@ namespace UIKit
 			childController.RemoveFromParentViewController();
 			children.Add(childController);
 			childController.ParentViewController = this;
+			// A child added to a controller on the screen appears with the next layout pass, once its view is in place.
+			if (appearance == Appearance.Appearing || appearance == Appearance.Shown)
+				MainLoop.Post(() =>
+				{
+					if (childController.ParentViewController != this || appearance != Appearance.Shown)
+						return;
+					childController.BeginAppearance(false);
+					childController.EndAppearance(false);
+				});
 		}
 
 		public void RemoveFromParentViewController()
@@ -166,8 +175,15 @@ namespace UIKit
 		/// <summary>What the `screen` command lists for this controller: its view tree.</summary>
 		internal virtual void ScreenList(Screen.Listing listing) => listing.Walk(View, 0);
 
+		// Appearance state: the lifecycle calls come once per change, to the controller and then its children.
+		enum Appearance { Hidden, Appearing, Shown, Disappearing }
+		Appearance appearance;
+
 		internal void BeginAppearance(bool animated)
 		{
+			if (appearance == Appearance.Appearing || appearance == Appearance.Shown)
+				return;
+			appearance = Appearance.Appearing;
 			var _ = View;
 			ViewWillAppear(animated);
 			ViewDidLayoutSubviews();
@@ -177,6 +193,9 @@ namespace UIKit
 
 		internal void EndAppearance(bool animated)
 		{
+			if (appearance != Appearance.Appearing)
+				return;
+			appearance = Appearance.Shown;
 			ViewDidAppear(animated);
 			foreach (var child in children.ToArray())
 				child.EndAppearance(animated);
@@ -184,6 +203,9 @@ namespace UIKit
 
 		internal void BeginDisappearance(bool animated)
 		{
+			if (appearance != Appearance.Appearing && appearance != Appearance.Shown)
+				return;
+			appearance = Appearance.Disappearing;
 			ViewWillDisappear(animated);
 			foreach (var child in children.ToArray())
 				child.BeginDisappearance(animated);
@@ -191,6 +213,9 @@ namespace UIKit
 
 		internal void EndDisappearance(bool animated)
 		{
+			if (appearance != Appearance.Disappearing)
+				return;
+			appearance = Appearance.Hidden;
 			ViewDidDisappear(animated);
 			foreach (var child in children.ToArray())
 				child.EndDisappearance(animated);
