@@ -106,6 +106,8 @@ namespace UIKit
 					cell.IndexPath = path;
 					shown.Add(cell);
 					AddSubview(cell);
+					cell.needsLayout = true;
+					cell.LayoutIfNeeded();
 				}
 			}
 			ContentSize = new CGSize(Frame.Width, y + rowHeight);

@@ -92,6 +92,8 @@ namespace UIKit
 					cell.IndexPath = path;
 					cells[path] = cell;
 					Place(cell, source.GetHeightForRow(this, path));
+					cell.needsLayout = true;
+					cell.LayoutIfNeeded();
 				}
 				var footer = source.GetViewForFooter(this, section);
 				Place(footer, footer == null ? 0 : source.GetHeightForFooter(this, section));

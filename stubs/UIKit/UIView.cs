@@ -76,7 +76,7 @@ namespace UIKit
 	public partial class UIView
 	{
 		CoreAnimation.CALayer layer;
-		bool needsLayout = true;
+		internal bool needsLayout = true;
 		readonly List<UIGestureRecognizer> gestures = new List<UIGestureRecognizer>();
 
 		public CoreAnimation.CALayer Layer { get => layer ??= new CoreAnimation.CALayer(); set => layer = value; }
