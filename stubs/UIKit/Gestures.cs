@@ -15,7 +15,6 @@ namespace UIKit
 		protected void SetTarget(Action action) { fire = action; }
 
 		public UIView View { get; internal set; }
-		public virtual bool Enabled { get; set; } = true;
 		public virtual UIGestureRecognizerState State { get; protected set; } = UIGestureRecognizerState.Possible;
 
 		/// <summary>Recognizes the gesture once: Began, Ended, with the target called as iOS does.</summary>

@@ -47,7 +47,7 @@ namespace UIKit
 		public virtual void SetBackgroundImage(UIImage image, UIControlState forState) { backgroundImages[forState] = image; }
 
 		UIControlState ShownState => Selected ? UIControlState.Selected : UIControlState.Normal;
-		public string CurrentTitle => ForState(attributedTitles, ShownState)?.Value ?? ForState(titles, ShownState);
+		internal string CurrentTitle => ForState(attributedTitles, ShownState)?.Value ?? ForState(titles, ShownState);
 
 		public override bool Selected
 		{

@@ -185,7 +185,6 @@ namespace UIKit
 	public partial class UICollectionViewLayoutAttributes : NSObject
 	{
 		public virtual CGRect Frame { get; set; }
-		public virtual NSIndexPath IndexPath { get; set; }
 		public virtual string RepresentedElementKind { get; set; }
 	}
 

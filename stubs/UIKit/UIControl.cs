@@ -15,7 +15,6 @@ namespace UIKit
 		public UIControl(IntPtr handle) : base(handle) { }
 
 		public virtual bool Selected { get; set; }
-		public virtual bool Highlighted { get; set; }
 		public virtual UIControlContentHorizontalAlignment HorizontalAlignment { get; set; }
 
 		void AddTarget(EventHandler notification, UIControlEvent events) { if (notification != null) targets.Add((notification, events)); }
@@ -28,7 +27,7 @@ namespace UIKit
 		}
 
 		/// <summary>Calls every handler added for any of the events, in the order added.</summary>
-		public virtual void SendActionForControlEvents(UIControlEvent events)
+		internal void SendActionForControlEvents(UIControlEvent events)
 		{
 			foreach (var (handler, on) in targets.ToArray())
 				if ((on & events) != 0)

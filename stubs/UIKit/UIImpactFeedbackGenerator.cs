@@ -6,9 +6,7 @@ namespace UIKit
 {
 	public partial class UIImpactFeedbackGenerator : NSObject
 	{
-		public UIImpactFeedbackGenerator(UIImpactFeedbackStyle style) { Style = style; }
-
-		public UIImpactFeedbackStyle Style { get; }
+		public UIImpactFeedbackGenerator(UIImpactFeedbackStyle style) { }
 
 		public void Prepare() { }
 		public void ImpactOccurred() { }

@@ -34,7 +34,7 @@ namespace UIKit
 		/// <summary>Asked when Return is pressed.</summary>
 		public UITextFieldCondition ShouldReturn { get; set; }
 
-		public virtual bool BecomeFirstResponder()
+		internal bool BecomeFirstResponder()
 		{
 			if (!editing)
 			{

@@ -152,8 +152,8 @@ namespace UIKit
 			}
 		}
 
-		/// <summary>The first enabled tap recognizer, which a touch of the view fires.</summary>
-		internal UITapGestureRecognizer TapRecognizer => gestures.Find(g => g is UITapGestureRecognizer && g.Enabled) as UITapGestureRecognizer;
+		/// <summary>The first tap recognizer, which a touch of the view fires.</summary>
+		internal UITapGestureRecognizer TapRecognizer => gestures.Find(g => g is UITapGestureRecognizer) as UITapGestureRecognizer;
 
 		public static void Animate(double duration, Action animation) => Animate(duration, 0, UIViewAnimationOptions.TransitionNone, animation, null);
 		public static void Animate(double duration, Action animation, Action completion) => Animate(duration, 0, UIViewAnimationOptions.TransitionNone, animation, completion);

@@ -12,9 +12,8 @@ namespace UIKit
 		public UIScrollView ScrollView { get; } = new UIScrollView();
 		public bool ScalesPageToFit { get; set; }
 		public NSUrl Url { get; private set; }
-		public string MimeType { get; private set; }
 
-		public void LoadData(NSData data, string mimeType, string textEncodingName, NSUrl baseUrl) { MimeType = mimeType; Url = baseUrl; }
+		public void LoadData(NSData data, string mimeType, string textEncodingName, NSUrl baseUrl) { Url = baseUrl; }
 
 		internal override string ScreenText => Url?.AbsoluteString;
 	}
