@@ -9,7 +9,6 @@ namespace UIKit
 		bool animating;
 
 		public UIActivityIndicatorView() { }
-		public UIActivityIndicatorView(CGRect frame) : base(frame) { }
 		public UIActivityIndicatorView(UIActivityIndicatorViewStyle style) { ActivityIndicatorViewStyle = style; }
 
 		public virtual UIActivityIndicatorViewStyle ActivityIndicatorViewStyle { get; set; }

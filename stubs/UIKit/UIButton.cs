@@ -16,11 +16,8 @@ namespace UIKit
 		UILabel titleLabel;
 
 		public UIButton() { }
-		public UIButton(CGRect frame) : base(frame) { }
-		public UIButton(IntPtr handle) : base(handle) { }
-		public UIButton(UIButtonType type) { ButtonType = type; }
+		public UIButton(UIButtonType type) { }
 
-		internal UIButtonType ButtonType { get; }
 		public UILabel TitleLabel => titleLabel ??= new UILabel { Text = CurrentTitle };
 		public virtual UIFont Font { get => TitleLabel.Font; set => TitleLabel.Font = value; }
 		public virtual UIEdgeInsets TitleEdgeInsets { get; set; }

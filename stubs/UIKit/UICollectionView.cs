@@ -20,7 +20,6 @@ namespace UIKit
 		readonly Dictionary<string, Type> registered = new Dictionary<string, Type>();
 
 		public UICollectionView(CGRect frame, UICollectionViewLayout layout) : base(frame) { CollectionViewLayout = layout; }
-		public UICollectionView(IntPtr handle) : base(handle) { }
 
 		internal UICollectionViewLayout CollectionViewLayout { get; }
 		public virtual IUICollectionViewDataSource DataSource { get => dataSource; set { dataSource = value; loaded = false; } }
@@ -132,7 +131,6 @@ namespace UIKit
 
 		public UICollectionViewCell() { }
 		public UICollectionViewCell(CGRect frame) : base(frame) { }
-		public UICollectionViewCell(IntPtr handle) : base(handle) { }
 
 		internal string ReuseIdentifier { get; set; }
 		public virtual bool Selected { get; set; }

@@ -11,8 +11,6 @@ namespace UIKit
 		readonly List<(EventHandler handler, UIControlEvent events)> targets = new List<(EventHandler, UIControlEvent)>();
 
 		public UIControl() { }
-		public UIControl(CGRect frame) : base(frame) { }
-		public UIControl(IntPtr handle) : base(handle) { }
 
 		public virtual bool Selected { get; set; }
 		public virtual UIControlContentHorizontalAlignment HorizontalAlignment { get; set; }

@@ -8,9 +8,7 @@ namespace UIKit
 	public partial class UIImageView : UIView
 	{
 		public UIImageView() { UserInteractionEnabled = false; }
-		public UIImageView(CGRect frame) : base(frame) { UserInteractionEnabled = false; }
 		public UIImageView(UIImage image) : this() { Image = image; }
-		public UIImageView(IntPtr handle) : base(handle) { }
 
 		public virtual UIImage Image { get; set; }
 	}

@@ -13,7 +13,6 @@ namespace UIKit
 		// As on iOS, a label takes no touches until asked to.
 		public UILabel() { UserInteractionEnabled = false; }
 		public UILabel(CGRect frame) : base(frame) { UserInteractionEnabled = false; }
-		public UILabel(IntPtr handle) : base(handle) { UserInteractionEnabled = false; }
 
 		public virtual string Text
 		{

@@ -7,7 +7,6 @@ namespace UIKit
 	public partial class UIPageControl : UIControl
 	{
 		public UIPageControl() { }
-		public UIPageControl(CGRect frame) : base(frame) { }
 
 		public virtual nint Pages { get; set; }
 		public virtual nint CurrentPage { get; set; }

@@ -13,7 +13,6 @@ namespace UIKit
 
 		public UIScrollView() { }
 		public UIScrollView(CGRect frame) : base(frame) { }
-		public UIScrollView(IntPtr handle) : base(handle) { }
 
 		public virtual CGSize ContentSize { get; set; }
 		public virtual bool Bounces { get; set; } = true;

@@ -7,7 +7,6 @@ namespace UIKit
 	public partial class UIStackView : UIView
 	{
 		public UIStackView() { }
-		public UIStackView(CGRect frame) : base(frame) { }
 
 		public virtual UILayoutConstraintAxis Axis { get; set; }
 		public virtual UIStackViewDistribution Distribution { get; set; }

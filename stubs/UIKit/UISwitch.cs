@@ -7,7 +7,6 @@ namespace UIKit
 	public partial class UISwitch : UIControl
 	{
 		public UISwitch() { }
-		public UISwitch(CGRect frame) : base(frame) { }
 
 		public virtual bool On { get; set; }
 		public virtual UIColor OnTintColor { get; set; }

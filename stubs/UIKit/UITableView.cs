@@ -3,7 +3,6 @@
 // selects the row through the Source.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using CoreGraphics;
 using Foundation;
 
@@ -18,12 +17,10 @@ namespace UIKit
 		readonly Dictionary<string, Stack<UITableViewCell>> reusable = new Dictionary<string, Stack<UITableViewCell>>();
 
 		public UITableView() { }
-		public UITableView(CGRect frame) : base(frame) { }
-		public UITableView(IntPtr handle) : base(handle) { }
-
 
 		/// <summary>The class's appearance proxy, which the code sends messages to by its handle.</summary>
 		public static NSObject Appearance { get; } = new NSObject();
+
 		public virtual UITableViewSource Source { get => source; set { source = value; loaded = false; } }
 		public virtual UITableViewCellSeparatorStyle SeparatorStyle { get; set; } = UITableViewCellSeparatorStyle.SingleLine;
 
@@ -45,10 +42,11 @@ namespace UIKit
 			base.LayoutSubviews();
 		}
 
-		/// <summary>Asks the Source for every section and row again; the old cells go back for reuse.</summary>
+		/// <summary>Asks the Source for every section and row again; the cells of the last load are kept for reuse.</summary>
 		public virtual void ReloadData()
 		{
 			loaded = true;
+			reusable.Clear();
 			foreach (var view in rowViews)
 			{
 				view.RemoveFromSuperview();
@@ -113,10 +111,6 @@ namespace UIKit
 			return null;
 		}
 
-		public virtual UITableViewCell DequeueReusableCell(NSString identifier) => DequeueReusableCell((string)identifier);
-		public virtual UITableViewCell DequeueReusableCell(string identifier, NSIndexPath indexPath) => DequeueReusableCell(identifier);
-		public virtual UITableViewCell DequeueReusableCell(NSString identifier, NSIndexPath indexPath) => DequeueReusableCell((string)identifier);
-
 		public virtual UITableViewCell CellAt(NSIndexPath indexPath)
 		{
 			if (!loaded && source != null)
@@ -128,7 +122,6 @@ namespace UIKit
 
 		/// <summary>Rows are not kept selected here, so there is nothing to clear.</summary>
 		public virtual void DeselectRow(NSIndexPath indexPath, bool animated) { }
-
 
 		public virtual void BeginUpdates() { }
 		public virtual void EndUpdates() { }
@@ -161,8 +154,6 @@ namespace UIKit
 		UIView contentView;
 
 		public UITableViewCell() { }
-		public UITableViewCell(CGRect frame) : base(frame) { }
-		public UITableViewCell(IntPtr handle) : base(handle) { }
 		public UITableViewCell(UITableViewCellStyle style, string reuseIdentifier) { ReuseIdentifier = reuseIdentifier; }
 		public UITableViewCell(UITableViewCellStyle style, NSString reuseIdentifier) : this(style, (string)reuseIdentifier) { }
 

@@ -13,8 +13,6 @@ namespace UIKit
 		bool editing;
 
 		public UITextField() { }
-		public UITextField(CGRect frame) : base(frame) { }
-		public UITextField(IntPtr handle) : base(handle) { }
 
 		public virtual string Text { get => text; set => text = value ?? ""; }
 		public virtual string Placeholder { get; set; }

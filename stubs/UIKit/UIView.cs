@@ -113,7 +113,6 @@ namespace UIKit
 			view.Superview = this;
 		}
 
-
 		public virtual void InsertSubviewBelow(UIView view, UIView siblingSubview) => InsertSubview(view, Math.Max(0, subviews.IndexOf(siblingSubview)));
 
 		public virtual void BringSubviewToFront(UIView view)
@@ -158,17 +157,14 @@ namespace UIKit
 		public static void Animate(double duration, Action animation) => Animate(duration, 0, UIViewAnimationOptions.TransitionNone, animation, null);
 		public static void Animate(double duration, Action animation, Action completion) => Animate(duration, 0, UIViewAnimationOptions.TransitionNone, animation, completion);
 
-		/// <summary>Applies the changes at once and then runs the completion, as an animation that has ended.</summary>
+		/// <summary>Applies the changes at once; the completion runs later on the main loop, as after an animation that has ended.</summary>
 		public static void Animate(double duration, double delay, UIViewAnimationOptions options, Action animation, Action completion)
 		{
 			animation?.Invoke();
-			completion?.Invoke();
+			MainLoop.Post(completion);
 		}
 
-		public static void Transition(UIView withView, double duration, UIViewAnimationOptions options, Action animation, Action completion)
-		{
-			animation?.Invoke();
-			completion?.Invoke();
-		}
+		public static void Transition(UIView withView, double duration, UIViewAnimationOptions options, Action animation, Action completion) =>
+			Animate(duration, 0, options, animation, completion);
 	}
 }
