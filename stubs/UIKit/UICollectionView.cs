@@ -1,5 +1,4 @@
-// Stand-in for Apple's UIKit (iOS): a collection view asks its data source for sections, items and cells and keeps each
-// item's cell as a subview, so a screen walk sees the items; touching a cell selects the item through the delegate.
+// Stand-in for Apple's UIKit (iOS): a collection view shows its data source's items as subviews; touching one selects it through the delegate.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for Apple's UIKit (iOS): images made from data keep its bytes; no data gives no image, as on iOS.
+// Stand-in for Apple's UIKit (iOS): an image made from data is a blank image; no data gives no image, as on iOS.
 using System;
 using CoreGraphics;
 using Foundation;

@@ -1,6 +1,4 @@
-// Stand-in for Apple's UIKit (iOS): a table view asks its Source for sections, rows and cells and keeps each row's
-// cell (and each section's header and footer) as a subview, so a screen walk sees the rows; touching a row's cell
-// selects the row through the Source.
+// Stand-in for Apple's UIKit (iOS): a table view shows its Source's rows as subviews; touching a row selects it through the Source.
 using System;
 using System.Collections.Generic;
 using CoreGraphics;
@@ -8,6 +6,8 @@ using Foundation;
 
 namespace UIKit
 {
+	/// <summary>Asks its Source for sections, rows and cells and keeps each row's cell (and each section's header and
+	/// footer) as a subview, so a screen walk sees the rows.</summary>
 	public partial class UITableView : UIScrollView
 	{
 		UITableViewSource source;

@@ -1,5 +1,4 @@
-// Stand-in for Apple's WebKit (iOS): a web view keeps the URL or HTML it is given and asks its navigation delegate
-// before a load; no page is fetched or drawn. The screen shows its URL or the start of its HTML.
+// Stand-in for Apple's WebKit (iOS): a web view keeps the URL or HTML it is given, asking its navigation delegate first; nothing is fetched or drawn.
 using System;
 using CoreGraphics;
 using Foundation;
