@@ -152,7 +152,7 @@ namespace UIKit
 		internal UICollectionView Collection { get; set; }
 		internal NSIndexPath IndexPath { get; set; }
 
-		internal override string ScreenText => string.Join(" | ", UITableViewCell.Texts(this));
+		internal override string ScreenText => HeldTexts;
 
 		internal override bool ScreenTouchable => Collection?.Delegate is UICollectionViewDelegate || base.ScreenTouchable;
 

@@ -192,21 +192,7 @@ namespace UIKit
 		internal NSIndexPath IndexPath { get; set; }
 
 		/// <summary>A row shows the texts of what it holds.</summary>
-		internal override string ScreenText => string.Join(" | ", Texts(this));
-
-		internal static IEnumerable<string> Texts(UIView view)
-		{
-			foreach (var v in view.Subviews)
-			{
-				if (v.Hidden)
-					continue;
-				if (!string.IsNullOrWhiteSpace(v.ScreenText))
-					yield return v.ScreenText.Trim();
-				else
-					foreach (var t in Texts(v))
-						yield return t;
-			}
-		}
+		internal override string ScreenText => HeldTexts;
 
 		internal override bool ScreenTouchable => Table?.Source != null || base.ScreenTouchable;
 

@@ -57,7 +57,31 @@ namespace UIKit
 	public partial class UIView
 	{
 		/// <summary>The text the `screen` command shows for this view, or null for its type name alone.</summary>
-		internal virtual string ScreenText => null;
+		internal virtual string ScreenText => ScreenTouchable ? HeldTexts : null;
+
+		/// <summary>The texts of the visible views inside this one, so that a touchable view can be found by them.</summary>
+		internal string HeldTexts
+		{
+			get
+			{
+				var texts = new List<string>();
+				void Collect(UIView view)
+				{
+					foreach (var v in view.Subviews)
+					{
+						if (v.Hidden)
+							continue;
+						var text = v.ScreenText;
+						if (!string.IsNullOrWhiteSpace(text))
+							texts.Add(text.Trim());
+						else
+							Collect(v);
+					}
+				}
+				Collect(this);
+				return texts.Count == 0 ? null : string.Join(" | ", texts);
+			}
+		}
 
 		/// <summary>True when `tap` can touch this view.</summary>
 		internal virtual bool ScreenTouchable => TapRecognizer != null && UserInteractionEnabled;
