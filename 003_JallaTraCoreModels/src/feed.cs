@@ -112,6 +112,7 @@ namespace JallaTra.Core.Models
         public SAOPlayer starting_pitcher { get; set; }
         public SAORecordRoot records { get; set; }
         public SAOScoringPPG scoring { get; set; }
+        public string record { get; set; }
     }
 
     public class SAORecordRoot
@@ -503,6 +504,8 @@ namespace JallaTra.Core.Models
         /// </summary>
         [JsonConverter(typeof(MetadataConverter))]
         public SAOMetaData metadata { get; set; }
+        public long? away_score { get; set; }
+        public long? home_score { get; set; }
     }
 
     /// <summary>
@@ -832,6 +835,7 @@ namespace JallaTra.Core.Models
         public string link { get; set; }
         public bool @default { get; set; }
         public bool hasdata { get; set; }
+        public SAOBookLink book { get; set; }
 
         /// <summary>
         /// Two books are equal when both name and id match. Other fields such as logo or order are

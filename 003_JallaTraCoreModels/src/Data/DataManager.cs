@@ -140,11 +140,15 @@ namespace JallaTra.Core.Data
             }
         }
 
-        public Task<SAOEventPicksRootObject> getSAOPicks(string path, bool free = false, bool premium = false)
+        /// <summary>
+        /// premium asks for the experts' paid picks only; all asks for every pick of the sport,
+        /// settled ones too.
+        /// </summary>
+        public Task<SAOEventPicksRootObject> getSAOPicks(string path, bool premium = false, bool all = false)
         {
             var query = new List<string>();
-            if (free) query.Add("free=true");
             if (premium) query.Add("premium=true");
+            if (all) query.Add("all=true");
             return Fetch<SAOEventPicksRootObject>(SlateClient, path + (query.Count > 0 ? "?" + string.Join("&", query) : ""));
         }
 
@@ -188,10 +192,10 @@ namespace JallaTra.Core.Data
         public Task<SAOBracketRootObject> getSAOBracket(string path, string season) => Fetch<SAOBracketRootObject>(SlateClient, path + "?season=" + season);
         public Task<SAOMatchupsRootObject> getSAOMatchup(string path) => Fetch<SAOMatchupsRootObject>(SlateClient, path);
         public Task<SAOEventRootObject> getSAOEvent(string path, bool extended = false) => Fetch<SAOEventRootObject>(SlateClient, path + (extended ? "?extended=true" : ""));
-        public Task<SAOEventRootObject> getSAOEventOddsOnly(string path) => Fetch<SAOEventRootObject>(SlateClient, path + "/odds");
-        public Task<SAOEventRootObject> getSAOEventPossessionsOnly(string path) => Fetch<SAOEventRootObject>(SlateClient, path + "/possessions");
-        public Task<SAOEventRootObject> getSAOEventPropsOnly(string path) => Fetch<SAOEventRootObject>(SlateClient, path + "/props");
-        public Task<SAOEventRootObject> getSAOEventMovementsOnly(string path) => Fetch<SAOEventRootObject>(SlateClient, path + "/movements");
+        public Task<SAORootObject<SAOAllOdds>> getSAOEventOddsOnly(string path) => Fetch<SAORootObject<SAOAllOdds>>(SlateClient, path + "/odds");
+        public Task<SAORootObject<List<SAOPossession>>> getSAOEventPossessionsOnly(string path) => Fetch<SAORootObject<List<SAOPossession>>>(SlateClient, path + "/possessions");
+        public Task<SAORootObject<SAOAllOdds>> getSAOEventPropsOnly(string path) => Fetch<SAORootObject<SAOAllOdds>>(SlateClient, path + "/props");
+        public Task<SAORootObject<List<SAOSet>>> getSAOEventMovementsOnly(string path) => Fetch<SAORootObject<List<SAOSet>>>(SlateClient, path + "/movements");
         public Task<SAOTeamRecordsRootObject> GetTeamsBySport(string sport) => Fetch<SAOTeamRecordsRootObject>(SlateClient, "sports/" + sport + "/teams");
 
         public Task<SAOScoresData> getAllZenteTec(string path, string book) => Fetch<SAOScoresData>(ParlayClient, path + "?book=" + Uri.EscapeDataString(book ?? ""));

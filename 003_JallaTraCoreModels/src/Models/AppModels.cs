@@ -48,6 +48,8 @@ namespace JallaTra.Core.Models
 
     public class UserMetaDataUser
     {
+        public List<string> email_subs { get; set; }
+        public List<string> sports { get; set; }
     }
 
     /// <summary>
@@ -60,7 +62,15 @@ namespace JallaTra.Core.Models
         public string password { get; set; }
         public string password_repeat { get; set; }
         public long source_id { get; set; }
-        public List<long> groups { get; set; }
+        public PayloadGroups groups { get; set; } = new PayloadGroups();
+    }
+
+    /// <summary>
+    /// The group a new user is added to.
+    /// </summary>
+    public class PayloadGroups
+    {
+        public string add { get; set; }
     }
 
     public class BigPayload
@@ -127,6 +137,21 @@ namespace JallaTra.Core.Models
     {
         public long id { get; set; }
         public string date { get; set; }
+    }
+
+    /// <summary>
+    /// A feed answer whose data is one part of an event (its odds, possessions, props or
+    /// movements).
+    /// </summary>
+    public class SAORootObject<T>
+    {
+        public T data { get; set; }
+    }
+
+    public class SAOAuthCreative
+    {
+        public bool hasPath { get; set; }
+        public string path { get; set; }
     }
 
     public class SAOEventRootObject
@@ -214,6 +239,7 @@ namespace JallaTra.Core.Models
     {
         public string version { get; set; }
         public string trackViewUrl { get; set; }
+        public string currentVersionReleaseDate { get; set; }
     }
 
     /// <summary>
@@ -228,6 +254,8 @@ namespace JallaTra.Core.Models
     public class SAOZenteTecMarkets
     {
         public List<SAOOdds> current { get; set; }
+        public List<SAOOdds> teamProps { get; set; }
+        public List<SAOOdds> playerProps { get; set; }
     }
 
     public class SAOZenteTecMeta
@@ -248,6 +276,23 @@ namespace JallaTra.Core.Models
 
     public class FreePremiumOffer
     {
+        public string offerTitle { get; set; }
+        public string offerDescription { get; set; }
+        public List<FreePremiumSite> sites { get; set; }
+    }
+
+    public class FreePremiumSite
+    {
+        public string bgGradient { get; set; }
+        public string imageLink { get; set; }
+    }
+
+    /// <summary>
+    /// A book's entry in the books service.
+    /// </summary>
+    public class SAOBookLink
+    {
+        public long? book_id { get; set; }
     }
 
     #endregion
@@ -265,6 +310,15 @@ namespace JallaTra.Core.Models
         public bool is_interstitial { get; set; }
         public long interstitial_id { get; set; }
         public string ad_image_url { get; set; }
+        public string start_date { get; set; }
+        public string end_date { get; set; }
+        public bool has_premium { get; set; }
+        public bool does_not_have_premium { get; set; }
+        public bool account_creation { get; set; }
+        public string account_creation_start { get; set; }
+        public string account_creation_end { get; set; }
+        public bool is_geo_targeted { get; set; }
+        public List<string> geo_states { get; set; }
     }
 
     /// <summary>
