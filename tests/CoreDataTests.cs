@@ -100,6 +100,9 @@ namespace Tests
             dm.thisUser = User(DateTime.UtcNow.AddDays(30).ToString("o"));
             Assert.True(dm.hasProductWithId(1000));
             Assert.False(dm.hasProductWithId(2000));
+            dm.thisUser.data.results.products[0].access_id = "nfl/7";   // one game's pass
+            Assert.False(dm.hasProductWithId(1000));
+            Assert.True(dm.hasProductWithId(1000, "nfl/7"));
 
             // Without a user only a verified purchase saved on the device counts, until it expires.
             dm.thisUser = null;

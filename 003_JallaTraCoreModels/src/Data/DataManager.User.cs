@@ -84,8 +84,8 @@ namespace JallaTra.Core.Data
 
         /// <summary>
         /// True only while the product is held: by the signed-in user (a product of that id whose
-        /// expiry is still ahead, and, when access is given, whose access matches it or is for all
-        /// access), or, without a user, by a purchase verified on this device whose saved expiry is
+        /// expiry is still ahead, held for everything or, when access is given, for that access
+        /// such as one game "nfl/123"), or, without a user, by a purchase verified on this device whose saved expiry is
         /// still ahead. Anything else, unknown or unreadable, is false.
         /// </summary>
         public bool hasProductWithId(int id, string access = null)
@@ -95,13 +95,14 @@ namespace JallaTra.Core.Data
             if (products != null)
             {
                 if (products.Any(p => p != null && p.product_id == id && IsAhead(p.expires_at, now)
-                    && (access == null || string.IsNullOrEmpty(p.access_id) || string.Equals(p.access_id, access, StringComparison.OrdinalIgnoreCase))))
+                    && (string.IsNullOrEmpty(p.access_id) || (access != null && string.Equals(p.access_id, access, StringComparison.OrdinalIgnoreCase)))))
                     return true;
             }
             if (thisUser == null && SettingsManager.Read<bool>("ANONYMOUS"))
             {
-                // A verified anonymous purchase is saved under its store product id with its expiry.
-                var storeIds = iOS_Products.Concat(SAO_iOS_Products);
+                // A verified anonymous subscription is saved under its store product id with its
+                // expiry; the single-game and season passes need a user to know what they cover.
+                var storeIds = iOS_Products.Concat(SAO_iOS_Products).Distinct().Where(s => s.Contains(".subscription."));
                 return id == PremiumProductId && storeIds.Any(s => IsAhead(SettingsManager.Read<string>(s), now));
             }
             return false;

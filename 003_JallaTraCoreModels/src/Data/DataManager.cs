@@ -96,8 +96,16 @@ namespace JallaTra.Core.Data
         /// <summary>
         /// The store's product identifiers each app asks StoreKit for.
         /// </summary>
-        public string[] iOS_Products = { "com.jallatra.zentetec.premium.monthly", "com.jallatra.zentetec.premium.yearly" };
-        public string[] SAO_iOS_Products = { "com.jallatra.velridor.premium.monthly", "com.jallatra.velridor.premium.yearly" };
+        public string[] SAO_iOS_Products = {
+            "com.velridor.core.subscription.duration1month", "com.velridor.core.subscription.duration6months",
+            "com.velridor.core.subscription.duration1week", "com.velridor.core.subscription.duration3day",
+            "com.velridor.coretrial.subscription.duration1month", "com.velridor.core.onboarding.subscription.duration1month",
+            "com.velridor.discount.onboarding.subscription.duration1month", "com.velridor.limited.onboarding.subscription.duration1month",
+            "com.velridor.core.consumable.singlegame", "com.velridor.core.consumable.nflseasonpass", "com.velridor.core.consumable.nbaseasonpass" };
+        public string[] iOS_Products = {
+            "com.zentetec.coresao.subscription.duration1month",
+            "com.velridor.core.subscription.duration1month", "com.velridor.core.subscription.duration6months",
+            "com.velridor.core.consumable.singlegame", "com.velridor.core.consumable.nflseasonpass", "com.velridor.core.consumable.nbaseasonpass" };
 
         public bool showLimited;
 

@@ -22,7 +22,7 @@ namespace JallaTra.Core.Models
 
     public class UserResults
     {
-        public long? id { get; set; }
+        public long id { get; set; }
         public string name { get; set; }
         public string username { get; set; }
         public string email { get; set; }
@@ -266,11 +266,12 @@ namespace JallaTra.Core.Models
 
     public class FreePremiumRootObject
     {
-        public Dictionary<string, FreePremiumState> stateOffers { get; set; }
+        public List<FreePremiumState> stateOffers { get; set; }
     }
 
     public class FreePremiumState
     {
+        public string state { get; set; }
         public List<FreePremiumOffer> offers { get; set; }
     }
 
