@@ -80,7 +80,9 @@ namespace Tests
             Assert.Equal("Final", dm.getGameStatus(new SAOStatus { state = "final", period = "4th" }, false));
             Assert.Equal("Half", dm.getGameStatus(new SAOStatus { state = "halftime" }, false));
             Assert.Equal("3rd 4:12", dm.getGameStatus(new SAOStatus { state = "live", period = "3rd", time = "4:12" }, false));
-            Assert.Equal("3rd 4:12 2nd & 7", dm.getGameStatus(new SAOStatus { state = "live", period = "3rd", time = "4:12", down = 2, distance = 7 }, true));
+            Assert.Equal("3rd\n4:12", dm.getGameStatus(new SAOStatus { state = "delayed", period = "3rd", time = "4:12" }, true));
+            Assert.Equal("Bot 7th", dm.getGameStatus(new SAOStatus { state = "live", inning = 7, half = "bottom" }, false));
+            Assert.Equal("2nd & 7", dm.getDownDistance(new SAOStatus { down = 2, distance = 7 }));
             Assert.Equal("", dm.getGameStatus(new SAOStatus { state = "scheduled" }, false));
 
             Assert.Equal("home", dm.getFavorite(new SAOOdds { favorite = "Home" }));

@@ -223,42 +223,25 @@ namespace JallaTra.Core.Data
         }
 
         /// <summary>
-        /// The status line of a game: the start time is left to the caller for scheduled games
-        /// (empty), "Final" (with OT), "Half", or the period and clock of a live game; with detail,
-        /// a live football game adds the down and distance.
+        /// The period text of a game under way: "Final" (or "Final/OT"), "Half", "Top 3rd" for
+        /// baseball, else the period and clock ("3rd 4:12"; with detail, as the matchup header
+        /// shows it, the clock on a second line). A delayed or suspended game keeps its period
+        /// text; the callers put the state in front.
         /// </summary>
         public string getGameStatus(SAOStatus status, bool detail)
         {
             if (status == null)
                 return "";
-            switch (status.state?.ToLower())
-            {
-                case "final":
-                case "complete":
-                case "closed":
-                    return status.period != null && status.period.StartsWith("OT", StringComparison.OrdinalIgnoreCase) ? "Final/" + status.period : "Final";
-                case "halftime":
-                    return "Half";
-                case "postponed":
-                    return "Postponed";
-                case "cancelled":
-                case "canceled":
-                    return "Cancelled";
-                case "delayed":
-                    return "Delayed";
-                case "suspended":
-                    return "Suspended";
-                case "live":
-                case "inprogress":
-                    if (status.inning != null)
-                        return (status.half == "bottom" ? "Bot " : "Top ") + getRankEnding(status.inning.Value);
-                    var text = (status.period ?? "") + (string.IsNullOrEmpty(status.time) ? "" : " " + status.time);
-                    if (detail && status.down != null)
-                        text += " " + getDownDistance(status);
-                    return text.Trim();
-                default:
-                    return "";
-            }
+            var state = status.state?.ToLower();
+            if (IsFinal(status))
+                return status.period != null && status.period.StartsWith("OT", StringComparison.OrdinalIgnoreCase) ? "Final/" + status.period : "Final";
+            if (state == "halftime")
+                return "Half";
+            if (status.inning != null)
+                return (string.Equals(status.half, "bottom", StringComparison.OrdinalIgnoreCase) ? "Bot " : "Top ") + getRankEnding(status.inning.Value);
+            if (string.IsNullOrEmpty(status.time))
+                return status.period ?? "";
+            return ((status.period ?? "") + (detail ? "\n" : " ") + status.time).Trim();
         }
 
         public string getDownDistance(SAOStatus status)
