@@ -6,13 +6,11 @@ using System.Threading.Tasks;
 namespace JallaTra.Core.Networking.Interfaces
 {
     /// <summary>
-    /// What the data layer asks of a client: a body read from a path (relative to the client's base
-    /// address, or absolute) and a full request when headers matter.
+    /// What the data layer asks of a client: a request on a path relative to the client's base
+    /// address (or absolute).
     /// </summary>
     public interface IHttpClient
     {
-        Uri BaseAddress { get; }
-        Task<string> GetStringAsync(string requestUri);
         Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken);
     }
 }
@@ -41,10 +39,6 @@ namespace JallaTra.Core.Networking
         {
             if (Uri.TryCreate(baseAddress, UriKind.Absolute, out var uri) && !string.IsNullOrEmpty(uri.Host))
                 BaseAddress = uri;
-        }
-
-        public HttpClient(HttpMessageHandler handler) : this(null, handler)
-        {
         }
     }
 }
