@@ -221,7 +221,7 @@ namespace JallaTra.Core.Data
 
         public IEnumerable<SAOLocation> GetUsStates()
         {
-            return UsStates.Select(s => new SAOLocation { Name = s.Value, Abbreviation = s.Key });
+            return UsStates.Select(s => new SAOLocation { Name = s.Value, Abbreviations = s.Key });
         }
 
         private static readonly Dictionary<string, string> UsStates = new Dictionary<string, string>

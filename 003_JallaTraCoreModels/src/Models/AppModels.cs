@@ -118,7 +118,7 @@ namespace JallaTra.Core.Models
     public class SAOLocation
     {
         public string Name { get; set; }
-        public string Abbreviation { get; set; }
+        public string Abbreviations { get; set; }
     }
 
     #endregion
@@ -193,7 +193,16 @@ namespace JallaTra.Core.Models
 
     public class SAOFuturesRootObject
     {
-        public SAOPropsData data { get; set; }
+        public SAOFuturesData data { get; set; }
+    }
+
+    /// <summary>
+    /// Futures markets by bet type, priced by the books.
+    /// </summary>
+    public class SAOFuturesData
+    {
+        public Dictionary<string, SAOBookObject> books { get; set; }
+        public Dictionary<string, List<SAOOdds>> futures { get; set; }
     }
 
     public class SAOGolfRootObject
@@ -231,14 +240,12 @@ namespace JallaTra.Core.Models
 
     public class iTunesObject
     {
-        public long resultCount { get; set; }
         public List<iTunesResult> results { get; set; }
     }
 
     public class iTunesResult
     {
         public string version { get; set; }
-        public string trackViewUrl { get; set; }
         public string currentVersionReleaseDate { get; set; }
     }
 
@@ -311,6 +318,8 @@ namespace JallaTra.Core.Models
         public bool is_interstitial { get; set; }
         public long interstitial_id { get; set; }
         public string ad_image_url { get; set; }
+        public string url { get; set; }
+        public string destination { get; set; }
         public string start_date { get; set; }
         public string end_date { get; set; }
         public bool has_premium { get; set; }
