@@ -43,7 +43,7 @@ namespace UIKit
 	{
 		public UIUserNotificationType Types { get; private set; }
 
-		public static UIUserNotificationSettings GetSettingsForTypes(UIUserNotificationType types, NSObject categories)
+		public static UIUserNotificationSettings GetSettingsForTypes(UIUserNotificationType types, NSSet categories)
 			=> new UIUserNotificationSettings { Types = types };
 	}
 
@@ -71,8 +71,7 @@ namespace UIKit
 		/// <summary>The URLs the program asked to open, in order; nothing leaves the machine.</summary>
 		public List<string> OpenedUrls { get; } = new List<string>();
 
-		// The URL parameters take NSObject so that any NSUrl passes; the stand-in keeps the URL's text.
-		public bool OpenUrl(NSObject url)
+		public bool OpenUrl(NSUrl url)
 		{
 			if (url == null)
 				return false;
@@ -81,13 +80,13 @@ namespace UIKit
 			return true;
 		}
 
-		public void OpenUrl(NSObject url, NSDictionary options, Action<bool> completion)
+		public void OpenUrl(NSUrl url, NSDictionary options, Action<bool> completion)
 		{
 			var opened = OpenUrl(url);
 			completion?.Invoke(opened);
 		}
 
-		public bool CanOpenUrl(NSObject url) => url != null;
+		public bool CanOpenUrl(NSUrl url) => url != null;
 
 		public UIUserNotificationSettings CurrentUserNotificationSettings { get; private set; } = UIUserNotificationSettings.GetSettingsForTypes(UIUserNotificationType.None, null);
 		public bool IsRegisteredForRemoteNotifications { get; private set; }
