@@ -57,5 +57,30 @@ namespace Tests
             Assert.Equal(6, PIQManager.getPercentChange(baseline, under));
             Assert.Equal(-1, PIQManager.getPercentChange(baseline, PIQManager.CreateParlayMarket("nba", null, "betmgm", prop, "over", 42)));
         }
+
+        class Manager : DataManager
+        {
+            public Manager() : base(null, null, null, null, null, null, null, null, null, null, null, null, true) { }
+            public override ISite PreferredSite { get; set; }
+            public override ISport PreferredSport { get; set; }
+        }
+
+        [Fact]
+        public void ParlayOddsAndGameFilters()
+        {
+            var dm = new Manager();
+            var game = new SAOGame { id = 7 };
+            var spread = new SAOOdds { id = "m1", stat = "spread", value = 3.5, home = -110, away = -110 };
+            var total = new SAOOdds { id = "t1", stat = "total", value = 44.5, over = -110, under = -110 };
+            var legs = new List<SAOParlayMarket> { PIQManager.CreateParlayMarket("nfl", game, "betmgm", spread, "home", 60), PIQManager.CreateParlayMarket("nfl", game, "betmgm", total, "over", 50) };
+
+            Assert.Equal("+233", dm.getImplied(dm.getPercent(legs)));     // 0.6 * 0.5 = 0.3
+            legs.Add(PIQManager.CreateParlayMarket("nba", new SAOGame { id = 8 }, "betmgm", new SAOOdds { id = "p1", stat = "points", value = 20.5 }, "under", 50));
+            Assert.Equal("+567", dm.getImplied(dm.getPercent(legs)));     // 0.15
+            var favourite = PIQManager.CreateParlayMarket("nfl", game, "betmgm", spread, "home", 80);
+            Assert.Equal("-178", dm.getImplied(dm.getPercent(new List<SAOParlayMarket> { favourite, favourite })));  // 0.64
+
+            Assert.Equal("m1:home:3.5,t1:over:44.5", dm.getConditionsFromList(legs.GetRange(0, 2)));
+        }
     }
 }
