@@ -3,7 +3,6 @@ using System.Linq;
 
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
-using JallaTra.Core.Networking;
 
 namespace ZenteTec
 {

@@ -611,7 +611,7 @@ namespace ZenteTec
 			string URL = "https://api.fieldstat.example/auth-external?key=YOUR_API_KEY";
 			ConfigurationManager.Manager.StringForKey("Api.Key");
 
-			using (HttpClient client = new HttpClient())
+			using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
 			{
 				var formContent = new StringContent(JsonConvert.SerializeObject(new
 				{

@@ -404,9 +404,9 @@ namespace ZenteTec {
 				// spacing. For example, with a 60pt analysis, a 17pt title, no video and a bet
 				// button, the height is 60 + 130 + 17 + 0 + 55 = 262. Showing the game title
 				// pushes everything down by 15, giving 145 instead of 130.
-				dataSource.rowHeights [row.Row] = (float)analysis.Frame.Height + 130 + (float)title.Frame.Height + webHeight + offeringHeight;
+				dataSource.rowHeights [row.Row] = (float)analysis.Frame.Height + 130 + (float)title.Frame.Height + webHeight + (float)offeringHeight;
 			} else {
-				dataSource.rowHeights [row.Row] = (float)analysis.Frame.Height + 145 + (float)title.Frame.Height + webHeight + offeringHeight;
+				dataSource.rowHeights [row.Row] = (float)analysis.Frame.Height + 145 + (float)title.Frame.Height + webHeight + (float)offeringHeight;
 			}
 
 			// The avatar comes from the cache when possible. On a miss, the placeholder is shown
