@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Foundation;
 using UIKit;
 using JallaTra.Core.Models;
-using Constants;
 using JallaTra.Core.Data;
 using CoreGraphics;
 using System.Collections.Generic;

@@ -17,16 +17,11 @@ using RestSharp;
 using ObjCRuntime;
 using UserNotifications;
 using Firebase.Core;
-using Firebase.RemoteConfig;
 using Microsoft.Maui;
-using Microsoft.Maui.Platform;
 using System.Net.Http;
 using Firebase.Crashlytics;
 using JallaTra.Core.Push;
-using Microsoft.Maui.ApplicationModel;
 using System.Net.Http.Headers;
-using Microsoft.Maui.Devices;
-using Microsoft.Maui.Graphics;
 
 namespace VelriDor
 {

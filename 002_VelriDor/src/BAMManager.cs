@@ -411,6 +411,8 @@ namespace VelriDor
         /// part rather than an error.
         /// </summary>
         private static readonly string S3BaseUri = string.Format("{0}://{1}", ConfigurationManager.Manager.StringForKey("S3.Protocol"), ConfigurationManager.Manager.StringForKey("S3.Host"));
+        private static readonly IList<ISite> _StockSites = StockDataLoader.SitesFromConfiguration(ConfigurationKeys.Stock.Sites);
+        private static readonly IList<ISport> _SAOStockSports = StockDataLoader.SportsFromConfiguration(ConfigurationKeys.Stock.Sports);
         public static readonly DataManager Manager = new DataManager(
             new HttpClient(), 
             new HttpClient(S3BaseUri), //iOS uses s3.amazonaws producation endpoints for s3 data stores

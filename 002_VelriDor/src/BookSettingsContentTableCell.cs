@@ -1,12 +1,9 @@
-using CoreAnimation;
 using CoreGraphics;
 using Foundation;
 using System.Linq;
 using JallaTra.Core.Models;
-using Constants;
 using Newtonsoft.Json;
 using JallaTra.Core.Data;
-using SAO_iOS_7020_Native.Controller.Odds;
 using System.Threading.Tasks;
 using UIKit;
 

@@ -2,7 +2,6 @@ using System;
 using UIKit;
 using CoreGraphics;
 using Foundation;
-using VelriDorBackend;
 using JallaTra.Core.Data;
 using static System.Net.Mime.MediaTypeNames;
 

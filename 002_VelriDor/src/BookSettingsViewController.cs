@@ -3,11 +3,9 @@ using System.Linq;
 using Foundation;
 using UIKit;
 using JallaTra.Core.Models;
-using Constants;
 using JallaTra.Core.Data;
 using CoreGraphics;
 
-using CoreAnimation;
 using VelriDor;
 using Newtonsoft.Json;
 

@@ -1,6 +1,5 @@
 using UIKit;
 
-using JallaTra.Core.Mobile.iOS.Extensions;
 
 
 namespace VelriDor
@@ -110,6 +109,35 @@ namespace VelriDor
             public static readonly UIColor GoldColor = UIColor.Clear.FromHexString("ecc342"); // gold
             public static readonly UIColor ConfirmedColor = UIColor.DarkGray;
             public static readonly UIColor UnconfirmedColor = UIColor.Clear.FromHexString("be0000"); // dark red
+        }
+
+        /// <summary>
+        /// Sport ids as the feeds and the sport list give them.
+        /// </summary>
+        public enum Sport : long
+        {
+            NFL = 1,
+            MLB = 2,
+            NBA = 3,
+            NHL = 4,
+            CFB = 7,
+            NCAAB = 8
+        }
+
+        /// <summary>
+        /// Product ids for hasProductWithId; SAO is the premium subscription.
+        /// </summary>
+        public enum ProductType
+        {
+            SAO = 1000
+        }
+
+        public static class Dimensions
+        {
+            /// <summary>
+            /// Width of the team column of the bracket and futures widgets.
+            /// </summary>
+            public static readonly nfloat secPassButtonWidth = 200;
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UIKit;
 using CoreGraphics;
 using Foundation;
-using MessageUI;
 using Newtonsoft.Json;
 using StoreKit;
 using System.Linq;
@@ -110,7 +109,7 @@ namespace VelriDor
         UITableView moreTable = new UITableView();
         UIView header = new UIView();
         UIImageView logoView = new UIImageView();
-        ZENVOVIOPicksFavoritesNotificationsView pushview = new ZENVOVIOPicksFavoritesNotificationsView();
+        SAOPicksFavoritesNotificationsView pushview = new SAOPicksFavoritesNotificationsView();
         public MoreViewController() : base()
         {
 
@@ -148,7 +147,7 @@ namespace VelriDor
             base.ViewDidLoad();
 
             header.Frame = new CGRect(0, 0, View.Frame.Size.Width, 70);
-            header.BackgroundColor = Constants.Color.ZENVOVIOHeaderBG;
+            header.BackgroundColor = Constants.Color.SAOHeaderBG;
             this.View.AddSubview(header);
 
             back.Frame = new CGRect(5, 20, 100, 40);
@@ -189,16 +188,16 @@ namespace VelriDor
             List<List<MoreTabContainer>> moreList = new List<List<MoreTabContainer>>();
             List<MoreTabContainer> section1 = new List<MoreTabContainer>();
 
-            var toos = new MoreTabContainer("Terms of Service", "icn-info2", new ZENVOVIOPrivacyView("https://legal.example/posts/privacy-policy?key=YOUR_KEY"));
-            var privacy = new MoreTabContainer("Privacy Policy", "icn-info2", new ZENVOVIOPrivacyView("https://legal.example/posts/privacy-policy?key=YOUR_KEY"));
-            var support = new MoreTabContainer("Support/Feedback", "icn-info2", new ZENVOVIOWebViewPage("https://support.example/hc/en-us/requests/new"));
+            var toos = new MoreTabContainer("Terms of Service", "icn-info2", new SAOPrivacyView("https://legal.example/posts/privacy-policy?key=YOUR_KEY"));
+            var privacy = new MoreTabContainer("Privacy Policy", "icn-info2", new SAOPrivacyView("https://legal.example/posts/privacy-policy?key=YOUR_KEY"));
+            var support = new MoreTabContainer("Support/Feedback", "icn-info2", new SAOWebViewPage("https://support.example/hc/en-us/requests/new"));
             var account = new MoreTabContainer("Account Preferences", "player_portrait_dark", new AccountViewController());
             var pushSettings = new MoreTabContainer("Notification Settings", "ic_gear", pushview);
             MoreTabContainer signout;
             var location = new MoreTabContainer("Location", "ic_gear", new LocationSettingsViewController());
             var books = new MoreTabContainer("Primary Book", "ic_gear", new BookSettingsViewController(true));
             var altBooks = new MoreTabContainer("Alternate Books", "ic_gear", new BookSettingsViewController(false));
-            var rg = new MoreTabContainer("Responsible Gaming", "icn-info2", new ZENVOVIOWebViewPage("https://responsiblegambling.org/"));
+            var rg = new MoreTabContainer("Responsible Gaming", "icn-info2", new SAOWebViewPage("https://responsiblegambling.org/"));
             var favsettings = new MoreTabContainer("Favorite Teams", "ic_gear", new FavoriteTeamsViewController());
             // Both branches present a LoginViewController; only the row title differs.
             if(DataManager.Manager.thisUser == null){

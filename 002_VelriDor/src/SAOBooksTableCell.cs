@@ -1,14 +1,12 @@
 using System;
 using System.Linq;
 using CoreGraphics;
-using ModernHttpClient;
 using UIKit;
 using JallaTra.Core.Models;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Foundation;
 using JallaTra.Core;
-using CoreFoundation;
 using ZenteTec;
 
 

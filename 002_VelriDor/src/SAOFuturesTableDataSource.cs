@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Foundation;
 using UIKit;
 using JallaTra.Core.Models;
-using Constants;
 
 namespace VelriDor
 {

@@ -7,11 +7,8 @@ using System.Drawing;
 using UIKit;
 #pragma warning disable
 
-using JallaTra.Unified;
 using JallaTra.Core.Push;
 using JallaTra.Core.Models;
-using DeepCloner.Core;
-using AppsFlyerSDK;
 using Newtonsoft.Json;
 using JallaTra.Core.Networking;
 using ObjCRuntime;

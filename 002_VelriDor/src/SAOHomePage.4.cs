@@ -10,16 +10,11 @@ using JallaTra.Core.Data;
 using System.IO;
 using JallaTra.Core.Models;
 using System.Net;
-using JallaTra.Core.Networking.Extension;
 
 namespace VelriDor
 {
 	public partial class SAOHomePage : RGViewController, IUICollectionViewDelegate, IUIScrollViewDelegate, IBetSlipChangeListener
 	{
-		Dictionary<string, SAOGibObject> oddsCompareGib;
-		
-		SAOFuturesRootObject futuresData;
-
 		/// <summary>
 		/// Ignores unknown JSON members, and marks every deserialization error as handled, so a
 		/// malformed field is skipped instead of failing the whole object.

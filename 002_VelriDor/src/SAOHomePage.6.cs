@@ -10,7 +10,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using ZenteTec;
 using Foundation;
-using JallaTra.Core.Extensions;
 using System.Reflection.Metadata;
 
 namespace VelriDor

@@ -5,14 +5,10 @@ using JallaTra.Core.Data;
 using JallaTra.Core.Models;
 using UIKit;
 using Newtonsoft.Json;
-using JallaTra.Core.Networking.Rest;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using Microsoft.Maui;
 using ZenteTec;
-using Microsoft.Maui.Controls;
 using System.Threading.Tasks;
-using CoreText;
 using HtmlAgilityPack;
 
 namespace VelriDor
@@ -386,11 +382,6 @@ namespace VelriDor
         public void betslipDataChanged()
         {
         }
-
-        private static Newtonsoft.Json.JsonSerializerSettings DefaultSerializerSettings = new Newtonsoft.Json.JsonSerializerSettings
-        {
-            ContractResolver = new Newtonsoft.Json.Serialization.CamelCasePropertyNamesContractResolver()
-        };
 
         private void st(System.Object sender, System.EventArgs e)
         {

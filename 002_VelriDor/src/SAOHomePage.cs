@@ -3,18 +3,14 @@ using UIKit;
 using Foundation;
 using System.Net.Http;
 using CoreGraphics;
-using UserNotifications;
 using System.Collections.Generic;
 using HtmlAgilityPack;
 using System.Threading.Tasks;
 using JallaTra.Core.Models;
-using OneSignalSDK.DotNet;
 using JallaTra.Core.Data;
-using DeepCloner.Core;
 using System.Linq;
 using System.Drawing;
 using ObjCRuntime;
-using Microsoft.Maui.Controls;
 using System.Dynamic;
 using JallaTra.Core.Networking;
 using Newtonsoft.Json;
@@ -152,7 +148,7 @@ namespace VelriDor
 			return view;
 		}
 
-		UILabel getLabel (UIFont font, string text, UITextAlignment align, UIColor color, int lines)
+		UILabel getLabel (UIFont font, string text, UITextAlignment align, UIColor color, int lines = 1)
 		{
 			return new UILabel () {
 				Text = text,

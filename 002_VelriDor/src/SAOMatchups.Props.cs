@@ -1,5 +1,4 @@
 using System;
-using AppsFlyerSDK;
 using System.Collections.Generic;
 using CoreGraphics;
 using Foundation;

@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using System.Net.WebSockets;
 using JallaTra.Core.Data;
 using JallaTra.Core.Networking;
-using JallaTra.Core.Data.Enums;
 using Newtonsoft.Json.Linq;
 using JallaTra.Core.Models;
 using CoreGraphics;

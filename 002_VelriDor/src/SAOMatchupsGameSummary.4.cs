@@ -3,14 +3,10 @@ using System.Linq;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
 using ZenteTec;
-using CoreAnimation;
 using CoreGraphics;
 using Foundation;
 using Newtonsoft.Json;
-using OneSignalSDK.DotNet;
-using JallaTra.iOS;
 using UIKit;
-using Constants = JallaTra.Core.Data.Constants;
 using DataManager = JallaTra.Core.Data.DataManager;
 using PIQManager = JallaTra.Core.Data.PIQManager;
 

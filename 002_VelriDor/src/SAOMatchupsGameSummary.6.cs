@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using CoreGraphics;
 using UIKit;
 
-using JallaTra.iOS;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
 using Foundation;
 using ZenteTec;
-using VelriDor._Helpers;
 using VelriDor;
 
 namespace VelriDor

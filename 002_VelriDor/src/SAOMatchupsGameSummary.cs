@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CoreAnimation;
 using CoreGraphics;
 using Foundation;
-using Microsoft.Maui.Platform;
 using JallaTra.Core.Models;
-using JallaTra.iOS;
-using JallaTra.Services;
 using UIKit;
 
 namespace VelriDor

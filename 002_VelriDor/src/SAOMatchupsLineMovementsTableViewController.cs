@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CoreGraphics;
-using CoreAnimation;
 using Foundation;
 using UIKit;
 
 using Newtonsoft.Json;
 
-using JallaTra.Core.CustomControl;
 using JallaTra.Core.Models;
 using JallaTra.Core.Push;
 using JallaTra.Core.Data;

@@ -7,8 +7,6 @@ using UIKit;
 using JallaTra.Core.Models;
 using JallaTra.Core.Networking;
 using Newtonsoft.Json;
-using Microsoft.Maui.ApplicationModel;
-using ModernHttpClient;
 using Force.DeepCloner;
 
 

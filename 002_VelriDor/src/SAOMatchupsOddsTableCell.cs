@@ -8,6 +8,7 @@ using UIKit;
 using System.Threading.Tasks;
 using ObjCRuntime;
 using JallaTra.Core.Data;
+using PIQManager = JallaTra.Core.Data.PIQManager;
 using Color = VelriDor.Constants.Color;
 
 namespace VelriDor

@@ -1,11 +1,8 @@
 using System;
 using System.ComponentModel.Design;
 using UIKit;
-using NotificationCenter;
 using JallaTra.Core.Models;
 using JallaTra.Core.Data;
-using AppsFlyerSDK;
-using OneSignalSDK.DotNet;
 using Foundation;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using AVKit;
-using Constants;
 using CoreGraphics;
 using Foundation;
 using JallaTra.Core.Models;

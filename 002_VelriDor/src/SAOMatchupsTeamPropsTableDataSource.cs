@@ -1,4 +1,4 @@
-	using Constants;
+	using static VelriDor.Constants;
 using CoreGraphics;
 using Foundation;
 using JallaTra.Core.Data;

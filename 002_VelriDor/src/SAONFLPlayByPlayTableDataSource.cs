@@ -1,4 +1,4 @@
-using Constants;
+using static VelriDor.Constants;
 using Foundation;
 using ObjCRuntime;
 using JallaTra.Core.Data;

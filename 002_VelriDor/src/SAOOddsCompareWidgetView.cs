@@ -7,8 +7,8 @@ using UIKit;
 using CoreGraphics;
 using Firebase.Analytics;
 using JallaTra.Core.Data;
+using PIQManager = JallaTra.Core.Data.PIQManager;
 using JallaTra.Core.Models;
-using VelriDor.Views;
 
 namespace VelriDor
 {

@@ -3,24 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using Foundation;
 using UIKit;
-using UserNotifications;
 using JallaTra.Core.Data;
 using JallaTra.Core.Networking;
-using JallaTra.Core.Data.Movables;
 using JallaTra.Core.Models;
-using CymeVan.iOS;
 using System.Drawing;
 using HtmlAgilityPack;
 using CoreGraphics;
-using CymeVan.iOS.Controls;
-using PickCenter.Common.UIControls;
-using iOSShared;
-using ModernHttpClient;
-using HexaDevs.RotoButton;
 using System.Net.Http;
-using OneSignalSDK.DotNet;
-using JallaTra.Core.iOS.Data.UserSettings;
-using JallaTra.Core.Data.UserSettings;
 using StoreKit;
 
 namespace VelriDor

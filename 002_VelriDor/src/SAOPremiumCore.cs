@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using ModernHttpClient;
 using Foundation;
 using Newtonsoft.Json;
-using OneSignalSDK.DotNet;
 using RestSharp;
 using JallaTra.Core.Models;
 using JallaTra.Core.Networking;

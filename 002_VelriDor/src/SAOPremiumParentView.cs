@@ -6,9 +6,6 @@ using Firebase.Analytics;
 using Foundation;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
-using OneSignalSDK.DotNet;
-using OneSignalSDK.DotNet.Core.Notifications;
-using OneSignalSDK.DotNet.Core.Session;
 using RestSharp;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
@@ -21,7 +18,6 @@ using System.Threading.Tasks;
 using UIKit;
 using IContractResolver = Newtonsoft.Json.Serialization.IContractResolver;
 
-using static VelriDor.Data.AnalyticsManager;
 
 public class SAOPremiumParentView : RGViewController
 {

@@ -2,7 +2,6 @@ using System;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
 using System.Collections.Generic;
-using MTMBProgressHUDBinding;
 using StoreKit;
 using UIKit;
 using Foundation;

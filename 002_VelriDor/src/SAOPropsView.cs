@@ -12,7 +12,6 @@ using System.Threading.Tasks;
 using CoreGraphics;
 using Foundation;
 using UIKit;
-using XamarinSims;
 using JallaTra.Core.Networking;
 using System.Text.RegularExpressions;
 using JallaTra.Core.Push;

@@ -6,6 +6,7 @@ using CoreAnimation;
 using CoreGraphics;
 using Foundation;
 using JallaTra.Core.Data;
+using PIQManager = JallaTra.Core.Data.PIQManager;
 using JallaTra.Core.Models;
 using UIKit;
 

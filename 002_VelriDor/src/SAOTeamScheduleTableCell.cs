@@ -3,7 +3,6 @@ using UIKit;
 using Foundation;
 
 using JallaTra.Core.Models;
-using JallaTra.Core.Mobile.iOS.Extensions;
 
 namespace VelriDor
 {

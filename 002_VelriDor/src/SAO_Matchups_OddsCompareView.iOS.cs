@@ -11,8 +11,7 @@ using ZenteTec;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
 using UIKit;
-using static Constants;
-using Color = Constants.Color;
+using Color = VelriDor.Constants.Color;
 
 namespace VelriDor
 {

@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using UIKit;
 using System.Net.WebSockets;
 using Newtonsoft.Json;
-using VelriDor.Constants;
 using System.ComponentModel.Design;
 using System.Net.NetworkInformation;
 

@@ -5,13 +5,11 @@ using UIKit;
 using CoreGraphics;
 using System.Collections.Generic;
 using JallaTra.Core.Models;
-using JallaTra.Core.Managers;
 using JallaTra.Core;
 using JallaTra.Core.Networking;
 using JallaTra.Core.Push;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
-using AppsFlyerBinding;
 
 namespace VelriDor
 {

@@ -1,10 +1,7 @@
 using Foundation;
 using UIKit;
 using CoreGraphics;
-using CoreAnimation;
 using JallaTra.Core.Models;
-using Constants;
-using SAO_iOS_7020_Native.Controller.Odds.OddsTable;
 using System.Collections.Generic;
 using System;
 

@@ -21,7 +21,7 @@ namespace VelriDor
 
         UIView toolbar = new UIView();
         UIButton doneButton = new UIButton();
-        UIColor buttonColor = Constants.Color.ZENVOVIOLightAccent;
+        UIColor buttonColor = Constants.Color.SAOLightAccent;
 
         public WebViewPage(String url) : base()
         {

@@ -45,7 +45,7 @@ namespace VelriDor
             line.BackgroundColor = UIColor.LightGray;
 
             subscribe_switch = new UISwitch();
-            subscribe_switch.OnTintColor = Constants.Color.ZENVOVIOLightAccent;
+            subscribe_switch.OnTintColor = Constants.Color.SAOLightAccent;
             subscribe_switch.ValueChanged += (object sender, EventArgs e) =>
             {
                 updateSubscription();
@@ -126,7 +126,7 @@ namespace VelriDor
     /// Screen listing the game-event alert topics with a switch each, seeded from the user's
     /// current OneSignal tags.
     /// </summary>
-    public class ZENVOVIOFavoritesNotificationsView : RGViewController
+    public class SAOFavoritesNotificationsView : RGViewController
     {
         UITableView alertsTable;
         FavoritesPushTableDataSource alertsDatasource;
@@ -137,7 +137,7 @@ namespace VelriDor
         static JsonSerializerSettings DefaultSerializerSettings = new JsonSerializerSettings { ContractResolver = new Newtonsoft.Json.Serialization.CamelCasePropertyNamesContractResolver() };
 
 
-        public ZENVOVIOFavoritesNotificationsView() : base()
+        public SAOFavoritesNotificationsView() : base()
         {
 
         }
@@ -152,7 +152,7 @@ namespace VelriDor
             // 200-point header is replaced by the safe-area layout in ViewDidLayoutSubviews on iOS
             // 11+.
             header.Frame = new CGRect(0, 0, View.Frame.Size.Width, 200);
-            header.BackgroundColor = Constants.Color.ZENVOVIOHeaderBG;
+            header.BackgroundColor = Constants.Color.SAOHeaderBG;
             this.View.AddSubview(header);
 
             closeButton.Frame = new CGRect(10, 20, 100, 50);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CoreGraphics;
-using CoreText;
 using Foundation;
 using Newtonsoft.Json;
 using JallaTra.Core.Models;
@@ -16,7 +15,7 @@ namespace VelriDor
     /// Table row for one golf or racing entrant: photo, two-line name, position with score to par,
     /// round and hole, and the best odds with that book's icon.
     /// </summary>
-    public class ZENVOVIOGolfTableCell : UITableViewCell
+    public class SAOGolfTableCell : UITableViewCell
     {
 
         public UILabel player_name;
@@ -30,12 +29,12 @@ namespace VelriDor
         UIImageView bestBookImage;
         UIButton bestOddsButton;
 
-        private ZENVOVIOGolfOddsPair bestOddsPair;
-        private Dictionary<string, ZENVOVIOGibObject> oddsCompareGib;
-        public ZENVOVIOGolfPropsTableDataSource dataSource;
+        private SAOGolfOddsPair bestOddsPair;
+        private Dictionary<string, SAOGibObject> oddsCompareGib;
+        public SAOGolfPropsTableDataSource dataSource;
         protected readonly ISettingsManager SettingsManager = new SettingsManager();
 
-        public ZENVOVIOGolfTableCell(NSString cellId) : base(UITableViewCellStyle.Default, cellId)
+        public SAOGolfTableCell(NSString cellId) : base(UITableViewCellStyle.Default, cellId)
         {
             player_name = new UILabel()
             {
@@ -84,7 +83,7 @@ namespace VelriDor
             };
 
             bestOddsView = new UIView();
-            bestOddsView.Layer.BorderColor = Constants.Color.ZENVOVIOMediumGray.CGColor;
+            bestOddsView.Layer.BorderColor = Constants.Color.SAOMediumGray.CGColor;
             bestOddsView.Layer.BorderWidth = 1;
             bestOddsView.Layer.CornerRadius = 3;
             bestOddsView.Layer.MasksToBounds = true;
@@ -98,7 +97,7 @@ namespace VelriDor
                 bestOddsButton, bestOdds,bestBookImage
             });
 
-            line = new UIView() { BackgroundColor = Constants.Color.ZENVOVIOLightGray };
+            line = new UIView() { BackgroundColor = Constants.Color.SAOLightGray };
 
             ContentView.AddSubviews(new UIView[] { player_name, headshot, bestOddsView, score, thru, arrow_down, line });
 
@@ -116,9 +115,9 @@ namespace VelriDor
         /// A new widget view is made on each tap just to run its referral-page logic; it is never
         /// added to the view hierarchy.
         /// </summary>
-        void openAffiliatePage(string bookname, Dictionary<string, ZENVOVIOGibObject> oddsCompareGib, ZENVOVIOOdds theseOdds = null, string side = null)
+        void openAffiliatePage(string bookname, Dictionary<string, SAOGibObject> oddsCompareGib, SAOOdds theseOdds = null, string side = null)
         {
-            ZENVOVIOOddsCompareWidgetView wv = new ZENVOVIOOddsCompareWidgetView();
+            SAOOddsCompareWidgetView wv = new SAOOddsCompareWidgetView();
             wv.openAffiliatePage(bookname, oddsCompareGib, theseOdds, side);
         }
 
@@ -126,7 +125,7 @@ namespace VelriDor
         /// Every field is reset or overwritten here because cells are reused and PrepareForReuse
         /// clears nothing.
         /// </summary>
-        public void UpdateCell(ZENVOVIOGolfOddsObject prop, Dictionary<string, ZENVOVIOBookObject> books, Sport currentSport)
+        public void UpdateCell(SAOGolfOddsObject prop, Dictionary<string, SAOBookObject> books, Sport currentSport)
         {
 
             // Clear the previous row's book icon first so a recycled cell never briefly shows
@@ -142,7 +141,7 @@ namespace VelriDor
             headshot.Image = UIImage.FromBundle("player_portrait_dark");
             // A cached headshot is used at once; otherwise the placeholder stays and the fetch
             // runs off the main thread.
-            var a = ZENVOVIOImageManager.Instance.allPlayerImages.Where(arg => arg.xml_id.Equals(prop.player.xml_id)).ToList();
+            var a = SAOImageManager.Instance.allPlayerImages.Where(arg => arg.xml_id.Equals(prop.player.xml_id)).ToList();
             if (a.Count > 0)
             {
                 headshot.Image = a[0].headshot;
@@ -156,14 +155,14 @@ namespace VelriDor
                 {
                     Task.Run(() =>
                     {
-                        ZENVOVIOImageManager.Instance.getPlayerData(prop.player.xml_id, "pga", headshot);
+                        SAOImageManager.Instance.getPlayerData(prop.player.xml_id, "pga", headshot);
                     });
                 }
                 else if (currentSport.Id == 5)
                 {
                     Task.Run(() =>
                     {
-                        ZENVOVIOImageManager.Instance.getPlayerData(prop.player.xml_id, "nascar", headshot);
+                        SAOImageManager.Instance.getPlayerData(prop.player.xml_id, "nascar", headshot);
                     });
                 }
 
@@ -172,7 +171,7 @@ namespace VelriDor
             bestBookImage.BackgroundColor = UIColorExtensions.FromHexString(UIColor.Clear, bestOddsPair?.bestbook.Value?.color, 1f);
             bestBookImage.Layer.CornerRadius = 3;
             bestBookImage.Layer.MasksToBounds = true;
-            var b = ZENVOVIOImageManager.Instance.allBookImages.Where(arg => arg.icon.Equals(bestOddsPair?.bestbook.Value?.icon)).ToList();
+            var b = SAOImageManager.Instance.allBookImages.Where(arg => arg.icon.Equals(bestOddsPair?.bestbook.Value?.icon)).ToList();
             if (b.Count > 0)
             {
                 bestBookImage.Image = b[0].book;
@@ -182,7 +181,7 @@ namespace VelriDor
                 bestBookImage.Image = new UIImage();
                 Task.Run(() =>
                 {
-                    ZENVOVIOImageManager.Instance.getBookIcon(bestBookImage, bestOddsPair?.bestbook.Value?.icon);
+                    SAOImageManager.Instance.getBookIcon(bestBookImage, bestOddsPair?.bestbook.Value?.icon);
                 });
             }
 
@@ -241,7 +240,7 @@ namespace VelriDor
         /// Counts rounds with a positive score as played; rounds with zero or negative scores are
         /// not counted, and with none counted the result is empty, leaving just "R".
         /// </summary>
-        private string getRound(List<ZENVOVIOGolfRoundsObject> rounds)
+        private string getRound(List<SAOGolfRoundsObject> rounds)
         {
             if (rounds == null)
             {

@@ -3,7 +3,7 @@ using UIKit;
 using Foundation;
 using CoreGraphics;
 using JallaTra.Core.Models;
-using Constants;
+using static VelriDor.Constants;
 using System.Globalization;
 
 namespace VelriDor
@@ -12,7 +12,7 @@ namespace VelriDor
 	/// Table cell for one betting line (moneyline, spread or total). UpdateCell must run before the
 	/// first layout pass, because LayoutSubviews reads the stored prop.
 	/// </summary>
-	public class ZENVOVIOMatchupsGamePropsTableCell : UITableViewCell
+	public class SAOMatchupsGamePropsTableCell : UITableViewCell
 	{
 		public UILabel prop_name;
 		public UIView line;
@@ -28,9 +28,9 @@ namespace VelriDor
 		public UILabel home_hashtag;
 		public UILabel away_hashtag;
 
-		ZENVOVIOOdds thisProp;
+		SAOOdds thisProp;
 
-		public ZENVOVIOMatchupsGamePropsTableCell (NSString cellId) : base (UITableViewCellStyle.Default, cellId)
+		public SAOMatchupsGamePropsTableCell (NSString cellId) : base (UITableViewCellStyle.Default, cellId)
 		{
 			prop_name = new UILabel();
 			prop_name.Text = "";
@@ -77,19 +77,19 @@ namespace VelriDor
 			home_hashtag = new UILabel();
 			home_hashtag.Text = "";
 			home_hashtag.TextAlignment = UITextAlignment.Left;
-			home_hashtag.TextColor = Color.ZENVOVIOLosingScore;
+			home_hashtag.TextColor = Color.SAOLosingScore;
 			home_hashtag.Font = UIFont.SystemFontOfSize(13, UIFontWeight.Medium);
 			home_hashtag.Lines = 0;
 
 			away_hashtag = new UILabel();
 			away_hashtag.Text = "";
 			away_hashtag.TextAlignment = UITextAlignment.Left;
-			away_hashtag.TextColor = Color.ZENVOVIOLosingScore;
+			away_hashtag.TextColor = Color.SAOLosingScore;
 			away_hashtag.Font = UIFont.SystemFontOfSize(13, UIFontWeight.Medium);
 			away_hashtag.Lines = 0;
 
 			line = new UIView();
-			line.BackgroundColor = Color.ZENVOVIOLightGray;
+			line.BackgroundColor = Color.SAOLightGray;
 
             ContentView.BackgroundColor = UIColor.White;
 
@@ -101,7 +101,7 @@ namespace VelriDor
 			return CultureInfo.CurrentCulture.TextInfo.ToTitleCase(title.ToLower());
 		}
 
-		public void UpdateCell(ZENVOVIOOdds prop, ZENVOVIOGame game)
+		public void UpdateCell(SAOOdds prop, SAOGame game)
 		{
 			thisProp = prop;
             // Cells are reused, so every optional label is hidden and every colour reset first;
@@ -143,13 +143,13 @@ namespace VelriDor
 				{
 					if (prop.current > prop.value)
 					{
-						away_odds.TextColor = Color.ZENVOVIOWinningBet;
+						away_odds.TextColor = Color.SAOWinningBet;
 						home_odds.TextColor = Color.EBDarkText;
 					}
 					else if ((prop.current - prop.value) < 0)
 					{
 						away_odds.TextColor = Color.EBDarkText;
-						home_odds.TextColor = Color.ZENVOVIOWinningBet;
+						home_odds.TextColor = Color.SAOWinningBet;
 					}
 				}
 				else
@@ -157,11 +157,11 @@ namespace VelriDor
 					if (prop.current > prop.value)
 					{
 						away_odds.TextColor = Color.EBDarkText;
-						home_odds.TextColor = Color.ZENVOVIOWinningBet;
+						home_odds.TextColor = Color.SAOWinningBet;
 					}
 					else if ((prop.current - prop.value) < 0)
 					{
-						away_odds.TextColor = Color.ZENVOVIOWinningBet;
+						away_odds.TextColor = Color.SAOWinningBet;
 						home_odds.TextColor = Color.EBDarkText;
 					}
 				}
@@ -191,13 +191,13 @@ namespace VelriDor
 					{
 						if (prop.current > prop.value)
 						{
-							away_spread.TextColor = Color.ZENVOVIOWinningBet;
+							away_spread.TextColor = Color.SAOWinningBet;
 							home_spread.TextColor = Color.EBDarkText;
 						}
 						else if ((prop.current - prop.value) < 0)
 						{
 							away_spread.TextColor = Color.EBDarkText;
-							home_spread.TextColor = Color.ZENVOVIOWinningBet;
+							home_spread.TextColor = Color.SAOWinningBet;
 						}
 					}
 				}
@@ -210,11 +210,11 @@ namespace VelriDor
 						if (prop.current > prop.value)
 						{
 							away_spread.TextColor = Color.EBDarkText;
-							home_spread.TextColor = Color.ZENVOVIOWinningBet;
+							home_spread.TextColor = Color.SAOWinningBet;
 						}
 						else if ((prop.current - prop.value) < 0)
 						{
-							away_spread.TextColor = Color.ZENVOVIOWinningBet;
+							away_spread.TextColor = Color.SAOWinningBet;
 							home_spread.TextColor = Color.EBDarkText;
 						}
 					}
@@ -239,13 +239,13 @@ namespace VelriDor
 				// only at Postgame.
 				if (prop.current > prop.value)
 				{
-					away_odds.TextColor = Color.ZENVOVIOWinningBet;
+					away_odds.TextColor = Color.SAOWinningBet;
 					home_odds.TextColor = Color.EBDarkText;
 				}
 				else if (prop.current < prop.value && game.state.Equals("Postgame"))
 				{
 					away_odds.TextColor = Color.EBDarkText;
-					home_odds.TextColor = Color.ZENVOVIOWinningBet;
+					home_odds.TextColor = Color.SAOWinningBet;
 				}
 
 				total.Text = ""+prop.value;

@@ -4,7 +4,6 @@ using UIKit;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
 using System.Net.Http;
-using Firebase.RemoteConfig;
 
 namespace VelriDor.iOS
 {
