@@ -542,6 +542,16 @@ namespace VelriDor
             }
             return result;
         }
+
+        /// <summary>
+        /// The coming games of a favourite-teams sport: that sport's games of today (the date held
+        /// 10 hours behind UTC, as the scores screen holds it) that have not started yet.
+        /// </summary>
+        private List<SAOGame> GetNextGame(KeyValuePair<string, List<SAOTeam>> keypair)
+        {
+            var games = GetGames(DateTime.UtcNow.AddHours(-10), GetSport(keypair.Key))?.data ?? new List<SAOGame>();
+            return games.Where(game => game?.state != null && game.state.ToLower().Equals("pregame")).ToList();
+        }
         /// <summary>
         /// async void: callers cannot wait for it, and an exception after the first await is not
         /// returned to them.
