@@ -9,7 +9,6 @@ using System.Net;
 using AppsFlyerXamarinBinding;
 using System.IO;
 using Newtonsoft.Json;
-using JallaTra.Core.Networking;
 using StoreKit;
 using System.Collections.Concurrent;
 using System.Runtime.InteropServices;

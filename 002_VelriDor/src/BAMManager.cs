@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using HttpClient = JallaTra.Core.Networking.HttpClient;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Newtonsoft.Json;

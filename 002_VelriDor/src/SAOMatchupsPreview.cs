@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.Design;
 using UIKit;
 using JallaTra.Core.Models;
+using JallaTra.Core.Networking;
 using JallaTra.Core.Data;
 using Foundation;
 using System.Collections.Generic;

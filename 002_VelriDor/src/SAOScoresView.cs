@@ -9,6 +9,7 @@ using System.IO;
 using Newtonsoft.Json.Serialization;
 using CoreGraphics;
 using JallaTra.Core.Models;
+using JallaTra.Core.Networking;
 using JallaTra.Core.Data;
 using System.Linq;
 using System.Collections.Generic;
