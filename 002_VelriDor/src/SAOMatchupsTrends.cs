@@ -576,7 +576,7 @@ namespace VelriDor
         /// "o"/"u" plus the line followed by the price. Null odds give an empty, zero-sized label
         /// inside an empty view.
         /// </summary>
-        public UIView getBestTotal(CGRect frame, SAOOdds? theseOdds, bool top, bool isInBetSlip)
+        public UIView getBestTotal(CGRect frame, SAOOdds? theseOdds, bool top = true, bool isInBetSlip = false)
         {
             UIView overunder = new UIView();
 
@@ -624,7 +624,7 @@ namespace VelriDor
         /// and home on the right. The line is signed by which side getFavorite names as the
         /// favourite.
         /// </summary>
-        public UIView getSpreadView(CGSize size, SAOGame game, List<SAOBookObject> myBooks, Dictionary<string, SAOGibObject> oddsCompareGib)
+        public UIView getSpreadView(CGSize size, SAOGame game, List<SAOBookObject> myBooks, Dictionary<string, SAOGibObject> oddsCompareGib = null)
         {
             UIView returnView = new UIView();
             UILabel percentageHome = new UILabel();
@@ -1075,7 +1075,7 @@ namespace VelriDor
         /// straight prices as headers. Price boxes use buttons, not attributed labels, and the
         /// checkmark lives inside the price view instead of the box.
         /// </summary>
-        public UIView getMoneylineView(CGSize size, SAOGame game, List<SAOBookObject> myBooks, Dictionary<string, SAOGibObject> oddsCompareGib)
+        public UIView getMoneylineView(CGSize size, SAOGame game, List<SAOBookObject> myBooks, Dictionary<string, SAOGibObject> oddsCompareGib = null)
         {
             UIView returnView = new UIView();
             UILabel percentageHome = new UILabel();

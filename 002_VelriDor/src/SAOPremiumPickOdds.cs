@@ -47,9 +47,9 @@ namespace VelriDor
                 show(getOddsCompare(gib, game, oddsData, AppHelper.getBooksDictionary(), null));
                 return;
             }
-            Task.Run(() =>
+            Task.Run(async () =>
             {
-                var eventData = DataManager.Manager.getSAOEvent($"events/{DataManager.Manager.PreferredSport.Hashtag.ToLower()}/" + pick?.market?.event_id, true);
+                var eventData = await DataManager.Manager.getSAOEvent($"events/{DataManager.Manager.PreferredSport.Hashtag.ToLower()}/" + pick?.market?.event_id, true);
                 view.BeginInvokeOnMainThread(() =>
                 {
                     show(getOddsCompare(gib, eventData?.data?.@event, oddsData, eventData?.data?.books ?? AppHelper.getBooksDictionary(), null));
