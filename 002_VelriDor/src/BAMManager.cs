@@ -411,6 +411,8 @@ namespace VelriDor
         /// part rather than an error.
         /// </summary>
         private static readonly string S3BaseUri = string.Format("{0}://{1}", ConfigurationManager.Manager.StringForKey("S3.Protocol"), ConfigurationManager.Manager.StringForKey("S3.Host"));
+        private static readonly IList<ISite> _StockSites = StockDataLoader.SitesFromConfiguration(ConfigurationKeys.Stock.Sites);
+        private static readonly IList<ISport> _SAOStockSports = StockDataLoader.SportsFromConfiguration(ConfigurationKeys.Stock.Sports);
         public static readonly DataManager Manager = new DataManager(
             new HttpClient(), 
             new HttpClient(S3BaseUri), //iOS uses s3.amazonaws producation endpoints for s3 data stores
@@ -539,6 +541,16 @@ namespace VelriDor
                 result.data = new List<SAOGame>();
             }
             return result;
+        }
+
+        /// <summary>
+        /// The coming games of a favourite-teams sport: that sport's games of today (the date held
+        /// 10 hours behind UTC, as the scores screen holds it) that have not started yet.
+        /// </summary>
+        private List<SAOGame> GetNextGame(KeyValuePair<string, List<SAOTeam>> keypair)
+        {
+            var games = GetGames(DateTime.UtcNow.AddHours(-10), GetSport(keypair.Key))?.data ?? new List<SAOGame>();
+            return games.Where(game => game?.state != null && game.state.ToLower().Equals("pregame")).ToList();
         }
         /// <summary>
         /// async void: callers cannot wait for it, and an exception after the first await is not

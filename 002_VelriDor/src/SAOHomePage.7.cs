@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
@@ -5,14 +8,10 @@ using JallaTra.Core.Data;
 using JallaTra.Core.Models;
 using UIKit;
 using Newtonsoft.Json;
-using JallaTra.Core.Networking.Rest;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using Microsoft.Maui;
 using ZenteTec;
-using Microsoft.Maui.Controls;
 using System.Threading.Tasks;
-using CoreText;
 using HtmlAgilityPack;
 
 namespace VelriDor
@@ -386,11 +385,6 @@ namespace VelriDor
         public void betslipDataChanged()
         {
         }
-
-        private static Newtonsoft.Json.JsonSerializerSettings DefaultSerializerSettings = new Newtonsoft.Json.JsonSerializerSettings
-        {
-            ContractResolver = new Newtonsoft.Json.Serialization.CamelCasePropertyNamesContractResolver()
-        };
 
         private void st(System.Object sender, System.EventArgs e)
         {
