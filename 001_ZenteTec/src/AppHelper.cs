@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using JallaTra.Core.Models;
 using Microsoft.AppCenter.Analytics;
 using UIKit;
+using UserNotifications;
 
 namespace ZenteTec
 {
@@ -149,7 +151,16 @@ namespace ZenteTec
 		static SAOParlayMarket GameLineMarket(SAOGame game, SAOOdds odds, string side)
 		{
 			string book = DataManager.Manager?.userPreferenceData?.primaryBook?.name?.ToLower() ?? "fanduel";
-			return PIQManager.CreateParlayMarket(DataManager.Manager.PreferredSport.Hashtag.ToLower(), game, book, odds, side);
+			string sport = game?.sport?.ToLower() ?? DataManager.Manager.PreferredSport.Hashtag.ToLower();
+			return PIQManager.CreateParlayMarket(sport, game, book, odds, side);
+		}
+
+		/// <summary>
+		/// Whether the user allows notifications, as the system last recorded it.
+		/// </summary>
+		public static Task<UNAuthorizationStatus> CheckPushNotificationStatusAsync()
+		{
+			return UNUserNotificationCenter.Current.GetNotificationSettingsAsync().ContinueWith(settings => settings.Result.AuthorizationStatus);
 		}
 	}
 }
