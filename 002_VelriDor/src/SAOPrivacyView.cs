@@ -126,15 +126,4 @@ namespace VelriDor
 
 
 	}
-
-    /// <summary>
-    /// Navigation delegate that approves every navigation request without checks.
-    /// </summary>
-    class AllowAllDelegate : WKNavigationDelegate
-    {
-        public override void DecidePolicy(WKWebView webview, WKNavigationAction action, Action<WKNavigationActionPolicy> actionCallback)
-        {
-            actionCallback(WKNavigationActionPolicy.Allow);
-        }
-    }
 }
