@@ -188,12 +188,12 @@ namespace JallaTra.Core.Data
         /// The expected value in percent of the stake of a bet at americanOdds that wins percent
         /// times in 100: p*payout - (1-p).
         /// </summary>
-        public float getEVFloat(long americanOdds, long percent)
+        public float getEVFloat(float americanOdds, long percent)
         {
             if (americanOdds == 0)
                 return 0;
             var p = percent / 100.0;
-            return (float)Math.Round((p * Payout(americanOdds) - (1 - p)) * 100, 1);
+            return (float)Math.Round((p * Payout((long)americanOdds) - (1 - p)) * 100, 1);
         }
 
         public string getEVPercent(long americanOdds, long percent)
