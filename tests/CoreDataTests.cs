@@ -39,11 +39,11 @@ namespace Tests
             var total = new Dictionary<string, SAOOdds> { ["a"] = new SAOOdds { value = 44.5, over = -110, under = -110 }, ["b"] = new SAOOdds { value = 45.5, over = -110, under = -110 } };
             var cmp = new Dictionary<string, SAOOdds> { ["a"] = a, ["b"] = b };
 
-            Assert.True(dm.isBestMoneyline(cmp, b, true));
-            Assert.False(dm.isBestMoneyline(cmp, a, true));
-            Assert.True(dm.isBestMoneyline(cmp, a, false));
-            Assert.True(dm.isBestSpread(cmp, b, true));    // away gives 3 points, not 3.5
-            Assert.True(dm.isBestSpread(cmp, a, false));   // home gets 3.5
+            Assert.True(dm.isBestMoneyline(cmp, b, home: false));
+            Assert.False(dm.isBestMoneyline(cmp, a, home: false));
+            Assert.True(dm.isBestMoneyline(cmp, a, home: true));
+            Assert.True(dm.isBestSpread(cmp, b, home: false));   // away gives 3 points, not 3.5
+            Assert.True(dm.isBestSpread(cmp, a, home: true));    // home gets 3.5
             Assert.True(dm.isBestTotal(total, total["a"], true));   // over the lower line
             Assert.True(dm.isBestTotal(total, total["b"], false));  // under the higher line
             Assert.False(dm.isBestTotal(null, a, true));
@@ -125,7 +125,7 @@ namespace Tests
             dm.myGamesData.props["nba"] = new List<SAOSavedProp> { new SAOSavedProp { propid = "nba.1.pts" } };
             dm.userPreferenceData.primaryBook = new SAOBookObject { id = 3, name = "Book" };
             Assert.True(await dm.writeMyGamesData());
-            Assert.True(dm.writeMyPrimaryBookData());
+            Assert.True(await dm.writeMyPrimaryBookData());
 
             var again = new Manager(settings);
             await again.readAllPreferences();

@@ -14,7 +14,7 @@ namespace ZenteTec
 	/// </summary>
 	public static partial class AppHelper
 	{
-		public static UILabel getLabel(UIFont font, string text, UITextAlignment alignment, UIColor color, int lines)
+		public static UILabel getLabel(UIFont font, string text, UITextAlignment alignment, UIColor color, int lines = 1)
 		{
 			UILabel label = new UILabel();
 			label.Font = font;
@@ -23,6 +23,18 @@ namespace ZenteTec
 			label.TextColor = color;
 			label.Lines = lines;
 			return label;
+		}
+
+		/// <summary>
+		/// The books the app knows, keyed by their slug as the feeds key them.
+		/// </summary>
+		public static Dictionary<string, SAOBookObject> getBooksDictionary()
+		{
+			var books = new Dictionary<string, SAOBookObject>();
+			foreach (var book in DataManager.Manager.allBooksList)
+				if (book?.slug != null)
+					books[book.slug] = book;
+			return books;
 		}
 
 		/// <summary>

@@ -11,13 +11,18 @@ namespace ZenteTec
 	public class CustomShapeView : UIView
 	{
 		readonly CGPoint[] corners;
-		readonly UIColor fillColor;
+		UIColor fillColor;
 
-		public CustomShapeView(CGPoint topLeft, CGPoint topRight, CGPoint bottomLeft, CGPoint bottomRight, UIColor color, bool first, bool second) : base()
+		public CustomShapeView(CGPoint topLeft, CGPoint topRight, CGPoint bottomLeft, CGPoint bottomRight, UIColor color, bool first = false, bool second = false) : base()
 		{
 			corners = new CGPoint[] { topLeft, topRight, bottomLeft, bottomRight };
 			fillColor = color;
 			BackgroundColor = UIColor.Clear;
+		}
+
+		public void setColor(UIColor color)
+		{
+			fillColor = color;
 		}
 
 		public override void Draw(CGRect rect)

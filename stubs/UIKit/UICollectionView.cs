@@ -18,7 +18,7 @@ namespace UIKit
 		readonly Dictionary<string, Stack<UICollectionViewCell>> reusable = new Dictionary<string, Stack<UICollectionViewCell>>();
 		readonly Dictionary<string, Type> registered = new Dictionary<string, Type>();
 
-		public UICollectionView(CGRect frame, UICollectionViewLayout layout) : base(frame) { CollectionViewLayout = layout; }
+		public UICollectionView(CGRect frame, UICollectionViewLayout layout) : base(frame) { CollectionViewLayout = layout; if (layout != null) layout.CollectionView = this; }
 
 		internal UICollectionViewLayout CollectionViewLayout { get; }
 		public virtual IUICollectionViewDataSource DataSource { get => dataSource; set { dataSource = value; loaded = false; } }
@@ -91,6 +91,8 @@ namespace UIKit
 					var cell = source.GetCell(this, path);
 					if (cell == null)
 						continue;
+					if (Delegate is UICollectionViewDelegateFlowLayout sizer)
+						size = sizer.GetSizeForItem(this, CollectionViewLayout, path);
 					if (x > 0 && x + size.Width > Frame.Width)
 					{
 						x = 0;
@@ -165,8 +167,16 @@ namespace UIKit
 		}
 	}
 
+	public partial class UICollectionViewDelegateFlowLayout : UICollectionViewDelegate
+	{
+		public virtual CGSize GetSizeForItem(UICollectionView collectionView, UICollectionViewLayout layout, NSIndexPath indexPath)
+			=> (layout as UICollectionViewFlowLayout)?.ItemSize ?? new CGSize(50, 50);
+	}
+
 	public partial class UICollectionViewLayout : NSObject
 	{
+		public UICollectionView CollectionView { get; internal set; }
+
 		public virtual UICollectionViewLayoutAttributes[] LayoutAttributesForElementsInRect(CGRect rect) => new UICollectionViewLayoutAttributes[0];
 	}
 

@@ -86,14 +86,17 @@ namespace JallaTra.Core.Data
             return true;
         }
 
-        public bool isBestSpread(Dictionary<string, SAOOdds> comparison, SAOOdds odds, bool away, string bookName = null, bool mine = false)
-            => IsBest(comparison, odds, "spread", away, bookName, mine);
+        /// <summary>
+        /// The away side is the top of the pair, so home: true asks about the bottom (home) price.
+        /// </summary>
+        public bool isBestSpread(Dictionary<string, SAOOdds> comparison, SAOOdds odds, bool home = false, string book = null, bool current = false)
+            => IsBest(comparison, odds, "spread", !home, book, current);
 
-        public bool isBestTotal(Dictionary<string, SAOOdds> comparison, SAOOdds odds, bool over, string bookName = null, bool mine = false)
-            => IsBest(comparison, odds, "total", over, bookName, mine);
+        public bool isBestTotal(Dictionary<string, SAOOdds> comparison, SAOOdds odds, bool over = true, string book = null, bool current = false)
+            => IsBest(comparison, odds, "total", over, book, current);
 
-        public bool isBestMoneyline(Dictionary<string, SAOOdds> comparison, SAOOdds odds, bool away, string bookName = null, bool mine = false)
-            => IsBest(comparison, odds, "moneyline", away, bookName, mine);
+        public bool isBestMoneyline(Dictionary<string, SAOOdds> comparison, SAOOdds odds, bool home = false, string book = null, bool current = false)
+            => IsBest(comparison, odds, "moneyline", !home, book, current);
 
         /// <summary>
         /// A futures price is the "over" of the entry (the price to win).

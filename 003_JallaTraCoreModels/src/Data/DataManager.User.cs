@@ -43,14 +43,14 @@ namespace JallaTra.Core.Data
             var prefs = userPreferenceData ?? new SAOUserPreferenceObject();
             prefs.primaryBook = SettingsManager.Read<SAOBookObject>(__PrimaryBookKey) ?? prefs.primaryBook;
             prefs.secondaryBooks = SettingsManager.Read<List<SAOBookObject>>(__SecondaryBooksKey) ?? prefs.secondaryBooks ?? new List<SAOBookObject>();
-            prefs.teams = SettingsManager.Read<Dictionary<long, List<SAOTeam>>>(__TeamsKey) ?? prefs.teams ?? new Dictionary<long, List<SAOTeam>>();
+            prefs.teams = SettingsManager.Read<Dictionary<string, List<SAOTeam>>>(__TeamsKey) ?? prefs.teams ?? new Dictionary<string, List<SAOTeam>>();
             prefs.Location = SettingsManager.Read<SAOLocation>(__LocationKey) ?? prefs.Location;
             userPreferenceData = prefs;
             await readMyGamesData();
             await readMyBooksData();
         });
 
-        public bool writeMyPrimaryBookData() => SettingsManager.Write(__PrimaryBookKey, userPreferenceData?.primaryBook);
+        public Task<bool> writeMyPrimaryBookData() => Task.Run(() => SettingsManager.Write(__PrimaryBookKey, userPreferenceData?.primaryBook));
         public Task<bool> writeMySecondaryBooksData() => Task.Run(() => SettingsManager.Write(__SecondaryBooksKey, userPreferenceData?.secondaryBooks));
         public Task<bool> writeMyTeamsData() => Task.Run(() => SettingsManager.Write(__TeamsKey, userPreferenceData?.teams));
         public Task<bool> writeMyLocationData() => Task.Run(() => SettingsManager.Write(__LocationKey, userPreferenceData?.Location));

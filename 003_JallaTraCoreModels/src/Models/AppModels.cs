@@ -109,9 +109,9 @@ namespace JallaTra.Core.Models
         public SAOBookObject primaryBook { get; set; }
         public List<SAOBookObject> secondaryBooks { get; set; } = new List<SAOBookObject>();
         /// <summary>
-        /// Favourite teams per sport id.
+        /// Favourite teams per sport key (e.g. "nfl").
         /// </summary>
-        public Dictionary<long, List<SAOTeam>> teams { get; set; } = new Dictionary<long, List<SAOTeam>>();
+        public Dictionary<string, List<SAOTeam>> teams { get; set; } = new Dictionary<string, List<SAOTeam>>();
         public SAOLocation Location { get; set; }
     }
 
@@ -246,7 +246,7 @@ namespace JallaTra.Core.Models
     public class iTunesResult
     {
         public string version { get; set; }
-        public string currentVersionReleaseDate { get; set; }
+        public DateTime currentVersionReleaseDate { get; set; }
     }
 
     /// <summary>
@@ -293,6 +293,7 @@ namespace JallaTra.Core.Models
     {
         public string bgGradient { get; set; }
         public string imageLink { get; set; }
+        public string offerLink { get; set; }
     }
 
     /// <summary>
