@@ -114,6 +114,8 @@ namespace JallaTra.Core.Data
         public List<SAOBookObject> myBooksList = new List<SAOBookObject>();
 
         public ISport GetSport(long id) => Sports?.FirstOrDefault(s => s.Id == id);
+        /// <summary>By the feeds' sport key ("nfl"), in any case.</summary>
+        public Sport GetSport(string hashtag) => Sports?.FirstOrDefault(s => string.Equals(s.Hashtag, hashtag, StringComparison.OrdinalIgnoreCase)) as Sport;
         public ISite GetSite(long id) => Sites?.FirstOrDefault(s => s.Id == id);
         public Sport GetPremiumSport(long id) => SAOPremiumSports.FirstOrDefault(s => s.Id == id);
 
