@@ -78,7 +78,9 @@ namespace UIKit
 	{
 		public static UIDevice CurrentDevice { get; } = new UIDevice();
 
-		public string SystemVersion => "17.0";
+		// iOS 14: the apps' iOS 15 branch sends a message straight into the Objective-C runtime (libobjc), which
+		// is not on these machines.
+		public string SystemVersion => "14.8";
 		public UIUserInterfaceIdiom UserInterfaceIdiom => UIUserInterfaceIdiom.Phone;
 
 		public bool CheckSystemVersion(int major, int minor)
