@@ -1,0 +1,155 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Tests
+{
+    // The VelriDor app's market jobs (V12-V17), run from its Main on the stand-ins with the sample data of
+    // the network stand-in, past the first run's onboarding (one first run makes the shared settings folder).
+    public class VelriDorMarketsTests
+    {
+        static readonly Lazy<string> home = new Lazy<string>(() =>
+        {
+            using (var first = new AppRun("VelriDor"))
+            {
+                first.Screen("Get Started");
+                return first.Home;
+            }
+        });
+
+        static AppRun Start()
+        {
+            var app = new AppRun("VelriDor", home.Value);
+            app.Screen("PropCast");
+            return app;
+        }
+
+        /// <summary>The number of the last plain button inside the listed thing whose line holds the text (a card's footer).</summary>
+        static string LastButtonIn(string listing, string text)
+        {
+            var lines = listing.Split('\n');
+            int at = Array.FindIndex(lines, l => l.Contains(text));
+            int depth = lines[at].Length - lines[at].TrimStart().Length;
+            string number = null;
+            // A text of several lines goes on unindented; the thing ends at the next line no deeper than it.
+            for (int i = at + 1; i < lines.Length && (lines[i].Length - lines[i].TrimStart().Length is int d && (d > depth || d == 0)); i++)
+            {
+                var m = Regex.Match(lines[i], @"^\s*\[(\d+)\] UIButton\s*$");
+                if (m.Success)
+                    number = m.Groups[1].Value;
+            }
+            return number;
+        }
+
+        static string OpenHubCard(AppRun app, string footer, string expect)
+        {
+            app.Tap("Hub");
+            // The cards arrive one by one; the futures card comes last.
+            app.Screen("All Futures");
+            app.Send("tap " + LastButtonIn(app.Screen(footer), footer));
+            return app.Screen(expect);
+        }
+
+        [Fact]
+        public void CompareOddsListsEveryBooksPricesPerGame()
+        {
+            using (var app = Start())
+            {
+                var s = OpenHubCard(app, "All Odds", "Drifters");
+                Assert.Contains("UILabel: Anchors", s);
+                // The spread of both books for both games (northbook -110/-110, eastbook -112/-108).
+                foreach (var price in new[] { "+3.5", "-3.5", "-6.5", "+6.5", "-112", "-108" })
+                    Assert.Contains("UILabel: " + price + "\n", s);
+            }
+        }
+
+        [Fact]
+        public void FuturesRowsShowTheBestPriceAndOpenItsBooksLink()
+        {
+            using (var app = Start())
+            {
+                var s = OpenHubCard(app, "All Futures", "SAOFuturesTableCell");
+                // New York: northbook +350, eastbook +375; Boston +600 / +625.
+                Assert.Contains("SAOFuturesTableCell: +375 | New York", s);
+                Assert.Contains("SAOFuturesTableCell: +625 | Boston", s);
+                Assert.DoesNotContain("+350", s);
+                app.Send("tap " + LastButtonIn(s, "SAOFuturesTableCell: +375"));
+                for (int i = 0; i < 50 && !app.Output.Contains("open url: "); i++)
+                    System.Threading.Thread.Sleep(100);
+                Assert.Contains("open url: https://www.site.example/eastbook/futures?team=NYA&side=over", app.Output);
+            }
+        }
+
+        [Fact]
+        public void PremiumPicksStayLockedWithoutPurchase()
+        {
+            using (var app = Start())
+            {
+                app.Tap("Picks");
+                var s = app.Screen("MONTHLY");
+                Assert.DoesNotContain("SAOExpertPickTableCell", s);
+                // The purchase answers unpaid: the picks stay behind the roadblock.
+                app.Send("tap MONTHLY");
+                s = app.Screen("MONTHLY");
+                Assert.DoesNotContain("SAOExpertPickTableCell", s);
+                // The futures list shows its expert pick cells and, without the product, a locked row after them.
+                app.Send("tap Futures");
+                s = app.Screen("SAOExpertPickTableCell: CHI spread 6.5 | Ben Line");
+                Assert.Contains("SAOExpertPickTableCell: BOS spread -3.5 | Ana Pick", s);
+                Assert.Equal(3, Regex.Matches(s, "SAOExpertPickTableCell").Count);
+                // Pick alerts: the expert's bell first warns about duplicate notifications.
+                var cell = s.Split('\n').ToList().FindIndex(l => l.Contains("UILabel: BOS spread -3.5"));
+                var bell = Regex.Match(string.Join("\n", s.Split('\n').Skip(cell + 1)), @"\[(\d+)\] UIButton\s*\n").Groups[1].Value;
+                app.Send("tap " + bell);
+                app.Screen("duplicate notifications");
+                app.Send("tap Confirm");
+                app.Screen("Ana Pick");
+            }
+        }
+
+        [Fact]
+        public void ParlayBuilderMakesASlipOfThreeOrFourPicksFromTheBookAndLocksEditsWithoutPurchase()
+        {
+            using (var app = Start())
+            {
+                app.Tap("Parlays");
+                var s = app.Screen("Shuffle");
+                Assert.Contains("Enter Now at Northbook", s);
+                var rows = Regex.Matches(s, @"SAOParlayEditPickTableCell(: ([^|\n]*))?").Cast<Match>().ToList();
+                Assert.InRange(rows.Count, 3, 4);
+                // Without the product the first two picks show and the rest stay locked.
+                Assert.True(rows.Take(2).All(r => r.Groups[2].Success), s);
+                Assert.True(rows.Skip(2).All(r => !r.Groups[2].Success), s);
+                app.Send("tap Shuffle");
+                app.Screen("Unlock Custom Expert Parlays");
+            }
+        }
+
+        [Fact]
+        public void PropsFilterByBetType()
+        {
+            using (var app = Start())
+            {
+                app.Tap("PropCast");
+                var s = app.Screen("S. Rivers");
+                Assert.DoesNotContain("C. Hart", s);
+                app.Send("tap RUSHING YARDS");
+                s = app.Screen("C. Hart");
+                Assert.DoesNotContain("S. Rivers", s);
+            }
+        }
+
+        [Fact]
+        public void SplitsShowEachGamesBetAndMoneyPercents()
+        {
+            using (var app = Start())
+            {
+                var s = OpenHubCard(app, "All Splits", "38%");
+                // Spread splits: NYA @ BOS 38/62 of bets, 29/71 of money; CHI @ DEN 57/43 and 64/36.
+                var percents = Regex.Matches(s, @"UILabel: (\d+)%").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+                Assert.Equal(new[] { "38", "62", "29", "71", "57", "43", "64", "36" }, percents);
+            }
+        }
+    }
+}
