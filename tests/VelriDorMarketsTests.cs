@@ -78,6 +78,12 @@ namespace Tests
                 for (int i = 0; i < 50 && !app.Output.Contains("open url: "); i++)
                     System.Threading.Thread.Sleep(100);
                 Assert.Contains("open url: https://www.site.example/eastbook/futures?team=NYA&side=over", app.Output);
+                // The row opens the widget with every book's price; a price opens that book's link.
+                app.Send("tap " + Regex.Match(s, @"\[(\d+)\] SAOFuturesTableCell: \+375").Groups[1].Value);
+                app.Send("tap " + Regex.Match(app.Screen("UIButton: +350"), @"\[(\d+)\] UIButton: \+350").Groups[1].Value);
+                for (int i = 0; i < 50 && !app.Output.Contains("open url: https://www.site.example/northbook/"); i++)
+                    System.Threading.Thread.Sleep(100);
+                Assert.Contains("open url: https://www.site.example/northbook/futures?team=NYA&side=over", app.Output);
             }
         }
 
