@@ -104,6 +104,10 @@ namespace Tests
                 s = app.Screen("SAOExpertPickTableCell: CHI spread 6.5 | Ben Line");
                 Assert.Contains("SAOExpertPickTableCell: BOS spread -3.5 | Ana Pick", s);
                 Assert.Equal(3, Regex.Matches(s, "SAOExpertPickTableCell").Count);
+                // A pick's odds compare lists each book's price of its market.
+                app.Send("tap Odds Compare");
+                Assert.Contains("UILabel: -112\n", app.Screen("BEST ODDS"));
+                app.Send("tap Close");
                 // Pick alerts: the expert's bell first warns about duplicate notifications.
                 var cell = s.Split('\n').ToList().FindIndex(l => l.Contains("UILabel: BOS spread -3.5"));
                 var bell = Regex.Match(string.Join("\n", s.Split('\n').Skip(cell + 1)), @"\[(\d+)\] UIButton\s*\n").Groups[1].Value;
