@@ -1,4 +1,5 @@
 using Foundation;
+using JallaTra.Core.UI.Theme;
 using UIKit;
 
 namespace ZenteTec
@@ -79,8 +80,75 @@ namespace ZenteTec
     /// </summary>
     public static class Constants
     {
+        /* used every single View */
+        public static Theme DefaultTheme
+        {
+            get
+            {
+                // A new Theme is built on every read, so callers never share one instance and
+                // changing a returned theme affects no other view.
+                Theme theme = new Theme();
+                // Both accent colours come from SAOBlue, whose getter returns the same RGB as the
+                // navigation and tab bar colour, so the accents match the bars.
+                theme.LightAccentColor = Color.SAOBlue;
+                theme.DarkAccentColor = Color.SAOBlue;
+                theme.PrimaryColor = Color.SAOLightColor;
+                theme.SecondaryColor = Color.SAODarkColor;
+                theme.BorderColor = Color.SAODarkBorder;
+
+                // Away and home colours differ, so the two sides of a game stay distinguishable.
+                theme.AwayColor = Color.SAOPurple;
+                theme.HomeColor = Color.SAOYellow;
+
+                theme.NavigationBarColor = Color.SAOOrange;
+                theme.TabBarColor = Color.SAOOrange;
+
+                theme.GoodColor = Color.SAOGreen;
+                theme.BadColor = Color.SAORed;
+
+                return theme;
+            }
+        }
+
         public static class Color
         {
+            public static UIColor SAOBlue
+            {
+                get { return UIColor.FromRGB(230, 3, 118); }
+            }
+            public static UIColor SAOPurple
+            {
+                get { return UIColor.FromRGB(230, 3, 118); }
+            }
+            public static UIColor SAOYellow
+            {
+                get { return UIColor.FromRGB(253, 188, 72); }
+            }
+
+            public static UIColor SAOOrange
+            {
+                get { return UIColor.FromRGB(230, 3, 118); }
+            }
+
+            public static UIColor SAOLightColor
+            {
+                get {return UIColor.FromRGB(242, 242, 242);}
+            }
+            public static UIColor SAODarkColor
+            {
+                get {return UIColor.FromRGB(128, 128, 128);}
+            }
+
+            public static UIColor SAODarkBorder
+            {
+                get { return UIColor.FromRGB(149, 149, 149); }
+            }
+
+            public static UIColor SAORed
+            {
+                get { return UIColor.FromRGB(202, 30, 37); }
+            }
+
             // FLAT Colors
 
             public static readonly UIColor SAODarkAccent = UIColor.Clear.FromHexString("32FA01", 1f);
