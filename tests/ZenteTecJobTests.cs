@@ -1,10 +1,54 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
 using Xunit;
 
 namespace Tests
 {
-    // The ZenteTec app's jobs (Z1-Z9), run from its Main on the stand-ins.
+    // The ZenteTec app's jobs (Z1-Z9), run from its Main on the stand-ins, with the sample data.
     public class ZenteTecJobTests
     {
+        // The number of the first touchable thing whose listing line (from its type on) matches the pattern.
+        static string Num(string listing, string pattern) => Regex.Match(listing, @"\[(\d+)\] " + pattern).Groups[1].Value;
+
+        // The last untitled button at the top level: the site (book) button of the picks screen, the login's close button.
+        static string LastButton(string listing) => Regex.Matches(listing, @"^  \[(\d+)\] UIButton\r?$", RegexOptions.Multiline).Last().Groups[1].Value;
+
+        // The rows of the table under the header, in order.
+        static string[] Rows(string listing, string header) =>
+            listing.Substring(listing.IndexOf("UILabel: " + header)).Split('\n').Skip(2)
+                .TakeWhile(l => !l.Contains("UITableView") && !l.Contains("UIPageControl")).Where(l => l.Contains("SAOPicksTableCell")).ToArray();
+
+        static double[] Column(string[] rows, int i) => rows.Select(r => double.Parse(r.Split(": ", 2)[1].Split(" | ")[i].TrimEnd('%'))).ToArray();
+
+        // First start: onboarding, skipped, then the picks screen.
+        static string PicksScreen(AppRun app)
+        {
+            app.Tap("Maybe Later");
+            return app.Screen("Sort: EV");
+        }
+
+        static string OpenGame(AppRun app, string teams, string listing = null)
+        {
+            listing ??= PicksScreen(app);
+            app.Send("tap " + Num(listing, @"UIButton\r?\n\s+UILabel: " + teams));
+            return app.Screen("Player Props");
+        }
+
+        static string Gone(AppRun app, string text)
+        {
+            for (var i = 0; i < 50; i++)
+            {
+                var listing = app.Screen();
+                if (!listing.Contains(text))
+                    return listing;
+                Thread.Sleep(100);
+            }
+            throw new Exception("the screen still shows " + text);
+        }
+
         [Fact]
         public void StartShowsOnboardingOnceThenThePicksScreen()
         {
@@ -12,8 +56,199 @@ namespace Tests
             using (var app = new AppRun("ZenteTec"))
             {
                 home = app.Home;
-                app.Screen("Continue");
+                Assert.Contains("Maybe Later", app.Screen("Continue"));
+                PicksScreen(app);
             }
+            using (var app = new AppRun("ZenteTec", home))
+            {
+                var listing = app.Screen("Sort: EV");
+                Assert.DoesNotContain("Maybe Later", listing);
+            }
+            Assert.Contains("OPENCOUNT\":\"2\"", File.ReadAllText(Path.Combine(home, "defaults.json")));
+        }
+
+        [Fact]
+        public void PicksScreenRanksSuggestionsByEvOrPercentAndLocksExpertPicks()
+        {
+            using var app = new AppRun("ZenteTec");
+            var listing = PicksScreen(app);
+            Assert.Contains("UILabel: NYA @ BOS", listing);                 // the game strip
+            Assert.Contains("Unlock Expert Picks", listing);                // the $ picks page, locked
+            var rows = Rows(listing, "Suggestions");
+            Assert.Equal(6, rows.Length);
+            var ev = Column(rows, 0);
+            Assert.Equal(ev.OrderByDescending(v => v), ev);
+            Assert.Contains("+53.6% | 64 | % | +140 | BOS | MONEYLINE", rows[0]);
+
+            app.Send("tap " + Num(listing, "UIButton: Sort: EV"));
+            var percent = Column(Rows(app.Screen("Sort: %"), "Suggestions"), 1);
+            Assert.Equal(new double[] { 64, 61, 61, 57, 57, 36 }, percent);
+        }
+
+        [Fact]
+        public void SwitchingSportAndBookReloadsAndTheBookIsKept()
+        {
+            string home;
+            using (var app = new AppRun("ZenteTec"))
+            {
+                home = app.Home;
+                PicksScreen(app);
+                app.Tap("NBA");
+                var listing = app.Screen("Pts, Rebounds, Assists");
+                Assert.Contains("UILabel: LAS @ MIA", listing);
+                Assert.Contains("| LAS | SPREAD", listing);
+                Assert.DoesNotContain("UILabel: NYA @ BOS", listing);
+
+                app.Send("tap " + LastButton(listing));
+                app.Tap("Eastbook");
+                app.Screen("UILabel: Eastbook");
+            }
+            using (var app = new AppRun("ZenteTec", home))
+                Assert.Contains("UILabel: Eastbook", app.Screen("Sort: EV"));
+        }
+
+        [Fact]
+        public void SingleGameShowsItsOwnMarketsInEachTab()
+        {
+            using var app = new AppRun("ZenteTec");
+            var listing = OpenGame(app, "NYA @ BOS");
+            var rows = listing.Split('\n').Where(l => l.Contains("SAOPicksTableCell")).ToArray();
+            Assert.Equal(6, rows.Length);                                   // both sides of its three markets
+            Assert.All(rows, r => Assert.Matches(@"\| (NYA|BOS|NYA @ BOS) \| ", r));
+
+            app.Tap("Game Lines");
+            listing = app.Screen("GAME LINES");
+            Assert.Contains("PIQGameLinesTableCell: 39 | % | +3.5 | -110 | 61 | % | -3.5 | -110 | NYA | BOS", listing);
+
+            app.Tap("$ Picks");
+            listing = app.Screen("1 Expert Pick");
+            Assert.Contains("Unlock Expert Picks", listing);
+        }
+
+        [Fact]
+        public void LegsTappedInTheLinesFillTheBetSlipAndSetTheParlayLine()
+        {
+            using var app = new AppRun("ZenteTec");
+            OpenGame(app, "NYA @ BOS");
+            app.Tap("Game Lines");
+            var listing = app.Screen("GAME LINES");
+            app.Send("tap " + Num(listing, @"UIButton\r?\n\s+UILabel: 57"));   // over 44.5
+            app.Send("tap " + Num(listing, @"UIButton\r?\n\s+UILabel: 61"));   // BOS -3.5
+            listing = app.Screen("UILabel: 2\n");
+
+            app.Send("tap " + Num(listing, @"UIButton\r?\n\s+\[\d+\] UIButton: Clear"));   // the slip's header: expand
+            listing = app.Screen("2 legs");
+            Assert.Contains("UILabel: NORTHBOOK  2 legs", listing);
+            Assert.Contains("UILabel: +264", listing);                      // -110 and -110
+            Assert.Contains("SAOBetSlipCell: BOS | SPREAD | -3.5 | -110", listing);
+
+            // The second button of a leg takes it off; the parlay line follows.
+            app.Send("tap " + Regex.Match(listing, @"SAOBetSlipCell: NYA @ BOS[^\[]*\[\d+\] UIButton\r?\n\s+\[(\d+)\] UIButton").Groups[1].Value);
+            listing = app.Screen("NORTHBOOK  1 leg\n");
+            Assert.Contains("UILabel: -110\n      [", listing);
+            Assert.DoesNotContain("SAOBetSlipCell: NYA @ BOS", listing);
+
+            app.Tap("Clear");
+            Assert.DoesNotContain("SAOBetSlipCell", app.Screen("UILabel: 0\n"));
+        }
+
+        [Fact]
+        public void ExpertPickOpensInItsPopup()
+        {
+            using var app = new AppRun("ZenteTec");
+            OpenGame(app, "NYA @ BOS");
+            app.Tap("$ Picks");
+            app.Tap("Read");
+            var listing = app.Screen("PIQPickTableCell");
+            Assert.Contains("PIQPickTableCell: Free | BOS spread -3.5 | Ana Pick", listing);
+            Assert.Contains("Boston cover at home in most simulations.", listing);
+        }
+
+        [Fact]
+        public void TutorialOpensFromInfoAndClosesOnItsLastPage()
+        {
+            using var app = new AppRun("ZenteTec");
+            var listing = PicksScreen(app);
+            app.Send("tap " + Num(listing, "UIButton"));                    // the info button, first on the screen
+            listing = app.Screen("page 1 of 3");
+            app.Send("tap " + Num(listing, @"UIButton(?:\r?\n\s+UIImageView)*\r?\n\s+\[\d+\] UIPageControl: page 1 of 3"));
+            Gone(app, "page 1 of 3");
+        }
+
+        [Fact]
+        public void PaywallPurchaseAndRestoreAnswerUnpaidAndThePicksStayLocked()
+        {
+            using var app = new AppRun("ZenteTec");
+            app.Tap("Continue");
+            app.Send("tap " + Num(app.Screen("MONTHLY PASS"), @"UIButton\r?\n\s+UILabel: MONTHLY PASS"));   // the offer's buy button
+            Assert.Contains("Maybe Later", Gone(app, "UIActivityIndicatorView: loading"));   // unpaid: the offer stays
+            var listing = PicksScreen(app);
+
+            app.Tap("Unlock Expert Picks");                                 // its HUD goes once StoreKit answers
+            listing = Gone(app, "Purchasing...");
+            Assert.Contains("Unlock Expert Picks", listing);
+
+            app.Send("tap " + Num(listing, @"UIButton\r?\n  UIScrollView"));  // the more menu
+            app.Tap("Restore Subscriptions");
+            app.Tap("Back");
+            OpenGame(app, "NYA @ BOS", app.Screen("Sort: EV"));
+            app.Tap("$ Picks");
+            Assert.Contains("Unlock Expert Picks", app.Screen("1 Expert Pick"));
+        }
+
+        [Fact]
+        public void MoreMenuRegistersLogsOutInAndResetsAndShowsItsPages()
+        {
+            using var app = new AppRun("ZenteTec");
+            var listing = PicksScreen(app);
+            var more = Num(listing, @"UIButton\r?\n  UIScrollView");
+            app.Send("tap " + more);
+            app.Tap("Login");
+            app.Tap("have an account");
+            listing = app.Screen("Create Account");
+            app.Send("type " + Num(listing, "UITextField: Username") + " ann");
+            app.Send("type " + Num(listing, @"UITextField: Email\r?\n\s+\[\d+\] UITextField: Password\r?\n\s+\[\d+\] UIButton: Create") + " ann@mail.example");
+            app.Send("type " + Num(listing, @"UITextField: Password\r?\n\s+\[\d+\] UIButton: Create") + " secret1");
+            app.Send("tap Create Account");
+            Assert.Contains("Registration was successful", app.Screen("UIAlertController: Success"));
+            app.Tap("Ok");
+            app.Tap("Back");
+            app.Send("tap " + more);
+
+            app.Tap("Logout");                                               // signs out and offers the login
+            listing = app.Screen("Log In To Your Account");
+            app.Send("type 1 ann@mail.example");
+            app.Send("type 2 wrong");
+            app.Send("tap 3");
+            Assert.Contains("Login error", app.Screen("UIAlertController: Error"));
+            app.Tap("Ok");
+            app.Send("type 2 secret1");
+            app.Send("tap 3");
+            app.Screen("MoreTableViewCell: Logout");
+
+            app.Tap("Logout");
+            app.Tap("Forgot password?");
+            listing = app.Screen("Send Email");
+            app.Send("type " + Num(listing, @"UITextField: Email\r?\n\s+\[\d+\] UIButton: Send Email") + " ann@mail.example");
+            app.Send("tap Send Email");
+            Assert.Contains("Check your email", app.Screen("UIAlertController: Sent"));
+            app.Tap("Ok");
+            app.Send("tap " + LastButton(app.Screen("Send Email")));          // back to the login panel
+            app.Send("tap " + LastButton(Gone(app, "Send Email")));          // close
+
+            app.Tap("Terms of Service");
+            app.Screen("WKWebView: <link");                                 // the page's HTML, fetched
+            app.Tap("Back");
+            app.Tap("Support/Feedback");
+            app.Screen("WKWebView: https://support.example/");
+            app.Tap("Back");
+            app.Tap("Manage Subscriptions");
+            app.Tap("Delete Account");
+            app.Tap("action: Delete");
+            for (var i = 0; i < 50 && !app.Output.Contains("open url: https://helpdesk.example/"); i++)
+                Thread.Sleep(100);
+            Assert.Contains("open url: https://apps.apple.com/account/subscriptions", app.Output);
+            Assert.Contains("open url: https://helpdesk.example/", app.Output);
         }
     }
 }

@@ -30,6 +30,8 @@ namespace JallaTra.Core.Data
         public Task readMyBooksData() => Task.Run(() =>
         {
             myBooksList = SettingsManager.Read<List<SAOBookObject>>(__MyBooksKey) ?? new List<SAOBookObject>();
+            // ZenteTec on its own reads only its books, and then uses the saved primary book.
+            userPreferenceData.primaryBook = SettingsManager.Read<SAOBookObject>(__PrimaryBookKey) ?? userPreferenceData.primaryBook;
         });
 
         public Task<bool> writeMyBooksData() => Task.Run(() => SettingsManager.Write(__MyBooksKey, myBooksList));
