@@ -113,8 +113,9 @@ namespace Tests
             using var app = new AppRun("ZenteTec");
             var listing = OpenGame(app, "NYA @ BOS");
             var rows = listing.Split('\n').Where(l => l.Contains("SAOPicksTableCell")).ToArray();
-            Assert.Equal(6, rows.Length);                                   // both sides of its three markets
-            Assert.All(rows, r => Assert.Matches(@"\| (NYA|BOS|NYA @ BOS) \| ", r));
+            Assert.Equal(10, rows.Length);                                  // both sides of its lines and props
+            Assert.All(rows, r => Assert.Matches(@"\| (NYA|BOS|NYA @ BOS|S. Reed) \| ", r));
+            Assert.Equal(Column(rows, 0).OrderByDescending(v => v), Column(rows, 0));
 
             app.Tap("Game Lines");
             listing = app.Screen("GAME LINES");
@@ -134,18 +135,22 @@ namespace Tests
             var listing = app.Screen("GAME LINES");
             app.Send("tap " + Num(listing, @"UIButton\r?\n\s+UILabel: 57"));   // over 44.5
             app.Send("tap " + Num(listing, @"UIButton\r?\n\s+UILabel: 61"));   // BOS -3.5
-            listing = app.Screen("UILabel: 2\n");
+            app.Screen("UILabel: 2\n");
+            app.Tap("Team Props");
+            listing = app.Screen("SAOParlayLinesTableCell");
+            app.Send("tap " + Num(listing, @"UIButton\r?\n\s+UILabel: 55"));   // BOS team total over 23.5
+            listing = app.Screen("UILabel: 3\n");
 
             app.Send("tap " + Num(listing, @"UIButton\r?\n\s+\[\d+\] UIButton: Clear"));   // the slip's header: expand
-            listing = app.Screen("2 legs");
-            Assert.Contains("UILabel: NORTHBOOK  2 legs", listing);
-            Assert.Contains("UILabel: +264", listing);                      // -110 and -110
+            listing = app.Screen("3 legs");
+            Assert.Contains("UILabel: NORTHBOOK  3 legs\n        UILabel: +581", listing);   // -110, -110 and -115
             Assert.Contains("SAOBetSlipCell: BOS | SPREAD | -3.5 | -110", listing);
+            Assert.Contains("SAOBetSlipCell: BOS | TEAM TOTAL | o23.5 | -115", listing);
 
-            // The second button of a leg takes it off; the parlay line follows.
+            // A leg's second button takes it off; the parlay line follows.
             app.Send("tap " + Regex.Match(listing, @"SAOBetSlipCell: NYA @ BOS[^\[]*\[\d+\] UIButton\r?\n\s+\[(\d+)\] UIButton").Groups[1].Value);
-            listing = app.Screen("NORTHBOOK  1 leg\n");
-            Assert.Contains("UILabel: -110\n      [", listing);
+            listing = app.Screen("NORTHBOOK  2 legs");
+            Assert.Contains("UILabel: NORTHBOOK  2 legs\n        UILabel: +257", listing);
             Assert.DoesNotContain("SAOBetSlipCell: NYA @ BOS", listing);
 
             app.Tap("Clear");

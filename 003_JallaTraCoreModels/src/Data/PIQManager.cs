@@ -74,7 +74,8 @@ namespace JallaTra.Core.Data
         {
             var market = new SAOParlayMarket(sport);
             market.game = game;
-            market.book = book;
+            // Callers pass the book's name or its lower-case slug; the slip groups its legs by this.
+            market.book = book?.ToLower();
             market.odds = odds;
             market.side = side;
             market.type = MarketType(odds, side);
