@@ -101,10 +101,12 @@ namespace Tests
 
                 app.Send("tap " + LastButton(listing));
                 app.Tap("Eastbook");
-                app.Screen("UILabel: Eastbook");
+                listing = app.Screen("| -180 | LAS | MONEYLINE");               // the book's own prices, ranked again
+                Assert.Contains("UILabel: Eastbook", listing);
+                Assert.Contains("+17.5% | 61 | % | -2.5 | -108 | SEA | SPREAD", Rows(listing, "Suggestions")[0]);
             }
             using (var app = new AppRun("ZenteTec", home))
-                Assert.Contains("UILabel: Eastbook", app.Screen("Sort: EV"));
+                Assert.Contains("UILabel: Eastbook", app.Screen("| -180 | LAS | MONEYLINE"));
         }
 
         [Fact]
@@ -221,7 +223,7 @@ namespace Tests
             app.Send("tap " + more);
 
             app.Tap("Logout");                                               // signs out and offers the login
-            listing = app.Screen("Log In To Your Account");
+            app.Screen("Log In To Your Account");
             app.Send("type 1 ann@mail.example");
             app.Send("type 2 wrong");
             app.Send("tap 3");
