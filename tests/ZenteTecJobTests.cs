@@ -13,6 +13,10 @@ namespace Tests
         // The number of the first touchable thing whose listing line (from its type on) matches the pattern.
         static string Num(string listing, string pattern) => Regex.Match(listing, @"\[(\d+)\] " + pattern).Groups[1].Value;
 
+        // The number of the touchable thing (0: the first, 1: the second, ...) after the text that matches the pattern.
+        static string After(string listing, string pattern, int nth = 0) =>
+            Regex.Matches(listing.Substring(Regex.Match(listing, pattern).Index + 1), @"\[(\d+)\] ")[nth].Groups[1].Value;
+
         // The last untitled button at the top level: the site (book) button of the picks screen, the login's close button.
         static string LastButton(string listing) => Regex.Matches(listing, @"^  \[(\d+)\] UIButton\r?$", RegexOptions.Multiline).Last().Groups[1].Value;
 
@@ -132,28 +136,30 @@ namespace Tests
         public void LegsTappedInTheLinesFillTheBetSlipAndSetTheParlayLine()
         {
             using var app = new AppRun("ZenteTec");
-            OpenGame(app, "NYA @ BOS");
+            var listing = OpenGame(app, "NYA @ BOS");
+            app.Send("tap " + After(listing, @"SAOPicksTableCell: \S+ \| 64 \| % \| \+140 \| BOS"));   // a pick cell: BOS +140
+            app.Screen("UILabel: 1\n");
             app.Tap("Game Lines");
-            var listing = app.Screen("GAME LINES");
-            app.Send("tap " + Num(listing, @"UIButton\r?\n\s+UILabel: 57"));   // over 44.5
-            app.Send("tap " + Num(listing, @"UIButton\r?\n\s+UILabel: 61"));   // BOS -3.5
+            listing = app.Screen("GAME LINES");
+            app.Send("tap " + Num(listing, @"UIButton\r?\n\s+UILabel: 57"));   // a line cell: over 44.5 -110
             app.Screen("UILabel: 2\n");
             app.Tap("Team Props");
             listing = app.Screen("SAOParlayLinesTableCell");
-            app.Send("tap " + Num(listing, @"UIButton\r?\n\s+UILabel: 55"));   // BOS team total over 23.5
+            app.Send("tap " + Num(listing, @"UIButton\r?\n\s+UILabel: 55"));   // a parlay-line cell: BOS team total over 23.5 -115
             listing = app.Screen("UILabel: 3\n");
 
             app.Send("tap " + Num(listing, @"UIButton\r?\n\s+\[\d+\] UIButton: Clear"));   // the slip's header: expand
             listing = app.Screen("3 legs");
-            Assert.Contains("UILabel: NORTHBOOK  3 legs\n        UILabel: +581", listing);   // -110, -110 and -115
-            Assert.Contains("SAOBetSlipCell: BOS | SPREAD | -3.5 | -110", listing);
+            Assert.Contains("UILabel: NORTHBOOK  3 legs\n        UILabel: +757", listing);
+            Assert.Contains("SAOBetSlipCell: BOS | MONEYLINE | +140", listing);
             Assert.Contains("SAOBetSlipCell: BOS | TEAM TOTAL | o23.5 | -115", listing);
 
-            // A leg's second button takes it off; the parlay line follows.
-            app.Send("tap " + Regex.Match(listing, @"SAOBetSlipCell: NYA @ BOS[^\[]*\[\d+\] UIButton\r?\n\s+\[(\d+)\] UIButton").Groups[1].Value);
+            app.Send("tap " + After(listing, "SAOBetSlipCell: NYA @ BOS", 0));   // bet now, this leg
+            app.Send("tap " + After(listing, "SAOBetSlipCell: NYA @ BOS", 1));   // take it off; the parlay line follows
             listing = app.Screen("NORTHBOOK  2 legs");
-            Assert.Contains("UILabel: NORTHBOOK  2 legs\n        UILabel: +257", listing);
+            Assert.Contains("UILabel: NORTHBOOK  2 legs\n        UILabel: +349", listing);
             Assert.DoesNotContain("SAOBetSlipCell: NYA @ BOS", listing);
+            Assert.Contains("open url: https://switchboard.example/v2/deeplink?deeplinkId[0]=", app.Output);
 
             app.Tap("Clear");
             Assert.DoesNotContain("SAOBetSlipCell", app.Screen("UILabel: 0\n"));
