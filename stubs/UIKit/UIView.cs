@@ -38,10 +38,12 @@ namespace UIKit
 			subviews.Add(view);
 			view.Superview = this;
 			needsLayout = true;
+			view.Entered();
 		}
 
 		public virtual void RemoveFromSuperview()
 		{
+			Leaving();
 			Superview?.subviews.Remove(this);
 			Superview = null;
 		}
@@ -135,6 +137,7 @@ namespace UIKit
 			view.RemoveFromSuperview();
 			subviews.Insert(Math.Clamp((int)atIndex, 0, subviews.Count), view);
 			view.Superview = this;
+			view.Entered();
 		}
 
 		public virtual void InsertSubviewBelow(UIView view, UIView siblingSubview) => InsertSubview(view, Math.Max(0, subviews.IndexOf(siblingSubview)));

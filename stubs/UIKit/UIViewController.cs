@@ -32,6 +32,7 @@ namespace UIKit
 					LoadView();
 					if (view == null)
 						view = new UIView(UIScreenBounds);
+					view.ViewController = this;
 					ViewDidLoad();
 				}
 				return view;
@@ -178,6 +179,7 @@ namespace UIKit
 		// Appearance state: the lifecycle calls come once per change, to the controller and then its children.
 		enum Appearance { Hidden, Appearing, Shown, Disappearing }
 		Appearance appearance;
+		internal bool IsOnScreen => appearance == Appearance.Appearing || appearance == Appearance.Shown;
 
 		internal void BeginAppearance(bool animated)
 		{
@@ -189,6 +191,8 @@ namespace UIKit
 			ViewDidLayoutSubviews();
 			foreach (var child in children.ToArray())
 				child.BeginAppearance(animated);
+			foreach (var loose in View.LooseControllers(false))
+				loose.BeginAppearance(animated);
 		}
 
 		internal void EndAppearance(bool animated)
@@ -199,6 +203,8 @@ namespace UIKit
 			ViewDidAppear(animated);
 			foreach (var child in children.ToArray())
 				child.EndAppearance(animated);
+			foreach (var loose in View.LooseControllers(false))
+				loose.EndAppearance(animated);
 		}
 
 		internal void BeginDisappearance(bool animated)
@@ -209,6 +215,8 @@ namespace UIKit
 			ViewWillDisappear(animated);
 			foreach (var child in children.ToArray())
 				child.BeginDisappearance(animated);
+			foreach (var loose in View.LooseControllers(false))
+				loose.BeginDisappearance(animated);
 		}
 
 		internal void EndDisappearance(bool animated)
@@ -219,6 +227,8 @@ namespace UIKit
 			ViewDidDisappear(animated);
 			foreach (var child in children.ToArray())
 				child.EndDisappearance(animated);
+			foreach (var loose in View.LooseControllers(false))
+				loose.EndDisappearance(animated);
 		}
 	}
 
