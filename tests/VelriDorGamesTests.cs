@@ -1,0 +1,140 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Tests
+{
+    // The VelriDor app's games jobs (V7-V10, V18), run from its Main on the stand-ins with the sample data.
+    public class VelriDorGamesTests
+    {
+        // A settings folder past the first run's onboarding; each test starts from a copy of it.
+        static readonly Lazy<string> started = new Lazy<string>(() =>
+        {
+            using (var app = new AppRun("VelriDor"))
+            {
+                app.Screen("Get Started");
+                return app.Home;
+            }
+        });
+
+        static AppRun Start()
+        {
+            var home = Directory.CreateTempSubdirectory("jallatra-home").FullName;
+            foreach (var file in Directory.GetFiles(started.Value, "*", SearchOption.AllDirectories))
+            {
+                var to = Path.Combine(home, Path.GetRelativePath(started.Value, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(to));
+                File.Copy(file, to);
+            }
+            var app = new AppRun("VelriDor", home);
+            app.Screen("SAOScoreTableCell");
+            return app;
+        }
+
+        static int IndexOf(string listing, string text)
+        {
+            var i = listing.IndexOf(text, StringComparison.Ordinal);
+            Assert.True(i >= 0, "missing " + text + " in\n" + listing);
+            return i;
+        }
+
+        [Fact]
+        public void GamesTabListsASportsDayLiveThenUpcomingThenFinal()
+        {
+            using (var app = Start())
+            {
+                app.Tap("NBA");
+                app.Screen("Stars");
+                app.Send("tap 14"); // the next day
+                var day = app.Screen("Peaks");
+                IndexOf(day, "DEC 16");
+                Assert.True(IndexOf(day, "SAOScoreTableCell: O/U 221.5 | 135 | UTA | ORL") < IndexOf(day, "SAOScoreTableCell: ATL | DAL"));
+                Assert.True(IndexOf(day, "SAOScoreTableCell: ATL | DAL") < IndexOf(day, "SAOScoreTableCell: DET | POR | Motors | Pines | 97 | 101"));
+                Assert.DoesNotContain("Stars", day);
+            }
+        }
+
+        [Fact]
+        public void StarredGameIsSavedAndMyGamesShowsIt()
+        {
+            // The saved games are asked for by id; the feed answers only the starred game's id.
+            var date = DateTime.UtcNow.AddHours(-10).ToString("yyyy-MM-dd");
+            var feed = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "../../../../stubs/data/api-p.sportsdata.example/sports/nfl/extended")));
+            feed["data"] = new Newtonsoft.Json.Linq.JArray(feed["data"].Where(g => (long)g["id"] == 7101));
+            using (var http = new HttpClient())
+                http.PutAsync("http://api-p.sportsdata.example/events?date=" + date + "&odds=true&ids=7101", new StringContent(feed.ToString())).Result.EnsureSuccessStatusCode();
+            using (var app = Start())
+            {
+                var games = app.Screen("View Free Pick");
+                var star = int.Parse(Regex.Match(games, @"\[(\d+)\] UIButton: View Free Pick").Groups[1].Value) + 1;
+                app.Send("tap " + star);
+                app.Send("tap 3"); // My Games
+                app.Tap("Log In");
+                app.Tap("have an account");
+                app.Screen("Create Account");
+                app.Send("type 8 fan" + Guid.NewGuid().ToString("N") + "@mail.example");
+                app.Send("type 9 secret123");
+                app.Tap("Create Account");
+                app.Tap("Ok");
+                app.Screen("GAMES");
+                app.Send("tap Back");
+                app.Screen("Games *");
+                app.Send("tap 3");
+                var mine = app.Screen("SAOScoreTableCell: BOS | NYA");
+                Assert.DoesNotContain("DEN", mine);
+            }
+        }
+
+        [Fact]
+        public void MatchupOpensFromTheRowWithEachBooksOddsAndPicks()
+        {
+            using (var app = Start())
+            {
+                app.Tap("Anchors");
+                app.Screen("Best Odds");
+                app.Tap("ODDS");
+                var odds = app.Screen("SAOMatchupsOddsTableCell");
+                IndexOf(odds, "+3.5 | -110 | -3.5 | -110 | o44.5 | -110 | u44.5 | -110 | -165 | +140");
+                IndexOf(odds, "+3.5 | -112 | -3.5 | -108 | o45 | -110 | u45 | -105 | -160 | +135");
+                app.Tap("$ PICKS");
+                app.Screen("BOS spread -3.5 | Ana Pick");
+            }
+        }
+
+        // The rows of the first suggestions table, sorted by EV, best first.
+        static void AssertOrderedByEv(string listing)
+        {
+            var start = IndexOf(listing, "UIButton: Sort: EV");
+            var end = listing.IndexOf("UITableView", start, StringComparison.Ordinal);
+            var evs = Regex.Matches(listing.Substring(start, (end < 0 ? listing.Length : end) - start), @"SAOPicksTableCell: ([+-][\d.]+)%").Select(m => double.Parse(m.Groups[1].Value)).ToList();
+            Assert.True(evs.Count >= 3, listing);
+            Assert.Equal(evs.OrderByDescending(e => e), evs);
+        }
+
+        [Fact]
+        public void HubShowsItsCardsWithSuggestionsByEv()
+        {
+            using (var app = Start())
+            {
+                app.Tap("Hub");
+                var hub = app.Screen("Futures");
+                foreach (var card in new[] { "Featured Game | NYA | BOS", "Today's Picks", "ZenteTec Suggestions", "PropCast", "Odds Comparison", "Splits" })
+                    IndexOf(hub, card);
+                AssertOrderedByEv(hub);
+            }
+        }
+
+        [Fact]
+        public void ZenteTecTabShowsSuggestionsByEv()
+        {
+            using (var app = Start())
+            {
+                app.Tap("ZenteTec");
+                AssertOrderedByEv(app.Screen("Game Lines"));
+            }
+        }
+    }
+}
