@@ -42,7 +42,7 @@ namespace Tests
         }
 
         [Fact]
-        public void GamesTabListsASportsDayLiveThenUpcomingThenFinal()
+        public void GamesTabListsASportsDayLiveThenUpcomingThenFinalWithSearchAndGolfOdds()
         {
             using (var app = Start())
             {
@@ -54,6 +54,18 @@ namespace Tests
                 Assert.True(IndexOf(day, "SAOScoreTableCell: O/U 221.5 | 135 | UTA | ORL") < IndexOf(day, "SAOScoreTableCell: ATL | DAL"));
                 Assert.True(IndexOf(day, "SAOScoreTableCell: ATL | DAL") < IndexOf(day, "SAOScoreTableCell: DET | POR | Motors | Pines | 97 | 101"));
                 Assert.DoesNotContain("Stars", day);
+
+                app.Send("tap 2"); // search
+                app.Screen("UITextField: search");
+                app.Send("type 1 motors");
+                app.Send("tap Search");
+                Assert.DoesNotContain("Peaks", app.Screen("Motors"));
+
+                // Golf lists each player's best price among the books.
+                app.Tap("PGA");
+                var golf = app.Screen("Holt");
+                IndexOf(golf, "Holt | +500");
+                IndexOf(golf, "Vey | +900");
             }
         }
 
