@@ -115,6 +115,18 @@ namespace Tests
                 app.Screen("duplicate notifications");
                 app.Send("tap Confirm");
                 app.Screen("Ana Pick");
+                // The sports' pick alerts (the menu behind the first button): a switch holds its topic after the menu is reopened.
+                app.Send("tap 1");
+                app.Tap("Notification Settings");
+                s = app.Screen("NFL Picks | off");
+                app.Send("tap " + Regex.Match(s, @"\[(\d+)\] UISwitch: off").Groups[1].Value);
+                app.Screen("NFL Picks | on");
+                app.Send("tap Back");
+                app.Tap("Back");
+                app.Screen("Ana Pick");
+                app.Send("tap 1");
+                app.Tap("Notification Settings");
+                app.Screen("NFL Picks | on");
             }
         }
 
