@@ -143,6 +143,13 @@ namespace Tests
                 // Without the product the first two picks show and the rest stay locked.
                 Assert.True(rows.Take(2).All(r => r.Groups[2].Success), s);
                 Assert.True(rows.Skip(2).All(r => !r.Groups[2].Success), s);
+                // Another book gives a slip of that book's picks.
+                app.Send("tap Filter Book");
+                app.Tap("Eastbook");
+                s = app.Screen("Enter Now at Eastbook");
+                rows = Regex.Matches(s, @"SAOParlayEditPickTableCell(: ([^|\n]*))?").Cast<Match>().ToList();
+                Assert.Equal(3, rows.Count);
+                Assert.True(rows.Take(2).All(r => r.Groups[2].Value.EndsWith("(Eastbook) ")), s);
                 app.Send("tap Shuffle");
                 app.Screen("Unlock Custom Expert Parlays");
             }
