@@ -88,7 +88,7 @@ namespace Tests
         }
 
         [Fact]
-        public void PremiumPicksStayLockedWithoutPurchase()
+        public void PremiumPicksStayLockedAndTheirCellsCompareOddsAndSetAlerts()
         {
             using (var app = Start())
             {
@@ -107,6 +107,12 @@ namespace Tests
                 // A pick's odds compare lists each book's price of its market.
                 app.Send("tap Odds Compare");
                 Assert.Contains("UILabel: -112\n", app.Screen("BEST ODDS"));
+                // Best odds keeps the best book of each side: away -110 (northbook), home -108 (eastbook).
+                app.Send("tap BEST ODDS");
+                var best = app.Screen("UILabel: BEST ODDS");
+                Assert.Contains("UILabel: -110\n", best);
+                Assert.Contains("UILabel: -108\n", best);
+                Assert.DoesNotContain("UILabel: -112\n", best);
                 app.Send("tap Close");
                 // Pick alerts: the expert's bell first warns about duplicate notifications.
                 var cell = s.Split('\n').ToList().FindIndex(l => l.Contains("UILabel: BOS spread -3.5"));
