@@ -61,6 +61,9 @@ namespace Tests
                 // The spread of both books for both games (northbook -110/-110, eastbook -112/-108).
                 foreach (var price in new[] { "+3.5", "-3.5", "-6.5", "+6.5", "-112", "-108" })
                     Assert.Contains("UILabel: " + price + "\n", s);
+                // Each game's share of bets beside its prices.
+                Assert.Contains("UIButton: 38%", s);
+                Assert.Contains("UIButton: 62%", s);
             }
         }
 
