@@ -56,7 +56,7 @@ namespace Tests
         {
             using (var app = Start())
             {
-                var s = OpenHubCard(app, "All Odds", "Drifters");
+                var s = OpenHubCard(app, "All Odds", "UIButton: 38%");
                 Assert.Contains("UILabel: Anchors", s);
                 // The spread of both books for both games (northbook -110/-110, eastbook -112/-108).
                 foreach (var price in new[] { "+3.5", "-3.5", "-6.5", "+6.5", "-112", "-108" })
