@@ -116,6 +116,21 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void LiveMatchupShowsTheScoreAndPlayByPlay()
+        {
+            using (var app = Start())
+            {
+                app.Tap("NBA");
+                app.Screen("Stars");
+                app.Send("tap 14"); // the next day
+                app.Tap("Peaks");
+                app.Screen("See All Play by Play");
+                app.Tap("PLAY BY PLAY");
+                app.Screen("SAONBAPlayByPlayTableCell: 5:12 | K. Doyle makes a jump shot | 71 | 64");
+            }
+        }
+
         // The rows of the first suggestions table, sorted by EV, best first.
         static void AssertOrderedByEv(string listing)
         {
