@@ -117,7 +117,7 @@ namespace Tests
         }
 
         [Fact]
-        public void LiveMatchupShowsTheScoreAndPlayByPlay()
+        public void LiveMatchupShowsTheScorePlayByPlayAndBoxscore()
         {
             using (var app = Start())
             {
@@ -128,6 +128,10 @@ namespace Tests
                 app.Screen("See All Play by Play");
                 app.Tap("PLAY BY PLAY");
                 app.Screen("SAONBAPlayByPlayTableCell: 5:12 | K. Doyle makes a jump shot | 71 | 64");
+                app.Tap("BOXSCORE");
+                app.Screen("J. Marsh");
+                app.Tap("UIButton: Peaks");
+                app.Screen("K. Doyle");
             }
         }
 
