@@ -70,16 +70,26 @@ namespace Tests
         }
 
         [Fact]
-        public void StarredGameIsSavedAndMyGamesShowsIt()
+        public void StarredGameAndPropAreSavedAndMyGamesShowsThem()
         {
-            // The saved games are asked for by id; the feed answers only the starred game's id.
+            // Saved games and props are asked for by id; the feeds answer only the starred ids.
             var date = DateTime.UtcNow.AddHours(-10).ToString("yyyy-MM-dd");
             var feed = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "../../../../stubs/data/api-p.sportsdata.example/sports/nfl/extended")));
             feed["data"] = new Newtonsoft.Json.Linq.JArray(feed["data"].Where(g => (long)g["id"] == 7101));
+            var props = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "../../../../stubs/data/api-p.sportsdata.example/sports/nfl/props")));
+            var prop = new Newtonsoft.Json.Linq.JObject { ["data"] = new Newtonsoft.Json.Linq.JArray(props["data"]["props"]["passing yards"][0]) };
             using (var http = new HttpClient())
+            {
                 http.PutAsync("http://api-p.sportsdata.example/events?date=" + date + "&odds=true&ids=7101", new StringContent(feed.ToString())).Result.EnsureSuccessStatusCode();
+                http.PutAsync("http://api-p.sportsdata.example/props?ids=nfl.7101.0", new StringContent(prop.ToString())).Result.EnsureSuccessStatusCode();
+            }
             using (var app = Start())
             {
+                app.Tap("Anchors");
+                app.Tap("PROPS");
+                app.Screen("S. Rivers");
+                app.Send("tap 16"); // the prop's star
+                app.Send("tap 19"); // back
                 var games = app.Screen("View Free Pick");
                 var star = int.Parse(Regex.Match(games, @"\[(\d+)\] UIButton: View Free Pick").Groups[1].Value) + 1;
                 app.Send("tap " + star);
@@ -97,6 +107,8 @@ namespace Tests
                 app.Send("tap 3");
                 var mine = app.Screen("SAOScoreTableCell: BOS | NYA");
                 Assert.DoesNotContain("DEN", mine);
+                app.Tap("UIButton: PROPS");
+                app.Screen("SAOMatchupsPlayerPropsTableCell: Tue 12/15 6:00 PM · NYA @ BOS | BOS • PASSING YARDS | S. Rivers");
             }
         }
 
