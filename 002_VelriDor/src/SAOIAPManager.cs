@@ -31,7 +31,7 @@ namespace VelriDor
 		{
             // Fetching starts as soon as the manager is built, so subscribers attached later can
             // miss ProductsFetched if the response has already arrived.
-            var productRequest = new SKProductsRequest(new Foundation.NSSet(DataManager.Manager.SAO_iOS_Products) as Foundation.NSSet<Foundation.NSString>);
+            var productRequest = new SKProductsRequest(new Foundation.NSSet(DataManager.Manager.SAO_iOS_Products));
             productRequest.Delegate = this;
             productRequest.Start();
 		}
@@ -39,7 +39,7 @@ namespace VelriDor
 		public void updateProducts() {
              // This requests the DataManager iOS_Products list, not the SAO_iOS_Products list the
              // constructor uses, so it can load other identifiers into allProducts.
-             var productRequest = new SKProductsRequest(new Foundation.NSSet(DataManager.Manager.iOS_Products) as Foundation.NSSet<Foundation.NSString>);
+             var productRequest = new SKProductsRequest(new Foundation.NSSet(DataManager.Manager.iOS_Products));
             productRequest.Delegate = this;
             productRequest.Start();
 		}

@@ -91,7 +91,7 @@ namespace VelriDor
 				background3.Frame = new CGRect(View.Frame.Size.Width * 2, 0, View.Frame.Size.Width, View.Frame.Size.Height);
 				// Leaves 92 points at the top and 70 above the safe bottom edge for the button.
 				page1_scroll.Frame = new CGRect(0, 92, View.Frame.Size.Width, View.Frame.Size.Height - 92 - padding.Bottom - 70);
-				next1.Frame = new CGRect(20, View.Frame.Size.Height - padding.Bottom - 60, View.Frame.Size.Width - 40, 50);
+				next1?.Frame = new CGRect(20, View.Frame.Size.Height - padding.Bottom - 60, View.Frame.Size.Width - 40, 50);
 			}
 		}
 
