@@ -1,0 +1,208 @@
+using System;
+using System.IO;
+using System.Threading;
+using Xunit;
+
+namespace Tests
+{
+    // The VelriDor app's start, onboarding, accounts, settings, purchases and push settings (V1-V6, V19),
+    // run from its Main on the stand-ins.
+    public class VelriDorStartTests
+    {
+        static string NewEmail() => "v" + Guid.NewGuid().ToString("N").Substring(0, 12) + "@b.example";
+
+        static string Defaults(AppRun app) => File.ReadAllText(Path.Combine(app.Home, "defaults.json"));
+
+        // Skips the onboarding's pages that are left (after sign-up: location, two book pages, teams,
+        // notifications, upsell) and opens the settings from the Games tab's header.
+        static void SkipToSettings(AppRun app, int pages)
+        {
+            app.Screen("Skip");
+            for (int i = 0; i < pages; i++)
+                app.Send("tap Skip");
+            app.Screen("PropCast");
+            app.Send("tap 1");
+            app.Screen("Restore Subscriptions");
+        }
+
+        [Fact]
+        public void StartShowsOnboardingOnceThenTheTabBarWithItsSixTabs()
+        {
+            string home;
+            using (var app = new AppRun("VelriDor"))
+            {
+                home = app.Home;
+                app.Tap("Get Started");
+                app.Screen("Skip");
+                for (int i = 0; i < 7; i++)
+                    app.Send("tap Skip");
+                var tabs = app.Screen("PropCast");
+                Assert.Matches("Games \\*[\\s\\S]*Hub[\\s\\S]*Parlays[\\s\\S]*Picks[\\s\\S]*ZenteTec[\\s\\S]*PropCast", tabs);
+            }
+            using (var again = new AppRun("VelriDor", home))
+            {
+                var screen = again.Screen("PropCast");
+                Thread.Sleep(1000);
+                screen = again.Screen("PropCast");
+                Assert.DoesNotContain("Get Started", screen);
+                Assert.DoesNotContain("Get Access", screen);
+            }
+        }
+
+        [Fact]
+        public void OnboardingSignsUpAndStoresStateBooksAndTeams()
+        {
+            using var app = new AppRun("VelriDor");
+            app.Tap("Get Started");
+            app.Screen("Create Account");
+            app.Send("type 1 " + NewEmail());
+            app.Send("type 2 pw1");
+            app.Send("tap Create Account");
+            app.Tap("New Jersey");
+            app.Send("tap Continue");
+            app.Tap("Northbook");
+            app.Screen("Primary Sportsbook");
+            app.Send("tap Continue");
+            app.Tap("Eastbook");
+            app.Screen("Alternate Sportsbooks");
+            app.Send("tap Continue");
+            app.Screen("BOS Bears");
+            app.Send("tap 3");
+            app.Send("tap Continue");
+            app.Tap("Allow Notifications");
+            app.Screen("Get Access");
+            app.Send("tap Skip");
+            app.Screen("PropCast");
+            var defaults = Defaults(app);
+            Assert.Contains("STATE\":\"\\u0022NJ\\u0022", defaults);
+            Assert.Matches("PrimaryBook\":\"[^\"]*Northbook", defaults);
+            Assert.Matches("SecondaryBooks\":\"[^\"]*Eastbook", defaults);
+            Assert.Matches("Teams\":\"[^\"]*Bears", defaults);
+        }
+
+        [Fact]
+        public void LoginSignUpWrongPasswordForgotPasswordAndLogout()
+        {
+            var email = NewEmail();
+            using var app = new AppRun("VelriDor");
+            app.Tap("Get Started");
+            SkipToSettings(app, 7);
+            app.Tap("Login");
+            app.Tap("have an account");
+            app.Screen("Join VelriDor");
+            app.Send("type 8 " + email);
+            app.Send("type 9 pw1");
+            app.Send("tap Create Account");
+            app.Tap("Ok");
+            app.Screen("Restore Subscriptions");
+
+            app.Tap("Log");
+            app.Screen("Log In To Your Account");
+            app.Send("type 1 " + email);
+            app.Send("type 2 wrong");
+            app.Send("tap 3");
+            app.Screen("Login error");
+            app.Send("tap Ok");
+            app.Send("type 2 pw1");
+            app.Send("tap 3");
+            app.Screen("Restore Subscriptions");
+            Assert.Contains("Username", File.ReadAllText(Path.Combine(app.Home, "keychain.json")));
+
+            // A new login screen (the settings build their rows on each appearance) signs out; the reset
+            // answers for a known email.
+            app.Send("tap Back");
+            app.Screen("PropCast");
+            app.Send("tap 1");
+            app.Tap("Logout");
+            app.Tap("Forgot password");
+            app.Screen("Send Email");
+            app.Send("type 6 " + email);
+            app.Send("tap Send Email");
+            app.Screen("Please check your email");
+            Assert.DoesNotContain("Username", File.ReadAllText(Path.Combine(app.Home, "keychain.json")));
+        }
+
+        [Fact]
+        public void AccountKeepsNameAndSportsOfTheSignedInUser()
+        {
+            using var app = new AppRun("VelriDor");
+            app.Tap("Get Started");
+            app.Screen("Create Account");
+            app.Send("type 1 " + NewEmail());
+            app.Send("type 2 pw1");
+            app.Send("tap Create Account");
+            app.Screen("Personalize");
+            SkipToSettings(app, 6);
+            app.Tap("Account Preferences");
+            app.Screen("NFL | off");
+            app.Send("type 5 Ann Lee");
+            app.Send("tap 7");
+            app.Send("tap Update");
+            app.Screen("Restore Subscriptions");
+            app.Tap("Account Preferences");
+            var account = app.Screen("Ann Lee");
+            Assert.Contains("NFL | on", account);
+        }
+
+        [Fact]
+        public void SettingsStoreLocationAndBookShowPagesAndNeedAnAccount()
+        {
+            using var app = new AppRun("VelriDor");
+            app.Tap("Get Started");
+            SkipToSettings(app, 7);
+            app.Tap("Location");
+            app.Tap("Ohio");
+            app.Tap("Back");
+            app.Tap("Primary Book");
+            app.Tap("Eastbook");
+            app.Tap("Back");
+            app.Tap("Privacy Policy");
+            app.Screen("WKWebView: <link");
+            app.Tap("Back");
+            app.Tap("Account Preferences");
+            app.Screen("only accessible with an account");
+            app.Tap("Cancel");
+            app.Tap("Delete Account");
+            app.Screen("Are you sure you want to delete your account?");
+            var defaults = Defaults(app);
+            Assert.Contains("STATE\":\"\\u0022OH\\u0022", defaults);
+            Assert.Matches("PrimaryBook\":\"[^\"]*Eastbook", defaults);
+        }
+
+        [Fact]
+        public void PurchaseFailsAndRestoreFindsNothing()
+        {
+            using var app = new AppRun("VelriDor");
+            app.Tap("Get Started");
+            app.Screen("Skip");
+            for (int i = 0; i < 6; i++)
+                app.Send("tap Skip");
+            app.Tap("Get Access $9.99 / mo");
+            for (int i = 0; i < 50 && !app.Output.Contains("UpdatedTransactions Failed"); i++)
+                Thread.Sleep(100);
+            Assert.Contains("UpdatedTransactions Failed", app.Output);
+            app.Screen("Get Access");
+            app.Send("tap Skip");
+            app.Screen("PropCast");
+            app.Send("tap 1");
+            app.Tap("Restore Subscriptions");
+            Thread.Sleep(500);
+            Assert.DoesNotContain("Restored", app.Output);
+            Assert.DoesNotContain("ANONYMOUS", Defaults(app));
+        }
+
+        [Fact]
+        public void PushTopicToggledInSettingsStaysOn()
+        {
+            using var app = new AppRun("VelriDor");
+            app.Tap("Get Started");
+            SkipToSettings(app, 7);
+            app.Tap("Notification Settings");
+            app.Screen("NFL Picks | off");
+            app.Send("tap 3");
+            app.Tap("Back");
+            app.Tap("Notification Settings");
+            app.Screen("NFL Picks | on");
+        }
+    }
+}
