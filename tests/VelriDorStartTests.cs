@@ -203,6 +203,10 @@ namespace Tests
             app.Tap("Back");
             app.Tap("Notification Settings");
             app.Screen("NFL Picks | on");
+
+            // A notification opened from outside the app shows its link.
+            app.Send("notify https://promo.example/news");
+            app.Screen("WKWebView: https://promo.example/news");
         }
     }
 }

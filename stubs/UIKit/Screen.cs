@@ -99,11 +99,15 @@ namespace UIKit
 					else
 						Console.WriteLine("type: no field numbered " + typeParts[0]);
 					break;
+				case "notify":
+					// A push notification whose link (the push service's "custom"/"u") is the argument, opened by the user.
+					UIApplication.SharedApplication.OpenNotification(new NSDictionary("custom", new NSDictionary("u", argument)));
+					break;
 				case "quit":
 					MainLoop.Stop();
 					break;
 				default:
-					Console.WriteLine("commands: screen | tap N | tap TEXT | type N TEXT | quit");
+					Console.WriteLine("commands: screen | tap N | tap TEXT | type N TEXT | notify URL | quit");
 					break;
 			}
 			Console.Out.Flush();

@@ -150,6 +150,20 @@ namespace UIKit
 			post?.Invoke(defaultCenter, new object[] { name, SharedApplication });
 		}
 
+		/// <summary>
+		/// The user opens a notification from outside the app: iOS hands its response to the notification
+		/// center's delegate (by its selector) while the app is inactive, then makes the app active.
+		/// </summary>
+		internal void OpenNotification(NSDictionary userInfo)
+		{
+			var center = UserNotifications.UNUserNotificationCenter.Current;
+			var handler = center.Delegate?.GetType().GetMethods().FirstOrDefault(m => m.GetCustomAttribute<ExportAttribute>()?.Selector == "userNotificationCenter:didReceiveNotificationResponse:withCompletionHandler:");
+			var response = new UserNotifications.UNNotificationResponse(new UserNotifications.UNNotification(new UserNotifications.UNNotificationRequest(new UserNotifications.UNNotificationContent(userInfo))));
+			ApplicationState = UIApplicationState.Inactive;
+			handler?.Invoke(center.Delegate, new object[] { center, response, (Action)(() => { }) });
+			ApplicationState = UIApplicationState.Active;
+		}
+
 		/// <summary>Finds a class by its [Register] name, or by its own name where it has none, in the loaded assemblies.</summary>
 		public static Type FindRegisteredType(string name)
 		{
