@@ -46,6 +46,8 @@ namespace Foundation
 		public static void Run(Func<bool> idle = null)
 		{
 			mainThread = Thread.CurrentThread;
+			// As on iOS, an await begun on the main thread carries on there.
+			SynchronizationContext.SetSynchronizationContext(new MainThreadContext());
 			while (!stopped)
 			{
 				if (queue.TryTake(out var action, 50))
@@ -63,6 +65,13 @@ namespace Foundation
 		{
 			while (queue.TryTake(out var action))
 				action();
+		}
+
+		sealed class MainThreadContext : SynchronizationContext
+		{
+			public override void Post(SendOrPostCallback d, object state) => MainLoop.Post(() => d(state));
+			public override void Send(SendOrPostCallback d, object state) => MainLoop.Invoke(() => d(state));
+			public override SynchronizationContext CreateCopy() => this;
 		}
 
 		static volatile bool stopped;
