@@ -179,5 +179,24 @@ namespace Tests
                 AssertOrderedByEv(app.Screen("Game Lines"));
             }
         }
+
+        // V20: the store's homepage banner shows on the games tab as an image button and opens its page.
+        [Fact]
+        public void GamesTabShowsTheStoresBannerWhichOpensItsPage()
+        {
+            using (var app = Start())
+            {
+                var listing = app.Screen("SAOScoreTableCell");
+                // The banner is added when its image arrives, so its number among the screen's image buttons varies.
+                var buttons = Regex.Matches(listing, @"^      \[(\d+)\] UIButton\s*$", RegexOptions.Multiline).Select(m => m.Groups[1].Value).Reverse().ToList();
+                foreach (var number in buttons)
+                {
+                    app.Send("tap " + number);
+                    if (app.Screen().Contains("WKWebView: https://promo.example/offer"))
+                        return;
+                }
+                Assert.Fail("no image button opened the banner's page in\n" + listing);
+            }
+        }
     }
 }
