@@ -97,8 +97,8 @@ namespace Tests
                 app.Tap("Log In");
                 app.Tap("have an account");
                 app.Screen("Create Account");
-                app.Send("type 8 fan" + Guid.NewGuid().ToString("N") + "@mail.example");
-                app.Send("type 9 secret123");
+                app.Send("type 3 fan" + Guid.NewGuid().ToString("N") + "@mail.example");
+                app.Send("type 4 secret123");
                 app.Tap("Create Account");
                 app.Tap("Ok");
                 app.Screen("GAMES");

@@ -93,8 +93,13 @@ namespace Tests
         [Fact]
         public void PremiumPicksStayLockedAndTheirCellsCompareOddsAndSetAlerts()
         {
-            using (var app = Start())
+            // This run signs a user in, so it gets its own copy of the shared settings.
+            var mine = System.IO.Directory.CreateTempSubdirectory("jallatra-home").FullName;
+            foreach (var f in System.IO.Directory.GetFiles(home.Value))
+                System.IO.File.Copy(f, System.IO.Path.Combine(mine, System.IO.Path.GetFileName(f)));
+            using (var app = new AppRun("VelriDor", mine))
             {
+                app.Screen("PropCast");
                 app.Tap("Picks");
                 var s = app.Screen("MONTHLY");
                 Assert.DoesNotContain("SAOExpertPickTableCell", s);
@@ -102,6 +107,17 @@ namespace Tests
                 app.Send("tap MONTHLY");
                 s = app.Screen("MONTHLY");
                 Assert.DoesNotContain("SAOExpertPickTableCell", s);
+                // The roadblock lies over the Picks/Futures switch too; a signed-in user with a free pick gets past it.
+                app.Send("tap Login");
+                app.Tap("have an account");
+                app.Screen("Create Account");
+                app.Send("type 3 fan" + Guid.NewGuid().ToString("N") + "@mail.example");
+                app.Send("type 4 secret123");
+                app.Tap("Create Account");
+                app.Tap("Ok");
+                app.Screen("MONTHLY");
+                app.Send("tap NFL");
+                app.Screen("SAOExpertPickTableCell: BOS spread -3.5");
                 // The futures list shows its expert pick cells and, without the product, a locked row after them.
                 app.Send("tap Futures");
                 s = app.Screen("SAOExpertPickTableCell: CHI spread 6.5 | Ben Line");

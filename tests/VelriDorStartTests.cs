@@ -90,14 +90,15 @@ namespace Tests
             app.Tap("Login");
             app.Tap("have an account");
             app.Screen("Join VelriDor");
-            app.Send("type 8 " + email);
-            app.Send("type 9 pw1");
+            app.Send("type 3 " + email);
+            app.Send("type 4 pw1");
             app.Send("tap Create Account");
             app.Tap("Ok");
             app.Screen("Restore Subscriptions");
 
             app.Tap("Log");
             app.Screen("Log In To Your Account");
+            app.Send("tap Sign In"); // the same controller comes back with its sign-up pane over the login pane
             app.Send("type 1 " + email);
             app.Send("type 2 wrong");
             app.Send("tap 3");
@@ -116,7 +117,7 @@ namespace Tests
             app.Tap("Logout");
             app.Tap("Forgot password");
             app.Screen("Send Email");
-            app.Send("type 6 " + email);
+            app.Send("type 1 " + email);
             app.Send("tap Send Email");
             app.Screen("Please check your email");
             Assert.DoesNotContain("Username", File.ReadAllText(Path.Combine(app.Home, "keychain.json")));

@@ -166,15 +166,18 @@ namespace Tests
         }
 
         [Fact]
-        public void ExpertPickOpensInItsPopup()
+        public void ExpertPickRowStaysUnderTheRoadblockUnpaid()
         {
+            // Unpaid, the roadblock lies over the game's picks (even a free one): a touch can't reach the row
+            // that opens the expert pick popup (the popup opens only from rows shown with the product).
             using var app = new AppRun("ZenteTec");
             OpenGame(app, "NYA @ BOS");
             app.Tap("$ Picks");
-            app.Tap("Read");
-            var listing = app.Screen("PIQPickTableCell");
-            Assert.Contains("PIQPickTableCell: Free | BOS spread -3.5 | Ana Pick", listing);
-            Assert.Contains("Boston cover at home in most simulations.", listing);
+            var listing = app.Screen("Unlock Expert Picks");
+            Assert.Contains("SAOPicksTableCell: Read | 1 Expert Pick", listing);
+            Assert.DoesNotMatch(@"\[\d+\] SAOPicksTableCell", listing);
+            app.Send("tap Read");
+            Assert.DoesNotContain("PIQPickTableCell", app.Screen("Unlock Expert Picks"));
         }
 
         [Fact]

@@ -27,9 +27,46 @@ namespace UIKit
 				if (view == null || view.Hidden || view.Alpha <= 0)
 					return;
 				var text = view.ScreenText;
-				Add(depth, view.GetType().Name + (text == null ? "" : ": " + text), view.ScreenTouchable ? view.ScreenTouch : null, view.ScreenType);
+				Add(depth, view.GetType().Name + (text == null ? "" : ": " + text), view.ScreenTouchable && !Covered(view) ? view.ScreenTouch : null, view.ScreenType);
 				foreach (var subview in view.Subviews)
 					Walk(subview, depth + 1);
+			}
+
+			/// <summary>As iOS's hit-testing: a later sibling of the view or of one of its containers, shown, taking
+			/// touches and not clear, that lies over the view's centre gets the touch instead.</summary>
+			static bool Covered(UIView view)
+			{
+				var frame = Absolute(view);
+				var centre = new CoreGraphics.CGPoint(frame.X + frame.Width / 2, frame.Y + frame.Height / 2);
+				for (var child = view; child.Superview != null; child = child.Superview)
+				{
+					// A container that takes no touches keeps them from all it holds.
+					if (!child.Superview.UserInteractionEnabled)
+						return true;
+					var siblings = child.Superview.Subviews;
+					for (var i = Array.IndexOf(siblings, child) + 1; i < siblings.Length; i++)
+					{
+						var s = siblings[i];
+						if (!s.Hidden && s.Alpha > 0 && s.UserInteractionEnabled && s.BackgroundColor != null && s.BackgroundColor.A > 0 && Inside(Absolute(s), centre))
+							return true;
+					}
+				}
+				return false;
+			}
+
+			static bool Inside(CoreGraphics.CGRect r, CoreGraphics.CGPoint p) => p.X >= r.X && p.X < r.X + r.Width && p.Y >= r.Y && p.Y < r.Y + r.Height;
+
+			/// <summary>A view's frame in its window, less the scrolled offsets of the scroll views it lies in.</summary>
+			static CoreGraphics.CGRect Absolute(UIView view)
+			{
+				var f = view.Frame;
+				nfloat x = f.X, y = f.Y;
+				for (var v = view.Superview; v != null; v = v.Superview)
+				{
+					x += v.Frame.X - (v is UIScrollView sv ? sv.ContentOffset.X : 0);
+					y += v.Frame.Y - (v is UIScrollView sc ? sc.ContentOffset.Y : 0);
+				}
+				return new CoreGraphics.CGRect(x, y, f.Width, f.Height);
 			}
 
 			/// <summary>The touchable lines, numbered from 1 in the order they are shown.</summary>
