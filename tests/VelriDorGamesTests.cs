@@ -100,7 +100,8 @@ namespace Tests
                 app.Send("type 3 fan" + Guid.NewGuid().ToString("N") + "@mail.example");
                 app.Send("type 4 secret123");
                 app.Tap("Create Account");
-                app.Tap("Ok");
+                app.Screen("Registration was successful");
+                app.Send("tap Ok");
                 app.Screen("GAMES");
                 app.Send("tap Back");
                 app.Screen("Games *");

@@ -114,7 +114,8 @@ namespace Tests
                 app.Send("type 3 fan" + Guid.NewGuid().ToString("N") + "@mail.example");
                 app.Send("type 4 secret123");
                 app.Tap("Create Account");
-                app.Tap("Ok");
+                app.Screen("Registration was successful");
+                app.Send("tap Ok");
                 app.Screen("MONTHLY");
                 app.Send("tap NFL");
                 app.Screen("SAOExpertPickTableCell: BOS spread -3.5");

@@ -93,7 +93,8 @@ namespace Tests
             app.Send("type 3 " + email);
             app.Send("type 4 pw1");
             app.Send("tap Create Account");
-            app.Tap("Ok");
+            app.Screen("Registration was successful");
+            app.Send("tap Ok");
             app.Screen("Restore Subscriptions");
 
             app.Tap("Log");
