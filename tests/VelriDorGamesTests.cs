@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Xunit;
 
 namespace Tests
@@ -197,6 +198,49 @@ namespace Tests
                         return;
                 }
                 Assert.Fail("no image button opened the banner's page in\n" + listing);
+            }
+        }
+
+        /// <summary>Opens PropCast and taps the ad server's promotion, the image button that its banner adds above the tab bar.</summary>
+        static void TapPromotion(AppRun app)
+        {
+            app.Tap("PropCast");
+            for (var deadline = DateTime.UtcNow.AddSeconds(20); DateTime.UtcNow < deadline; Thread.Sleep(300))
+            {
+                var m = Regex.Match(app.Screen("SAOMatchupsPlayerPropsTableCell"), @"\[(\d+)\] UIButton\s*\n\s*UIImageView\s*\n  UITabBar");
+                if (m.Success)
+                {
+                    app.Send("tap " + m.Groups[1].Value);
+                    return;
+                }
+            }
+            Assert.Fail("no promotion on PropCast");
+        }
+
+        // V20: the ad server's promotion shows on PropCast, and its "bracket" link opens the bracket.
+        [Fact]
+        public void PropCastShowsTheAdServersPromotionWhoseLinkOpensTheBracket()
+        {
+            using (var app = Start())
+            {
+                TapPromotion(app);
+                app.Screen("2024 NCAA Tournament Bracket");
+            }
+        }
+
+        // V11: each game goes to its region's cell in its round, beside the next round's game.
+        [Fact]
+        public void BracketPlacesEachGameInItsRegionAndRound()
+        {
+            using (var app = Start())
+            {
+                TapPromotion(app);
+                var s = app.Screen("SAOBracketTableCell");
+                Assert.Matches(@"UILabel: EAST\s+\[\d+\] UIButton\s+\[\d+\] SAOBracketTableCell: [^\n]*POSTGAME \| 1 \| DUK [^\n]* 80 \| 16 \| OWL [^\n]* 72 \| [^\n]* 8 \| HAW [^\n]* 9 \| RAM [^\n]* \| 1 \| DUK \| TBD", s);
+                Assert.Matches(@"UILabel: WEST\s+\[\d+\] UIButton\s+\[\d+\] SAOBracketTableCell: [^\n]*\| 1 \| BEA [^\n]*\| 16 \| LIO ", s);
+                app.Send("tap Round 2");
+                s = app.Screen("SAOBracketTableCell: Thu 12/17 6:00 PM | 1 | DUK | TBD");
+                Assert.DoesNotContain("OWL", s);
             }
         }
     }

@@ -292,6 +292,7 @@ namespace VelriDor
             Task.Run(() =>
                      {
                          getData();
+                         getBAMad();
                      });
         }
 
