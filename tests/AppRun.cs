@@ -20,6 +20,28 @@ namespace Tests
 
         public string Home { get; }
 
+        static readonly Lazy<string> velriDorStarted = new Lazy<string>(() =>
+        {
+            using (var first = new AppRun("VelriDor"))
+            {
+                first.Screen("Get Started");
+                return first.Home;
+            }
+        });
+
+        /// <summary>A new copy of a VelriDor settings folder that one first run (its onboarding) has made.</summary>
+        public static string VelriDorHomeAfterFirstRun()
+        {
+            var home = Directory.CreateTempSubdirectory("jallatra-home").FullName;
+            foreach (var file in Directory.GetFiles(velriDorStarted.Value, "*", SearchOption.AllDirectories))
+            {
+                var to = Path.Combine(home, Path.GetRelativePath(velriDorStarted.Value, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(to));
+                File.Copy(file, to);
+            }
+            return home;
+        }
+
         public AppRun(string app, string home = null)
         {
             var dll = Path.Combine(RepoRoot, app == "ZenteTec" ? "001_ZenteTec" : "002_VelriDor", "bin", Configuration, "net10.0", app + ".dll");

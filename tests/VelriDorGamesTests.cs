@@ -11,26 +11,9 @@ namespace Tests
     // The VelriDor app's games jobs (V7-V10, V18), run from its Main on the stand-ins with the sample data.
     public class VelriDorGamesTests
     {
-        // A settings folder past the first run's onboarding; each test starts from a copy of it.
-        static readonly Lazy<string> started = new Lazy<string>(() =>
-        {
-            using (var app = new AppRun("VelriDor"))
-            {
-                app.Screen("Get Started");
-                return app.Home;
-            }
-        });
-
         static AppRun Start()
         {
-            var home = Directory.CreateTempSubdirectory("jallatra-home").FullName;
-            foreach (var file in Directory.GetFiles(started.Value, "*", SearchOption.AllDirectories))
-            {
-                var to = Path.Combine(home, Path.GetRelativePath(started.Value, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(to));
-                File.Copy(file, to);
-            }
-            var app = new AppRun("VelriDor", home);
+            var app = new AppRun("VelriDor", AppRun.VelriDorHomeAfterFirstRun());
             app.Screen("SAOScoreTableCell");
             return app;
         }

@@ -6,21 +6,12 @@ using Xunit;
 namespace Tests
 {
     // The VelriDor app's market jobs (V12-V17), run from its Main on the stand-ins with the sample data of
-    // the network stand-in, past the first run's onboarding (one first run makes the shared settings folder).
+    // the network stand-in, each from a copy of the settings that one first run (its onboarding) made.
     public class VelriDorMarketsTests
     {
-        static readonly Lazy<string> home = new Lazy<string>(() =>
-        {
-            using (var first = new AppRun("VelriDor"))
-            {
-                first.Screen("Get Started");
-                return first.Home;
-            }
-        });
-
         static AppRun Start()
         {
-            var app = new AppRun("VelriDor", home.Value);
+            var app = new AppRun("VelriDor", AppRun.VelriDorHomeAfterFirstRun());
             app.Screen("PropCast");
             return app;
         }
@@ -93,13 +84,8 @@ namespace Tests
         [Fact]
         public void PremiumPicksStayLockedAndTheirCellsCompareOddsAndSetAlerts()
         {
-            // This run signs a user in, so it gets its own copy of the shared settings.
-            var mine = System.IO.Directory.CreateTempSubdirectory("jallatra-home").FullName;
-            foreach (var f in System.IO.Directory.GetFiles(home.Value))
-                System.IO.File.Copy(f, System.IO.Path.Combine(mine, System.IO.Path.GetFileName(f)));
-            using (var app = new AppRun("VelriDor", mine))
+            using (var app = Start())
             {
-                app.Screen("PropCast");
                 app.Tap("Picks");
                 var s = app.Screen("MONTHLY");
                 Assert.DoesNotContain("SAOExpertPickTableCell", s);

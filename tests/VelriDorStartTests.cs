@@ -25,6 +25,18 @@ namespace Tests
             app.Screen("Restore Subscriptions");
         }
 
+        // A first run that creates an account on the onboarding's first page.
+        static AppRun SignUpInOnboarding()
+        {
+            var app = new AppRun("VelriDor");
+            app.Tap("Get Started");
+            app.Screen("Create Account");
+            app.Send("type 1 " + NewEmail());
+            app.Send("type 2 pw1");
+            app.Send("tap Create Account");
+            return app;
+        }
+
         [Fact]
         public void StartShowsOnboardingOnceThenTheTabBarWithItsSixTabs()
         {
@@ -52,12 +64,7 @@ namespace Tests
         [Fact]
         public void OnboardingSignsUpAndStoresStateBooksAndTeams()
         {
-            using var app = new AppRun("VelriDor");
-            app.Tap("Get Started");
-            app.Screen("Create Account");
-            app.Send("type 1 " + NewEmail());
-            app.Send("type 2 pw1");
-            app.Send("tap Create Account");
+            using var app = SignUpInOnboarding();
             app.Tap("New Jersey");
             app.Send("tap Continue");
             app.Tap("Northbook");
@@ -127,12 +134,7 @@ namespace Tests
         [Fact]
         public void AccountKeepsNameAndSportsOfTheSignedInUser()
         {
-            using var app = new AppRun("VelriDor");
-            app.Tap("Get Started");
-            app.Screen("Create Account");
-            app.Send("type 1 " + NewEmail());
-            app.Send("type 2 pw1");
-            app.Send("tap Create Account");
+            using var app = SignUpInOnboarding();
             app.Screen("Personalize");
             SkipToSettings(app, 6);
             app.Tap("Account Preferences");
