@@ -13,7 +13,6 @@ namespace UIKit
 	public partial class UICollectionView : UIScrollView
 	{
 		IUICollectionViewDataSource dataSource;
-		bool loaded;
 		readonly List<UICollectionViewCell> shown = new List<UICollectionViewCell>();
 		readonly Dictionary<string, Stack<UICollectionViewCell>> reusable = new Dictionary<string, Stack<UICollectionViewCell>>();
 		readonly Dictionary<string, Type> registered = new Dictionary<string, Type>();
@@ -21,24 +20,13 @@ namespace UIKit
 		public UICollectionView(CGRect frame, UICollectionViewLayout layout) : base(frame) { CollectionViewLayout = layout; if (layout != null) layout.CollectionView = this; }
 
 		internal UICollectionViewLayout CollectionViewLayout { get; }
-		public virtual IUICollectionViewDataSource DataSource { get => dataSource; set { dataSource = value; loaded = false; } }
+		public virtual IUICollectionViewDataSource DataSource { get => dataSource; set { dataSource = value; rowsLoaded = false; } }
 		public new virtual IUICollectionViewDelegate Delegate { get; set; }
 
-		public override UIView[] Subviews
+		internal override void LoadRows()
 		{
-			get
-			{
-				if (!loaded && dataSource != null)
-					ReloadData();
-				return base.Subviews;
-			}
-		}
-
-		public override void LayoutSubviews()
-		{
-			if (!loaded && dataSource != null)
+			if (dataSource != null)
 				ReloadData();
-			base.LayoutSubviews();
 		}
 
 		public void RegisterClassForCell(Type cellType, string reuseIdentifier) => registered[reuseIdentifier] = cellType;
@@ -64,7 +52,7 @@ namespace UIKit
 		/// <summary>Asks the data source for every item again, lays them out in rows of the flow layout's item size; old cells go back for reuse.</summary>
 		public void ReloadData()
 		{
-			loaded = true;
+			rowsLoaded = true;
 			foreach (var cell in shown)
 			{
 				cell.RemoveFromSuperview();

@@ -33,6 +33,30 @@ namespace UIKit
 		public event EventHandler Scrolled;
 
 		protected virtual void OnScrolled() => Scrolled?.Invoke(this, EventArgs.Empty);
+
+		/// <summary>False while a table or collection view has not asked its source for the rows since the source was
+		/// set; the rows are there once the view has been looked at, laid out or reloaded, as on iOS.</summary>
+		internal bool rowsLoaded = true;
+
+		/// <summary>A table or collection view reloads from its source here, when it has one.</summary>
+		internal virtual void LoadRows() { }
+
+		public override UIView[] Subviews
+		{
+			get
+			{
+				if (!rowsLoaded)
+					LoadRows();
+				return base.Subviews;
+			}
+		}
+
+		public override void LayoutSubviews()
+		{
+			if (!rowsLoaded)
+				LoadRows();
+			base.LayoutSubviews();
+		}
 	}
 
 	public partial class UIRefreshControl : UIControl

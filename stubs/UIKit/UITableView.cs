@@ -11,7 +11,6 @@ namespace UIKit
 	public partial class UITableView : UIScrollView
 	{
 		UITableViewSource source;
-		bool loaded;
 		readonly List<UIView> rowViews = new List<UIView>();
 		readonly Dictionary<NSIndexPath, UITableViewCell> cells = new Dictionary<NSIndexPath, UITableViewCell>();
 		readonly Dictionary<string, Stack<UITableViewCell>> reusable = new Dictionary<string, Stack<UITableViewCell>>();
@@ -21,31 +20,19 @@ namespace UIKit
 		/// <summary>The class's appearance proxy, which the code sends messages to by its handle.</summary>
 		public static NSObject Appearance { get; } = new NSObject();
 
-		public virtual UITableViewSource Source { get => source; set { source = value; loaded = false; } }
+		public virtual UITableViewSource Source { get => source; set { source = value; rowsLoaded = false; } }
 		public virtual UITableViewCellSeparatorStyle SeparatorStyle { get; set; } = UITableViewCellSeparatorStyle.SingleLine;
 
-		/// <summary>The rows are there once the table has been laid out or reloaded, as on iOS.</summary>
-		public override UIView[] Subviews
+		internal override void LoadRows()
 		{
-			get
-			{
-				if (!loaded && source != null)
-					ReloadData();
-				return base.Subviews;
-			}
-		}
-
-		public override void LayoutSubviews()
-		{
-			if (!loaded && source != null)
+			if (source != null)
 				ReloadData();
-			base.LayoutSubviews();
 		}
 
 		/// <summary>Asks the Source for every section and row again; the cells of the last load are kept for reuse.</summary>
 		public virtual void ReloadData()
 		{
-			loaded = true;
+			rowsLoaded = true;
 			reusable.Clear();
 			foreach (var view in rowViews)
 			{
@@ -113,8 +100,8 @@ namespace UIKit
 
 		public virtual UITableViewCell CellAt(NSIndexPath indexPath)
 		{
-			if (!loaded && source != null)
-				ReloadData();
+			if (!rowsLoaded)
+				LoadRows();
 			return indexPath != null && cells.TryGetValue(indexPath, out var cell) ? cell : null;
 		}
 
