@@ -101,10 +101,11 @@ namespace JallaTra.Core.Data
         public string getInningString(SAOPossession possession)
         {
             var status = possession?.plays?.FirstOrDefault(p => p?.status?.inning != null)?.status;
-            if (status == null)
-                return "";
-            return (string.Equals(status.half, "bottom", StringComparison.OrdinalIgnoreCase) ? "Bot " : "Top ") + getRankEnding(status.inning.Value);
+            return status == null ? "" : InningText(status);
         }
+
+        private string InningText(SAOStatus status) =>
+            (string.Equals(status.half, "bottom", StringComparison.OrdinalIgnoreCase) ? "Bot " : "Top ") + getRankEnding(status.inning.Value);
 
         #endregion
 

@@ -108,18 +108,24 @@ namespace JallaTra.Core.Data
         /// The best top and bottom prices of a market among the given books, each with its book.
         /// </summary>
         public VIOddsPair getBestOddsList(SAOOdds odds, List<SAOBookObject> books, string type)
+            => BestAmong(odds?.comparison, books, type == "total" ? "total" : type == "spread" ? "spread" : "moneyline", true);
+
+        /// <summary>
+        /// The best top price of the comparison among the books (and, with bottom, the best bottom
+        /// price), each with its book.
+        /// </summary>
+        private VIOddsPair BestAmong(Dictionary<string, SAOOdds> comparison, List<SAOBookObject> books, string market, bool bottom)
         {
             var pair = new VIOddsPair();
-            if (odds?.comparison == null || books == null)
+            if (comparison == null || books == null)
                 return pair;
-            var market = type == "total" ? "total" : type == "spread" ? "spread" : "moneyline";
-            var offered = odds.comparison.Where(kv => books.Any(b => BookMatches(b, kv.Key))).ToDictionary(kv => kv.Key, kv => kv.Value);
-            var top = Ranked(offered, market, true, false).FirstOrDefault();
-            var bottom = Ranked(offered, market, false, false).FirstOrDefault();
-            pair.top = top.Value;
-            pair.topBook = top.Key == null ? null : books.First(b => BookMatches(b, top.Key));
-            pair.bottom = bottom.Value;
-            pair.bottomBook = bottom.Key == null ? null : books.First(b => BookMatches(b, bottom.Key));
+            var offered = comparison.Where(kv => books.Any(b => BookMatches(b, kv.Key))).ToDictionary(kv => kv.Key, kv => kv.Value);
+            var best = Ranked(offered, market, true, false).FirstOrDefault();
+            var bestBottom = bottom ? Ranked(offered, market, false, false).FirstOrDefault() : default;
+            pair.top = best.Value;
+            pair.topBook = best.Key == null ? null : books.First(b => BookMatches(b, best.Key));
+            pair.bottom = bestBottom.Value;
+            pair.bottomBook = bestBottom.Key == null ? null : books.First(b => BookMatches(b, bestBottom.Key));
             return pair;
         }
 
@@ -139,20 +145,7 @@ namespace JallaTra.Core.Data
         /// A futures prop is priced as a moneyline (the over is the price to win) or as a total.
         /// </summary>
         public VIOddsPair getBestFuturesOdds(SAOOdds prop, List<SAOBookObject> books, string type)
-        {
-            var pair = new VIOddsPair();
-            if (prop?.comparison == null || books == null)
-                return pair;
-            var offered = prop.comparison.Where(kv => books.Any(b => BookMatches(b, kv.Key))).ToDictionary(kv => kv.Key, kv => kv.Value);
-            var market = type == "total" ? "total" : "futures";
-            var top = Ranked(offered, market, true, false).FirstOrDefault();
-            var bottom = type == "total" ? Ranked(offered, market, false, false).FirstOrDefault() : default;
-            pair.top = top.Value;
-            pair.topBook = top.Key == null ? null : books.First(b => BookMatches(b, top.Key));
-            pair.bottom = bottom.Value;
-            pair.bottomBook = bottom.Key == null ? null : books.First(b => BookMatches(b, bottom.Key));
-            return pair;
-        }
+            => BestAmong(prop?.comparison, books, type == "total" ? "total" : "futures", type == "total");
 
         public SAOGolfOddsPair getBestGolfOdds(Dictionary<string, SAOOdds> comparison, Dictionary<string, SAOBookObject> books)
         {
@@ -241,7 +234,7 @@ namespace JallaTra.Core.Data
             if (state == "halftime")
                 return "Half";
             if (status.inning != null)
-                return (string.Equals(status.half, "bottom", StringComparison.OrdinalIgnoreCase) ? "Bot " : "Top ") + getRankEnding(status.inning.Value);
+                return InningText(status);
             if (string.IsNullOrEmpty(status.time))
                 return status.period ?? "";
             return ((status.period ?? "") + (detail ? "\n" : " ") + status.time).Trim();

@@ -37,13 +37,12 @@ namespace JallaTra.Core.Data
         public Task<bool> writeMyBooksData() => Task.Run(() => SettingsManager.Write(__MyBooksKey, myBooksList));
 
         /// <summary>
-        /// Reads every saved preference: the primary and other books, the favourite teams, the
-        /// location, the saved games and the books list.
+        /// Reads every saved preference: the other books, the favourite teams, the location, the
+        /// saved games, and (through readMyBooksData) the books list and the primary book.
         /// </summary>
         public Task readAllPreferences() => Task.Run(async () =>
         {
             var prefs = userPreferenceData ?? new SAOUserPreferenceObject();
-            prefs.primaryBook = SettingsManager.Read<SAOBookObject>(__PrimaryBookKey) ?? prefs.primaryBook;
             prefs.secondaryBooks = SettingsManager.Read<List<SAOBookObject>>(__SecondaryBooksKey) ?? prefs.secondaryBooks ?? new List<SAOBookObject>();
             prefs.teams = SettingsManager.Read<Dictionary<string, List<SAOTeam>>>(__TeamsKey) ?? prefs.teams ?? new Dictionary<string, List<SAOTeam>>();
             prefs.Location = SettingsManager.Read<SAOLocation>(__LocationKey) ?? prefs.Location;

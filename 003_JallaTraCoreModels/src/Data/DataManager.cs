@@ -173,23 +173,22 @@ namespace JallaTra.Core.Data
         {
             var query = "?date=" + date + (odds ? "&odds=true" : "");
             if (myGames)
-                query += "&ids=" + Uri.EscapeDataString(string.Join(",", SavedGames(sportId, allSports).Select(g => g.gameid)));
+                query += "&ids=" + Uri.EscapeDataString(string.Join(",", SavedOfSport(myGamesData?.games, sportId, allSports).Select(g => g.gameid)));
             return Fetch<SAOScoresData>(SlateClient, path + query);
         }
 
         public Task<SAOPropsFavRootObject> getSAOPropsFavorites(string path, long sportId, bool allSports)
         {
-            var sport = allSports ? null : GetSport(sportId)?.Hashtag?.ToLower();
-            var ids = (myGamesData?.props ?? new Dictionary<string, List<SAOSavedProp>>())
-                .Where(kv => sport == null || kv.Key == sport).SelectMany(kv => kv.Value).Select(p => p.propid);
+            var ids = SavedOfSport(myGamesData?.props, sportId, allSports).Select(p => p.propid);
             return Fetch<SAOPropsFavRootObject>(SlateClient, path + "?ids=" + Uri.EscapeDataString(string.Join(",", ids)));
         }
 
-        private IEnumerable<SAOSavedGame> SavedGames(long sportId, bool allSports)
+        /// <summary>The saved games or props (kept per sport key) of the sport, or of every sport.</summary>
+        private IEnumerable<T> SavedOfSport<T>(Dictionary<string, List<T>> saved, long sportId, bool allSports)
         {
             var sport = allSports ? null : GetSport(sportId)?.Hashtag?.ToLower();
-            return (myGamesData?.games ?? new Dictionary<string, List<SAOSavedGame>>())
-                .Where(kv => sport == null || kv.Key == sport).SelectMany(kv => kv.Value ?? new List<SAOSavedGame>());
+            return (saved ?? new Dictionary<string, List<T>>())
+                .Where(kv => sport == null || kv.Key == sport).SelectMany(kv => kv.Value ?? new List<T>());
         }
 
         public Task<SAOBooksData> getSAOBooks() => Fetch<SAOBooksData>(SlateClient, "books");
