@@ -100,17 +100,7 @@ namespace ZenteTec
 		/// </summary>
 		public static string GetOrdinal(int number)
 		{
-			if (number % 100 >= 11 && number % 100 <= 13)
-			{
-				return number + "th";
-			}
-			switch (number % 10)
-			{
-				case 1: return number + "st";
-				case 2: return number + "nd";
-				case 3: return number + "rd";
-				default: return number + "th";
-			}
+			return DataManager.Manager.getRankEnding(number);
 		}
 
 		/// <summary>

@@ -307,17 +307,17 @@ namespace ZenteTec
             betslip_implied.Frame = new CoreGraphics.CGRect(this.View.Frame.Size.Width / 2 + 10, 10, this.View.Frame.Size.Width / 2 - 20, 80);
         }
         /// <summary>
-        /// Builds the query string "deeplinkId[0]=a&amp;deeplinkId[1]=b&amp;" from the current
+        /// Builds the query string "deeplinkId[0]=a&amp;deeplinkId[1]=b&amp;" from the given
         /// bets. It returns null when there are no bets.
         /// </summary>
-        private string getBetslipMarkets()
+        internal static string getBetslipMarkets(List<SAOParlayMarket> bets)
         {
             string deepLink = null;
-            if (PIQManager.Manager.currentBets != null && PIQManager.Manager.currentBets.Count > 0)
+            if (bets != null && bets.Count > 0)
             {
-                for (int i = 0; i < PIQManager.Manager.currentBets.Count; i++)
+                for (int i = 0; i < bets.Count; i++)
                 {
-                    SAOParlayMarket thisBet = PIQManager.Manager.currentBets[i];
+                    SAOParlayMarket thisBet = bets[i];
                     string id = "";
 
                     // A bet with a null side or an unknown side still produces an entry with an
@@ -357,7 +357,7 @@ namespace ZenteTec
         private void exportBetslip() {
             string urlString = "https://switchboard.example/v2/deeplink?";
             string partner = "context=sao-qs-app";
-            string markets = getBetslipMarkets();
+            string markets = getBetslipMarkets(PIQManager.Manager.currentBets);
             // With no bets, nothing is logged and no URL is opened.
             if (markets != null)
             {

@@ -107,28 +107,9 @@ namespace ZenteTec
 		/// </summary>
 		public void exportBetslip(List<SAOParlayMarket> props)
 		{
-			string deepLink = "";
-			for (int i = 0; i < props.Count; i++)
-			{
-				SAOParlayMarket thisBet = props[i];
-				string id = "";
-				if (thisBet?.side != null)
-				{
-					if (thisBet.side.Equals("over"))
-						id = thisBet?.odds?.metadata?.over;
-					else if (thisBet.side.Equals("under"))
-						id = thisBet?.odds?.metadata?.under;
-					else if (thisBet.side.Equals("away"))
-						id = thisBet?.odds?.metadata?.away;
-					else if (thisBet.side.Equals("home"))
-						id = thisBet?.odds?.metadata?.home;
-				}
-				deepLink += "deeplinkId[" + i + "]=" + id + "&";
-			}
-
 			Dictionary<string, string> props2 = new Dictionary<string, string> { { "Sport", DataManager.Manager.PreferredSport.Hashtag } };
 			Microsoft.AppCenter.Analytics.Analytics.TrackEvent("BetNowClicked", props2);
-			UIApplication.SharedApplication.OpenUrl(NSUrl.FromString("https://switchboard.example/v2/deeplink?" + deepLink + "context=sao-qs-app"));
+			UIApplication.SharedApplication.OpenUrl(NSUrl.FromString("https://switchboard.example/v2/deeplink?" + PIQBetSlipView.getBetslipMarkets(props) + "context=sao-qs-app"));
 		}
 	}
 }
