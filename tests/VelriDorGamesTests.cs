@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    // The VelriDor app's games jobs (V7-V10, V18), run from its Main on the stand-ins with the sample data.
+    // The VelriDor app's games jobs (V7-V10, V18), its banner and promotion (V20) and the bracket the promotion opens (V11), run from its Main on the stand-ins with the sample data.
     public class VelriDorGamesTests
     {
         static AppRun Start()
