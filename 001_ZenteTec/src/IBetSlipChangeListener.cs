@@ -3,6 +3,7 @@ using UIKit;
 
 using JallaTra.Core.Models;
 using System.Net.Http;
+using RestSharp;
 using Newtonsoft.Json;
 
 namespace ZenteTec

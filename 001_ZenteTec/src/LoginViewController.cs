@@ -12,6 +12,7 @@ using System.Text.RegularExpressions;
 using System.Linq;
 using JallaTra.Core.Models;
 using JallaTra.Core.Data;
+using JallaTra.Core.Networking;
 using RestSharp;
 
 namespace ZenteTec

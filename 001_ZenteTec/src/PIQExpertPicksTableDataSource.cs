@@ -4,6 +4,7 @@ using UIKit;
 using System.Linq;
 using Foundation;
 using JallaTra.Core.Models;
+using ObjCRuntime;
 using JallaTra.Core.Data;
 
 namespace ZenteTec

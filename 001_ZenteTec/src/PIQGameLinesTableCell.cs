@@ -5,6 +5,7 @@ using System;
 using JallaTra.Core.Models;
 using JallaTra.Core.Data;
 using Foundation;
+using Firebase.Analytics;
 using System.Web;
 using CoreGraphics;
 using System.Net.Http;

@@ -7,6 +7,7 @@ using CoreGraphics;
 using JallaTra.Core.Data;
 using static ZenteTec.Constants;
 using JallaTra.Core.Models;
+using ObjCRuntime;
 
 namespace ZenteTec
 {

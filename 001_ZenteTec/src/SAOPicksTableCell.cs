@@ -10,6 +10,8 @@ using Newtonsoft.Json;
 using JallaTra.Core.Models;
 using JallaTra.Core.Data;
 using System.Threading.Tasks;
+using Microsoft.AppCenter;
+using Microsoft.AppCenter.Analytics;
 
 namespace ZenteTec
 {

@@ -5,10 +5,14 @@ using CoreGraphics;
 using Foundation;
 using JallaTra.Core.Models;
 using JallaTra.Core.Data;
+using JallaTra.Core.UI;
 using JallaTra.Core.Networking;
+using JallaTra.Core.UI.Theme;
+using Security;
 using UIKit;
 using System.Threading.Tasks;
 using System.Linq;
+using ModernHttpClient;
 
 namespace ZenteTec
 {

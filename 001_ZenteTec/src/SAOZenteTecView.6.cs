@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Foundation;
+using Microsoft.AppCenter.Analytics;
 using UIKit;
 using JallaTra.Core;
 using JallaTra.Core.Data;

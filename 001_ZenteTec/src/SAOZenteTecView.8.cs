@@ -4,11 +4,14 @@ using System.Linq;
 using System.Threading.Tasks;
 
 
+using Firebase.Analytics;
 using JallaTra.Core.Data;
+using Microsoft.AppCenter.Analytics;
 using CoreGraphics;
 using UIKit;
 using JallaTra.Core.Models;
 using Foundation;
+using ModernHttpClient;
 using System.Collections.Concurrent;
 using Newtonsoft.Json;
 

@@ -1,5 +1,6 @@
 using CoreGraphics;
 using Foundation;
+using ModernHttpClient;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
 using StoreKit;

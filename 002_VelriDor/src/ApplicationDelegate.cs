@@ -17,6 +17,7 @@ using RestSharp;
 using ObjCRuntime;
 using UserNotifications;
 using Firebase.Core;
+using Firebase.RemoteConfig;
 using Microsoft.Maui;
 using System.Net.Http;
 using Firebase.Crashlytics;

@@ -6,6 +6,7 @@ using JallaTra.Core.Models;
 using JallaTra.Core.Data;
 using CoreGraphics;
 
+using CoreAnimation;
 using VelriDor;
 using Newtonsoft.Json;
 

@@ -13,6 +13,7 @@ using RestSharp;
 using JallaTra.Core.Models;
 using System.Text.Json;
 using JallaTra.Core.Networking;
+using OneSignalSDK.DotNet.Core;
 using System.Linq;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using CoreGraphics;
+using ModernHttpClient;
 using UIKit;
 using JallaTra.Core.Models;
 using System.Threading.Tasks;

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Force.DeepCloner;
 using JallaTra.Core.Models;
 using CoreGraphics;
+using OneSignalSDK.DotNet;
 
 namespace VelriDor
 {

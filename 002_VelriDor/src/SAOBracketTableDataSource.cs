@@ -3,6 +3,7 @@ using UIKit;
 using Foundation;
 using System.Collections.Generic;
 using JallaTra.Core.Models;
+using Firebase.Core;
 using System.Linq;
 using JallaTra.Core.Data;
 using CoreGraphics;

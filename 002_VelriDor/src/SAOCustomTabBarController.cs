@@ -11,6 +11,7 @@ using Newtonsoft.Json.Serialization;
 using System.Collections.Concurrent;
 using JallaTra.Core.Models;
 using HtmlAgilityPack;
+using CoreAnimation;
 using JallaTra.Core.Networking;
 using System.Net.WebSockets;
 

@@ -10,6 +10,7 @@ using UIKit;
 using Newtonsoft.Json;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using Microsoft.Maui;
 using ZenteTec;
 using System.Threading.Tasks;
 using HtmlAgilityPack;

@@ -7,6 +7,7 @@ namespace VelriDor
   using ZenteTec;
   using Foundation;
   using CoreGraphics;
+  using CoreAnimation;
   using System;
 
 

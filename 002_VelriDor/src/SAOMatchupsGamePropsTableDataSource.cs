@@ -6,6 +6,7 @@ using ZenteTec;
 using JallaTra.Core.Models;
 using JallaTra.Core.Networking;
 using Newtonsoft.Json;
+using ModernHttpClient;
 using System.Collections.Generic;
 namespace VelriDor
 {

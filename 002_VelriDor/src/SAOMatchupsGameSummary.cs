@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CoreAnimation;
 using CoreGraphics;
 using Foundation;
 using JallaTra.Core.Models;

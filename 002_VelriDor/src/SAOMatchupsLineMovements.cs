@@ -4,6 +4,7 @@ using System.Linq;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
 using CoreGraphics;
+using Microsoft.Maui;
 using UIKit;
 
 namespace VelriDor

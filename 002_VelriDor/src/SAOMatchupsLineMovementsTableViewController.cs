@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CoreGraphics;
+using CoreAnimation;
 using Foundation;
 using UIKit;
 

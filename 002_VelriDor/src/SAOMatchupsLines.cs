@@ -7,6 +7,7 @@ using UIKit;
 using JallaTra.Core.Models;
 using JallaTra.Core.Networking;
 using Newtonsoft.Json;
+using ModernHttpClient;
 using Force.DeepCloner;
 
 

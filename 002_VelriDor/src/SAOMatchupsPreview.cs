@@ -3,6 +3,7 @@ using System.ComponentModel.Design;
 using UIKit;
 using JallaTra.Core.Models;
 using JallaTra.Core.Data;
+using OneSignalSDK.DotNet;
 using Foundation;
 using System.Collections.Generic;
 using System.Linq;

@@ -9,6 +9,7 @@ using System.Linq;
 using JallaTra.Core.Data;
 using PIQManager = JallaTra.Core.Data.PIQManager;
 using System.Threading.Tasks;
+using Firebase.Analytics;
 using Microsoft.Maui.Storage;
 using OneSignalSDK.DotNet;
 using JallaTra.Core.Networking;

@@ -10,6 +10,8 @@ using CoreGraphics;
 using Newtonsoft.Json;
 using System.Linq;
 using System.IO;
+using Firebase.RemoteConfig;
+using Firebase.Analytics;
 using StoreKit;
 using JallaTra.Core.Models;
 using JallaTra.Core.Networking;

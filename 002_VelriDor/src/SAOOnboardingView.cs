@@ -3,13 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using Foundation;
 using UIKit;
+using UserNotifications;
 using JallaTra.Core.Data;
 using JallaTra.Core.Networking;
 using JallaTra.Core.Models;
 using System.Drawing;
 using HtmlAgilityPack;
 using CoreGraphics;
+using ModernHttpClient;
 using System.Net.Http;
+using OneSignalSDK.DotNet;
 using StoreKit;
 
 namespace VelriDor

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using ModernHttpClient;
 using Foundation;
 using Newtonsoft.Json;
+using OneSignalSDK.DotNet;
 using RestSharp;
 using JallaTra.Core.Models;
 using JallaTra.Core.Networking;

@@ -6,6 +6,8 @@ using Firebase.Analytics;
 using Foundation;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
+using OneSignalSDK.DotNet;
+using OneSignalSDK.DotNet.Core.Notifications;
 using RestSharp;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;

@@ -14,6 +14,7 @@ using System.Linq;
 using System.Collections.Generic;
 using Foundation;
 using Firebase.Crashlytics;
+using OneSignalSDK.DotNet;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using Force.DeepCloner;

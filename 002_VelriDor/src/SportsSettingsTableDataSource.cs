@@ -1,6 +1,7 @@
 using Foundation;
 using UIKit;
 using CoreGraphics;
+using CoreAnimation;
 using JallaTra.Core.Models;
 using System.Collections.Generic;
 using System;

@@ -4,6 +4,7 @@ using UIKit;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
 using System.Net.Http;
+using Firebase.RemoteConfig;
 
 namespace VelriDor.iOS
 {
