@@ -25,7 +25,7 @@ namespace Tests
         class Manager : DataManager
         {
             public Manager(MemorySettings settings, string slateBase = null)
-                : base(new HttpClient(), new HttpClient(), new HttpClient(), new HttpClient(), new HttpClient(), new HttpClient(slateBase), new HttpClient(), new HttpClient(), new HttpClient(), settings, _StockSites, _SAOStockSports, true) { }
+                : base(new HttpClient(), new HttpClient(), new HttpClient(), new HttpClient(), new HttpClient(), new HttpClient(slateBase), new HttpClient(), new HttpClient(), new HttpClient(), settings, new List<ISite>(), new List<ISport>(), true) { }
             public override ISite PreferredSite { get => _PreferredSite; set => _PreferredSite = value; }
             public override ISport PreferredSport { get => _PreferredSport; set => _PreferredSport = value; }
         }

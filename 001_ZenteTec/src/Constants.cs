@@ -110,6 +110,10 @@ namespace ZenteTec
             }
         }
 
+        /// <summary>
+        /// Each getter creates a new UIColor on every access; several names return the same RGB
+        /// value, so changing one name does not change the others.
+        /// </summary>
         public static class Color
         {
             public static UIColor SAOBlue
@@ -147,6 +151,16 @@ namespace ZenteTec
             public static UIColor SAORed
             {
                 get { return UIColor.FromRGB(202, 30, 37); }
+            }
+
+
+            public static UIColor SAOTippingPurple
+            {
+                get { return UIColor.FromRGB(230, 3, 118); }
+            }
+            public static UIColor SAOTippingOrange
+            {
+                get { return UIColor.FromRGB(253, 188, 72); }
             }
 
             // FLAT Colors

@@ -12,6 +12,8 @@ namespace ZenteTec
 			ConfigurationManager.Manager.StringForKey("S3.Protocol"),
 			ConfigurationManager.Manager.StringForKey("S3.Host")
 		);
+		private static readonly System.Collections.Generic.IList<JallaTra.Core.Models.ISite> _StockSites = StockDataLoader.SitesFromConfiguration(ConfigurationKeys.Stock.Sites);
+		private static readonly System.Collections.Generic.IList<JallaTra.Core.Models.ISport> _SAOStockSports = StockDataLoader.SportsFromConfiguration(ConfigurationKeys.Stock.Sports);
 
 		/// <summary>
 		/// Single shared instance, built on first use of the type, which also triggers the
@@ -29,8 +31,8 @@ namespace ZenteTec
             parlayClient:    new HttpClient("https://parlay-api.example/"),
 
 			settingsManager:	new SettingsManager(),
-			sitesList:			StockDataLoader.SitesFromConfiguration(ConfigurationKeys.Stock.Sites),
-			sportsList:			StockDataLoader.SportsFromConfiguration(ConfigurationKeys.Stock.Sports),
+			sitesList:			DataManager._StockSites,
+			sportsList:			DataManager._SAOStockSports,
             isObreRa: true
 		);
 
@@ -115,7 +117,7 @@ namespace ZenteTec
     /// <summary>
     /// Builds stock sites and sports from arrays of dictionaries in the app configuration.
     /// </summary>
-    public static class StockDataLoader
+    internal static class StockDataLoader
 	{
 		public static System.Collections.Generic.IList<JallaTra.Core.Models.ISport> SportsFromConfiguration(string key)
 		{

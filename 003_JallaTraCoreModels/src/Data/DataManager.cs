@@ -28,25 +28,6 @@ namespace JallaTra.Core.Data
             MissingMemberHandling = MissingMemberHandling.Ignore
         };
 
-        protected static readonly IList<ISite> _StockSites = new List<ISite>
-        {
-            new Site { Id = 1, Name = "Default", IconName = "default" },
-        };
-
-        protected static readonly IList<ISport> _SAOStockSports = new List<ISport>
-        {
-            StockSport(1, "NFL"), StockSport(2, "MLB"), StockSport(3, "NBA"), StockSport(4, "NHL"),
-            StockSport(6, "PGA"), StockSport(7, "NCAAF"), StockSport(8, "NCAAB"), StockSport(13, "WNBA"),
-        };
-
-        private static Sport StockSport(long id, string hashtag)
-        {
-            // Seasons are given by the sports feed (getSportsList) at runtime; until then a sport's
-            // season is the current year.
-            var year = DateTime.UtcNow.Year;
-            return new Sport { Id = id, Name = hashtag, Hashtag = hashtag, SeasonStart = new DateTime(year, 1, 1), SeasonEnd = new DateTime(year, 12, 31), OverrideDate = new DateTime(year, 1, 1), CurrentSeason = year };
-        }
-
         protected readonly IHttpClient JallaTraApiClient, S3Client, ProjClient, ProjTestClient, CvrClient, SlateClient, ClaytonClient, RgClient, ParlayClient;
         protected readonly bool IsEveryBet;
 
