@@ -1,5 +1,4 @@
-// Stand-in for the AppsFlyer SDK (iOS binding AppsFlyerXamarinBinding): keeps its keys and the events logged, sends nothing.
-using System.Collections.Generic;
+// Stand-in for the AppsFlyer SDK (iOS binding AppsFlyerXamarinBinding): keeps its keys, sends nothing.
 using Foundation;
 
 namespace AppsFlyerXamarinBinding
@@ -14,24 +13,13 @@ namespace AppsFlyerXamarinBinding
 
 	public class AppsFlyerLib : NSObject
 	{
-		readonly List<KeyValuePair<string, NSDictionary>> events = new List<KeyValuePair<string, NSDictionary>>();
-
 		public static AppsFlyerLib Shared { get; } = new AppsFlyerLib();
 
 		public string AppleAppID { get; set; }
 		public string AppsFlyerDevKey { get; set; }
 
-		/// <summary>How often the SDK was started (each activation starts it).</summary>
-		public int StartCount { get; private set; }
+		public void Start() { }
 
-		/// <summary>The in-app events logged, in order, with their values.</summary>
-		public IReadOnlyList<KeyValuePair<string, NSDictionary>> LoggedEvents { get { lock (events) return events.ToArray(); } }
-
-		public void Start() { StartCount++; }
-
-		public void LogEvent(string eventName, NSDictionary values)
-		{
-			lock (events) events.Add(new KeyValuePair<string, NSDictionary>(eventName, values));
-		}
+		public void LogEvent(string eventName, NSDictionary values) { }
 	}
 }

@@ -40,9 +40,7 @@ namespace CoreGraphics
 		public nfloat Top => Y;
 		public nfloat Right => X + Width;
 		public nfloat Bottom => Y + Height;
-		public nfloat GetMinX() => X;
 		public nfloat GetMinY() => Y;
-		public nfloat GetMaxX() => X + Width;
 		public nfloat GetMaxY() => Y + Height;
 		public nfloat GetMidX() => X + Width / 2;
 		public nfloat GetMidY() => Y + Height / 2;

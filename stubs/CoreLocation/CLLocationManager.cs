@@ -1,4 +1,4 @@
-// Stand-in for Apple's CoreLocation (iOS): no position is known unless a test sets one.
+// Stand-in for Apple's CoreLocation (iOS): no position is known.
 using System;
 using Foundation;
 
@@ -23,14 +23,10 @@ namespace CoreLocation
 	}
 
 	/// <summary>
-	/// Reports the location a test has put in CurrentLocation, on the main loop, once updates start; with none
-	/// set the device is nowhere and no update comes.
+	/// The stand-in device is nowhere: updates start, and no update comes.
 	/// </summary>
 	public class CLLocationManager : NSObject
 	{
-		/// <summary>Where the stand-in device is; null (the default) for nowhere. Set by tests.</summary>
-		public static CLLocation CurrentLocation { get; set; }
-
 		public static bool LocationServicesEnabled => true;
 
 		public double DesiredAccuracy { get; set; }
@@ -40,11 +36,6 @@ namespace CoreLocation
 
 		public void RequestWhenInUseAuthorization() { }
 
-		public void StartUpdatingLocation()
-		{
-			var location = CurrentLocation;
-			if (location != null)
-				MainLoop.Post(() => LocationsUpdated?.Invoke(this, new CLLocationsUpdatedEventArgs(new[] { location })));
-		}
+		public void StartUpdatingLocation() { }
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Firebase SDK (iOS bindings: Core, Analytics, Crashlytics, RemoteConfig): keeps what it is given, fetches nothing.
+// Stand-in for the Firebase SDK (iOS bindings: Core, Analytics, Crashlytics, RemoteConfig): sends and fetches nothing.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,9 +14,7 @@ namespace Firebase.Core
 
 	public static class App
 	{
-		public static bool IsConfigured { get; private set; }
-
-		public static void Configure() { IsConfigured = true; }
+		public static void Configure() { }
 	}
 }
 
@@ -29,17 +27,9 @@ namespace Firebase.Analytics
 
 	public static class Analytics
 	{
-		static readonly List<string> events = new List<string>();
-
-		/// <summary>The names of the events logged, in order.</summary>
-		public static IReadOnlyList<string> LoggedEvents { get { lock (events) return events.ToArray(); } }
-
 		public static string AppInstanceId { get; } = Guid.NewGuid().ToString("N");
 
-		public static void LogEvent(string name, NSDictionary<NSString, NSObject> parameters)
-		{
-			lock (events) events.Add(name);
-		}
+		public static void LogEvent(string name, NSDictionary<NSString, NSObject> parameters) { }
 	}
 }
 
@@ -52,18 +42,11 @@ namespace Firebase.Crashlytics
 
 	public class Crashlytics : NSObject
 	{
-		readonly List<string> log = new List<string>();
-		readonly Dictionary<string, NSObject> values = new Dictionary<string, NSObject>();
-
 		public static Crashlytics SharedInstance { get; } = new Crashlytics();
 
-		/// <summary>The log lines and custom values kept for the next crash report.</summary>
-		public IReadOnlyList<string> LogLines { get { lock (log) return log.ToArray(); } }
-		public NSObject CustomValue(string key) { lock (values) return values.TryGetValue(key, out var v) ? v : null; }
+		public void Log(string msg) { }
 
-		public void Log(string msg) { lock (log) log.Add(msg); }
-
-		public void SetCustomValue(NSObject value, string key) { lock (values) values[key] = value; }
+		public void SetCustomValue(NSObject value, string key) { }
 	}
 }
 

@@ -60,13 +60,6 @@ namespace Foundation
 			}
 		}
 
-		/// <summary>Runs what is queued now (and what that queues) until the queue is empty; for tests.</summary>
-		public static void Drain()
-		{
-			while (queue.TryTake(out var action))
-				action();
-		}
-
 		sealed class MainThreadContext : SynchronizationContext
 		{
 			public override void Post(SendOrPostCallback d, object state) => MainLoop.Post(() => d(state));

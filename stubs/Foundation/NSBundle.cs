@@ -20,10 +20,7 @@ namespace Foundation
 		}
 
 		public string BundlePath { get; }
-		public string ResourcePath => BundlePath;
 		public NSDictionary InfoDictionary { get; }
-
-		public NSObject ObjectForInfoDictionary(string key) => InfoDictionary[key];
 
 		public string PathForResource(string name, string ofType)
 		{

@@ -30,7 +30,6 @@ namespace Foundation
 		public long LongValue => (long)value;
 		public int Int32Value => (int)value;
 		public double DoubleValue => value;
-		public bool BoolValue => value != 0;
 
 		public override string ToString() => value.ToString(System.Globalization.CultureInfo.InvariantCulture);
 	}

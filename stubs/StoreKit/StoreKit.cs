@@ -139,8 +139,7 @@ namespace StoreKit
 
 	/// <summary>
 	/// The payment queue. Observers hear of transactions on the main loop, as on iOS. The stand-in store takes no
-	/// money: every payment fails (SKErrorDomain code 0, unknown) and a restore finds nothing. Only
-	/// TestCompletePurchase, for tests, makes one purchase succeed.
+	/// money: every payment fails (SKErrorDomain code 0, unknown) and a restore finds nothing.
 	/// </summary>
 	public class SKPaymentQueue : NSObject
 	{
@@ -165,20 +164,6 @@ namespace StoreKit
 
 		public void FinishTransaction(SKPaymentTransaction transaction) { lock (open) open.Remove(transaction); }
 
-		/// <summary>
-		/// For tests only: completes one purchase of the product, as the store would after payment: the receipt
-		/// (naming the product) is written where NSBundle.AppStoreReceiptUrl points, then observers hear of it.
-		/// </summary>
-		public static SKPaymentTransaction TestCompletePurchase(string productIdentifier)
-		{
-			var receipt = new Uri(NSBundle.MainBundle.AppStoreReceiptUrl.AbsoluteString).LocalPath;
-			System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(receipt));
-			System.IO.File.WriteAllText(receipt, "{\"product_id\":\"" + productIdentifier + "\",\"purchase_date\":\"" + DateTime.UtcNow.ToString("o") + "\"}");
-			var transaction = new SKPaymentTransaction(SKPayment.CreateFrom(new SKProduct(productIdentifier)), SKPaymentTransactionState.Purchased, null);
-			DefaultQueue.Deliver(transaction);
-			return transaction;
-		}
-
 		void Deliver(SKPaymentTransaction transaction)
 		{
 			lock (open) open.Add(transaction);
@@ -190,9 +175,7 @@ namespace StoreKit
 
 	public static class SKStoreReviewController
 	{
-		/// <summary>How often a review prompt was asked for; iOS decides by itself whether to show one, the stand-in shows none.</summary>
-		public static int RequestCount { get; private set; }
-
-		public static void RequestReview() { RequestCount++; }
+		/// <summary>iOS decides by itself whether to show a review prompt; the stand-in shows none.</summary>
+		public static void RequestReview() { }
 	}
 }

@@ -26,7 +26,6 @@ namespace UIKit
 
 		public string Message { get; set; }
 		public UIAlertControllerStyle PreferredStyle { get; private set; }
-		public UIAlertAction[] Actions => actions.ToArray();
 
 		public static UIAlertController Create(string title, string message, UIAlertControllerStyle preferredStyle)
 			=> new UIAlertController { Title = title, Message = message, PreferredStyle = preferredStyle };

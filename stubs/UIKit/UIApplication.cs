@@ -68,14 +68,10 @@ namespace UIKit
 
 		public void SetStatusBarStyle(UIStatusBarStyle statusBarStyle, bool animated) { StatusBarStyle = statusBarStyle; }
 
-		/// <summary>The URLs the program asked to open, in order; nothing leaves the machine.</summary>
-		public List<string> OpenedUrls { get; } = new List<string>();
-
 		public bool OpenUrl(NSUrl url)
 		{
 			if (url == null)
 				return false;
-			OpenedUrls.Add(url.ToString());
 			Console.WriteLine("open url: " + url);
 			return true;
 		}

@@ -20,7 +20,6 @@ namespace UIKit
 
 		public UIViewController() { }
 		public UIViewController(IntPtr handle) : base(handle) { }
-		public UIViewController(string nibName, NSBundle bundle) { }
 
 		/// <summary>The view is created on first read: LoadView, then ViewDidLoad.</summary>
 		public virtual UIView View
@@ -40,8 +39,6 @@ namespace UIKit
 			set => view = value;
 		}
 
-		public bool IsViewLoaded => view != null;
-
 		internal static CoreGraphics.CGRect UIScreenBounds => UIScreen.MainScreen.Bounds;
 
 		public virtual string Title { get; set; }
@@ -53,7 +50,6 @@ namespace UIKit
 		public virtual void ViewWillAppear(bool animated) { }
 		public virtual void ViewDidAppear(bool animated) { }
 		public virtual void ViewWillDisappear(bool animated) { }
-		public virtual void ViewDidDisappear(bool animated) { }
 		public virtual void ViewDidLayoutSubviews() { }
 		public virtual void DidReceiveMemoryWarning() { }
 
@@ -67,7 +63,6 @@ namespace UIKit
 
 		// Containment: children get the appearance calls of their parent.
 		public UIViewController ParentViewController { get; private set; }
-		public UIViewController[] ChildViewControllers => children.ToArray();
 
 		public void AddChildViewController(UIViewController childController)
 		{
@@ -224,7 +219,6 @@ namespace UIKit
 			if (appearance != Appearance.Disappearing)
 				return;
 			appearance = Appearance.Hidden;
-			ViewDidDisappear(animated);
 			foreach (var child in children.ToArray())
 				child.EndDisappearance(animated);
 			foreach (var loose in View.LooseControllers(false))
