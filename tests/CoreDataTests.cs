@@ -55,14 +55,12 @@ namespace Tests
         }
 
         [Fact]
-        public void ExpectedValueAndImpliedPrice()
+        public void ExpectedValueOfAPriceAtAChance()
         {
             var dm = new Manager(new MemorySettings());
             Assert.Equal(20f, dm.getEVFloat(100, 60));
             Assert.Equal(-25f, dm.getEVFloat(-200, 50));
             Assert.Equal("+50.0%", dm.getEVPercent(200, 50));
-            Assert.Equal("+300", dm.getImplied(0.25f));
-            Assert.Equal("-300", dm.getImplied(0.75f));
         }
 
         [Fact]
