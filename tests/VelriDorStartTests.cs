@@ -190,7 +190,9 @@ namespace Tests
             app.Screen("PropCast");
             app.Send("tap 1");
             app.Tap("Restore Subscriptions");
-            Thread.Sleep(500);
+            for (int i = 0; i < 50 && !app.Output.Contains("store: restore finished"); i++)
+                Thread.Sleep(100);
+            Assert.Contains("store: restore finished, nothing to restore", app.Output);
             Assert.DoesNotContain("Restored", app.Output);
             Assert.DoesNotContain("ANONYMOUS", Defaults(app));
         }

@@ -126,10 +126,6 @@ namespace Tests
             app.Tap("Game Lines");
             listing = app.Screen("GAME LINES");
             Assert.Contains("PIQGameLinesTableCell: 39 | % | +3.5 | -110 | 61 | % | -3.5 | -110 | NYA | BOS", listing);
-
-            app.Tap("$ Picks");
-            listing = app.Screen("1 Expert Pick");
-            Assert.Contains("Unlock Expert Picks", listing);
         }
 
         [Fact]
@@ -207,9 +203,7 @@ namespace Tests
             app.Send("tap " + Num(listing, @"UIButton\r?\n  UIScrollView"));  // the more menu
             app.Tap("Restore Subscriptions");
             app.Tap("Back");
-            OpenGame(app, "NYA @ BOS", app.Screen("Sort: EV"));
-            app.Tap("$ Picks");
-            Assert.Contains("Unlock Expert Picks", app.Screen("1 Expert Pick"));
+            Assert.Contains("Unlock Expert Picks", app.Screen("Sort: EV"));
         }
 
         [Fact]

@@ -159,7 +159,12 @@ namespace StoreKit
 		/// <summary>Finds no earlier purchase: observers hear that the restore finished with no transactions.</summary>
 		public void RestoreCompletedTransactions()
 		{
-			MainLoop.Post(() => { foreach (var o in Observers()) o.RestoreCompletedTransactionsFinished(this); });
+			MainLoop.Post(() =>
+			{
+				foreach (var o in Observers())
+					o.RestoreCompletedTransactionsFinished(this);
+				Console.WriteLine("store: restore finished, nothing to restore");
+			});
 		}
 
 		public void FinishTransaction(SKPaymentTransaction transaction) { lock (open) open.Remove(transaction); }
