@@ -14,7 +14,8 @@ namespace ZenteTec
 	/// </summary>
 	public static partial class AppHelper
 	{
-		public static UILabel getLabel(UIFont font, string text, UITextAlignment alignment, UIColor color, int lines = 1)
+		public static UILabel getLabel(UIFont font, string text, UITextAlignment alignment, UIColor color,
+			int lines = 1)
 		{
 			UILabel label = new UILabel();
 			label.Font = font;
@@ -32,8 +33,12 @@ namespace ZenteTec
 		{
 			var books = new Dictionary<string, SAOBookObject>();
 			foreach (var book in DataManager.Manager.allBooksList)
+			{
 				if (book?.slug != null)
+				{
 					books[book.slug] = book;
+				}
+			}
 			return books;
 		}
 
@@ -49,7 +54,8 @@ namespace ZenteTec
 		/// Logs a screen or event with the class that logged it; keys and values, when given, are
 		/// paired by index into the event's properties.
 		/// </summary>
-		public static void LogEvent(string name, string screenClass, List<Foundation.NSString> keys = null, List<Foundation.NSString> values = null)
+		public static void LogEvent(string name, string screenClass,
+			List<Foundation.NSString> keys = null, List<Foundation.NSString> values = null)
 		{
 			Dictionary<string, string> properties = new Dictionary<string, string> { { "ScreenClass", screenClass } };
 			for (int i = 0; keys != null && values != null && i < keys.Count && i < values.Count; i++)
@@ -162,7 +168,8 @@ namespace ZenteTec
 		/// </summary>
 		public static Task<UNAuthorizationStatus> CheckPushNotificationStatusAsync()
 		{
-			return UNUserNotificationCenter.Current.GetNotificationSettingsAsync().ContinueWith(settings => settings.Result.AuthorizationStatus);
+			return UNUserNotificationCenter.Current.GetNotificationSettingsAsync()
+				.ContinueWith(settings => settings.Result.AuthorizationStatus);
 		}
 	}
 }

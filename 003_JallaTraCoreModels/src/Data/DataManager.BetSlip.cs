@@ -18,7 +18,9 @@ namespace JallaTra.Core.Data
         public bool checkForSameGame(SAOGame game, List<SAOParlayMarket> bets)
         {
             if (game == null || bets == null || bets.Count == 0)
+            {
                 return false;
+            }
             return bets.All(b => b?.game != null && b.game.id == game.id);
         }
 
@@ -30,9 +32,12 @@ namespace JallaTra.Core.Data
         public string getConditionsFromList(List<SAOParlayMarket> bets)
         {
             if (bets == null)
+            {
                 return "";
+            }
             return string.Join(",", bets.Where(b => b?.odds != null && b.side != null)
-                .Select(b => (b.odds.id ?? b.odds.stat) + ":" + b.side + ":" + b.odds.value.ToString(CultureInfo.InvariantCulture)));
+                .Select(b => (b.odds.id ?? b.odds.stat) + ":" + b.side + ":"
+                    + b.odds.value.ToString(CultureInfo.InvariantCulture)));
         }
 
         /// <summary>
@@ -42,7 +47,9 @@ namespace JallaTra.Core.Data
         public float getPercent(List<SAOParlayMarket> bets)
         {
             if (bets == null || bets.Count == 0)
+            {
                 return 0;
+            }
             return (float)bets.Aggregate(1.0, (p, b) => p * ((b?.percent ?? 0) / 100.0));
         }
 
@@ -56,20 +63,32 @@ namespace JallaTra.Core.Data
             var bookname = userPreferenceData?.primaryBook?.name?.ToLower() ?? "betmgm";
             var compare = getOddsCompareData(pick);
             if (compare == null)
+            {
                 return null;
-            var path = "https://market-api.example/prod/market-comparison?event=" + compare.sport + "/" + compare.game_id
+            }
+            var path = "https://market-api.example/prod/market-comparison?event="
+                + compare.sport + "/" + compare.game_id
                 + "&market=" + Uri.EscapeDataString(compare.type ?? "");
             if (compare.player_prop)
+            {
                 path += "&filter=" + Uri.EscapeDataString(compare.player);
+            }
             var marketData = await Fetch<SAOMarketOddsData>(JallaTraApiClient, path).ConfigureAwait(false);
             var odds = marketData?.markets?.FirstOrDefault();
             if (odds == null)
+            {
                 return null;
+            }
             if (odds.stat == null)
+            {
                 odds.stat = pick.market.stat;
+            }
             if (odds.meta == null && odds.comparison != null && odds.comparison.ContainsKey(bookname))
+            {
                 odds.meta = odds.comparison[bookname]?.meta;
-            return PIQManager.CreateParlayMarket(sport?.Hashtag?.ToLower(), pick.market.meta?.@event, bookname, odds, pick.side);
+            }
+            return PIQManager.CreateParlayMarket(
+                sport?.Hashtag?.ToLower(), pick.market.meta?.@event, bookname, odds, pick.side);
         }
 
         #endregion

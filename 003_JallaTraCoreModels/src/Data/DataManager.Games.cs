@@ -18,8 +18,11 @@ namespace JallaTra.Core.Data
         public SAOGame getFeaturedGame(List<SAOGame> games)
         {
             if (games == null || games.Count == 0)
+            {
                 return null;
-            return games.FirstOrDefault(g => g != null && g.odds?.current != null && !IsFinal(g.status)) ?? games.FirstOrDefault(g => g != null);
+            }
+            return games.FirstOrDefault(g => g != null && g.odds?.current != null && !IsFinal(g.status))
+                ?? games.FirstOrDefault(g => g != null);
         }
 
         private static bool IsFinal(SAOStatus status)
@@ -33,7 +36,9 @@ namespace JallaTra.Core.Data
         /// </summary>
         public string getAlphabeticalTeams(string team1, string team2)
         {
-            var names = new[] { team1 ?? "", team2 ?? "" }.Select(t => Regex.Replace(t.Trim().ToLower(), @"\s+", "-")).OrderBy(t => t, StringComparer.Ordinal);
+            var names = new[] { team1 ?? "", team2 ?? "" }
+                .Select(t => Regex.Replace(t.Trim().ToLower(), @"\s+", "-"))
+                .OrderBy(t => t, StringComparer.Ordinal);
             return string.Join("-vs-", names);
         }
 
@@ -70,19 +75,24 @@ namespace JallaTra.Core.Data
                 if (plays.Count > 0 || (possession?.points ?? 0) > 0)
                 {
                     if (plays.Count > 0)
+                    {
                         possession.plays = plays;
+                    }
                     scoring.Add(possession);
                 }
             }
             return scoring;
         }
 
-        private static bool IsScoring(SAOPlay play) => play != null && ((play.points ?? 0) > 0 || (play.runs ?? 0) > 0 || (play.goals ?? 0) > 0);
+        private static bool IsScoring(SAOPlay play) =>
+            play != null && ((play.points ?? 0) > 0 || (play.runs ?? 0) > 0 || (play.goals ?? 0) > 0);
 
         public List<SAOPlay> getNHLScoringPlays(List<SAOPossession> possessions)
         {
             return (possessions ?? new List<SAOPossession>()).Where(p => p?.plays != null).SelectMany(p => p.plays)
-                .Where(p => p != null && ((p.goals ?? 0) > 0 || string.Equals(p.type, "goal", StringComparison.OrdinalIgnoreCase))).ToList();
+                .Where(p => p != null
+                    && ((p.goals ?? 0) > 0 || string.Equals(p.type, "goal", StringComparison.OrdinalIgnoreCase)))
+                .ToList();
         }
 
         /// <summary>
@@ -91,7 +101,9 @@ namespace JallaTra.Core.Data
         public string getPeriodString(int index)
         {
             if (index < 4)
+            {
                 return getRankEnding(index + 1);
+            }
             return index == 4 ? "OT" : (index - 3) + "OT";
         }
 
@@ -105,7 +117,8 @@ namespace JallaTra.Core.Data
         }
 
         private string InningText(SAOStatus status) =>
-            (string.Equals(status.half, "bottom", StringComparison.OrdinalIgnoreCase) ? "Bot " : "Top ") + getRankEnding(status.inning.Value);
+            (string.Equals(status.half, "bottom", StringComparison.OrdinalIgnoreCase) ? "Bot " : "Top ")
+                + getRankEnding(status.inning.Value);
 
         #endregion
 
@@ -116,7 +129,8 @@ namespace JallaTra.Core.Data
         /// </summary>
         public List<SAOPremiumPick> getPremiumPicksList(SAOEventPicksRootObject root)
         {
-            return root?.data?.Where(p => p != null).OrderByDescending(p => p.published).ToList() ?? new List<SAOPremiumPick>();
+            return root?.data?.Where(p => p != null).OrderByDescending(p => p.published).ToList()
+                ?? new List<SAOPremiumPick>();
         }
 
         /// <summary>
@@ -127,7 +141,9 @@ namespace JallaTra.Core.Data
         {
             var market = pick?.market;
             if (market == null || market.sport == null || market.event_id == 0)
+            {
                 return null;
+            }
             return new SAOOddsCompareExpertPick
             {
                 sport = market.sport.ToLower(),
@@ -146,7 +162,9 @@ namespace JallaTra.Core.Data
         public string getPickData(string analysis)
         {
             if (string.IsNullOrEmpty(analysis))
+            {
                 return null;
+            }
             var match = Regex.Match(analysis, "href\\s*=\\s*[\"'](https?://[^\"']+)[\"']", RegexOptions.IgnoreCase);
             return match.Success ? match.Groups[1].Value : null;
         }
@@ -158,7 +176,9 @@ namespace JallaTra.Core.Data
         public string getImplied(float fraction)
         {
             if (fraction <= 0 || fraction >= 1)
+            {
                 return "";
+            }
             var odds = fraction >= 0.5f ? -(fraction / (1 - fraction)) * 100 : (1 - fraction) / fraction * 100;
             var rounded = (long)Math.Round(odds);
             return rounded > 0 ? "+" + rounded : rounded.ToString();
@@ -170,7 +190,9 @@ namespace JallaTra.Core.Data
         public string getSportFromPropId(string propId)
         {
             if (string.IsNullOrEmpty(propId))
+            {
                 return null;
+            }
             return propId.Split('.', '/', '_')[0].ToLower();
         }
 
@@ -193,7 +215,9 @@ namespace JallaTra.Core.Data
         public SAOAuthCreative getSAOAuthCreative(List<string> data)
         {
             if (data == null)
+            {
                 return null;
+            }
             var path = getSAOdata(data, "data-path=");
             return new SAOAuthCreative { hasPath = !string.IsNullOrEmpty(path), path = path };
         }
@@ -203,7 +227,9 @@ namespace JallaTra.Core.Data
         /// </summary>
         public string getAffiliateLink(string bookname)
         {
-            var book = allBooksList?.FirstOrDefault(b => b != null && (string.Equals(b.name, bookname, StringComparison.OrdinalIgnoreCase) || string.Equals(b.slug, bookname, StringComparison.OrdinalIgnoreCase)));
+            var book = allBooksList?.FirstOrDefault(b => b != null
+                && (string.Equals(b.name, bookname, StringComparison.OrdinalIgnoreCase)
+                    || string.Equals(b.slug, bookname, StringComparison.OrdinalIgnoreCase)));
             return book?.link ?? "";
         }
 
@@ -213,7 +239,9 @@ namespace JallaTra.Core.Data
         public string getSwitchboardLink(SAOOdds odds, string side, string state)
         {
             if (string.IsNullOrEmpty(odds?.link))
+            {
                 return "";
+            }
             return odds.link.Replace("{state}", (state ?? "").ToLower()).Replace("{side}", side ?? "");
         }
 
@@ -233,8 +261,11 @@ namespace JallaTra.Core.Data
                 case "under": selection = meta?.under; break;
             }
             if (string.IsNullOrEmpty(selection) || string.IsNullOrEmpty(odds.link))
+            {
                 return null;
-            return odds.link + (odds.link.Contains("?") ? "&" : "?") + "selectionId=" + Uri.EscapeDataString(selection) + (string.IsNullOrEmpty(parameters) ? "" : "&" + parameters);
+            }
+            return odds.link + (odds.link.Contains("?") ? "&" : "?") + "selectionId=" + Uri.EscapeDataString(selection)
+                + (string.IsNullOrEmpty(parameters) ? "" : "&" + parameters);
         }
 
         #endregion

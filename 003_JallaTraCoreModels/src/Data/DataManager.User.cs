@@ -31,7 +31,8 @@ namespace JallaTra.Core.Data
         {
             myBooksList = SettingsManager.Read<List<SAOBookObject>>(__MyBooksKey) ?? new List<SAOBookObject>();
             // ZenteTec on its own reads only its books, and then uses the saved primary book.
-            userPreferenceData.primaryBook = SettingsManager.Read<SAOBookObject>(__PrimaryBookKey) ?? userPreferenceData.primaryBook;
+            userPreferenceData.primaryBook = SettingsManager.Read<SAOBookObject>(__PrimaryBookKey)
+                ?? userPreferenceData.primaryBook;
         });
 
         public Task<bool> writeMyBooksData() => Task.Run(() => SettingsManager.Write(__MyBooksKey, myBooksList));
@@ -43,18 +44,26 @@ namespace JallaTra.Core.Data
         public Task readAllPreferences() => Task.Run(async () =>
         {
             var prefs = userPreferenceData ?? new SAOUserPreferenceObject();
-            prefs.secondaryBooks = SettingsManager.Read<List<SAOBookObject>>(__SecondaryBooksKey) ?? prefs.secondaryBooks ?? new List<SAOBookObject>();
-            prefs.teams = SettingsManager.Read<Dictionary<string, List<SAOTeam>>>(__TeamsKey) ?? prefs.teams ?? new Dictionary<string, List<SAOTeam>>();
+            prefs.secondaryBooks = SettingsManager.Read<List<SAOBookObject>>(__SecondaryBooksKey)
+                ?? prefs.secondaryBooks
+                ?? new List<SAOBookObject>();
+            prefs.teams = SettingsManager.Read<Dictionary<string, List<SAOTeam>>>(__TeamsKey)
+                ?? prefs.teams
+                ?? new Dictionary<string, List<SAOTeam>>();
             prefs.Location = SettingsManager.Read<SAOLocation>(__LocationKey) ?? prefs.Location;
             userPreferenceData = prefs;
             await readMyGamesData();
             await readMyBooksData();
         });
 
-        public Task<bool> writeMyPrimaryBookData() => Task.Run(() => SettingsManager.Write(__PrimaryBookKey, userPreferenceData?.primaryBook));
-        public Task<bool> writeMySecondaryBooksData() => Task.Run(() => SettingsManager.Write(__SecondaryBooksKey, userPreferenceData?.secondaryBooks));
-        public Task<bool> writeMyTeamsData() => Task.Run(() => SettingsManager.Write(__TeamsKey, userPreferenceData?.teams));
-        public Task<bool> writeMyLocationData() => Task.Run(() => SettingsManager.Write(__LocationKey, userPreferenceData?.Location));
+        public Task<bool> writeMyPrimaryBookData() =>
+            Task.Run(() => SettingsManager.Write(__PrimaryBookKey, userPreferenceData?.primaryBook));
+        public Task<bool> writeMySecondaryBooksData() =>
+            Task.Run(() => SettingsManager.Write(__SecondaryBooksKey, userPreferenceData?.secondaryBooks));
+        public Task<bool> writeMyTeamsData() =>
+            Task.Run(() => SettingsManager.Write(__TeamsKey, userPreferenceData?.teams));
+        public Task<bool> writeMyLocationData() =>
+            Task.Run(() => SettingsManager.Write(__LocationKey, userPreferenceData?.Location));
 
         /// <summary>
         /// The number of saved games and props across all sports.
@@ -96,14 +105,18 @@ namespace JallaTra.Core.Data
             if (products != null)
             {
                 if (products.Any(p => p != null && p.product_id == id && IsAhead(p.expires_at, now)
-                    && (string.IsNullOrEmpty(p.access_id) || (access != null && string.Equals(p.access_id, access, StringComparison.OrdinalIgnoreCase)))))
+                    && (string.IsNullOrEmpty(p.access_id)
+                        || (access != null && string.Equals(p.access_id, access, StringComparison.OrdinalIgnoreCase)))))
+                {
                     return true;
+                }
             }
             if (thisUser == null && SettingsManager.Read<bool>("ANONYMOUS"))
             {
                 // A verified anonymous subscription is saved under its store product id with its
                 // expiry; the single-game and season passes need a user to know what they cover.
-                var storeIds = iOS_Products.Concat(SAO_iOS_Products).Distinct().Where(s => s.Contains(".subscription."));
+                var storeIds = iOS_Products.Concat(SAO_iOS_Products).Distinct()
+                    .Where(s => s.Contains(".subscription."));
                 return id == PremiumProductId && storeIds.Any(s => IsAhead(SettingsManager.Read<string>(s), now));
             }
             return false;
@@ -114,10 +127,16 @@ namespace JallaTra.Core.Data
         private static bool IsAhead(string expiry, DateTime now)
         {
             if (string.IsNullOrEmpty(expiry))
+            {
                 return false;
+            }
             if (long.TryParse(expiry, out var seconds))
+            {
                 return DateTimeOffset.FromUnixTimeSeconds(seconds).UtcDateTime > now;
-            return DateTime.TryParse(expiry, CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out var date) && date > now;
+            }
+            return DateTime.TryParse(expiry, CultureInfo.InvariantCulture,
+                    DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out var date)
+                && date > now;
         }
 
         /// <summary>
@@ -129,7 +148,9 @@ namespace JallaTra.Core.Data
         public bool hasAnyIncentives()
         {
             if (hasMainIncentives())
+            {
                 return true;
+            }
             var products = thisUser?.data?.results?.products;
             return products != null && products.Any(p => p != null && hasProductWithId((int)p.product_id, p.access_id));
         }

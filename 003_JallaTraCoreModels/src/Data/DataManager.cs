@@ -28,10 +28,24 @@ namespace JallaTra.Core.Data
             MissingMemberHandling = MissingMemberHandling.Ignore
         };
 
-        protected readonly IHttpClient JallaTraApiClient, S3Client, ProjClient, ProjTestClient, CvrClient, SlateClient, ClaytonClient, RgClient, ParlayClient;
+        protected readonly IHttpClient JallaTraApiClient, S3Client, ProjClient, ProjTestClient, CvrClient,
+            SlateClient, ClaytonClient, RgClient, ParlayClient;
         protected readonly bool IsEveryBet;
 
-        protected DataManager(IHttpClient jallaTraApiClient, IHttpClient s3Client, IHttpClient projClient, IHttpClient projTestClient, IHttpClient cvrClient, IHttpClient slateClient, IHttpClient claytonClient, IHttpClient rgClient, IHttpClient parlayClient, ISettingsManager settingsManager, IList<ISite> sitesList, IList<ISport> sportsList, bool isEveryBet)
+        protected DataManager(
+            IHttpClient jallaTraApiClient,
+            IHttpClient s3Client,
+            IHttpClient projClient,
+            IHttpClient projTestClient,
+            IHttpClient cvrClient,
+            IHttpClient slateClient,
+            IHttpClient claytonClient,
+            IHttpClient rgClient,
+            IHttpClient parlayClient,
+            ISettingsManager settingsManager,
+            IList<ISite> sitesList,
+            IList<ISport> sportsList,
+            bool isEveryBet)
         {
             JallaTraApiClient = jallaTraApiClient;
             S3Client = s3Client;
@@ -78,13 +92,17 @@ namespace JallaTra.Core.Data
         public string[] SAO_iOS_Products = {
             "com.velridor.core.subscription.duration1month", "com.velridor.core.subscription.duration6months",
             "com.velridor.core.subscription.duration1week", "com.velridor.core.subscription.duration3day",
-            "com.velridor.coretrial.subscription.duration1month", "com.velridor.core.onboarding.subscription.duration1month",
-            "com.velridor.discount.onboarding.subscription.duration1month", "com.velridor.limited.onboarding.subscription.duration1month",
-            "com.velridor.core.consumable.singlegame", "com.velridor.core.consumable.nflseasonpass", "com.velridor.core.consumable.nbaseasonpass" };
+            "com.velridor.coretrial.subscription.duration1month",
+            "com.velridor.core.onboarding.subscription.duration1month",
+            "com.velridor.discount.onboarding.subscription.duration1month",
+            "com.velridor.limited.onboarding.subscription.duration1month",
+            "com.velridor.core.consumable.singlegame", "com.velridor.core.consumable.nflseasonpass",
+            "com.velridor.core.consumable.nbaseasonpass" };
         public string[] iOS_Products = {
             "com.zentetec.coresao.subscription.duration1month",
             "com.velridor.core.subscription.duration1month", "com.velridor.core.subscription.duration6months",
-            "com.velridor.core.consumable.singlegame", "com.velridor.core.consumable.nflseasonpass", "com.velridor.core.consumable.nbaseasonpass" };
+            "com.velridor.core.consumable.singlegame", "com.velridor.core.consumable.nflseasonpass",
+            "com.velridor.core.consumable.nbaseasonpass" };
 
         public bool showLimited;
 
@@ -96,7 +114,8 @@ namespace JallaTra.Core.Data
 
         public ISport GetSport(long id) => Sports?.FirstOrDefault(s => s.Id == id);
         /// <summary>By the feeds' sport key ("nfl"), in any case.</summary>
-        public Sport GetSport(string hashtag) => Sports?.FirstOrDefault(s => string.Equals(s.Hashtag, hashtag, StringComparison.OrdinalIgnoreCase)) as Sport;
+        public Sport GetSport(string hashtag) => Sports?.FirstOrDefault(
+            s => string.Equals(s.Hashtag, hashtag, StringComparison.OrdinalIgnoreCase)) as Sport;
         public ISite GetSite(long id) => Sites?.FirstOrDefault(s => s.Id == id);
         public Sport GetPremiumSport(long id) => SAOPremiumSports.FirstOrDefault(s => s.Id == id);
 
@@ -113,11 +132,15 @@ namespace JallaTra.Core.Data
                 using (var request = new HttpRequestMessage(HttpMethod.Get, path))
                 {
                     if (etag != null)
+                    {
                         request.Headers.TryAddWithoutValidation("If-None-Match", etag);
+                    }
                     using (var response = await client.SendAsync(request, CancellationToken.None).ConfigureAwait(false))
                     {
                         if (!response.IsSuccessStatusCode)
+                        {
                             return null;
+                        }
                         var body = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                         return JsonConvert.DeserializeObject<T>(body, DefaultSerializerSettings);
                     }
@@ -136,9 +159,16 @@ namespace JallaTra.Core.Data
         public Task<SAOEventPicksRootObject> getSAOPicks(string path, bool premium = false, bool all = false)
         {
             var query = new List<string>();
-            if (premium) query.Add("premium=true");
-            if (all) query.Add("all=true");
-            return Fetch<SAOEventPicksRootObject>(SlateClient, path + (query.Count > 0 ? "?" + string.Join("&", query) : ""));
+            if (premium)
+            {
+                query.Add("premium=true");
+            }
+            if (all)
+            {
+                query.Add("all=true");
+            }
+            return Fetch<SAOEventPicksRootObject>(SlateClient,
+                path + (query.Count > 0 ? "?" + string.Join("&", query) : ""));
         }
 
         public Task<SAOScoresData> getSAOScores(string path, string date, long sportId)
@@ -150,18 +180,23 @@ namespace JallaTra.Core.Data
         /// With myGames the request names the user's saved games (of the sport, or of every sport)
         /// instead of a date's slate.
         /// </summary>
-        public Task<SAOScoresData> getSAOExtendedScores(string path, string date, long sportId, bool odds, bool myGames, bool allSports)
+        public Task<SAOScoresData> getSAOExtendedScores(
+            string path, string date, long sportId, bool odds, bool myGames, bool allSports)
         {
             var query = "?date=" + date + (odds ? "&odds=true" : "");
             if (myGames)
-                query += "&ids=" + Uri.EscapeDataString(string.Join(",", SavedOfSport(myGamesData?.games, sportId, allSports).Select(g => g.gameid)));
+            {
+                query += "&ids=" + Uri.EscapeDataString(string.Join(",",
+                    SavedOfSport(myGamesData?.games, sportId, allSports).Select(g => g.gameid)));
+            }
             return Fetch<SAOScoresData>(SlateClient, path + query);
         }
 
         public Task<SAOPropsFavRootObject> getSAOPropsFavorites(string path, long sportId, bool allSports)
         {
             var ids = SavedOfSport(myGamesData?.props, sportId, allSports).Select(p => p.propid);
-            return Fetch<SAOPropsFavRootObject>(SlateClient, path + "?ids=" + Uri.EscapeDataString(string.Join(",", ids)));
+            return Fetch<SAOPropsFavRootObject>(SlateClient,
+                path + "?ids=" + Uri.EscapeDataString(string.Join(",", ids)));
         }
 
         /// <summary>The saved games or props (kept per sport key) of the sport, or of every sport.</summary>
@@ -175,29 +210,44 @@ namespace JallaTra.Core.Data
         public Task<SAOBooksData> getSAOBooks() => Fetch<SAOBooksData>(SlateClient, "books");
         public Task<EBSportDataObject> getSportsList() => Fetch<EBSportDataObject>(SlateClient, "sports");
         public Task<SAOPropsRootObject> getSAOProps(string path) => Fetch<SAOPropsRootObject>(SlateClient, path);
-        public Task<SAOFuturesRootObject> getSAOFuturesOdds(string path) => Fetch<SAOFuturesRootObject>(SlateClient, path);
+        public Task<SAOFuturesRootObject> getSAOFuturesOdds(string path) =>
+            Fetch<SAOFuturesRootObject>(SlateClient, path);
         public Task<SAOGolfRootObject> getSAOGolfOdds(string path) => Fetch<SAOGolfRootObject>(SlateClient, path);
-        public Task<SAOBracketRootObject> getSAOBracket(string path, string season) => Fetch<SAOBracketRootObject>(SlateClient, path + "?season=" + season);
-        public Task<SAOMatchupsRootObject> getSAOMatchup(string path) => Fetch<SAOMatchupsRootObject>(SlateClient, path);
-        public Task<SAOEventRootObject> getSAOEvent(string path, bool extended = false) => Fetch<SAOEventRootObject>(SlateClient, path + (extended ? "?extended=true" : ""));
-        public Task<SAORootObject<SAOAllOdds>> getSAOEventOddsOnly(string path) => Fetch<SAORootObject<SAOAllOdds>>(SlateClient, path + "/odds");
-        public Task<SAORootObject<List<SAOPossession>>> getSAOEventPossessionsOnly(string path) => Fetch<SAORootObject<List<SAOPossession>>>(SlateClient, path + "/possessions");
-        public Task<SAORootObject<SAOAllOdds>> getSAOEventPropsOnly(string path) => Fetch<SAORootObject<SAOAllOdds>>(SlateClient, path + "/props");
-        public Task<SAORootObject<List<SAOSet>>> getSAOEventMovementsOnly(string path) => Fetch<SAORootObject<List<SAOSet>>>(SlateClient, path + "/movements");
-        public Task<SAOTeamRecordsRootObject> GetTeamsBySport(string sport) => Fetch<SAOTeamRecordsRootObject>(SlateClient, "sports/" + sport + "/teams");
+        public Task<SAOBracketRootObject> getSAOBracket(string path, string season) =>
+            Fetch<SAOBracketRootObject>(SlateClient, path + "?season=" + season);
+        public Task<SAOMatchupsRootObject> getSAOMatchup(string path) =>
+            Fetch<SAOMatchupsRootObject>(SlateClient, path);
+        public Task<SAOEventRootObject> getSAOEvent(string path, bool extended = false) =>
+            Fetch<SAOEventRootObject>(SlateClient, path + (extended ? "?extended=true" : ""));
+        public Task<SAORootObject<SAOAllOdds>> getSAOEventOddsOnly(string path) =>
+            Fetch<SAORootObject<SAOAllOdds>>(SlateClient, path + "/odds");
+        public Task<SAORootObject<List<SAOPossession>>> getSAOEventPossessionsOnly(string path) =>
+            Fetch<SAORootObject<List<SAOPossession>>>(SlateClient, path + "/possessions");
+        public Task<SAORootObject<SAOAllOdds>> getSAOEventPropsOnly(string path) =>
+            Fetch<SAORootObject<SAOAllOdds>>(SlateClient, path + "/props");
+        public Task<SAORootObject<List<SAOSet>>> getSAOEventMovementsOnly(string path) =>
+            Fetch<SAORootObject<List<SAOSet>>>(SlateClient, path + "/movements");
+        public Task<SAOTeamRecordsRootObject> GetTeamsBySport(string sport) =>
+            Fetch<SAOTeamRecordsRootObject>(SlateClient, "sports/" + sport + "/teams");
 
-        public Task<SAOScoresData> getAllZenteTec(string path, string book) => Fetch<SAOScoresData>(ParlayClient, path + "?book=" + Uri.EscapeDataString(book ?? ""));
-        public Task<ParlayResponse> getSAOParlays(string sport, string book) => Fetch<ParlayResponse>(ParlayClient, "sports/" + sport + "/parlays?book=" + Uri.EscapeDataString(book ?? ""));
+        public Task<SAOScoresData> getAllZenteTec(string path, string book) =>
+            Fetch<SAOScoresData>(ParlayClient, path + "?book=" + Uri.EscapeDataString(book ?? ""));
+        public Task<ParlayResponse> getSAOParlays(string sport, string book) =>
+            Fetch<ParlayResponse>(ParlayClient,
+                "sports/" + sport + "/parlays?book=" + Uri.EscapeDataString(book ?? ""));
 
         /// <summary>
         /// One game's markets for a book, narrowed by the url-encoded filters; the ETag names the
         /// game's data so an unchanged copy can be answered without a body.
         /// </summary>
-        public Task<SAOZenteTecRoot> getZenteTecForGame(string sport, long gameId, string book, string filters, string etag)
+        public Task<SAOZenteTecRoot> getZenteTecForGame(
+            string sport, long gameId, string book, string filters, string etag)
         {
             var path = "sports/" + sport + "/events/" + gameId + "/parlay?book=" + Uri.EscapeDataString(book ?? "");
             if (!string.IsNullOrEmpty(filters))
+            {
                 path += "&filters=" + filters;
+            }
             return Fetch<SAOZenteTecRoot>(ParlayClient, path, etag == null ? null : "\"" + etag + "\"");
         }
 
@@ -208,7 +258,19 @@ namespace JallaTra.Core.Data
 
         private static readonly Dictionary<string, string> UsStates = new Dictionary<string, string>
         {
-            {"AL","Alabama"},{"AK","Alaska"},{"AZ","Arizona"},{"AR","Arkansas"},{"CA","California"},{"CO","Colorado"},{"CT","Connecticut"},{"DE","Delaware"},{"DC","District of Columbia"},{"FL","Florida"},{"GA","Georgia"},{"HI","Hawaii"},{"ID","Idaho"},{"IL","Illinois"},{"IN","Indiana"},{"IA","Iowa"},{"KS","Kansas"},{"KY","Kentucky"},{"LA","Louisiana"},{"ME","Maine"},{"MD","Maryland"},{"MA","Massachusetts"},{"MI","Michigan"},{"MN","Minnesota"},{"MS","Mississippi"},{"MO","Missouri"},{"MT","Montana"},{"NE","Nebraska"},{"NV","Nevada"},{"NH","New Hampshire"},{"NJ","New Jersey"},{"NM","New Mexico"},{"NY","New York"},{"NC","North Carolina"},{"ND","North Dakota"},{"OH","Ohio"},{"OK","Oklahoma"},{"OR","Oregon"},{"PA","Pennsylvania"},{"RI","Rhode Island"},{"SC","South Carolina"},{"SD","South Dakota"},{"TN","Tennessee"},{"TX","Texas"},{"UT","Utah"},{"VT","Vermont"},{"VA","Virginia"},{"WA","Washington"},{"WV","West Virginia"},{"WI","Wisconsin"},{"WY","Wyoming"}
+            { "AL", "Alabama" }, { "AK", "Alaska" }, { "AZ", "Arizona" }, { "AR", "Arkansas" },
+            { "CA", "California" }, { "CO", "Colorado" }, { "CT", "Connecticut" }, { "DE", "Delaware" },
+            { "DC", "District of Columbia" }, { "FL", "Florida" }, { "GA", "Georgia" }, { "HI", "Hawaii" },
+            { "ID", "Idaho" }, { "IL", "Illinois" }, { "IN", "Indiana" }, { "IA", "Iowa" }, { "KS", "Kansas" },
+            { "KY", "Kentucky" }, { "LA", "Louisiana" }, { "ME", "Maine" }, { "MD", "Maryland" },
+            { "MA", "Massachusetts" }, { "MI", "Michigan" }, { "MN", "Minnesota" }, { "MS", "Mississippi" },
+            { "MO", "Missouri" }, { "MT", "Montana" }, { "NE", "Nebraska" }, { "NV", "Nevada" },
+            { "NH", "New Hampshire" }, { "NJ", "New Jersey" }, { "NM", "New Mexico" }, { "NY", "New York" },
+            { "NC", "North Carolina" }, { "ND", "North Dakota" }, { "OH", "Ohio" }, { "OK", "Oklahoma" },
+            { "OR", "Oregon" }, { "PA", "Pennsylvania" }, { "RI", "Rhode Island" }, { "SC", "South Carolina" },
+            { "SD", "South Dakota" }, { "TN", "Tennessee" }, { "TX", "Texas" }, { "UT", "Utah" },
+            { "VT", "Vermont" }, { "VA", "Virginia" }, { "WA", "Washington" }, { "WV", "West Virginia" },
+            { "WI", "Wisconsin" }, { "WY", "Wyoming" }
         };
 
         #endregion
