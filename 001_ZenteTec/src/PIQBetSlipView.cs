@@ -25,8 +25,8 @@ namespace ZenteTec
         bool betslip_is_collapsed = true;
         UIView allView = new UIView();
         UILabel betslip_numbets = new UILabel();
-        UILabel betslip_percent = new UILabel();
-        UILabel betslip_implied = new UILabel();
+        internal UILabel betslip_percent = new UILabel();
+        internal UILabel betslip_implied = new UILabel();
         UITableView betslipTable = new UITableView();
         UIImageView arrow = new UIImageView();
         UIImageView pill = new UIImageView();

@@ -61,8 +61,8 @@ namespace ZenteTec
         private UILabel betslip_numbets = new UILabel();
         private UIButton betslip_export = new UIButton();
         private UIButton betslip_share = new UIButton();
-        private UILabel betslip_percent = new UILabel();
-        private UILabel betslip_implied = new UILabel();
+        private UILabel betslip_percent => betslipView.betslip_percent;
+        private UILabel betslip_implied => betslipView.betslip_implied;
 
         private UIButton info_button = new UIButton();
 
