@@ -405,7 +405,7 @@ namespace ZenteTec
             SAOParlayBetSlipTableDataSource dataSource = new SAOParlayBetSlipTableDataSource(this);
             // One list per book. GroupBy keeps groups in the order in which each book first
             // appears in currentBets.
-            var groups = from bet in PIQManager.Manager.currentBets group bet by bet.book;
+            var groups = from bet in PIQManager.Manager.currentBets group bet by bet.book?.ToLower();
 
             var steakLists = from @group in groups select @group.ToList();
             // A new data source is created on every update and replaces the previous one.
