@@ -136,9 +136,9 @@ namespace Tests
         public void LegsTappedInTheLinesFillTheBetSlipAndSetTheParlayLine()
         {
             using var app = new AppRun("ZenteTec");
-            var listing = OpenGame(app, "NYA @ BOS");
-            app.Send("tap " + After(listing, @"SAOPicksTableCell: \S+ \| 64 \| % \| \+140 \| BOS"));   // a pick cell: BOS +140
-            app.Screen("UILabel: 1\n");
+            var listing = PicksScreen(app);
+            app.Send("tap " + After(listing, @"SAOPicksTableCell: \S+ \| 64 \| % \| \+140 \| BOS"));   // a pick cell of the picks screen: BOS +140
+            OpenGame(app, "NYA @ BOS", app.Screen("UILabel: 1\n"));      // the other legs come from the game's screen
             app.Tap("Game Lines");
             listing = app.Screen("GAME LINES");
             app.Send("tap " + Num(listing, @"UIButton\r?\n\s+UILabel: 57"));   // a line cell: over 44.5 -110
@@ -159,10 +159,16 @@ namespace Tests
             listing = app.Screen("NORTHBOOK  2 legs");
             Assert.Contains("UILabel: NORTHBOOK  2 legs\n        UILabel: +349", listing);
             Assert.DoesNotContain("SAOBetSlipCell: NYA @ BOS", listing);
+            listing = app.Screen("match 6240 of 10000 sims (62%)");               // the game's sims give the chance and fair price
+            Assert.Contains("sportsbooks should offer -166 on this parlay.", listing);
             Assert.Contains("open url: https://switchboard.example/v2/deeplink?deeplinkId[0]=", app.Output);
 
             app.Tap("Clear");
-            Assert.DoesNotContain("SAOBetSlipCell", app.Screen("UILabel: 0\n"));
+            listing = app.Screen("UILabel: 0\n");
+            Assert.DoesNotContain("SAOBetSlipCell", listing);
+            app.Send("tap " + Num(listing, @"UIButton\r?\n\s+\[\d+\] UIButton: Clear"));   // collapse; the game's first tab reads its sims again
+            app.Tap("Suggestions");
+            app.Screen("Choose a pick to add selections to your betslip.");
         }
 
         [Fact]
