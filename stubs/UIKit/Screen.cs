@@ -73,9 +73,12 @@ namespace UIKit
 			public List<(int Depth, string Text, Action Touch, Action<string> Type)> Touchables => Items.Where(i => i.Touch != null).ToList();
 		}
 
+		/// <summary>The system's own alert (a permission prompt), shown over the app until it is answered.</summary>
+		internal static UIAlertController SystemAlert;
+
 		internal static UIViewController TopController()
 		{
-			return UIViewController.Presented.LastOrDefault() ?? UIApplication.SharedApplication.KeyWindow?.RootViewController;
+			return SystemAlert ?? UIViewController.Presented.LastOrDefault() ?? UIApplication.SharedApplication.KeyWindow?.RootViewController;
 		}
 
 		static Listing Current()

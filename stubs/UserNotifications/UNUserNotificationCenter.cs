@@ -1,7 +1,10 @@
-// Stand-in for Apple's UserNotifications (iOS): the permission prompt answers as a setting says (not granted by default).
+// Stand-in for Apple's UserNotifications (iOS): the permission prompt is the system's alert, answered on the screen, and its answer is kept.
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Threading.Tasks;
 using Foundation;
+using UIKit;
 
 namespace UserNotifications
 {
@@ -43,26 +46,43 @@ namespace UserNotifications
 	}
 
 	/// <summary>
-	/// The status is NotDetermined until authorization is requested; the request then answers
-	/// GrantsAuthorization (false unless a test sets it), and the status becomes Authorized or Denied.
+	/// The status is NotDetermined until the user answers the system's prompt, which the first request
+	/// shows over the app ("Don't Allow" / "Allow"); the answer is kept in notifications.json beside the
+	/// user defaults, so later requests and runs answer it at once.
 	/// </summary>
 	public class UNUserNotificationCenter : NSObject
 	{
 		public static UNUserNotificationCenter Current { get; } = new UNUserNotificationCenter();
 
-		/// <summary>What the user answers to the permission prompt; false by default. Set by tests.</summary>
-		public static bool GrantsAuthorization { get; set; }
-
 		public IUNUserNotificationCenterDelegate Delegate { get; set; }
 
-		public UNAuthorizationStatus AuthorizationStatus { get; private set; } = UNAuthorizationStatus.NotDetermined;
+		static string File => Path.Combine(StandInStore.Folder, "notifications.json");
+
+		public UNAuthorizationStatus AuthorizationStatus => StandInStore.Load(File).TryGetValue("AuthorizationStatus", out var status) ? Enum.Parse<UNAuthorizationStatus>(status) : UNAuthorizationStatus.NotDetermined;
 
 		public void RequestAuthorization(UNAuthorizationOptions options, Action<bool, NSError> completionHandler)
 		{
-			if (AuthorizationStatus == UNAuthorizationStatus.NotDetermined)
-				AuthorizationStatus = GrantsAuthorization ? UNAuthorizationStatus.Authorized : UNAuthorizationStatus.Denied;
-			var granted = AuthorizationStatus == UNAuthorizationStatus.Authorized;
-			Task.Run(() => completionHandler?.Invoke(granted, null));
+			if (AuthorizationStatus != UNAuthorizationStatus.NotDetermined)
+			{
+				var granted = AuthorizationStatus == UNAuthorizationStatus.Authorized;
+				Task.Run(() => completionHandler?.Invoke(granted, null));
+				return;
+			}
+			MainLoop.Post(() =>
+			{
+				var app = System.Reflection.Assembly.GetEntryAssembly()?.GetName().Name;
+				var prompt = UIAlertController.Create($"\u201c{app}\u201d Would Like to Send You Notifications", "Notifications may include alerts, sounds, and icon badges. These can be configured in Settings.", UIAlertControllerStyle.Alert);
+				Action<UIAlertAction> answer = action =>
+				{
+					Screen.SystemAlert = null;
+					var granted = action.Title == "Allow";
+					StandInStore.Save(File, new Dictionary<string, string> { ["AuthorizationStatus"] = (granted ? UNAuthorizationStatus.Authorized : UNAuthorizationStatus.Denied).ToString() });
+					Task.Run(() => completionHandler?.Invoke(granted, null));
+				};
+				prompt.AddAction(UIAlertAction.Create("Don't Allow", UIAlertActionStyle.Cancel, answer));
+				prompt.AddAction(UIAlertAction.Create("Allow", UIAlertActionStyle.Default, answer));
+				Screen.SystemAlert = prompt;
+			});
 		}
 
 		public Task<Tuple<bool, NSError>> RequestAuthorizationAsync(UNAuthorizationOptions options)
