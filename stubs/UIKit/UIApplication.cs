@@ -97,8 +97,22 @@ namespace UIKit
 			MainLoop.Post(() => Delegate?.DidRegisterUserNotificationSettings(this, notificationSettings));
 		}
 
-		/// <summary>Records the wish; there is no push service to hand out a device token.</summary>
-		public void RegisterForRemoteNotifications() { IsRegisteredForRemoteNotifications = true; }
+		/// <summary>
+		/// As iOS: the delegate gets this device's push token on the main loop. The token is made once per
+		/// settings folder and kept in push-token.json beside the user defaults.
+		/// </summary>
+		public void RegisterForRemoteNotifications()
+		{
+			IsRegisteredForRemoteNotifications = true;
+			var file = System.IO.Path.Combine(StandInStore.Folder, "push-token.json");
+			var kept = StandInStore.Load(file);
+			if (!kept.TryGetValue("DeviceToken", out var token))
+			{
+				kept["DeviceToken"] = token = Convert.ToHexString(System.Security.Cryptography.RandomNumberGenerator.GetBytes(32));
+				StandInStore.Save(file, kept);
+			}
+			MainLoop.Post(() => Delegate?.RegisteredForRemoteNotifications(this, new NSData(Convert.FromHexString(token))));
+		}
 
 		public void RegisterForRemoteNotificationTypes(UIRemoteNotificationType types) { IsRegisteredForRemoteNotifications = true; }
 
