@@ -190,6 +190,10 @@ namespace VelriDor
 
             UIApplication.SharedApplication.IdleTimerDisabled = true;
             UNUserNotificationCenter.Current.Delegate = this;
+            if (AppHelper.CheckPushNotificationStatusAsync().Result == UNAuthorizationStatus.Authorized)
+            {
+                RegisterForPushNotifications(application);
+            }
             // A repeating 20-second refresh timer is created only when none is scheduled. The
             // resign-active handler clears it, so each return to the foreground starts a fresh
             // one.

@@ -1774,7 +1774,10 @@ namespace VelriDor
 
 			notificationButton.TouchUpInside += async (sender, e) =>
 			{
-				await OneSignal.Notifications.RequestPermissionAsync(true);
+				if (await OneSignal.Notifications.RequestPermissionAsync(true))
+				{
+					((AppDelegate)UIApplication.SharedApplication.Delegate).RegisterForPushNotifications(UIApplication.SharedApplication);
+				}
 				setupUpsellView();
 			};
 
