@@ -185,7 +185,7 @@ namespace Tests
         }
 
         /// <summary>Opens PropCast and taps the ad server's promotion, the image button that its banner adds above the tab bar.</summary>
-        static void TapPromotion(AppRun app)
+        internal static void TapPromotion(AppRun app)
         {
             app.Tap("PropCast");
             for (var deadline = DateTime.UtcNow.AddSeconds(20); DateTime.UtcNow < deadline; Thread.Sleep(300))

@@ -1,6 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Threading;
+using JallaTra.Core.Push;
 using Xunit;
 
 namespace Tests
@@ -77,6 +81,7 @@ namespace Tests
             app.Send("tap 3");
             app.Send("tap Continue");
             app.Tap("Allow Notifications");
+            app.Tap("action: Don't Allow");
             app.Screen("Get Access");
             app.Send("tap Skip");
             app.Screen("PropCast");
@@ -195,22 +200,62 @@ namespace Tests
             Assert.DoesNotContain("ANONYMOUS", Defaults(app));
         }
 
+        static void SkipPages(AppRun app, params string[] pages)
+        {
+            foreach (var page in pages)
+            {
+                app.Screen(page);
+                app.Send("tap Skip");
+            }
+        }
+
+        // Whether the push service holds the device's topic (waiting a while for it), asked as the app's push client asks.
+        static bool PushServiceHolds(string device, string topic, bool holds)
+        {
+            var client = new PushApiClient("https://push.velridor.example/", new HttpClientHandler());
+            for (int i = 0; i < 50 && client.GetSubscriptions(device).Result.Any(t => t.topic == topic) != holds; i++)
+                Thread.Sleep(100);
+            return client.GetSubscriptions(device).Result.Any(t => t.topic == topic) == holds;
+        }
+
         [Fact]
         public void PushTopicToggledInSettingsStaysOn()
         {
-            using var app = new AppRun("VelriDor");
-            app.Tap("Get Started");
-            SkipToSettings(app, 7);
-            app.Tap("Notification Settings");
-            app.Screen("NFL Picks | off");
-            app.Send("tap 3");
-            app.Tap("Back");
-            app.Tap("Notification Settings");
-            app.Screen("NFL Picks | on");
+            // The push settings open from a promotion whose link is "notifications", PUT here for Wyoming alone.
+            using (var http = new HttpClient())
+                http.PutAsync("http://bam.actionnetwork.com/v1/affiliate/properties/4/placements/893/promotions?subscription_tier=0&league_id=NFL&location=WY",
+                    new StringContent("{\"promotions\":[{\"id\":502,\"alternate_link\":\"notifications\",\"images\":[{\"image_url\":\"https://static.example/images/banner.png\",\"image_type\":{\"name\":\"App Game Page Ad\"}}],\"additional_attributes\":{}}]}")).Result.EnsureSuccessStatusCode();
+            string home, device;
+            using (var app = new AppRun("VelriDor"))
+            {
+                home = app.Home;
+                app.Tap("Get Started");
+                app.Tap("Skip");
+                app.Tap("Wyoming");
+                app.Send("tap Continue");
+                SkipPages(app, "Primary Sportsbook", "Alternate Sportsbooks", "Select Favorite Teams");
+                app.Tap("Allow Notifications");
+                app.Tap("action: Allow");
+                SkipPages(app, "Get Access");
+                VelriDorGamesTests.TapPromotion(app);
+                var s = app.Screen("PushNotificationTableCell: NFL Picks | off");
+                app.Send("tap " + Regex.Match(s, @"\[(\d+)\] UISwitch").Groups[1].Value);
+                device = Regex.Match(app.Output, "randomize--- (\\w+)").Groups[1].Value;
+                Assert.True(PushServiceHolds(device, "alerts-sao-picks-nfl", true));
+                app.Tap("Back");
 
-            // A notification opened from outside the app shows its link.
-            app.Send("notify https://promo.example/news");
-            app.Screen("WKWebView: https://promo.example/news");
+                // A notification opened from outside the app shows its link.
+                app.Send("notify https://promo.example/news");
+                app.Screen("WKWebView: https://promo.example/news");
+            }
+            // A later run registers the same device; turning the topic off unsubscribes it.
+            using (var again = new AppRun("VelriDor", home))
+            {
+                VelriDorGamesTests.TapPromotion(again);
+                var s = again.Screen("PushNotificationTableCell: NFL Picks | on");
+                again.Send("tap " + Regex.Match(s, @"\[(\d+)\] UISwitch").Groups[1].Value);
+                Assert.True(PushServiceHolds(device, "alerts-sao-picks-nfl", false));
+            }
         }
     }
 }
