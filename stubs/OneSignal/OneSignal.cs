@@ -1,4 +1,4 @@
-// Stand-in for the OneSignal push SDK (iOS binding): keeps the app id, the external user id and the tags it is given; sends nothing.
+// Stand-in for the OneSignal push SDK (iOS binding): keeps the app id and the tags it is given; sends nothing.
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using OneSignalSDK.DotNet.Core.Notifications;
@@ -9,14 +9,13 @@ namespace OneSignalSDK.DotNet
 	public static class OneSignal
 	{
 		public static string AppId { get; private set; }
-		public static string ExternalId { get; private set; }
 
 		public static IUserManager User { get; } = new UserManager();
 		public static INotificationsManager Notifications { get; } = new NotificationsManager();
 
 		public static void Initialize(string appId) { AppId = appId; }
 
-		public static void Login(string externalId) { ExternalId = externalId; }
+		public static void Login(string externalId) { }
 
 		class UserManager : IUserManager
 		{
@@ -30,8 +29,6 @@ namespace OneSignalSDK.DotNet
 		/// <summary>The permission prompt is the system's: it answers as UserNotifications' stand-in says.</summary>
 		class NotificationsManager : INotificationsManager
 		{
-			public bool Permission => UserNotifications.UNUserNotificationCenter.Current.AuthorizationStatus == UserNotifications.UNAuthorizationStatus.Authorized;
-
 			public async Task<bool> RequestPermissionAsync(bool fallbackToSettings)
 			{
 				var answer = await UserNotifications.UNUserNotificationCenter.Current.RequestAuthorizationAsync(
@@ -56,7 +53,6 @@ namespace OneSignalSDK.DotNet.Core.Notifications
 {
 	public interface INotificationsManager
 	{
-		bool Permission { get; }
 		Task<bool> RequestPermissionAsync(bool fallbackToSettings);
 	}
 }
