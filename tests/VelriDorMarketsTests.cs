@@ -105,11 +105,14 @@ namespace Tests
                 app.Screen("MONTHLY");
                 app.Send("tap NFL");
                 app.Screen("SAOExpertPickTableCell: BOS spread -3.5");
-                // The futures list shows its expert pick cells and, without the product, a locked row after them.
+                // The futures list shows the sport's futures picks (none locked without the product) and a locked row after them.
                 app.Send("tap Futures");
-                s = app.Screen("SAOExpertPickTableCell: CHI spread 6.5 | Ben Line");
-                Assert.Contains("SAOExpertPickTableCell: BOS spread -3.5 | Ana Pick", s);
+                s = app.Screen("SAOExpertPickTableCell: NYA to win the title +350 | Ana Pick");
+                Assert.Contains("SAOExpertPickTableCell: DEN to win the title +1400 | Ben Line", s);
+                Assert.DoesNotContain("CHI spread 6.5", s);
                 Assert.Equal(3, Regex.Matches(s, "SAOExpertPickTableCell").Count);
+                app.Send("tap UIButton: Picks");
+                s = app.Screen("Filter Expert");
                 // A pick's odds compare lists each book's price of its market.
                 app.Send("tap Odds Compare");
                 Assert.Contains("UILabel: -112\n", app.Screen("BEST ODDS"));
