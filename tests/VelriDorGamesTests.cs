@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
@@ -56,17 +54,7 @@ namespace Tests
         [Fact]
         public void StarredGameAndPropAreSavedAndMyGamesShowsThem()
         {
-            // Saved games and props are asked for by id; the feeds answer only the starred ids.
-            var date = DateTime.UtcNow.AddHours(-10).ToString("yyyy-MM-dd");
-            var feed = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "../../../../stubs/data/api-p.sportsdata.example/sports/nfl/extended")));
-            feed["data"] = new Newtonsoft.Json.Linq.JArray(feed["data"].Where(g => (long)g["id"] == 7101));
-            var props = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "../../../../stubs/data/api-p.sportsdata.example/sports/nfl/props")));
-            var prop = new Newtonsoft.Json.Linq.JObject { ["data"] = new Newtonsoft.Json.Linq.JArray(props["data"]["props"]["passing yards"][0]) };
-            using (var http = new HttpClient())
-            {
-                http.PutAsync("http://api-p.sportsdata.example/events?date=" + date + "&odds=true&ids=7101", new StringContent(feed.ToString())).Result.EnsureSuccessStatusCode();
-                http.PutAsync("http://api-p.sportsdata.example/props?ids=nfl.7101.0", new StringContent(prop.ToString())).Result.EnsureSuccessStatusCode();
-            }
+            // Saved games and props are asked for by id; the network stand-in answers just those from its feeds.
             using (var app = Start())
             {
                 app.Tap("Anchors");

@@ -1,9 +1,12 @@
 // Stand-in for the data feeds, stores, ad servers and the iTunes lookup: objects kept under host, path and query.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.Json.Nodes;
 
 namespace Server
 {
@@ -45,8 +48,9 @@ namespace Server
 					return Response.Json(200, "{}");
 				case "GET":
 				case "HEAD":
-					// An object stored without a query also answers that path with any query (e.g. a slate for any ?date=).
-					if (!objects.TryGetValue(key, out var body) && !objects.TryGetValue(Key(req.Host, req.Path, ""), out body))
+					// An object stored without a query also answers that path with any query (e.g. a slate for any ?date=);
+					// a query asking for ids is first answered from the feeds held (ById).
+					if (!objects.TryGetValue(key, out var body) && (body = ById(req)) == null && !objects.TryGetValue(Key(req.Host, req.Path, ""), out body))
 						return Response.Json(404, "{\"errors\":{\"path\":\"not found\"}}");
 					var etag = Convert.ToHexString(MD5.HashData(body)).ToLowerInvariant();
 					if (req.Headers.TryGetValue("If-None-Match", out var match) && match.Trim('"', ' ') == etag)
@@ -55,6 +59,39 @@ namespace Server
 				default:
 					return Response.Json(405, "{\"errors\":{\"method\":\"" + req.Method + " is not served here\"}}");
 			}
+		}
+
+		// The feeds each service's entries are held in: games in the sports' events and extended feeds, props in the props feeds.
+		static readonly Dictionary<string, string[]> feeds = new Dictionary<string, string[]>
+		{
+			["/events"] = new[] { "/events", "/extended" },
+			["/props"] = new[] { "/props" },
+		};
+
+		// events?...&ids=7101,7102 and props?ids=nfl.7101.0 (a user's saved games and props) answer, as the services do,
+		// just the entries with those ids (in that order): taken from the feeds of that kind held under the host
+		// (their data list, or the lists in data or data.props), the first copy in path order.
+		byte[] ById(Request req)
+		{
+			var ids = (req.Query ?? "").TrimStart('?').Split('&').Where(q => q.StartsWith("ids=")).Select(q => Uri.UnescapeDataString(q.Substring(4))).FirstOrDefault();
+			if (ids == null || !feeds.TryGetValue(req.Path, out var names))
+				return null;
+			var found = new Dictionary<string, JsonNode>();
+			foreach (var held in objects.OrderBy(o => o.Key, StringComparer.Ordinal))
+			{
+				var path = held.Key.Split('?')[0];
+				if (!held.Key.StartsWith(req.Host + "/") || !names.Any(n => path.EndsWith(n)))
+					continue;
+				JsonNode data;
+				try { data = JsonNode.Parse(held.Value)?["data"]; }
+				catch (Exception) { continue; }
+				var lists = data is JsonObject o ? o.Select(m => m.Value).Concat((o["props"] as JsonObject ?? new JsonObject()).Select(m => m.Value)) : new[] { data };
+				foreach (var entry in lists.OfType<JsonArray>().SelectMany(l => l).OfType<JsonObject>())
+					if (entry["id"] != null && !found.ContainsKey(entry["id"].ToString()))
+						found[entry["id"].ToString()] = entry;
+			}
+			var answer = new JsonArray(ids.Split(',').Where(found.ContainsKey).Select(id => found[id].DeepClone()).ToArray());
+			return Encoding.UTF8.GetBytes(new JsonObject { ["status"] = 1, ["data"] = answer }.ToJsonString());
 		}
 
 		static string Guess(byte[] body)
