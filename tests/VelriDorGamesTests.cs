@@ -196,6 +196,9 @@ namespace Tests
             {
                 TapPromotion(app);
                 app.Screen("2024 NCAA Tournament Bracket");
+                // A game opens its matchup.
+                app.Send("tap " + Regex.Match(app.Screen("SAOBracketTableCell"), @"UILabel: 72\s+\[(\d+)\] UIButton").Groups[1].Value);
+                app.Screen("UILabel: OWLS @ DUKE");
             }
         }
 
