@@ -139,6 +139,7 @@ namespace Tests
                 var hub = app.Screen("Futures");
                 foreach (var card in new[] { "Featured Game | NYA | BOS", "Today's Picks", "ZenteTec Suggestions", "PropCast", "Odds Comparison", "Splits" })
                     IndexOf(hub, card);
+                Assert.Matches(@"UILabel: 38%\s+UILabel: 62%\s+UILabel: 29%\s+UILabel: 71%", hub); // the featured game's splits
                 AssertOrderedByEv(hub);
             }
         }
