@@ -63,7 +63,7 @@ namespace VelriDor
         public void getGolfWidgetUI(SAOGolfOddsObject prop, Dictionary<string, SAOGibObject> gib, Dictionary<string, SAOBookObject> books)
         {
             var odds = new SAOOdds { stat = prop?.stat, player = prop?.player, value = prop?.value ?? 0, over = prop?.over, under = prop?.under, comparison = prop?.comparison, projection = prop?.projection };
-            var game = new SAOGame { odds = new SAOAllOdds { player_props = new List<SAOOdds> { odds } } };
+            var game = new SAOGame { sport = DataManager.Manager.PreferredSport.Hashtag.ToLower(), odds = new SAOAllOdds { player_props = new List<SAOOdds> { odds } } };
             var pick = new SAOOddsCompareExpertPick { player_prop = true, type = prop?.stat ?? "", player = prop?.player?.first_name + " " + prop?.player?.last_name };
             show(getOddsCompare(gib, game, pick, books, prop));
         }
