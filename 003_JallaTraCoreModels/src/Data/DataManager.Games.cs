@@ -38,22 +38,20 @@ namespace JallaTra.Core.Data
         }
 
         /// <summary>
-        /// The game's plays, one list a period in period order.
+        /// The game's plays, one list a period up to the last period with plays: list i holds the
+        /// plays of period i + 1 (the screens name it by getPeriodString(i)), empty for a period
+        /// without plays.
         /// </summary>
         public List<List<SAOPlay>> getNBAPlays(SAOGame game)
         {
             var periods = new List<List<SAOPlay>>();
-            var index = new Dictionary<string, List<SAOPlay>>();
             foreach (var play in (game?.possessions ?? new List<SAOPossession>()).Where(p => p?.plays != null).SelectMany(p => p.plays))
             {
-                var period = play?.status?.period ?? "";
-                if (!index.TryGetValue(period, out var list))
-                {
-                    list = new List<SAOPlay>();
-                    index[period] = list;
-                    periods.Add(list);
-                }
-                list.Add(play);
+                int.TryParse(play?.status?.period, out var period);
+                var i = Math.Max(period, 1) - 1;
+                while (periods.Count <= i)
+                    periods.Add(new List<SAOPlay>());
+                periods[i].Add(play);
             }
             return periods;
         }
