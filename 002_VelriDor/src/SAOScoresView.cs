@@ -2755,7 +2755,7 @@ namespace VelriDor
                     golfkey = golfData?.data?.props.ToList()[currentGolfProp].Key;
 					props_temp = golfData.data.props[golfkey];
 				}
-				var props = props_temp.Where(arg => (arg.player.first_name + "  " + arg.player.last_name).ToLower().Contains(query)).ToList();
+				var props = props_temp.Where(arg => (arg.player.first_name + "  " + arg.player.last_name).ToLower().Contains(query.ToLower())).ToList();
 				golfDataSource.propsList = props;
 				golfDataSource.currentSport = currentSport;
 				golfDataSource.books = golfData?.data?.books;
