@@ -556,15 +556,13 @@ namespace VelriDor
                     {
                         top_label = "u" + best_odds?.bottom?.value;
                     }
-                    // The under cell reads its price from the over field, the same field the over
-                    // cell uses.
-                    if (best_odds?.bottom?.over > 0)
+                    if (best_odds?.bottom?.under > 0)
                     {
-                        bottom_label = "+" + best_odds?.bottom?.over;
+                        bottom_label = "+" + best_odds?.bottom?.under;
                     }
                     else
                     {
-                        bottom_label = (best_odds?.bottom?.over).ToString() ?? "";
+                        bottom_label = (best_odds?.bottom?.under).ToString() ?? "";
                     }
                     thisMarket = ZenteTec.PIQManager.CreateParlayMarket(DataManager.Manager.PreferredSport.Hashtag.ToLower(), thisGame, thisbook?.name, best_odds?.bottom, "under");
                 }
