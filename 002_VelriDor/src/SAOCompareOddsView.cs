@@ -903,10 +903,10 @@ namespace VelriDor
 					topTrendHome = (double)(oddsSet?.moneyline?.parity?.home != null ? oddsSet?.moneyline?.parity?.home : 0);
 				}
 
-				// Parity is a fraction: 0.62 shows as "62%". No rounding is applied, so 0.625
-				// shows "62.5%".
-				bet_percent_top.SetTitle((topTrendAway * 100).ToString() + "%", UIControlState.Normal);
-				bet_percent_bottom.SetTitle((topTrendHome * 100).ToString() + "%", UIControlState.Normal);
+				// Parity is a fraction: 0.62 shows as "62%" and 0.625 as "62.5%". Fifteen significant
+				// digits drop the binary fraction's tail (0.57 * 100 is 56.99999999999999).
+				bet_percent_top.SetTitle((topTrendAway * 100).ToString("G15") + "%", UIControlState.Normal);
+				bet_percent_bottom.SetTitle((topTrendHome * 100).ToString("G15") + "%", UIControlState.Normal);
 
 				foreach (SAOBookObject book in myBookslist)
 				{
