@@ -45,11 +45,19 @@ namespace Tests
                 app.Send("tap Search");
                 Assert.DoesNotContain("Peaks", app.Screen("Motors"));
 
-                // Golf lists each player's best price among the books.
+                // Golf lists each player's best price among the books; a player is found by the name as written, and the row opens each book's price.
                 app.Tap("PGA");
                 var golf = app.Screen("Holt");
                 IndexOf(golf, "Holt | +500");
                 IndexOf(golf, "Vey | +900");
+                app.Send("tap 2"); // ends the search for motors
+                app.Send("tap 2");
+                app.Screen("UITextField: search");
+                app.Send("type 1 Holt");
+                app.Send("tap Search");
+                Assert.DoesNotContain("Vey", app.Screen("Holt | +500"));
+                app.Tap("Holt | +500");
+                app.Screen("UIButton: +450");
             }
         }
 
@@ -103,7 +111,7 @@ namespace Tests
             using (var app = Start())
             {
                 app.Tap("Anchors");
-                app.Screen("Best Odds");
+                app.Screen("UILabel: u45\n-105"); // the best under
                 app.Tap("ODDS");
                 var odds = app.Screen("SAOMatchupsOddsTableCell");
                 IndexOf(odds, "+3.5 | -110 | -3.5 | -110 | o44.5 | -110 | u44.5 | -110 | -165 | +140");
@@ -122,7 +130,7 @@ namespace Tests
                 app.Screen("Stars");
                 app.Send("tap 14"); // the next day
                 app.Tap("Peaks");
-                app.Screen("See All Play by Play");
+                IndexOf(app.Screen("See All Play by Play"), "UILabel: 3rd Quarter");
                 app.Tap("PLAY BY PLAY");
                 app.Screen("SAONBAPlayByPlayTableCell: 5:12 | K. Doyle makes a jump shot | 71 | 64");
                 app.Tap("BOXSCORE");

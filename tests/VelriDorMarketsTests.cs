@@ -55,6 +55,7 @@ namespace Tests
                 // Each game's share of bets beside its prices.
                 Assert.Contains("UIButton: 38%", s);
                 Assert.Contains("UIButton: 62%", s);
+                Assert.Contains("UIButton: 57%", s);
             }
         }
 
