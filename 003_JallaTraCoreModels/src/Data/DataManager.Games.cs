@@ -50,12 +50,17 @@ namespace JallaTra.Core.Data
         public List<List<SAOPlay>> getNBAPlays(SAOGame game)
         {
             var periods = new List<List<SAOPlay>>();
-            foreach (var play in (game?.possessions ?? new List<SAOPossession>()).Where(p => p?.plays != null).SelectMany(p => p.plays))
+            var plays = (game?.possessions ?? new List<SAOPossession>())
+                .Where(p => p?.plays != null)
+                .SelectMany(p => p.plays);
+            foreach (var play in plays)
             {
                 int.TryParse(play?.status?.period, out var period);
                 var i = Math.Max(period, 1) - 1;
                 while (periods.Count <= i)
+                {
                     periods.Add(new List<SAOPlay>());
+                }
                 periods[i].Add(play);
             }
             return periods;
