@@ -29,8 +29,8 @@ namespace Tests
             }
         });
 
-        /// <summary>A new copy of a VelriDor settings folder that one first run (its onboarding) has made.</summary>
-        public static string VelriDorHomeAfterFirstRun()
+        /// <summary>VelriDor started from a new copy of the settings folder that one first run (its onboarding) made, once its games show.</summary>
+        public static AppRun VelriDorAfterFirstRun()
         {
             var home = Directory.CreateTempSubdirectory("jallatra-home").FullName;
             foreach (var file in Directory.GetFiles(velriDorStarted.Value, "*", SearchOption.AllDirectories))
@@ -39,7 +39,21 @@ namespace Tests
                 Directory.CreateDirectory(Path.GetDirectoryName(to));
                 File.Copy(file, to);
             }
-            return home;
+            var app = new AppRun("VelriDor", home);
+            app.Screen("SAOScoreTableCell");
+            return app;
+        }
+
+        /// <summary>On VelriDor's login screen: its sign-up pane creates an account, with a new email unless one is given.</summary>
+        public void SignUpOnLoginScreen(string email = null)
+        {
+            Tap("have an account");
+            Screen("Create Account");
+            Send("type 3 " + (email ?? "fan" + Guid.NewGuid().ToString("N") + "@mail.example"));
+            Send("type 4 secret123");
+            Send("tap Create Account");
+            Screen("Registration was successful");
+            Send("tap Ok");
         }
 
         public AppRun(string app, string home = null)

@@ -9,13 +9,6 @@ namespace Tests
     // The VelriDor app's games jobs (V7-V10, V18), its banner and promotion (V20) and the bracket the promotion opens (V11), run from its Main on the stand-ins with the sample data.
     public class VelriDorGamesTests
     {
-        static AppRun Start()
-        {
-            var app = new AppRun("VelriDor", AppRun.VelriDorHomeAfterFirstRun());
-            app.Screen("SAOScoreTableCell");
-            return app;
-        }
-
         static int IndexOf(string listing, string text)
         {
             var i = listing.IndexOf(text, StringComparison.Ordinal);
@@ -26,7 +19,7 @@ namespace Tests
         [Fact]
         public void GamesTabListsASportsDayLiveThenUpcomingThenFinalWithSearchAndGolfOdds()
         {
-            using (var app = Start())
+            using (var app = AppRun.VelriDorAfterFirstRun())
             {
                 app.Tap("NBA");
                 app.Screen("Stars");
@@ -63,7 +56,7 @@ namespace Tests
         public void StarredGameAndPropAreSavedAndMyGamesShowsThem()
         {
             // Saved games and props are asked for by id; the network stand-in answers just those from its feeds.
-            using (var app = Start())
+            using (var app = AppRun.VelriDorAfterFirstRun())
             {
                 app.Tap("Anchors");
                 app.Tap("PROPS");
@@ -75,13 +68,7 @@ namespace Tests
                 app.Send("tap " + star);
                 app.Send("tap 3"); // My Games
                 app.Tap("Log In");
-                app.Tap("have an account");
-                app.Screen("Create Account");
-                app.Send("type 3 fan" + Guid.NewGuid().ToString("N") + "@mail.example");
-                app.Send("type 4 secret123");
-                app.Tap("Create Account");
-                app.Screen("Registration was successful");
-                app.Send("tap Ok");
+                app.SignUpOnLoginScreen();
                 app.Screen("GAMES");
                 app.Send("tap Back");
                 app.Screen("Games *");
@@ -96,7 +83,7 @@ namespace Tests
         [Fact]
         public void MatchupOpensFromTheRowWithEachBooksOddsAndPicks()
         {
-            using (var app = Start())
+            using (var app = AppRun.VelriDorAfterFirstRun())
             {
                 app.Tap("Anchors");
                 app.Screen("UILabel: u45\n-105"); // the best under
@@ -112,7 +99,7 @@ namespace Tests
         [Fact]
         public void LiveMatchupShowsTheScorePlayByPlayAndBoxscore()
         {
-            using (var app = Start())
+            using (var app = AppRun.VelriDorAfterFirstRun())
             {
                 app.Tap("NBA");
                 app.Screen("Stars");
@@ -141,7 +128,7 @@ namespace Tests
         [Fact]
         public void HubShowsItsCardsWithSuggestionsByEv()
         {
-            using (var app = Start())
+            using (var app = AppRun.VelriDorAfterFirstRun())
             {
                 app.Tap("Hub");
                 var hub = app.Screen("Futures");
@@ -155,7 +142,7 @@ namespace Tests
         [Fact]
         public void ZenteTecTabShowsSuggestionsByEv()
         {
-            using (var app = Start())
+            using (var app = AppRun.VelriDorAfterFirstRun())
             {
                 app.Tap("ZenteTec");
                 AssertOrderedByEv(app.Screen("Game Lines"));
@@ -166,7 +153,7 @@ namespace Tests
         [Fact]
         public void GamesTabShowsTheStoresBannerWhichOpensItsPage()
         {
-            using (var app = Start())
+            using (var app = AppRun.VelriDorAfterFirstRun())
             {
                 var listing = app.Screen("SAOScoreTableCell");
                 // The banner is added when its image arrives, so its number among the screen's image buttons varies.
@@ -201,7 +188,7 @@ namespace Tests
         [Fact]
         public void PropCastShowsTheAdServersPromotionWhoseLinkOpensTheBracket()
         {
-            using (var app = Start())
+            using (var app = AppRun.VelriDorAfterFirstRun())
             {
                 TapPromotion(app);
                 app.Screen("2024 NCAA Tournament Bracket");
@@ -215,7 +202,7 @@ namespace Tests
         [Fact]
         public void BracketPlacesEachGameInItsRegionAndRound()
         {
-            using (var app = Start())
+            using (var app = AppRun.VelriDorAfterFirstRun())
             {
                 TapPromotion(app);
                 var s = app.Screen("SAOBracketTableCell");

@@ -9,13 +9,6 @@ namespace Tests
     // the network stand-in, each from a copy of the settings that one first run (its onboarding) made.
     public class VelriDorMarketsTests
     {
-        static AppRun Start()
-        {
-            var app = new AppRun("VelriDor", AppRun.VelriDorHomeAfterFirstRun());
-            app.Screen("PropCast");
-            return app;
-        }
-
         /// <summary>The number of the last plain button inside the listed thing whose line holds the text (a card's footer).</summary>
         static string LastButtonIn(string listing, string text)
         {
@@ -45,7 +38,7 @@ namespace Tests
         [Fact]
         public void CompareOddsListsEveryBooksPricesPerGame()
         {
-            using (var app = Start())
+            using (var app = AppRun.VelriDorAfterFirstRun())
             {
                 var s = OpenHubCard(app, "All Odds", "UIButton: 38%");
                 Assert.Contains("UILabel: Anchors", s);
@@ -62,7 +55,7 @@ namespace Tests
         [Fact]
         public void FuturesRowsShowTheBestPriceAndOpenItsBooksLink()
         {
-            using (var app = Start())
+            using (var app = AppRun.VelriDorAfterFirstRun())
             {
                 var s = OpenHubCard(app, "All Futures", "SAOFuturesTableCell");
                 // New York: northbook +350, eastbook +375; Boston +600 / +625.
@@ -85,7 +78,7 @@ namespace Tests
         [Fact]
         public void PremiumPicksStayLockedAndTheirCellsCompareOddsAndSetAlerts()
         {
-            using (var app = Start())
+            using (var app = AppRun.VelriDorAfterFirstRun())
             {
                 app.Tap("Picks");
                 var s = app.Screen("MONTHLY");
@@ -96,13 +89,7 @@ namespace Tests
                 Assert.DoesNotContain("SAOExpertPickTableCell", s);
                 // The roadblock lies over the Picks/Futures switch too; a signed-in user with a free pick gets past it.
                 app.Send("tap Login");
-                app.Tap("have an account");
-                app.Screen("Create Account");
-                app.Send("type 3 fan" + Guid.NewGuid().ToString("N") + "@mail.example");
-                app.Send("type 4 secret123");
-                app.Tap("Create Account");
-                app.Screen("Registration was successful");
-                app.Send("tap Ok");
+                app.SignUpOnLoginScreen();
                 app.Screen("MONTHLY");
                 app.Send("tap NFL");
                 app.Screen("SAOExpertPickTableCell: BOS spread -3.5");
@@ -149,7 +136,7 @@ namespace Tests
         [Fact]
         public void ParlayBuilderMakesASlipOfThreeOrFourPicksFromTheBookAndLocksEditsWithoutPurchase()
         {
-            using (var app = Start())
+            using (var app = AppRun.VelriDorAfterFirstRun())
             {
                 app.Tap("Parlays");
                 var s = app.Screen("Shuffle");
@@ -174,7 +161,7 @@ namespace Tests
         [Fact]
         public void PropsFilterByBetType()
         {
-            using (var app = Start())
+            using (var app = AppRun.VelriDorAfterFirstRun())
             {
                 app.Tap("PropCast");
                 var s = app.Screen("S. Rivers");
@@ -188,7 +175,7 @@ namespace Tests
         [Fact]
         public void SplitsShowEachGamesBetAndMoneyPercents()
         {
-            using (var app = Start())
+            using (var app = AppRun.VelriDorAfterFirstRun())
             {
                 var s = OpenHubCard(app, "All Splits", "38%");
                 // Spread splits: NYA @ BOS 38/62 of bets, 29/71 of money; CHI @ DEN 57/43 and 64/36.

@@ -100,13 +100,7 @@ namespace Tests
             app.Tap("Get Started");
             SkipToSettings(app, 7);
             app.Tap("Login");
-            app.Tap("have an account");
-            app.Screen("Join VelriDor");
-            app.Send("type 3 " + email);
-            app.Send("type 4 pw1");
-            app.Send("tap Create Account");
-            app.Screen("Registration was successful");
-            app.Send("tap Ok");
+            app.SignUpOnLoginScreen(email);
             app.Screen("Restore Subscriptions");
 
             app.Tap("Log");
@@ -117,7 +111,7 @@ namespace Tests
             app.Send("tap 3");
             app.Screen("Login error");
             app.Send("tap Ok");
-            app.Send("type 2 pw1");
+            app.Send("type 2 secret123");
             app.Send("tap 3");
             app.Screen("Restore Subscriptions");
             Assert.Contains("Username", File.ReadAllText(Path.Combine(app.Home, "keychain.json")));
