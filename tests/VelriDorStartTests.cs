@@ -235,8 +235,9 @@ namespace Tests
                 SkipPages(app, "Get Access");
                 VelriDorGamesTests.TapPromotion(app);
                 var s = app.Screen("PushNotificationTableCell: NFL Picks | off");
-                app.Send("tap " + Regex.Match(s, @"\[(\d+)\] UISwitch").Groups[1].Value);
                 device = Regex.Match(app.Output, "randomize--- (\\w+)").Groups[1].Value;
+                Assert.True(PushServiceHolds(device, "SAO-news", true));   // the device is registered, then subscribed to the news
+                app.Send("tap " + Regex.Match(s, @"\[(\d+)\] UISwitch").Groups[1].Value);
                 Assert.True(PushServiceHolds(device, "alerts-sao-picks-nfl", true));
                 app.Tap("Back");
 
