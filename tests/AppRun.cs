@@ -114,6 +114,15 @@ namespace Tests
             throw new Exception($"the screen never showed \"{expect}\"; last listing:\n{listing}\noutput:\n{Output}");
         }
 
+        /// <summary>All the program has printed, once it has printed the text (or the time runs out).</summary>
+        public string OutputWith(string text, int timeoutMs = 5000)
+        {
+            var deadline = DateTime.UtcNow.AddMilliseconds(timeoutMs);
+            while (!Output.Contains(text) && DateTime.UtcNow < deadline && !process.HasExited)
+                changed.WaitOne(100);
+            return Output;
+        }
+
         /// <summary>Taps the first touchable thing whose text contains the text, once the screen shows it.</summary>
         public void Tap(string text)
         {

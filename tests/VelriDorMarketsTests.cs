@@ -63,15 +63,11 @@ namespace Tests
                 Assert.Contains("SAOFuturesTableCell: +625 | Boston", s);
                 Assert.DoesNotContain("+350", s);
                 app.Send("tap " + LastButtonIn(s, "SAOFuturesTableCell: +375"));
-                for (int i = 0; i < 50 && !app.Output.Contains("open url: "); i++)
-                    System.Threading.Thread.Sleep(100);
-                Assert.Contains("open url: https://www.site.example/eastbook/futures?team=NYA&side=over", app.Output);
+                Assert.Contains("open url: https://www.site.example/eastbook/futures?team=NYA&side=over", app.OutputWith("open url: "));
                 // The row opens the widget with every book's price; a price opens that book's link.
                 app.Send("tap " + Regex.Match(s, @"\[(\d+)\] SAOFuturesTableCell: \+375").Groups[1].Value);
                 app.Send("tap " + Regex.Match(app.Screen("UIButton: +350"), @"\[(\d+)\] UIButton: \+350").Groups[1].Value);
-                for (int i = 0; i < 50 && !app.Output.Contains("open url: https://www.site.example/northbook/"); i++)
-                    System.Threading.Thread.Sleep(100);
-                Assert.Contains("open url: https://www.site.example/northbook/futures?team=NYA&side=over", app.Output);
+                Assert.Contains("open url: https://www.site.example/northbook/futures?team=NYA&side=over", app.OutputWith("open url: https://www.site.example/northbook/"));
             }
         }
 

@@ -181,17 +181,13 @@ namespace Tests
             for (int i = 0; i < 6; i++)
                 app.Send("tap Skip");
             app.Tap("Get Access $9.99 / mo");
-            for (int i = 0; i < 50 && !app.Output.Contains("UpdatedTransactions Failed"); i++)
-                Thread.Sleep(100);
-            Assert.Contains("UpdatedTransactions Failed", app.Output);
+            Assert.Contains("UpdatedTransactions Failed", app.OutputWith("UpdatedTransactions Failed"));
             app.Screen("Get Access");
             app.Send("tap Skip");
             app.Screen("PropCast");
             app.Send("tap 1");
             app.Tap("Restore Subscriptions");
-            for (int i = 0; i < 50 && !app.Output.Contains("store: restore finished"); i++)
-                Thread.Sleep(100);
-            Assert.Contains("store: restore finished, nothing to restore", app.Output);
+            Assert.Contains("store: restore finished, nothing to restore", app.OutputWith("store: restore finished"));
             Assert.DoesNotContain("Restored", app.Output);
             Assert.DoesNotContain("ANONYMOUS", Defaults(app));
         }
@@ -209,9 +205,13 @@ namespace Tests
         static bool PushServiceHolds(string device, string topic, bool holds)
         {
             var client = new PushApiClient("https://push.velridor.example/", new HttpClientHandler());
-            for (int i = 0; i < 50 && client.GetSubscriptions(device).Result.Any(t => t.topic == topic) != holds; i++)
+            for (int i = 0; i < 50; i++)
+            {
+                if (client.GetSubscriptions(device).Result.Any(t => t.topic == topic) == holds)
+                    return true;
                 Thread.Sleep(100);
-            return client.GetSubscriptions(device).Result.Any(t => t.topic == topic) == holds;
+            }
+            return false;
         }
 
         [Fact]

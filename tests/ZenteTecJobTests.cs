@@ -261,10 +261,9 @@ namespace Tests
             app.Tap("Manage Subscriptions");
             app.Tap("Delete Account");
             app.Tap("action: Delete");
-            for (var i = 0; i < 50 && !app.Output.Contains("open url: https://helpdesk.example/"); i++)
-                Thread.Sleep(100);
-            Assert.Contains("open url: https://apps.apple.com/account/subscriptions", app.Output);
-            Assert.Contains("open url: https://helpdesk.example/", app.Output);
+            var output = app.OutputWith("open url: https://helpdesk.example/");
+            Assert.Contains("open url: https://apps.apple.com/account/subscriptions", output);
+            Assert.Contains("open url: https://helpdesk.example/", output);
         }
     }
 }

@@ -62,10 +62,10 @@ namespace UserNotifications
 
 		public void RequestAuthorization(UNAuthorizationOptions options, Action<bool, NSError> completionHandler)
 		{
-			if (AuthorizationStatus != UNAuthorizationStatus.NotDetermined)
+			var status = AuthorizationStatus;
+			if (status != UNAuthorizationStatus.NotDetermined)
 			{
-				var granted = AuthorizationStatus == UNAuthorizationStatus.Authorized;
-				Task.Run(() => completionHandler?.Invoke(granted, null));
+				Task.Run(() => completionHandler?.Invoke(status == UNAuthorizationStatus.Authorized, null));
 				return;
 			}
 			MainLoop.Post(() =>
