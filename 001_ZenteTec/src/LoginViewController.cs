@@ -381,10 +381,11 @@ namespace ZenteTec
 				};
 				request.AddHeader("Content-Type", "application/x-www-form-urlencoded");
 				request.AddParameter("email", myEmail);
-				// Execute does not throw for HTTP error statuses, so the "Sent" alert appears for
-				// any completed response, whatever the status code.
+				// Execute does not throw for HTTP error statuses, so the status decides whether the
+				// "Sent" alert or an error alert is shown.
 				RestResponse response = client.Execute(request);
                 Console.WriteLine(response.Content);
+				var sent = response.IsSuccessful;
 
 				BeginInvokeOnMainThread(() =>
 				{
@@ -394,8 +395,8 @@ namespace ZenteTec
 
 				BeginInvokeOnMainThread(() =>
 					{
-						var test1 = "Check your email";
-						var alert = UIAlertController.Create("Sent", test1, UIAlertControllerStyle.Alert);
+						var test1 = sent ? "Check your email" : "Unable to send the email. Please try again later.";
+						var alert = UIAlertController.Create(sent ? "Sent" : "Error", test1, UIAlertControllerStyle.Alert);
 						alert.AddAction(UIAlertAction.Create("Ok", UIAlertActionStyle.Default, alert => { }));
 						PresentViewController(alert, true, null);
 
@@ -712,6 +713,7 @@ namespace ZenteTec
 			{
 				BeginInvokeOnMainThread(() =>
 				{
+					hud?.Hide(true);
 					var test1 = e.ToString();
 					var alert = UIAlertController.Create("Error", test1, UIAlertControllerStyle.Alert);
 					alert.AddAction(UIAlertAction.Create("Ok", UIAlertActionStyle.Default, alert => { }));
@@ -804,8 +806,10 @@ namespace ZenteTec
 			var key = ConfigurationManager.Manager.StringForKey("Api.Key");
 			this.SettingsManager.Read<string>("STATE");
 
-			// The body is written before GetResponse. GetRequestStream runs outside the try, so a
-			// failure to connect here is not caught below.
+			// The body is written before GetResponse. GetRequestStream runs inside the try, so a
+			// failure to connect here is caught below.
+			try
+			{
 			using (var streamWriter = new StreamWriter(request.GetRequestStream()))
 			{
 				var payload = new Payload();
@@ -829,8 +833,6 @@ namespace ZenteTec
 				streamWriter.Flush();
 				streamWriter.Close();
 			}
-			try
-			{
 
 				var httpResponse = (HttpWebResponse)request.GetResponse();
 				using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
@@ -855,9 +857,10 @@ namespace ZenteTec
 						// which asks for an email.
 						AppHelper.SaveToKeychain("Username", myEmail);
 						AppHelper.SaveToKeychain("Password", myPassword);
-						// Called on the main thread because it presents alerts. Both subscriptions
-						// are always requested at sign-up.
-						UpdateUserSettings(true, true, DataManager.Manager.thisUser.data.results.id);
+						// Runs in the background so its network call does not block the UI; it posts
+						// its alerts to the main thread. Both subscriptions are always requested at sign-up.
+						var userId = DataManager.Manager.thisUser.data.results.id;
+						Task.Run(() => UpdateUserSettings(true, true, userId));
 					});
 
 				}
@@ -865,15 +868,15 @@ namespace ZenteTec
 			catch (Exception ex)
 			{
 				System.Diagnostics.Debug.WriteLine(ex.Message);
-				// Assumes the failure came from the web request. The server's first error value
-				// decides which of two fixed messages is shown.
-				var resp = ((WebException)ex).Response;
+				// A failure without a web response reads an empty body. The server's first error
+				// value decides which of two fixed messages is shown.
+				var resp = (ex as WebException)?.Response;
 				BeginInvokeOnMainThread(() =>
 				{
 					hud?.Hide(true);
 				});
 
-				using (var streamReader = new StreamReader(resp.GetResponseStream()))
+				using (var streamReader = new StreamReader(resp?.GetResponseStream() ?? Stream.Null))
 				{
 					var text = streamReader.ReadToEnd();
 					var errorObject = Newtonsoft.Json.JsonConvert.DeserializeObject<ErrorObject>(text, DefaultSerializerSettings);
@@ -936,6 +939,8 @@ namespace ZenteTec
 			// Renames the camel-cased "user" key to "User". String.Replace affects every
 			// occurrence in the JSON, not only the key.
 			json = json.Replace("user", "User");
+			try
+			{
 			using (var streamWriter = new StreamWriter(request.GetRequestStream()))
 			{
 				// The user JSON is embedded as a string, so the body looks like
@@ -949,31 +954,38 @@ namespace ZenteTec
 				streamWriter.Flush();
 				streamWriter.Close();
 			}
-			try
-			{
 				var httpResponse = (HttpWebResponse)request.GetResponse();
 				using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
 				{
 					var result = streamReader.ReadToEnd();
 					if (result.Contains("error"))
 					{
+						BeginInvokeOnMainThread(() =>
+						{
 						var alert = UIAlertController.Create("Success", "Registration was successful", UIAlertControllerStyle.Alert);
 						alert.AddAction(UIAlertAction.Create("Ok", UIAlertActionStyle.Default, alert => { DismissModalViewController(true); }));
 						PresentViewController(alert, true, null);
+						});
 						return;
 					}
+					BeginInvokeOnMainThread(() =>
+					{
 					var alert2 = UIAlertController.Create("Success", "Registration was successful", UIAlertControllerStyle.Alert);
 					alert2.AddAction(UIAlertAction.Create("Ok", UIAlertActionStyle.Default, alert => { DismissModalViewController(true); }));
 					PresentViewController(alert2, true, null);
+					});
 
 				}
 
 			}
 			catch (Exception)
             {
+				BeginInvokeOnMainThread(() =>
+				{
 				var alert = UIAlertController.Create("Success", "Registration was successful", UIAlertControllerStyle.Alert);
 				alert.AddAction(UIAlertAction.Create("Ok", UIAlertActionStyle.Default, alert => { DismissModalViewController(true); }));
 				PresentViewController(alert, true, null);
+				});
 			}
 		}
 
