@@ -453,7 +453,7 @@ namespace ZenteTec
 
             // The bet's book is overwritten with the user's primary book before the membership
             // check. This makes the grouping in updateBetslip follow the primary book.
-            if (DataManager.Manager?.userPreferenceData?.primaryBook.name != null)
+            if (DataManager.Manager?.userPreferenceData?.primaryBook?.name != null)
             {
                 thisBet.book = DataManager.Manager.userPreferenceData.primaryBook.name;
             }
