@@ -53,12 +53,8 @@ namespace ZenteTec
             {
 				games = this.theseGames.Where(arg => arg.id == premiumPicks[indexPath.Row].market.event_id).ToList();
 			}
-			// With no matching game, thisGame keeps whatever the previous GetCell call set, so the
-			// cell may get an earlier row's game or null.
-			if (games.Count > 0)
-			{
-				this.thisGame = games[0];
-			}
+			// With no matching game, the cell gets null.
+			this.thisGame = games.Count > 0 ? games[0] : null;
             cell.UpdateCell(thisGame, premiumPicks[indexPath.Row], indexPath, tableView, this.allGames);
             return cell;
         }
