@@ -265,7 +265,7 @@ namespace ZenteTec {
 			try {
 				// Loaded at the screen scale, so a 60px asset on a 2x screen becomes a 30pt image
 				// that fits the 30pt frame.
-				var urlData = NSData.FromUrl(new NSUrl(url));
+				var urlData = await Task.Run (() => NSData.FromUrl(new NSUrl(url)));
 				nfloat scale = UIScreen.MainScreen.Scale;
 
 				if (urlData != null) {
@@ -315,8 +315,8 @@ namespace ZenteTec {
 				List<SAOPickType> type = DataManager.Manager.SAOPickTypes.Where (arg => arg.name.Equals (pick.type)).ToList ();
 				if (type.Count > 0) {
 					special_pick.Text = type [0].name;
-					// Fire-and-forget async void. It contains no await, so the download runs
-					// synchronously on the calling thread before UpdateCell continues.
+					// Fire-and-forget async void. The download runs off the calling thread, and the
+					// icon is set once it arrives.
 					loadImage (type [0].icon);
 				}else {
 					pickIcon.Hidden = true;
