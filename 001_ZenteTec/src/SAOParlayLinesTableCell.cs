@@ -171,13 +171,15 @@ namespace ZenteTec
             thisType = type;
             thisProp = prop;
             thisGame = game;
-            // Clears the text from the previous binding. line2, odds2 and percent2 are not cleared
-            // here; they are only overwritten in the team_prop and player_prop branches.
+            // Clears the text from the previous binding.
             player_name.Text = "";
             prop_name.Text = "";
             line.Text = "";
             odds.Text = "";
             percent.Text = "";
+            line2.Text = "";
+            odds2.Text = "";
+            percent2.Text = "";
             team_color.BackgroundColor = Color.SAOBoxOutline;
             team_secondary_color.BackgroundColor = Color.SAOBoxOutline;
             // For game-line spreads and moneylines the two boxes are away/home instead of
@@ -261,13 +263,12 @@ namespace ZenteTec
                 // label ends up blank.
                 odds.Text = (prop?.over > 0) ? "+" + prop?.over : prop?.over.ToString();
                 // parity is a fraction shown as a whole percent and truncated, not rounded: 0.537
-                // becomes "53". If parity or over is null, the cast from a null double? to long
-                // throws InvalidOperationException.
-                percent.Text = (long)(prop?.parity?.over * 100) + "";
+                // becomes "53". If parity or over is null, the label ends up blank.
+                percent.Text = (long?)(prop?.parity?.over * 100) + "";
 
                 line2.Text = "u" + prop?.value;
                 odds2.Text = (prop?.under > 0) ? "+" + prop?.under : prop?.under.ToString();
-                percent2.Text = (long)(prop?.parity?.under * 100) + "";
+                percent2.Text = (long?)(prop?.parity?.under * 100) + "";
             }
             else if (type.Equals("player_prop"))
             {
@@ -277,11 +278,11 @@ namespace ZenteTec
 
                 line.Text = "o" + prop?.value;
                 odds.Text = (prop?.over > 0) ? "+" + prop?.over : prop?.over.ToString();
-                percent.Text = (long)(prop?.parity?.over * 100) + "";
+                percent.Text = (long?)(prop?.parity?.over * 100) + "";
 
                 line2.Text = "u" + prop?.value;
                 odds2.Text = (prop?.under > 0) ? "+" + prop?.under : prop?.under.ToString();
-                percent2.Text = (long)(prop?.parity?.under * 100) + "";
+                percent2.Text = (long?)(prop?.parity?.under * 100) + "";
 
                 // A player prop takes its stripe colors from the side of the game it belongs to,
                 // so game must be the game that prop belongs to.
