@@ -472,7 +472,10 @@ namespace ZenteTec
                         }
 
                         odds.Text = prop?.odds?.home > 0 ? "+" + prop?.odds?.home : prop?.odds?.home + "";
-                        ev_percent.Text = DataManager.Manager.getEVPercent(prop.odds.home.Value, prop.percent);
+                        if (prop?.odds?.home != null)
+                        {
+                            ev_percent.Text = DataManager.Manager.getEVPercent(prop.odds.home.Value, prop.percent);
+                        }
 
 
                     }
@@ -493,7 +496,10 @@ namespace ZenteTec
                         }
                         odds.Text = prop?.odds?.away > 0 ? "+" + prop?.odds?.away : prop?.odds?.away + "";
 
-                        ev_percent.Text = DataManager.Manager.getEVPercent(prop.odds.away.Value, prop.percent);
+                        if (prop?.odds?.away != null)
+                        {
+                            ev_percent.Text = DataManager.Manager.getEVPercent(prop.odds.away.Value, prop.percent);
+                        }
                     }
                 }
                 else if (prop.odds.stat.Equals("moneyline"))
@@ -507,7 +513,10 @@ namespace ZenteTec
                         team_color.BackgroundColor = UIColor.Clear.FromHexString(prop?.game?.home?.colors?.primary);
                         team_secondary_color.BackgroundColor = UIColor.Clear.FromHexString(prop?.game?.home?.colors?.secondary);
                         odds.Text = prop?.odds?.home > 0 ? "+" + prop?.odds?.home : prop?.odds?.home + "";
-                        ev_percent.Text = DataManager.Manager.getEVPercent(prop.odds.home.Value, prop.percent);
+                        if (prop?.odds?.home != null)
+                        {
+                            ev_percent.Text = DataManager.Manager.getEVPercent(prop.odds.home.Value, prop.percent);
+                        }
                     }
                     else
                     {
@@ -517,7 +526,10 @@ namespace ZenteTec
                         team_secondary_color.BackgroundColor = UIColor.Clear.FromHexString(prop?.game?.away?.colors?.secondary);
 
                         odds.Text = prop?.odds?.away > 0 ? "+" + prop?.odds?.away : prop?.odds?.away + "";
-                        ev_percent.Text = DataManager.Manager.getEVPercent(prop.odds.away.Value, prop.percent);
+                        if (prop?.odds?.away != null)
+                        {
+                            ev_percent.Text = DataManager.Manager.getEVPercent(prop.odds.away.Value, prop.percent);
+                        }
                     }
                 }
             }
