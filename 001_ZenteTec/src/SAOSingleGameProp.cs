@@ -117,10 +117,10 @@ namespace ZenteTec
 
             if (prop.type != null && prop.type.Equals("player_prop"))
             {
-                // Shows the first initial and the last name, so Jane Doe becomes "J. Doe". This
-                // throws if first_name is empty or the player is null, because ElementAt(0) and
-                // this access are not null-guarded.
-                player_name.Text = prop.odds.player.first_name.ElementAt(0) + ". " + prop.odds.player.last_name;
+                // Shows the first initial and the last name, so Jane Doe becomes "J. Doe". A
+                // missing player or first name leaves the initial out.
+                var first_name = prop?.odds?.player?.first_name;
+                player_name.Text = (string.IsNullOrEmpty(first_name) ? "" : first_name.ElementAt(0) + ". ") + prop?.odds?.player?.last_name;
 
                 if (prop?.odds?.player?.xml_id != null)
                 {
