@@ -34,6 +34,10 @@ namespace ZenteTec
             {
                 v.RemoveFromSuperview();
             }
+            foreach (UIView v in homeScrollView.Subviews)
+            {
+                v.RemoveFromSuperview();
+            }
        
             whiteBG.BackgroundColor = UIColor.White;
 
