@@ -29,6 +29,7 @@ namespace VelriDor
             ContractResolver = new Newtonsoft.Json.Serialization.CamelCasePropertyNamesContractResolver()
         };
         private UIActivityIndicatorView hud;
+        private UIAlertController loginAlert;
         private SportsSettingsTableDataSource dataSource;
         private UIView header = new UIView();
         private UIButton back = new UIButton();
@@ -52,6 +53,11 @@ namespace VelriDor
         public override void ViewDidAppear(bool animated)
         {
             base.ViewDidAppear(animated);
+            if (loginAlert != null)
+            {
+                PresentViewController(loginAlert, true, null);
+                loginAlert = null;
+            }
             AppHelper.LogEvent("preferences", "preferences", null, null);
         }
 
@@ -112,7 +118,7 @@ namespace VelriDor
             submit.HorizontalAlignment = UIControlContentHorizontalAlignment.Right;
             submit.TouchUpInside += (sender, e) =>
             {
-                // With no signed-in user the button does nothing; ViewWillAppear has already
+                // With no signed-in user the button does nothing; ViewDidAppear has already
                 // offered login in that case.
                 if (DataManager.Manager.thisUser != null)
                 {
@@ -252,7 +258,7 @@ namespace VelriDor
                     DismissModalViewController(true);
                 }));
 
-                PresentViewController(alert, true, null);
+                loginAlert = alert;
             }
         }
 
@@ -293,6 +299,8 @@ namespace VelriDor
             // "User". Replace changes every occurrence of "user" in the text, including any inside
             // sports names.
             contents = contents.Replace("user", "User");
+            try
+            {
             using (var streamWriter = new StreamWriter(request.GetRequestStream()))
             {
                 string json = JsonConvert.SerializeObject(new { name = name, metadata = contents }, DefaultSerializerSettings);
@@ -302,8 +310,6 @@ namespace VelriDor
                 streamWriter.Close();
             }
 
-            try
-            {
                 using (var streamReader = new StreamReader(((HttpWebResponse)request.GetResponse()).GetResponseStream()))
                 {
                     var result = streamReader.ReadToEnd();
