@@ -32,10 +32,10 @@ namespace VelriDor
             {
                 // Check for even/odd to alternate the x position
                 var frame = currentAttributes.Frame;
-                // Parity comes from the index within the returned rect, not the item index, so it
-                // can shift as the rect scrolls. Even goes left at x = 20; odd goes right, e.g.
+                // Parity comes from the item index, so it stays the same as the rect scrolls.
+                // Even goes left at x = 20; odd goes right, e.g.
                 // width 375, cell 150: 375 - 20 - 150 = 205.
-                frame.X = (i % 2 == 0) ? SectionInset.Left : CollectionView.Frame.Width - SectionInset.Right - frame.Width;
+                frame.X = (currentAttributes.IndexPath.Item % 2 == 0) ? SectionInset.Left : CollectionView.Frame.Width - SectionInset.Right - frame.Width;
                 currentAttributes.Frame = frame;
             }
         }

@@ -12,6 +12,7 @@ namespace Foundation
 		// int, not nint: the callers index lists and assign ints with them as they stand.
 		public int Row { get; }
 		public int Section { get; }
+		public int Item => Row;
 
 		public override bool Equals(object obj) => obj is NSIndexPath p && p.Row == Row && p.Section == Section;
 		public override int GetHashCode() => HashCode.Combine(Row, Section);

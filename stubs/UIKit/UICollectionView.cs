@@ -181,6 +181,7 @@ namespace UIKit
 	{
 		public virtual CGRect Frame { get; set; }
 		public virtual string RepresentedElementKind { get; set; }
+		public virtual NSIndexPath IndexPath { get; set; }
 	}
 
 	public enum UICollectionViewScrollDirection : long { Vertical, Horizontal }
