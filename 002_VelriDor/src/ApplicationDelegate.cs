@@ -455,6 +455,7 @@ namespace VelriDor
         public override void DidReceiveRemoteNotification(UIApplication application, NSDictionary userInfo, Action<UIBackgroundFetchResult> completionHandler)
         {
             PushManager.Manager.DidReceiveRemoteNotification(application, userInfo);
+            completionHandler?.Invoke(UIBackgroundFetchResult.NewData);
         }
 
         public override void DidEnterBackground(UIApplication application)
