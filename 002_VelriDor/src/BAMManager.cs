@@ -76,8 +76,13 @@ namespace VelriDor
             }
             UIImageView banner_image = new UIImageView();
             // The image is fetched synchronously on the calling thread; an unreadable download
-            // leaves Image null and the size reads below throw.
-            banner_image.Image = UIImage.LoadFromData(NSData.FromUrl(NSUrl.FromString(url)));
+            // gives no banner.
+            NSData image_data = NSData.FromUrl(NSUrl.FromString(url));
+            banner_image.Image = image_data == null ? null : UIImage.LoadFromData(image_data);
+            if (banner_image.Image == null)
+            {
+                return null;
+            }
             float w = (float)banner_image.Image.Size.Width;
             float h = (float)banner_image.Image.Size.Height;
             // Scales the image to the button width and keeps its aspect ratio: a 600x200 image in

@@ -453,6 +453,11 @@ namespace VelriDor
                                 propcastAdView.RemoveFromSuperview();
                             }
                             propcastAdView = adManager.getBAMBanner(adRoot, "App Game Page Ad", View.Frame, this, "app-propcast", null);
+                            if (propcastAdView == null)
+                            {
+                                hasAd = false;
+                                return;
+                            }
                             if (UIDevice.CurrentDevice.CheckSystemVersion(11, 0))
                             {
                                 var window = UIApplication.SharedApplication.Windows.First();
