@@ -239,7 +239,7 @@ namespace VelriDor {
                     // quick taps the last reply to arrive wins, which may not match currentSport.
                     DataManager.Manager.GetTeamsBySport(currentSport.Hashtag.ToLower()).ContinueWith(task => {
                         BeginInvokeOnMainThread(() => {
-                            var data = task.Result;
+                            var data = task.Result?.data != null ? task.Result : new SAOTeamRecordsRootObject { data = new List<SAOTeam>() };
                             current_teams_root = data;
                             var s_data_source = new OnboardingTeamsDataSource(null, data.data.OrderBy(arg => arg.city).ToList(), this);
                             s_data_source.sport = currentSport.Hashtag.ToLower();
@@ -289,11 +289,11 @@ namespace VelriDor {
             }
 
             // The first load runs on a background continuation, and UIKit may only be touched on
-            // the main thread, hence BeginInvokeOnMainThread. task.Result rethrows if the request
-            // faulted, so a failed load throws here and the grid is never filled.
+            // the main thread, hence BeginInvokeOnMainThread. A failed request gives no teams, and
+            // the grid is then left empty.
             DataManager.Manager.GetTeamsBySport(currentSport.Hashtag.ToLower()).ContinueWith(task => {
                 BeginInvokeOnMainThread(() => {
-                    var data = task.Result;
+                    var data = task.Result?.data != null ? task.Result : new SAOTeamRecordsRootObject { data = new List<SAOTeam>() };
                     current_teams_root = data;
                     collectionView.BackgroundColor = UIColor.White;
 
