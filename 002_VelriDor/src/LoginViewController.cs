@@ -537,6 +537,8 @@ namespace VelriDor
             var apiKey = ConfigurationManager.Manager.StringForKey("Api.Key");
 			// The request body is a camelCased JSON object with the two fields username and
 			// password.
+			try 
+			{
 			using (var requestStream = new StreamWriter(httpWebRequest.GetRequestStream())) {
 				string request_string = JsonConvert.SerializeObject(new { username = username, password = password }, DefaultSerializerSettings);
 				
@@ -544,8 +546,6 @@ namespace VelriDor
                 requestStream.Flush();
                 requestStream.Close();
             }
-			try 
-			{
 				using (var response_stream = new StreamReader(((HttpWebResponse)httpWebRequest.GetResponse()).GetResponseStream()))
 				{
 					var result = response_stream.ReadToEnd();
@@ -597,18 +597,18 @@ namespace VelriDor
 			} catch (Exception ex) {
 				// HttpWebRequest reports non-success HTTP statuses as a WebException whose
 				// Response holds the server's error body.
-				WebResponse res = ((WebException)ex).Response;
+				WebResponse res = (ex as WebException)?.Response;
 				
 				this.BeginInvokeOnMainThread(() => {
 					if (hud != null)
 						hud.Hide(true);
 				});
-				using (var response_stream = new StreamReader(res.GetResponseStream()))
+				using (var response_stream = res != null ? new StreamReader(res.GetResponseStream()) : null)
 				{
 					string error = ex.Message;
-					var e = JsonConvert.DeserializeObject<ErrorObject>(response_stream.ReadToEnd(), DefaultSerializerSettings);
+					var e = response_stream != null ? JsonConvert.DeserializeObject<ErrorObject>(response_stream.ReadToEnd(), DefaultSerializerSettings) : null;
 					// Takes the first value of the errors map, in its enumeration order.
-					if (e.errors.Values.Count > 0)
+					if (e?.errors != null && e.errors.Values.Count > 0)
 						error = Convert.ToString (e.errors.Values.ToList () [0]);
 					this.BeginInvokeOnMainThread (() => {
 						UIAlertController alert = UIAlertController.Create("Error", "Login error. Please check your username and password and try again later", UIAlertControllerStyle.Alert);
@@ -701,8 +701,8 @@ namespace VelriDor
 				using (var response_stream = new StreamReader(((HttpWebResponse)httpWebRequest.GetResponse()).GetResponseStream()))
                 { 
                     var result = response_stream.ReadToEnd();
-                    // The whole result is handled on the main thread because UpdateUserSettings
-                    // presents alerts directly.
+                    // The whole result is handled on the main thread because the error alert is
+                    // presented directly.
                     this.BeginInvokeOnMainThread(() => {
                         if (result.Contains("error"))
 						{
@@ -724,18 +724,20 @@ namespace VelriDor
 
                             // New accounts are always subscribed to both the newsletter and
                             // partner offers.
-                            UpdateUserSettings (true, true, DataManager.Manager.thisUser.data.results.id);
+                            var user_id = DataManager.Manager.thisUser.data.results.id;
+                            Task.Run(() => UpdateUserSettings (true, true, user_id));
 						}
 					});
 				}
             }
             catch (Exception ex)
             {
-                using (var response_stream = new StreamReader(((WebException)ex).Response.GetResponseStream()))
+                WebResponse res = (ex as WebException)?.Response;
+                using (var response_stream = res != null ? new StreamReader(res.GetResponseStream()) : null)
                 {
-					var e = JsonConvert.DeserializeObject<ErrorObject>(response_stream.ReadToEnd(), DefaultSerializerSettings);
+					var e = response_stream != null ? JsonConvert.DeserializeObject<ErrorObject>(response_stream.ReadToEnd(), DefaultSerializerSettings) : null;
 					string error = ex.Message;
-					if (e.errors.Values.Count > 0)
+					if (e?.errors != null && e.errors.Values.Count > 0)
 						error = Convert.ToString(e.errors.Values.ToList()[0]);
 					
 					// A database constraint message means the username or email already exists;
@@ -790,6 +792,8 @@ namespace VelriDor
             // only the key name.
             var data_string = JsonConvert.SerializeObject(new { user = data.User }, DefaultSerializerSettings);
             data_string = data_string.Replace("user", "User");
+            try
+            {
             using (var requestStream = new StreamWriter(httpWebRequest.GetRequestStream()))
             {
                 // The settings JSON is sent as a string inside another JSON object, so it is
@@ -799,14 +803,13 @@ namespace VelriDor
                 requestStream.Flush();
                 requestStream.Close();
             }
-            try
-            {
                 using (var stream = new StreamReader(((HttpWebResponse)httpWebRequest.GetResponse()).GetResponseStream()))
                 {
                     var result = stream.ReadToEnd();
                     // Every outcome of this request, including an exception, shows the same
                     // success alert and dismisses the screen, because the account already exists
                     // at this point.
+                    this.BeginInvokeOnMainThread(() => {
                     if (result.Contains("error"))
                     {
                         UIAlertController alert = UIAlertController.Create("Success", "Registration was successful", UIAlertControllerStyle.Alert);
@@ -825,16 +828,19 @@ namespace VelriDor
                         }));
                         PresentViewController(alert, true, null);
                     }
+                    });
                 }
             }
             catch (Exception)
             {
+                this.BeginInvokeOnMainThread(() => {
                 UIAlertController alert = UIAlertController.Create("Success", "Registration was successful", UIAlertControllerStyle.Alert);
 				alert.AddAction(UIAlertAction.Create("Ok", UIAlertActionStyle.Default, (alert) =>
 				{						
 					DismissModalViewController(true);
 				}));
 				PresentViewController(alert, true, null);
+                });
             }
 		}
 
