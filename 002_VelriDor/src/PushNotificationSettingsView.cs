@@ -75,16 +75,15 @@ namespace VelriDor
             alertsButton.SetTitle("Premium Alerts", UIControlState.Normal);
             alertsButton.HorizontalAlignment = UIControlContentHorizontalAlignment.Center;
             alertsButton.SetTitleColor(Constants.Color.SAOLightAccent, UIControlState.Normal);           
-            // Tapping this tab hides contentAlertsView and locationTable, which are null unless
-            // created elsewhere, so this handler throws a NullReferenceException if they are still
-            // unset.
+            // Tapping this tab hides contentAlertsView and locationTable; locationTable is null
+            // unless created elsewhere, so it is only hidden once it has been set.
             alertsButton.TouchUpInside += (sender, e) =>
             {
 
                 currentTab = 0;
                 contentAlertsView.Hidden = true;
                 alertsTable.Hidden = false;
-                locationTable.Hidden = true;
+                if (locationTable != null) locationTable.Hidden = true;
                 locationButton.SetTitleColor(UIColor.White, UIControlState.Normal);
                 alertsButton.SetTitleColor(Constants.Color.SAOLightAccent, UIControlState.Normal);
                 contentButton.SetTitleColor(UIColor.White, UIControlState.Normal);
@@ -435,9 +434,8 @@ namespace VelriDor
                     pushManager.SubscribeToTopic(thisTopic.Identifier, dataId, null).ContinueWith(task =>
                     {
 
-                        // Result blocks until the subscribe task finishes and rethrows its
-                        // exception, after which the HUD is never hidden.
-                        var success = task.Result;
+                        // A faulted or cancelled subscribe task counts as a failed subscribe.
+                        var success = !task.IsFaulted && !task.IsCanceled && task.Result;
                         this.BeginInvokeOnMainThread(() =>
                         {
                             var currentValue = SettingsManager.Read<bool?>(thisTopic.Identifier);
@@ -487,7 +485,7 @@ namespace VelriDor
 
                     pushManager.UnsubscribeFromTopic(subscription).ContinueWith(task =>
                     {
-                        var success = task.Result;
+                        var success = !task.IsFaulted && !task.IsCanceled && task.Result;
                         this.BeginInvokeOnMainThread(() =>
                         {
 
