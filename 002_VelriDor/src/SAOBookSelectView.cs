@@ -99,6 +99,7 @@ namespace VelriDor
             // The shared list is assigned by reference and is never copied, so a change to
             // allBooksList shows up on the next reload.
             tableData.currentBooks = DataManager.Manager.allBooksList;
+            myTable.Frame = new CGRect(0, 60, View.Frame.Size.Width, View.Frame.Size.Height - 60);
             myTable.Source = tableData;
             myTable.BackgroundColor = UIColor.Clear;
             View.AddSubview(myTable);
