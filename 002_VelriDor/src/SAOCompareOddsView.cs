@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Threading;
 using System.Threading.Tasks;
 using UIKit;
 using PIQManager = ZenteTec.PIQManager;
@@ -45,6 +46,8 @@ namespace VelriDor
 		public Dictionary<string, SAOGibObject> oddsCompareGib;
 
 		bool isLegalState = false;
+		// Built with the controller on the main thread; checkGib runs off it and only asks it.
+		readonly SAOOddsCompareWidgetView gibWidget = new SAOOddsCompareWidgetView();
 
 		UIScrollView teamsScroll = new UIScrollView();
 		UIScrollView oddsScroll = new UIScrollView();
@@ -78,6 +81,8 @@ namespace VelriDor
 		private NSObject betListObserver;
 
 		string betType = "";
+
+		private int dataRequest = 0;
 
 		public SAOCompareOddsView() : base()
 		{
@@ -207,6 +212,31 @@ namespace VelriDor
 
 		}
 
+		public override void ViewWillAppear(bool animated)
+		{
+			base.ViewWillAppear(animated);
+			if (betListObserver == null)
+			{
+				betListObserver = NSNotificationCenter.DefaultCenter.AddObserver((NSString)"BETSLIP_UPDATE", notification => {
+					this.BeginInvokeOnMainThread(() =>
+					{
+						setupOdds(this.betType);
+					});
+				});
+				setupOdds(betType);
+			}
+		}
+
+		public override void ViewDidDisappear(bool animated)
+		{
+			base.ViewDidDisappear(animated);
+			if (betListObserver != null)
+			{
+				NSNotificationCenter.DefaultCenter.RemoveObserver(betListObserver);
+				betListObserver = null;
+			}
+		}
+
 		/// <summary>
 		/// Returns a fresh indicator that is not added to the view, so nothing is displayed.
 		/// </summary>
@@ -282,8 +312,7 @@ namespace VelriDor
 						oddsCompareGib = JsonConvert.DeserializeObject<Dictionary<string, SAOGibObject>>(result, DefaultSerializerSettings);
 						if (oddsCompareGib != null)
 						{
-							var view = new SAOOddsCompareWidgetView();
-							if (view.isLegalState(oddsCompareGib))
+							if (gibWidget.isLegalState(oddsCompareGib))
 							{
 								isLegalState = true;
 							}
@@ -308,10 +337,6 @@ namespace VelriDor
 			storedCounter += 1;
 			SettingsManager.Write<long>("ODDSCOMPARE", storedCounter);
 			OneSignalSDK.DotNet.OneSignal.User.AddTag("oddscompare", storedCounter.ToString());
-
-			// This runs on the main thread before the grid is built. The layout and the first odds
-			// draw therefore already see the final isLegalState.
-			checkGib();
 
 			View.BackgroundColor = UIColor.White;
 
@@ -591,9 +616,16 @@ namespace VelriDor
 				hud = ShowHUD(View, "Please Wait", "Loading");
 			});
 
+			// The geotarget check runs off the main thread before the first load, so the first
+			// odds draw sees the final isLegalState. Layout is refreshed once it is known.
 			Task.Run(() =>
 			{
+				checkGib();
 				getData();
+				BeginInvokeOnMainThread(() =>
+				{
+					ViewDidLayoutSubviews();
+				});
 			});
 
 			// The bet slip is added last and brought to the front so it stays above the grid and
@@ -1914,6 +1946,7 @@ namespace VelriDor
 			// The date sent is UTC minus ten hours. Early-morning UTC times therefore still
 			// request the previous calendar day: 2024-05-02 06:00 UTC asks for 2024-05-01.
 			DateTime currentDate = DateTime.UtcNow.AddHours(-10);
+			int request = Interlocked.Increment(ref dataRequest);
 
 			Task<SAOScoresData> task1 = Task.Run(() =>
 			{
@@ -1921,9 +1954,9 @@ namespace VelriDor
 			});
 
 
-			// Result blocks until the fetch finishes. myData is replaced before any main-thread
-			// drawing reads it.
-			myData = task1.Result;
+			// Result blocks until the fetch finishes. myData is replaced on the main thread, and
+			// only by the latest request.
+			SAOScoresData result = task1.Result;
 			// A missing delegate or book data leaves the list null. The next check turns that into
 			// an empty list, so every later loop over books simply draws no columns.
 			myBookslist = (UIApplication.SharedApplication?.Delegate as AppDelegate).myBooksData?.data;
@@ -1934,6 +1967,11 @@ namespace VelriDor
 
 			BeginInvokeOnMainThread(() =>
 			{
+				if (request != Volatile.Read(ref dataRequest))
+				{
+					return;
+				}
+				myData = result;
 				// A null response or null data leaves the previous grid on screen. Nothing is
 				// cleared in that case.
 				if ((myData != null) && (myData.data != null))

@@ -50,6 +50,7 @@ namespace UIKit
 		public virtual void ViewWillAppear(bool animated) { }
 		public virtual void ViewDidAppear(bool animated) { }
 		public virtual void ViewWillDisappear(bool animated) { }
+		public virtual void ViewDidDisappear(bool animated) { }
 		public virtual void ViewDidLayoutSubviews() { }
 		public virtual void DidReceiveMemoryWarning() { }
 
@@ -219,6 +220,7 @@ namespace UIKit
 			if (appearance != Appearance.Disappearing)
 				return;
 			appearance = Appearance.Hidden;
+			ViewDidDisappear(animated);
 			foreach (var child in children.ToArray())
 				child.EndDisappearance(animated);
 			foreach (var loose in View.LooseControllers(false))
