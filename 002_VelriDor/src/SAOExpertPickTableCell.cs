@@ -281,7 +281,7 @@ namespace VelriDor
                     else
                     {
                         SAOSavedProp saoSaved = new SAOSavedProp();
-                        saoSaved.date = (long)thisGame?.date;
+                        saoSaved.date = (long)(thisGame?.date ?? 0);
                         saoSaved.propid = thisPick?.market?.id;
                         currentSavedProps.Add(saoSaved);
                         favorite.SetBackgroundImage(UIImage.FromBundle("star_icon_full"), UIControlState.Normal);
@@ -478,7 +478,7 @@ namespace VelriDor
                 html = "";
             //Find all placed of <div>insert this just below your &lt;body&gt; tag.</div>
             //and replace with ""
-            Regex removeDiv = new Regex("<div.*/div>", RegexOptions.IgnoreCase);
+            Regex removeDiv = new Regex("<div.*?/div>", RegexOptions.IgnoreCase);
             MatchCollection divFound = removeDiv.Matches(html);
            
             Console.WriteLine("{0} matches found in:\n   {1}",
@@ -491,7 +491,7 @@ namespace VelriDor
             Regex removeBreak = new Regex("\r\n", RegexOptions.IgnoreCase);
             html = removeBreak.Replace(html, "<br>");
 
-            Regex removeSpan = new Regex("<span.*</span>", RegexOptions.IgnoreCase);
+            Regex removeSpan = new Regex("<span.*?</span>", RegexOptions.IgnoreCase);
             html = removeSpan.Replace(html, "");
             
             Regex removeP = new Regex("<p>", RegexOptions.IgnoreCase);
@@ -608,7 +608,7 @@ namespace VelriDor
             username.Text = pick?.user?.slug != null ? pick.user.slug.ToUpper() : "";
 
 			var tags = OneSignal.User.GetTags();
-			var key = "action_" + thisPick.user.guid + "_picks";
+			var key = "action_" + thisPick.user?.guid + "_picks";
 			if (tags.ContainsKey (key) && tags [key] != null && tags [key].ToString ().Equals ("1"))
 				bell.SetImage(UIImage.FromBundle ("bell_full"), UIControlState.Normal);
 			else
@@ -672,10 +672,10 @@ namespace VelriDor
 			// Stars take the place of units. Only picks without a rating show their weight.
 			if (pick.rating != null && !pick.rating.Equals("")) {
 				double rating = 3.0;
-				Double.TryParse (pick.rating, out rating);
+				Double.TryParse (pick.rating, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out rating);
                 // A rating that fails to parse leaves the variable at 0, not 3, because TryParse
                 // overwrites its out argument. Fractions are truncated, so 4.7 shows four stars.
-                units.AttributedText = GetAttributedStars((int)rating);
+                units.AttributedText = GetAttributedStars(Math.Clamp((int)rating, 0, 5));
 			} else {
 				units.Text = "Units: " + pick.weight;
 			}
