@@ -121,7 +121,7 @@ namespace VelriDor
                         // The parlay market must match both the game of the row and the odds id of
                         // the pick's market; a null entry or one without a game or odds id is
                         // skipped.
-                        var filtered = parlayMarketsForPicks.Where(arg => arg != null).ToList().Where(arg => arg.game != null && arg.game.id.Equals(thisGame.id)).ToList().Where(arg => arg.odds?.id != null && arg.odds.id.Equals(thisPick?.market?.id)).ToList();
+                        var filtered = parlayMarketsForPicks.Where(arg => arg != null).ToList().Where(arg => arg.game != null && thisGame != null && arg.game.id.Equals(thisGame.id)).ToList().Where(arg => arg.odds?.id != null && arg.odds.id.Equals(thisPick?.market?.id)).ToList();
                         if (filtered.Count > 0)
                         {
                             thisParlayMarket = filtered[0];
