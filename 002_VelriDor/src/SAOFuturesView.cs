@@ -185,9 +185,9 @@ namespace VelriDor
             UIApplication.SharedApplication.SetStatusBarStyle(UIStatusBarStyle.LightContent, false);
             SetNeedsStatusBarAppearanceUpdate();
 
-            // Runs synchronously on the calling thread and finishes before the region check
-            // further down, which depends on the oddsCompareGib it fills.
-            checkGib();
+            // Runs on a background task; the region check further down waits for it, because it
+            // depends on the oddsCompareGib it fills.
+            Task gibTask = Task.Run(() => checkGib());
             View.BackgroundColor = UIColor.White;
 
             header.Frame = new CoreGraphics.CGRect(0, 0, View.Frame.Size.Width, 60);
@@ -356,9 +356,11 @@ namespace VelriDor
                 getData();
             });
 	        // This check reads oddsCompareGib, so checkGib must have finished first; that is why
-	        // it runs synchronously near the top of ViewDidLoad. If the request failed, the
-	        // dictionary is still null at this point. When the region is not allowed, the method
+	        // it runs on the main thread once the background checkGib task completes. If the request failed, the
+	        // dictionary is still null at this point. When the region is not allowed, the callback
 	        // returns here, betSlipView stays null and no bet slip is added.
+	        gibTask.ContinueWith(t => BeginInvokeOnMainThread(() =>
+	        {
 	        if (!AppHelper.isLegalState(oddsCompareGib, SettingsManager.Read<string>("STATE")))
 	        {
 		        return;
@@ -371,6 +373,7 @@ namespace VelriDor
             betSlipView.updateBetslip();
             betSlipView.SetupShadow();
             this.View.BringSubviewToFront(betSlipView.View);
+	        }));
 
         }
 	    void openAffiliatePage(string bookname, SAOOdds theseOdds = null, string side = null)
