@@ -16,6 +16,8 @@ namespace VelriDor
 {
     public partial class SAOHomePage : RGViewController, IUICollectionViewDelegate, IUIScrollViewDelegate, IBetSlipChangeListener
     {
+        readonly TaskCompletionSource<bool> viewSetupDone = new TaskCompletionSource<bool>();
+
         UIView getPropcastView()
         {
             // Builds the PropCast preview card for the preferred sport. Returns null when the
@@ -29,8 +31,8 @@ namespace VelriDor
             }
 
             var reviewView = new UIView();
-            // The starting height of 365 only positions the footer icon, label and arrow below.
-            // The frame is recomputed once the table's content height is known.
+            // The starting height of 365 is replaced once the table's content height is known;
+            // the footer icon, label and arrow are then placed again at the new bottom.
             reviewView.Frame = new CoreGraphics.CGRect(0, 0, View.Frame.Size.Width, 365);
             reviewView.BackgroundColor = UIColor.White;
             reviewView.Layer.CornerRadius = 14;
@@ -39,8 +41,8 @@ namespace VelriDor
             var propcastIcon = new UIImageView();
             propcastIcon.TintColor = Constants.Color.SAOLightAccent;
             propcastIcon.Image = UIImage.FromBundle("propcast_tab").ImageWithRenderingMode(UIImageRenderingMode.AlwaysTemplate);
-            // The footer items are placed relative to the starting 365-point height. With 365 the
-            // icon sits at y = 326.
+            // The footer items sit relative to the card's bottom (with 365 the icon is at y = 326)
+            // and are placed again once the card's final height is known.
             propcastIcon.Frame = new CGRect(15, reviewView.Frame.Size.Height - 39, 28, 28);
             reviewView.AddSubview(propcastIcon);
 
@@ -160,6 +162,9 @@ namespace VelriDor
             placeholderView.ReloadData();
             placeholderView.Frame = new CGRect(0, 44, View.Frame.Size.Width, placeholderView.ContentSize.Height);
             reviewView.Frame = new CGRect(0, 0, View.Frame.Size.Width, 95 + placeholderView.Frame.Size.Height);
+            propcastIcon.Frame = new CGRect(15, reviewView.Frame.Size.Height - 39, 28, 28);
+            propDescriptionLabel.Frame = new CGRect(55, reviewView.Frame.Size.Height - 50, 200, 50);
+            arrow_right_view.Frame = new CGRect(reviewView.Frame.Size.Width - 20, reviewView.Frame.Size.Height - 30, 5, 10);
             reviewView.AddSubview(placeholderView);
 
             var outcomeButton = new UIButton();
@@ -259,8 +264,8 @@ namespace VelriDor
 
         void setupSports()
         {
-            // Blocks on the sports list. ViewDidLoad calls this inside Task.Run(...).Wait(), so
-            // the UI thread is held until the list arrives.
+            // Blocks on the sports list. ViewDidLoad awaits this inside Task.Run(...), so
+            // the UI thread stays free until the list arrives.
             EBSportDataObject allResponse = DataManager.Manager.getSportsList().Result;
             if (allResponse?.data is not null)
             {
@@ -321,10 +326,6 @@ namespace VelriDor
             moreButton.HorizontalAlignment = UIControlContentHorizontalAlignment.Left;
             View.AddSubview(moreButton);
 
-            // Must finish before the bet slip check in ViewDidAppear, which reads oddsCompareGib.
-            // The await yields, so ViewDidAppear may run before the rest of this method.
-            await checkOddsCompareGib();
-
             moreButton.TouchUpInside += delegate
             {
                 var moreView = new MoreViewController();
@@ -340,15 +341,6 @@ namespace VelriDor
 
             View.AddSubview(sportsScroll);
            
-            // Sports and their override dates must be loaded before the buttons are built and
-            // currentDate is used.
-            Task.Run(() =>
-            {
-                setupSports();
-            }).Wait();
-
-            setupSportsButtons();
-            
             UICollectionViewFlowLayout layout = new UICollectionViewFlowLayout
             {
                 ItemSize = new CGSize(View.Frame.Width, 100),
@@ -363,9 +355,22 @@ namespace VelriDor
 
             dataSource = new HomePageDataSource(this);
             View.AddSubview(collectionView);
+
+            // The odds check, and the sports with their override dates, load off the main thread
+            // once the collection view exists, which the first layout needs. The buttons are built
+            // after, and ViewDidAppear waits for viewSetupDone before it reads oddsCompareGib and
+            // the buttons.
+            await Task.Run(() =>
+            {
+                checkOddsCompareGib().Wait();
+                setupSports();
+            });
+
+            setupSportsButtons();
+            viewSetupDone.TrySetResult(true);
         }
 
-        public override void ViewDidAppear(bool animated)
+        public override async void ViewDidAppear(bool animated)
         {
             base.ViewDidAppear(animated);
 
@@ -373,6 +378,8 @@ namespace VelriDor
 
             try
             {
+                await viewSetupDone.Task;
+
                 // Falls back to sport 1 when the preferred sport is not on the dashboard, so a
                 // matching button always exists.
                 if (DataManager.Manager.SAODashboardSports.Where(arg => arg.Id == DataManager.Manager.PreferredSport.Id).ToList().Count == 0)
