@@ -401,10 +401,10 @@ namespace VelriDor
 			image.ClipsToBounds = true;
 			view.AddSubview (image);
 
-			view.Frame = new CGRect (0f, 0f, View.Frame.Size.Width, height);
+			view.Frame = new CGRect (0f, 0f, View.Frame.Size.Width, height * heightMultiplier);
 
 			UIButton button = new UIButton ();
-			button.Frame = new CGRect (0, 0, view.Frame.Size.Width, height);
+			button.Frame = new CGRect (0, 0, view.Frame.Size.Width, height * heightMultiplier);
 			view.AddSubview (button);
 			button.TouchUpInside += (sender, e) => {
 				// The preferred sport is set before the bracket view is created, so that view
