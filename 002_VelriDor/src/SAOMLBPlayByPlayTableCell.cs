@@ -234,11 +234,10 @@ namespace VelriDor
 				UIColor firstColor = Constants.Color.SAOTeam1;
 				UIColor secondColor = Constants.Color.SAOTeam1Secondary;
 
-				// The null checks read the home team's colours, but the colours applied come from
-				// the batting team.
+				// The null checks and the colours applied both come from the batting team.
 				if (game != null)
 				{
-					if (game.home?.colors?.primary != null)
+					if (thisTeam?.colors?.primary != null)
 					{
 						firstColor = UIColor.Clear.FromHexString(thisTeam?.colors?.primary);
 					}
@@ -246,7 +245,7 @@ namespace VelriDor
 
 				if (game != null)
 				{
-					if (game.home?.colors?.secondary != null)
+					if (thisTeam?.colors?.secondary != null)
 					{
 						secondColor = UIColor.Clear.FromHexString(thisTeam?.colors?.secondary);
 					}
