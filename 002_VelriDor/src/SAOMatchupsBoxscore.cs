@@ -39,6 +39,7 @@ namespace VelriDor{
         UIScrollView scrollView = new UIScrollView();
         bool isdragging = false;
         float currentScrollY = 0;
+        SAOGame currentGame;
 
     	public SAOMatchupsBoxscore(UIViewController main){
     		parent = main;
@@ -108,8 +109,7 @@ namespace VelriDor{
                     homeTeam.SetTitle(game?.home?.mascot, UIControlState.Normal);    
                 }
 
-                // The button handlers capture the game passed on the first call. A tap therefore
-                // redraws with that game, while setup redraws with the newer game passed in later.
+                // The button handlers redraw with the game most recently passed to setup.
                 awayTeam.TouchUpInside+= (sender, e) => {
                     currentSelected = 0;
                     awayTeam.SetTitleColor(Constants.Color.SAOLightAccent, UIControlState.Normal);
@@ -118,7 +118,7 @@ namespace VelriDor{
                     homeTeam.SetTitleColor(Constants.Color.EBDarkText, UIControlState.Normal);
                     homeTeam.BackgroundColor = UIColor.Clear;
 
-                    makeBoxScore(game);
+                    makeBoxScore(currentGame);
                 };
 
                 homeTeam.TouchUpInside+= (sender, e) => {
@@ -128,7 +128,7 @@ namespace VelriDor{
 
                     awayTeam.SetTitleColor(Constants.Color.EBDarkText, UIControlState.Normal);
                     awayTeam.BackgroundColor = UIColor.Clear;
-                    makeBoxScore(game, false);
+                    makeBoxScore(currentGame, false);
                 };
 
                 
@@ -140,6 +140,7 @@ namespace VelriDor{
                 }
             }
 
+            currentGame = game;
             if(currentSelected == 0){
 
                 awayTeam.SetTitleColor(Constants.Color.SAOLightAccent, UIControlState.Normal);
@@ -289,12 +290,12 @@ namespace VelriDor{
                                 if(data.Key.ToLower().Equals("name")){
                                     string s = "";
                                     // Shortens the name to an initial plus the remaining words, so
-                                    // "John Smith" becomes "J. Smith". An empty first word, for
-                                    // example from a leading space, throws here.
+                                    // "John Smith" becomes "J. Smith". An empty first word adds
+                                    // no initial.
                                     List<string> names = data.Value.ToString().Split(" ").ToList();
                                     for(int i =0; i < names.Count; i++){
                                         if(i == 0){
-                                            s+= names[0].ElementAt(0).ToString()+".";
+                                            s+= names[0].Length > 0 ? names[0].ElementAt(0).ToString()+"." : "";
                                         }else{
                                             s+= " "+names[i];
                                         }
