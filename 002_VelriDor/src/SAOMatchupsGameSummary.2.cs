@@ -334,7 +334,7 @@ namespace VelriDor
                         thisGame.boxscore.stats.home.TryGetValue("passing", out homeCurrentPlayers);
                         // The away leader is the player with the most passing yards. A player
                         // without the key sorts as 0.
-                        awayCurrentPlayers = awayCurrentPlayers.OrderByDescending(arg => arg.GetValueOrDefault("payds", 0)).ToList();
+                        awayCurrentPlayers = (awayCurrentPlayers ?? new List<Dictionary<string, object>>()).OrderByDescending(arg => arg.GetValueOrDefault("payds", 0)).ToList();
                         if(awayCurrentPlayers.Count > 0){
 							topName = awayCurrentPlayers[0].GetValueOrDefault("name", "").ToString();
 							// This reads like "20/31 245 yds 2 td 1 int". Any missing field shows
@@ -347,7 +347,7 @@ namespace VelriDor
                         }
 						// The home side is sorted and checked on its own, so one team with no
 						// players still lets the other show.
-						homeCurrentPlayers = homeCurrentPlayers.OrderByDescending(arg => arg.GetValueOrDefault("payds", 0)).ToList();
+						homeCurrentPlayers = (homeCurrentPlayers ?? new List<Dictionary<string, object>>()).OrderByDescending(arg => arg.GetValueOrDefault("payds", 0)).ToList();
 						if (homeCurrentPlayers.Count > 0)
 						{
 							bottomName = homeCurrentPlayers[0].GetValueOrDefault("name", "").ToString();
@@ -362,7 +362,7 @@ namespace VelriDor
                         thisGame.boxscore.stats.away.TryGetValue("rushing", out awayCurrentPlayers);
 						thisGame.boxscore.stats.home.TryGetValue("rushing", out homeCurrentPlayers);
 						// The rushing leader is the player with the most rushing yards.
-						awayCurrentPlayers = awayCurrentPlayers.OrderByDescending(arg => arg.GetValueOrDefault("ruyds", 0)).ToList();
+						awayCurrentPlayers = (awayCurrentPlayers ?? new List<Dictionary<string, object>>()).OrderByDescending(arg => arg.GetValueOrDefault("ruyds", 0)).ToList();
 						if (awayCurrentPlayers.Count > 0)
 						{
 							topName = awayCurrentPlayers[0].GetValueOrDefault("name", "").ToString();
@@ -371,7 +371,7 @@ namespace VelriDor
 								awayCurrentPlayers[0].GetValueOrDefault("ruyds", 0) + " yds " +
 								awayCurrentPlayers[0].GetValueOrDefault("td", 0) + " td ";
 						}
-						homeCurrentPlayers = homeCurrentPlayers.OrderByDescending(arg => arg.GetValueOrDefault("ruyds", 0)).ToList();
+						homeCurrentPlayers = (homeCurrentPlayers ?? new List<Dictionary<string, object>>()).OrderByDescending(arg => arg.GetValueOrDefault("ruyds", 0)).ToList();
 						if (homeCurrentPlayers.Count > 0)
 						{
 							bottomName = homeCurrentPlayers[0].GetValueOrDefault("name", "").ToString();
@@ -384,7 +384,7 @@ namespace VelriDor
 						thisGame.boxscore.stats.away.TryGetValue("receiving", out awayCurrentPlayers);
 						thisGame.boxscore.stats.home.TryGetValue("receiving", out homeCurrentPlayers);
 						// The receiving leader is the player with the most receiving yards.
-						awayCurrentPlayers = awayCurrentPlayers.OrderByDescending(arg => arg.GetValueOrDefault("reyds", 0)).ToList();
+						awayCurrentPlayers = (awayCurrentPlayers ?? new List<Dictionary<string, object>>()).OrderByDescending(arg => arg.GetValueOrDefault("reyds", 0)).ToList();
 						if (awayCurrentPlayers.Count > 0)
 						{
 							topName = awayCurrentPlayers[0].GetValueOrDefault("name", "").ToString();
@@ -394,7 +394,7 @@ namespace VelriDor
 								awayCurrentPlayers[0].GetValueOrDefault("reyds", 0) + " yds " +
 								awayCurrentPlayers[0].GetValueOrDefault("td", 0) + " td ";
 						}
-						homeCurrentPlayers = homeCurrentPlayers.OrderByDescending(arg => arg.GetValueOrDefault("reyds", 0)).ToList();
+						homeCurrentPlayers = (homeCurrentPlayers ?? new List<Dictionary<string, object>>()).OrderByDescending(arg => arg.GetValueOrDefault("reyds", 0)).ToList();
 						if (homeCurrentPlayers.Count > 0)
 						{
 							bottomName = homeCurrentPlayers[0].GetValueOrDefault("name", "").ToString();
