@@ -932,8 +932,8 @@ namespace VelriDor
                     closingAway.Layer.BorderColor = Constants.Color.SAOWinningBet.CGColor;
                 }
                 // The same over test against the opening total, painted on the second pair of
-                // cells. It is not limited to finished games.
-                if (thisGame.home.score + thisGame.away.score >
+                // cells when they show the opening line, that is in every state but live.
+                if (!thisGame.state.ToLower().Equals("live") && thisGame.home.score + thisGame.away.score >
                     (theseOdds?.open?.total?.value != null ? theseOdds?.open?.total?.value : 0))
                 {
                     liveAway.BackgroundColor = Constants.Color.SAOWinningBackground;
