@@ -263,7 +263,7 @@ namespace VelriDor
             else if (!ballsTerrgory && ballsPoss) {
                 yardLine = status?.yardline ?? 0;
                 ballone = yardLine - (float)(status?.distance ?? 0);
-                if (ballone < 10) {
+                if (ballone <= 0) {
                     ballsView.Hidden = true;
                 }
                 else
