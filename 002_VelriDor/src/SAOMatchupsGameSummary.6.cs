@@ -456,7 +456,7 @@ namespace VelriDor
                 HeaderView.AddSubview(headerLabelOne);
             } else {
                 headerLabelOne = new UILabel();
-                headerLabelOne.Text = "1st Inning";
+                headerLabelOne.Text = InningLabel(section);
                 headerLabelOne.TextAlignment = UITextAlignment.Left;
                 headerLabelOne.TextColor = Constants.Color.EBDarkText;
                 headerLabelOne.Font = UIFont.SystemFontOfSize(12, UIFontWeight.Semibold);
@@ -493,6 +493,17 @@ namespace VelriDor
 		public override nfloat GetHeightForHeader(UITableView tableView, nint section)
 		{
             return 30;
+		}
+
+		private static string InningLabel(nint section)
+		{
+			int n = (int)section + 1;
+			string suffix = (n % 100 >= 11 && n % 100 <= 13) ? "th"
+				: n % 10 == 1 ? "st"
+				: n % 10 == 2 ? "nd"
+				: n % 10 == 3 ? "rd"
+				: "th";
+			return n + suffix + " Inning";
 		}
 	}
 }
