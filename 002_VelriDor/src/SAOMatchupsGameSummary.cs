@@ -57,9 +57,9 @@ namespace VelriDor
             stackView.Frame = new CGRect(0, 0, scrollView.Frame.Size.Width, thisView.Frame.Size.Height);
             stackView.Axis = UILayoutConstraintAxis.Vertical;
             stackView.Alignment = UIStackViewAlignment.Center;
-            // With FillEqually every arranged view would get the same height. Each section also
+            // With Fill every arranged view keeps its own height. Each section also
             // carries an explicit height constraint taken from its own frame.
-            stackView.Distribution = UIStackViewDistribution.FillEqually;
+            stackView.Distribution = UIStackViewDistribution.Fill;
             stackView.Spacing = 7;
 
             stackView.TranslatesAutoresizingMaskIntoConstraints = false;
