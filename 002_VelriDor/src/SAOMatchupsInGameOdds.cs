@@ -521,13 +521,13 @@ namespace VelriDor
                 //game end checks
                 if (thisGame.state.Equals("Postgame"))
                 {
-                    // Postgame spread highlighting expects both the current and the open spread
-                    // value to be present. The values are rebuilt as signed numbers from the
+                    // A missing current or open spread value leaves that column unhighlighted. The
+                    // values are rebuilt as signed numbers from the
                     // favourite symbols, so -3.5 and +3.5 come from a single unsigned value.
-                    double currawayvalue = Double.Parse((theseOdds?.current?.spread?.value == null) ? "" : curAway_symbol + theseOdds?.current?.spread?.value);
-                    double currhomevalue = Double.Parse((theseOdds?.current?.spread?.value == null) ? "" : curHome_symbol + theseOdds?.current?.spread?.value);
-                    double openawayvalue = Double.Parse((theseOdds?.open?.spread?.value == null) ? "" : curAway_symbol + theseOdds?.open?.spread?.value);
-                    double openhomevalue = Double.Parse((theseOdds?.open?.spread?.value == null) ? "" : curHome_symbol + theseOdds?.open?.spread?.value);
+                    double? currawayvalue = (theseOdds?.current?.spread?.value == null) ? (double?)null : Double.Parse(curAway_symbol + theseOdds?.current?.spread?.value);
+                    double? currhomevalue = (theseOdds?.current?.spread?.value == null) ? (double?)null : Double.Parse(curHome_symbol + theseOdds?.current?.spread?.value);
+                    double? openawayvalue = (theseOdds?.open?.spread?.value == null) ? (double?)null : Double.Parse(openAway_symbol + theseOdds?.open?.spread?.value);
+                    double? openhomevalue = (theseOdds?.open?.spread?.value == null) ? (double?)null : Double.Parse(openHome_symbol + theseOdds?.open?.spread?.value);
                     double? awayscore = thisGame.away.score;
                     double? homescore = thisGame.home.score;
 
