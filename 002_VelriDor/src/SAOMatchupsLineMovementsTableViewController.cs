@@ -443,8 +443,18 @@ namespace VelriDor
 			movement_time.Text = gameTime.ToString("MM/dd h:mm tt");
 
 			// Each market block only writes its labels when that market is present. Labels from a
-			// previous row are not cleared here or in PrepareForReuse, so a reused cell keeps the
-			// old spread, total or moneyline text when the new row lacks that market.
+			// previous row are cleared first, so a reused cell shows blank spread, total or
+			// moneyline text when the new row lacks that market.
+			spread_top.Text = "";
+			spread_top_odds.Text = "";
+			spread_bottom.Text = "";
+			spread_bottom_odds.Text = "";
+			total_top.Text = "";
+			total_top_odds.Text = "";
+			total_bottom.Text = "";
+			total_bottom_odds.Text = "";
+			moneyline_top.SetTitle("", UIControlState.Normal);
+			moneyline_bottom.SetTitle("", UIControlState.Normal);
 			if (theseOdds?.spread != null)
 			{
 				// The same absolute value is shown on both lines with opposite signs; only which
