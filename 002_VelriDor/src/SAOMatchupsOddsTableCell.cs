@@ -63,12 +63,13 @@ namespace VelriDor
 		SAOParlayMarket moneylineTopMarket;
 		SAOParlayMarket totalTopMarket;
 		SAOParlayMarket totalBottomMarket;
+		bool isLiveGame;
+		string logoUrl;
 
 		public SAOMatchupsOddsTableCell(NSString cellId) : base(UITableViewCellStyle.Default, cellId) {
 
 			// This constructor runs before any game is assigned, so saoGame is null and isLive is
-			// false. The tap handlers installed here therefore always compare against the current
-			// odds.
+			// false. The tap handlers read isLiveGame, which UpdateCell sets on each binding.
 			bool isLive = saoGame?.state?.ToLower()?.Equals("live") == true;
 
 			SetupViews(isLive);
@@ -235,9 +236,8 @@ namespace VelriDor
 			// are left out here and are added only when a price is selected.
 			ContentView.AddSubviews(total_bottom_bg, total_top_bg, spread_bottom_bg, spread_top_bg, siteImage, home_name, away_name, spread_top, spread_top_odds, spread_bottom, spread_bottom_odds, total_top, total_top_odds, total_bottom, total_bottom_odds, moneyline_top, moneyline_bottom);
 
-			// The handlers capture the isLive passed to SetupViews, and it stays fixed for this
-			// cell. A later UpdateCell with a different isLive changes how the labels are painted,
-			// but not which comparison these taps use.
+			// The handlers read isLiveGame when tapped, so they use the same comparison as the
+			// latest binding painted with.
 			spread_top_bg.TouchUpInside += (sender, e) => 
 			{
 				// Top row is always the away side and bottom row the home side. For spread and
@@ -245,7 +245,7 @@ namespace VelriDor
 				// home.
 				spreadTopMarket = PIQManager.CreateParlayMarket(DataManager.Manager.PreferredSport.Hashtag.ToLower(), saoGame, myOddsSet.Key, theseOdds.spread, "away");
 				var isBest = DataManager.Manager.isBestSpread(saoGame.odds.current.spread.comparison, theseOdds.spread, false);
-				if (isLive) {
+				if (isLiveGame) {
 					isBest = DataManager.Manager.isBestSpread(saoGame.odds.live.spread.comparison, theseOdds.spread, false);
 				}
 
@@ -282,8 +282,7 @@ namespace VelriDor
 					else {
 						// Only this handler has a third, gold state for a price that is not the
 						// overall best. It is decided by the overload that takes the book key.
-						// This overload reads the current comparison even when the game is live.
-						if (DataManager.Manager.isBestSpread(saoGame.odds.current.spread.comparison, theseOdds.spread, false, myOddsSet.Key, true)) {
+						if (DataManager.Manager.isBestSpread((isLiveGame ? saoGame.odds.live : saoGame.odds.current).spread.comparison, theseOdds.spread, false, myOddsSet.Key, true)) {
 	                    	spread_top_bg.BackgroundColor = Color.SAOGoldBG;
 				            spread_top_bg.Layer.BorderColor = Color.SAOGoldBorder.CGColor;
 		                }
@@ -294,7 +293,7 @@ namespace VelriDor
 			spread_bottom_bg.TouchUpInside += (sender, e) =>
 			{
 				var isBest = DataManager.Manager.isBestSpread(saoGame.odds.current.spread.comparison, theseOdds.spread, true);
-				if (isLive) {
+				if (isLiveGame) {
 					isBest = DataManager.Manager.isBestSpread(saoGame.odds.live.spread.comparison, theseOdds.spread, true);
 				}
 
@@ -332,7 +331,7 @@ namespace VelriDor
 			moneyline_top.TouchUpInside += (sender, e) =>
 			{
 				var isBest = DataManager.Manager.isBestMoneyline(saoGame.odds.current.moneyline.comparison, theseOdds.moneyline, false);
-				if (isLive) {
+				if (isLiveGame) {
 					isBest = DataManager.Manager.isBestMoneyline(saoGame.odds.live.moneyline.comparison, theseOdds.moneyline, false);
 				}
 
@@ -369,7 +368,7 @@ namespace VelriDor
 			moneyline_bottom.TouchUpInside += (sender, e) =>
 			{
 				var isBest = DataManager.Manager.isBestMoneyline(saoGame.odds.current.moneyline.comparison, theseOdds.moneyline, true);
-				if (isLive) {
+				if (isLiveGame) {
 					isBest = DataManager.Manager.isBestMoneyline(saoGame.odds.live.moneyline.comparison, theseOdds.moneyline, true);
 				}
 
@@ -409,7 +408,7 @@ namespace VelriDor
 			total_top_bg.TouchUpInside += (sender, e) =>
 			{
 				var isBest = DataManager.Manager.isBestTotal(saoGame.odds.current.total.comparison, theseOdds.total, true);
-				if (isLive) {
+				if (isLiveGame) {
 					isBest = DataManager.Manager.isBestTotal(saoGame.odds.live.total.comparison, theseOdds.total, true);
 				}
 
@@ -447,7 +446,7 @@ namespace VelriDor
 			total_bottom_bg.TouchUpInside += (sender, e) =>
 			{
 				var isBest = DataManager.Manager.isBestTotal(saoGame.odds.current.total.comparison, theseOdds.total, false);
-				if (isLive) {
+				if (isLiveGame) {
 					isBest = DataManager.Manager.isBestTotal(saoGame.odds.live.total.comparison, theseOdds.total, false);
 				}
 
@@ -488,6 +487,7 @@ namespace VelriDor
 		/// the same for a reused cell.
 		/// </summary>
 		public SAOMatchupsOddsTableCell(NSString reuseIdentifier, KeyValuePair<string, SAOSet> thisOddsSet, SAOGame game, Dictionary<string, SAOBookObject> books, bool isLive = false) {
+			isLiveGame = isLive;
 			
 			saoGame = game;
 			myOddsSet = thisOddsSet;
@@ -509,6 +509,7 @@ namespace VelriDor
 			SAOBookObject thisBook = new SAOBookObject();
             books.TryGetValue(thisOddsSet.Key, out thisBook);
 
+			logoUrl = thisBook?.logo;
 			// The logo is fetched off the main thread because NSData.FromUrl blocks until the
 			// download finishes.
 			Task.Run(() => {
@@ -538,7 +539,7 @@ namespace VelriDor
             BeginInvokeOnMainThread(() => {
                 var image = new UIImage();
                 var scale = UIScreen.MainScreen.Scale;
-                if (img != null) {
+                if (img != null && url == logoUrl) {
                     // Loading with the screen scale makes the image's point size match its pixel
                     // density on Retina displays.
                     image = UIImage.LoadFromData(img, scale);
@@ -563,6 +564,7 @@ namespace VelriDor
 		/// branch fully.
 		/// </summary>
 		public void UpdateCell(KeyValuePair<string, SAOSet> thisOddsSet, SAOGame game, Dictionary<string, SAOBookObject> books, bool isLive = false) {
+			isLiveGame = isLive;
 
 			if (DataManager.Manager?.userPreferenceData?.primaryBook?.name != null) {
 				bookname = DataManager.Manager.userPreferenceData.primaryBook.name.ToLower();
@@ -582,6 +584,7 @@ namespace VelriDor
 			SAOBookObject thisBook = new SAOBookObject();
 			books.TryGetValue(thisOddsSet.Key, out thisBook);
 
+			logoUrl = thisBook?.logo;
 			Task.Run(() => {
 				getImage(thisBook.logo);
 			});
@@ -596,9 +599,17 @@ namespace VelriDor
 
 		/// <summary>
 		/// Moneyline prices are shown American-style with an explicit sign: 150 becomes "+150",
-		/// -120 stays "-120", and 0 shows as "0". Nothing is drawn when this book has no moneyline.
+		/// -120 stays "-120", and 0 shows as "0". The prices are cleared when this book has no moneyline.
 		/// </summary>
 		void SetMoneylineOdds(bool isLive) {
+			if (theseOdds?.moneyline == null) {
+				moneyline_top.SetTitle("", UIControlState.Normal);
+				moneyline_bottom.SetTitle("", UIControlState.Normal);
+				moneyline_top.BackgroundColor = Color.SAOLightGray;
+				moneyline_top.Layer.BorderColor = Color.SAOGrayBorder.CGColor;
+				moneyline_bottom.BackgroundColor = Color.SAOLightGray;
+				moneyline_bottom.Layer.BorderColor = Color.SAOGrayBorder.CGColor;
+			}
 			if (theseOdds?.moneyline != null) {
 
 				if (theseOdds.moneyline.away > 0) {
@@ -694,6 +705,16 @@ namespace VelriDor
 		/// with over -110 shows "o45.5" and "-110".
 		/// </summary>
 		void SetTotalOdds(bool isLive) {
+			if (theseOdds?.total == null) {
+				total_top.Text = "";
+				total_top_odds.Text = "";
+				total_bottom.Text = "";
+				total_bottom_odds.Text = "";
+				total_top_bg.BackgroundColor = Color.SAOLightGray;
+				total_top_bg.Layer.BorderColor = Color.SAOGrayBorder.CGColor;
+				total_bottom_bg.BackgroundColor = Color.SAOLightGray;
+				total_bottom_bg.Layer.BorderColor = Color.SAOGrayBorder.CGColor;
+			}
 			if (theseOdds?.total != null) {
 				total_top.Text = "o" + theseOdds.total.value;
 				total_top_odds.Text = theseOdds.total.over + "";
@@ -779,6 +800,12 @@ namespace VelriDor
 		/// Any result other than "away" puts the minus on the home row.
 		/// </summary>
 		void SetSpreadOdds(bool isLive) {
+			if (theseOdds?.spread == null) {
+				spread_top.Text = "";
+				spread_top_odds.Text = "";
+				spread_bottom.Text = "";
+				spread_bottom_odds.Text = "";
+			}
 
 			if (theseOdds?.spread != null) {
 				if (DataManager.Manager.getFavorite(theseOdds.spread).Equals("away")) {
