@@ -101,9 +101,9 @@ public class SAOMatchupsPlayByPlay
 
         if (game?.possessions != null)
         {
-            // This assigns the game's list itself, not a copy, so the reversals below change the
-            // game's possessions and plays in place; each live setup call flips the order again.
-            mlbplaybyplay.possessions = game.possessions;
+            // This assigns a deep copy, so the reversals below never change the game's own
+            // possessions and plays.
+            mlbplaybyplay.possessions = DeepClone(game.possessions);
             if (game.state.ToLower().Equals("live"))
             {
                 mlbplaybyplay.possessions.Reverse();
@@ -155,8 +155,15 @@ public class SAOMatchupsPlayByPlay
             // Shifts the table down 50 points to leave room for the 30 point tab strip placed at y
             // 10.
             playByPlayTable.Frame = new CGRect(0f, 50f, size.Width, size.Height - 50f);
-            // A new strip and new buttons are added on each setup call, on top of any from earlier
-            // calls.
+            // The strip and buttons from earlier setup calls are removed before new ones are added.
+            foreach (UIView oldView in thisView.Subviews)
+            {
+                if (oldView != playByPlayTable)
+                {
+                    oldView.RemoveFromSuperview();
+                }
+            }
+
             UIView quarterView = new UIView();
             quarterView.BackgroundColor = Constants.Color.SAOLightGray;
             quarterView.Frame = new CGRect(10f, 10f, thisView.Frame.Size.Width - 20f, 30f);
