@@ -194,11 +194,11 @@ namespace VelriDor {
 			borderBottom.Frame = new CGRect(0, 29, tableView.Frame.Size.Width, 1);
 			myview.AddSubview(borderBottom);
 
-			// Outside pregame the under column is dropped. The sort button and the actual label
-			// move into its slot, and "OVER" is renamed "CLOSING". The actual button keeps its
-			// pregame frame.
+			// Outside pregame the under column is dropped. The actual label and its sort button
+			// move into its slot, and "OVER" is renamed "CLOSING". The over button stays on the
+			// closing column.
 			if (!gameStatus.Equals("pregame")) {
-				overButton.Frame = new CGRect(tableView.Frame.Size.Width - 132.5, 0, 60, 30);
+				actualButton.Frame = new CGRect(tableView.Frame.Size.Width - 132.5, 0, 60, 30);
 				actual.Frame = new CGRect(tableView.Frame.Size.Width - 132.5, 0, 60, 30);
 				underLbl.Hidden = true;
 				overLbl.Text = "CLOSING";
