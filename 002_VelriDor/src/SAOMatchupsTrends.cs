@@ -1028,7 +1028,7 @@ namespace VelriDor
                         {
                             // Only reached when the away price exists. The favourite side gets the
                             // "-" on the line.
-                            if (DataManager.Manager.getFavorite(theseOdds).Equals("away"))
+                            if ("away".Equals(DataManager.Manager.getFavorite(theseOdds)))
                             {
                                 oddOne = "-" + theseOdds.value;
                                 // The price sign follows the same American odds rule as the
@@ -1049,7 +1049,7 @@ namespace VelriDor
                     {
                         if (theseOdds.home != null)
                         {
-                            if (DataManager.Manager.getFavorite(theseOdds).Equals("home"))
+                            if ("home".Equals(DataManager.Manager.getFavorite(theseOdds)))
                             {
                                 oddOne = "-" + theseOdds.value;
                                 oddTwo = theseOdds.home > 0 ? "+" + theseOdds.home : theseOdds.home.ToString();
