@@ -1231,7 +1231,7 @@ namespace VelriDor
 								spread_top_bg.BackgroundColor = Constants.Color.SAOLightGray;
 								spread_top_bg.Layer.BorderColor = Constants.Color.SAOGrayBorder.CGColor;
 								if (!best_away) {
-                                    if (DataManager.Manager.isBestSpread(thisGame.odds.current.spread.comparison, theseOdds, false, book.Key, true))
+                                    if (DataManager.Manager.isBestSpread(odds?.comparison, theseOdds, false, book.Key, true))
 									{
 										spread_top_bg.BackgroundColor = Constants.Color.SAOGoldBG;
 										spread_top_bg.Layer.BorderColor = Constants.Color.SAOGoldBorder.CGColor;
