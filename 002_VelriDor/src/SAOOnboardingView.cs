@@ -273,9 +273,8 @@ namespace VelriDor
 
 
         /// <summary>
-        /// This is called on every scroll event and every fetch result. Each call adds two new
-        /// labels to buyButton without removing the earlier ones, so the subviews pile up with each
-        /// call.
+        /// This is called on every scroll event and every fetch result. Each call removes the
+        /// labels added by the earlier call and adds two new labels to buyButton.
         /// </summary>
         public void setupBuyButton()
         {
@@ -293,6 +292,12 @@ namespace VelriDor
             else
             {
                 currentCTA = iapManager.sao_core_1month_longonboarding;
+            }
+
+            foreach (var oldLabel in buyButton.Subviews)
+            {
+                if (oldLabel is UILabel && oldLabel != buyButton.TitleLabel)
+                    oldLabel.RemoveFromSuperview();
             }
 
             UILabel lbtitle = new UILabel();
