@@ -341,7 +341,10 @@ namespace VelriDor
             }
             oddsView.makeWidget(oddsCompareGib, pick,null,is_parlay);
             oddsView.view.Hidden = false;
-            View.BringSubviewToFront(betSlipView.View);
+            if (betSlipView?.View != null)
+            {
+                View.BringSubviewToFront(betSlipView.View);
+            }
 
         }
         public override void ViewWillAppear(bool animated)
