@@ -140,14 +140,14 @@ namespace VelriDor
             if (UIDevice.CurrentDevice.CheckSystemVersion(6, 0))
             {
                 RefreshControl = new UIRefreshControl();
-                // The Wait blocks the main thread until getData returns. getData itself blocks on
-                // the props request, so the UI stalls for the length of that request.
+                // getData runs on a worker thread and is awaited, so the main thread stays free
+                // while the props request is in flight.
                 RefreshControl.ValueChanged += async (sender, e) =>
                 {
-                    Task.Run(() =>
+                    await Task.Run(() =>
                     {
                         getData();
-                    }).Wait();
+                    });
                     await RefreshAsync();
                 };
                 useRefreshControl = true;
@@ -180,6 +180,7 @@ namespace VelriDor
                 }
                 else
                 {
+                    betSlipView.View.Hidden = false;
                     AddChildViewController(betSlipView);
                     View.AddSubview(betSlipView.View);
                     betSlipView.DidMoveToParentViewController(this);
