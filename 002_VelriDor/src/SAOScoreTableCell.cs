@@ -2770,24 +2770,24 @@ namespace VelriDor
                 // A spread move re-colours both sides, because one value change shifts both lines.
                 // Each moneyline side is checked on its own, because the home and away prices move
                 // independently.
-                if (liveOdds?.spread?.value != chgOdds?.spread?.value)
+                if (liveOdds?.spread != null && liveOdds?.spread?.value != chgOdds?.spread?.value)
                 {
 
                     getSpreadColors(spreadPairs, liveOdds.spread, true);
                     getSpreadColors(spreadPairs, liveOdds.spread, false);
                 }
 
-                if (liveOdds?.moneyline?.home != chgOdds?.moneyline?.home)
+                if (liveOdds?.moneyline != null && liveOdds?.moneyline?.home != chgOdds?.moneyline?.home)
                 {
                     getMoneyLineColors(moneyLinePairs, liveOdds.moneyline, true);
                 }
 
-                if (liveOdds?.moneyline?.away != chgOdds?.moneyline?.away)
+                if (liveOdds?.moneyline != null && liveOdds?.moneyline?.away != chgOdds?.moneyline?.away)
                 {
                     getMoneyLineColors(moneyLinePairs, liveOdds.moneyline, false);
                 }
                 
-                if (liveOdds?.total?.value != chgOdds?.total?.value)
+                if (liveOdds?.total != null && liveOdds?.total?.value != chgOdds?.total?.value)
                 {
 
                     getTotalColors(totalPairs, liveOdds.total, true);
