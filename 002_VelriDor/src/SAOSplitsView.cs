@@ -43,6 +43,8 @@ namespace VelriDor
         private ZenteTec.PIQBetSlipView betSlipView;
         private List<SAOBookObject> myBookslist = new List<SAOBookObject>();
         private SAOScoresData myData = new SAOScoresData();
+        private readonly object dataLock = new object();
+        private int dataRequestVersion;
 
         private UIButton total = new UIButton();
         private UIButton moneyline = new UIButton();
@@ -153,8 +155,8 @@ namespace VelriDor
         {
 
             // This request blocks the calling thread until the remote region file answers or
-            // fails. It is called from ViewDidLoad, so the screen does not finish loading until
-            // then.
+            // fails. ViewDidLoad calls it from a background task, so the screen is not held up
+            // while it waits.
             HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create("https://assets.example/geotargets/odds-compare.json");
             httpWebRequest.ContentType = "application/json";
             httpWebRequest.Method = "GET";
@@ -197,7 +199,6 @@ namespace VelriDor
             SettingsManager.Write<Int64>("SPLITS", PrevSplitsCount);
             OneSignalSDK.DotNet.OneSignal.User.AddTag("splits", PrevSplitsCount.ToString());
 
-            checkGib();
             View.BackgroundColor = UIColor.White;
             header.Frame = new CoreGraphics.CGRect(0, 0, View.Frame.Size.Width, 60);
             header.BackgroundColor = Constants.Color.SAOHeaderBG;
@@ -378,33 +379,41 @@ namespace VelriDor
             });
 
             betSlipView = new ZenteTec.PIQBetSlipView(false);
-            // isLegalState must already be set at this point, which is why checkGib runs
-            // synchronously earlier in ViewDidLoad. If the region file could not be read, the flag
+            // isLegalState is set by checkGib, which runs on a background task; the bet slip is
+            // set up on the main thread once it returns. If the region file could not be read, the flag
             // stays false, so the bet slip is hidden and no BETSLIP_UPDATE observer is registered.
-            if (!isLegalState)
+            Task.Run(() =>
             {
-                betSlipView.View.Hidden = true;
-            }
-            else
-            {
-                AddChildViewController(betSlipView);
-                View.AddSubview(betSlipView.View);
-                betSlipView.DidMoveToParentViewController(this);
-                betSlipView.updateBetslip();
-                betSlipView.SetupShadow();
-                View.BringSubviewToFront(betSlipView.View);
-
-                // Any bet slip change redraws the cards. The notification can arrive off the main
-                // thread, so it is marshalled to it first.
-                betListObserver = NSNotificationCenter.DefaultCenter.AddObserver(new NSString("BETSLIP_UPDATE"),
-                    (NSNotification obj) =>
+                checkGib();
+                BeginInvokeOnMainThread(() =>
+                {
+                    if (!isLegalState)
                     {
-                        BeginInvokeOnMainThread(() =>
-                        {
-                            updateData();
-                        });
-                    });
-            }
+                        betSlipView.View.Hidden = true;
+                    }
+                    else
+                    {
+                        AddChildViewController(betSlipView);
+                        View.AddSubview(betSlipView.View);
+                        betSlipView.DidMoveToParentViewController(this);
+                        betSlipView.updateBetslip();
+                        betSlipView.SetupShadow();
+                        View.BringSubviewToFront(betSlipView.View);
+
+                        // Any bet slip change redraws the cards. The notification can arrive off the main
+                        // thread, so it is marshalled to it first.
+                        betListObserver = NSNotificationCenter.DefaultCenter.AddObserver(new NSString("BETSLIP_UPDATE"),
+                            (NSNotification obj) =>
+                            {
+                                BeginInvokeOnMainThread(() =>
+                                {
+                                    updateData();
+                                });
+                            });
+                    }
+                    ViewDidLayoutSubviews();
+                });
+            });
         }
 
         /// <summary>
@@ -653,19 +662,28 @@ namespace VelriDor
             // example, 05:00 UTC on the 2nd requests the 1st's games, and only from 10:00 UTC does
             // it request the 2nd.
             DateTime currentDate = DateTime.UtcNow.AddHours(-10);
+            int version = System.Threading.Interlocked.Increment(ref dataRequestVersion);
             Task<SAOScoresData> doTheScoresTask = Task.Run(() =>
             {
                 return DataManager.Manager.getSAOScores("sports/" + DataManager.Manager.PreferredSport.Hashtag.ToLower() + "/events", currentDate.ToString("yyyy-MM-dd"), DataManager.Manager.PreferredSport.Id);
             });
             // .Result blocks until the scores arrive. Callers therefore run getData inside
             // Task.Run so the main thread is not blocked.
-            myData = doTheScoresTask.Result;
-            // A missing book list becomes an empty list, so the trend views always receive a
-            // non-null list.
-            myBookslist = (UIApplication.SharedApplication?.Delegate as AppDelegate).myBooksData?.data;
-            if (myBookslist == null)
+            SAOScoresData result = doTheScoresTask.Result;
+            lock (dataLock)
             {
-                myBookslist = new List<SAOBookObject>();
+                if (version != dataRequestVersion)
+                {
+                    return;
+                }
+                myData = result;
+                // A missing book list becomes an empty list, so the trend views always receive a
+                // non-null list.
+                myBookslist = (UIApplication.SharedApplication?.Delegate as AppDelegate).myBooksData?.data;
+                if (myBookslist == null)
+                {
+                    myBookslist = new List<SAOBookObject>();
+                }
             }
             // updateData moves itself onto the main thread, so calling it from this background
             // task is allowed.
