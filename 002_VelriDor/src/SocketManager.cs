@@ -54,6 +54,7 @@ namespace VelriDor
 
         private async Task SetupSocketAsync(string path)
         {
+            receiveCancelTokenSource.Cancel();
             await ws_semaphore.WaitAsync();
             try
             {
@@ -101,8 +102,7 @@ namespace VelriDor
             while (true)
             {
                 // The semaphore is held for the whole receive, including the wait for data. A call
-                // to setupSocket therefore waits until a message arrives or the receive is
-                // cancelled.
+                // to setupSocket cancels the receive before it waits, so a switch does not hang.
                 await ws_semaphore.WaitAsync();
 
                 if (webSocket != null && webSocket.State == WebSocketState.Open)
@@ -177,8 +177,8 @@ namespace VelriDor
         }
 
         /// <summary>
-        /// Same loop for the events socket, but it reads only one receive per message. A message
-        /// longer than 4096 bytes arrives as several separate SOCKET_MESSAGE notifications.
+        /// Same loop for the events socket. Each complete message is posted as one
+        /// SOCKET_MESSAGE notification.
         /// </summary>
         private async Task ReadEventSocketAsync(ClientWebSocket webSocket)
         {
@@ -192,8 +192,17 @@ namespace VelriDor
                 {
                     try
                     {
-                        var t = await webSocket.ReceiveAsync(buffer, receiveEventCancelTokenSource.Token);
-                        var msg = Encoding.UTF8.GetString(buffer.Array, 0, t.Count);
+                        var receivedMsg = new StringBuilder();
+                        var decoder = Encoding.UTF8.GetDecoder();
+                        var chars = new char[Encoding.UTF8.GetMaxCharCount(buffer.Count)];
+                        WebSocketReceiveResult t;
+                        do
+                        {
+                            t = await webSocket.ReceiveAsync(buffer, receiveEventCancelTokenSource.Token);
+                            var n = decoder.GetChars(buffer.Array, 0, t.Count, chars, 0, t.EndOfMessage);
+                            receivedMsg.Append(chars, 0, n);
+                        } while (!t.EndOfMessage);
+                        var msg = receivedMsg.ToString();
                         if (!isSwitchingEventSocket && !string.IsNullOrEmpty(msg))
                         {
                             if ((UIApplication.SharedApplication?.Delegate as AppDelegate).homeView.currentSport.Id != 6)
@@ -238,6 +247,7 @@ namespace VelriDor
         /// </summary>
         private async Task SetupEventSocketAsync(string path)
         {
+            receiveEventCancelTokenSource.Cancel();
             await event_semaphore.WaitAsync();
             try
             {
