@@ -105,8 +105,11 @@ namespace VelriDor
             // latest UpdateCell call.
             bestOddsButton.TouchUpInside += (sender, e) =>
             {
-                string bookname = bestOddsPair?.bestbook.Value?.name.ToLower();
-                openAffiliatePage(bookname, oddsCompareGib, bestOddsPair.bestodds, bestOddsPair.bestodds.side);
+                string bookname = bestOddsPair?.bestbook.Value?.name?.ToLower();
+                if (bookname != null)
+                {
+                    openAffiliatePage(bookname, oddsCompareGib, bestOddsPair?.bestodds, bestOddsPair?.bestodds?.side);
+                }
             };
         }
 
@@ -278,6 +281,7 @@ namespace VelriDor
             // takes the other 60.
             bestBookImage.Frame = new CGRect(bestOddsView.Frame.Size.Width - 40, 0, 40, 40);
             bestOdds.Frame = new CGRect(0, 0, bestOddsView.Frame.Size.Width - 40, 40);
+            bestOddsButton.Frame = new CGRect(0, 0, bestOddsView.Frame.Size.Width, 40);
 
         }
 
