@@ -523,6 +523,7 @@ namespace JallaTra.Core.Models
                                     object existingValue, JsonSerializer serializer)
         {
 
+            int depth = reader.Depth;
             try
             {
                 // Object form: the whole object is read into SAOMetaData.
@@ -550,7 +551,8 @@ namespace JallaTra.Core.Models
             {
                 // Something went wrong, so let's just skip what we did
                 reader.Skip();
-                // Any exception is swallowed: the rest of the current token is skipped and the
+                while (reader.Depth > depth && reader.Read()) { }
+                // Any exception is swallowed: the rest of the current value is skipped and the
                 // value becomes null, so deserialization of the parent object goes on.
                 return null;
             }
