@@ -1400,12 +1400,12 @@ namespace VelriDor
 
 					currentSport = sport;
 					// The continuation runs on a thread-pool thread; UI work is sent to the main
-					// thread. If the request faults, task.Result throws inside InvokeOnMainThread.
+					// thread. A failed request gives no teams, and the grid is then emptied.
 					DataManager.Manager.GetTeamsBySport(currentSport.Hashtag.ToLower()).ContinueWith(task =>
 					{
 						InvokeOnMainThread(() =>
 						{
-						SAOTeamRecordsRootObject myData = task.Result;
+						SAOTeamRecordsRootObject myData = task.Result?.data != null ? task.Result : new SAOTeamRecordsRootObject { data = new List<SAOTeam>() };
 						// Replaces the list captured by the search handlers, so later searches
 						// filter the newly chosen sport.
 						current_teams_root = myData;
@@ -1433,7 +1433,7 @@ namespace VelriDor
 
 			// .Result blocks the main thread until the NFL team request started in ViewDidLoad
 			// finishes.
-			current_teams_root = teamtask.Result;
+			current_teams_root = teamtask.Result?.data != null ? teamtask.Result : new SAOTeamRecordsRootObject { data = new List<SAOTeam>() };
 			collectionView = new UICollectionView(View.Frame, flow);
 
 			collectionView.BackgroundColor = UIColor.White;
