@@ -348,13 +348,14 @@ namespace VelriDor
 				request.Method = Method.Post;
 				request.AddHeader("Content-Type", "application/x-www-form-urlencoded");
 				request.AddParameter("email", myEmail);
-				// Any response that does not throw leads to the "Email Sent" alert; the body is
-				// only written to the console.
+				// Execute does not throw for HTTP error statuses, so the status decides whether the
+				// "Email Sent" alert or an error alert is shown; the body is only written to the console.
 				RestResponse response = client.Execute(request);
 				Console.WriteLine(response.Content);
+				var sent = response.IsSuccessful;
 
 				this.BeginInvokeOnMainThread (() => {
-					UIAlertController alert = UIAlertController.Create("Email Sent", "Please check your email for a password reset link", UIAlertControllerStyle.Alert);
+					UIAlertController alert = UIAlertController.Create(sent ? "Email Sent" : "Error", sent ? "Please check your email for a password reset link" : "Unable to send the email. Please try again later.", UIAlertControllerStyle.Alert);
 					alert.AddAction(UIAlertAction.Create("Ok", UIAlertActionStyle.Default, (alert) =>
 					{
 					}));
@@ -676,6 +677,8 @@ namespace VelriDor
             var apiKey = ConfigurationManager.Manager.StringForKey("Api.Key");
 			SettingsManager.Read<string>("STATE");
 
+			try
+			{
 			using (var requestStream = new StreamWriter(httpWebRequest.GetRequestStream())) 
             {
 				Payload payload = new Payload ();
@@ -696,8 +699,6 @@ namespace VelriDor
                 requestStream.Flush();
                 requestStream.Close();
             }
-			try
-			{
 				using (var response_stream = new StreamReader(((HttpWebResponse)httpWebRequest.GetResponse()).GetResponseStream()))
                 { 
                     var result = response_stream.ReadToEnd();

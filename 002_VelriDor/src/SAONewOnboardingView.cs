@@ -368,6 +368,8 @@ namespace VelriDor
 
 			string apiKeyString = ConfigurationManager.Manager.StringForKey("Api.Key");
 
+			try
+			{
 			using(StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
 			{
 				Payload payload = new Payload();
@@ -392,8 +394,6 @@ namespace VelriDor
 				streamWriter.Close();
 			}
 
-			try
-			{
 				var response = (HttpWebResponse)httpWebRequest.GetResponse();
 				using(var streamReader = new StreamReader(response.GetResponseStream()))
 				{
@@ -430,13 +430,12 @@ namespace VelriDor
 			}
 			catch (Exception ex)
 			{
-				// Assumes a WebException that carries a response body; any other exception, or one
-				// with no response, throws again from inside this catch.
-				using(var streamReader = new StreamReader(((WebException)ex).Response.GetResponseStream()))
+				// A failure without a web response reads an empty body and gets the generic message.
+				using(var streamReader = new StreamReader((ex as WebException)?.Response?.GetResponseStream() ?? Stream.Null))
 				{
 					ErrorObject errorResult = JsonConvert.DeserializeObject<ErrorObject>(streamReader.ReadToEnd(), DefaultSerializerSettings);
 					string myError = ex.Message;
-					if (errorResult.errors.Values.Count > 0)
+					if (errorResult?.errors != null && errorResult.errors.Values.Count > 0)
 					{
 						myError = Convert.ToString(errorResult.errors.Values.ToList()[0]);
 					}
@@ -782,6 +781,8 @@ namespace VelriDor
 
 			string apiKeyString = ConfigurationManager.Manager.StringForKey("Api.Key");
 
+			try
+			{
 			using(StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
 			{
 				string json = JsonConvert.SerializeObject(new
@@ -792,8 +793,6 @@ namespace VelriDor
 				streamWriter.Close();
 			}
 
-			try
-			{
 				var response = (HttpWebResponse)httpWebRequest.GetResponse();
 				using(var streamReader = new StreamReader(response.GetResponseStream()))
 				{
@@ -847,16 +846,16 @@ namespace VelriDor
 			}
 			catch (Exception ex)
 			{
-				var response = ((WebException)ex).Response;
+				var response = (ex as WebException)?.Response;
 				BeginInvokeOnMainThread(() =>
 				{
 					hud?.Hide(true);
 				});
-				using(var streamReader = new StreamReader(response.GetResponseStream()))
+				using(var streamReader = new StreamReader(response?.GetResponseStream() ?? Stream.Null))
 				{
 					ErrorObject errorResult = JsonConvert.DeserializeObject<ErrorObject>(streamReader.ReadToEnd(), DefaultSerializerSettings);
 					string myError = ex.Message;
-					if (errorResult.errors.Values.Count > 0)
+					if (errorResult?.errors != null && errorResult.errors.Values.Count > 0)
 					{
 						myError = Convert.ToString(errorResult.errors.Values.ToList()[0]);
 					}
@@ -875,8 +874,7 @@ namespace VelriDor
 			return new EmailAddressAttribute().IsValid(source);
 		}
 		/// <summary>
-		/// Reports "Sent" whenever the request completes without throwing, whatever the server
-		/// answers.
+		/// Reports "Sent" when the server accepts the request, and an error otherwise.
 		/// </summary>
 		void reset_password(string myEmail)
 		{
@@ -903,10 +901,11 @@ namespace VelriDor
 				request.AddParameter("email", myEmail, true);
 				var response = client.Execute(request);
 				System.Console.WriteLine(response.Content);
+				var sent = response.IsSuccessful;
 
 				BeginInvokeOnMainThread(() =>
 				{
-					UIAlertController alert = UIAlertController.Create("Sent", "Check your email", UIAlertControllerStyle.Alert);
+					UIAlertController alert = UIAlertController.Create(sent ? "Sent" : "Error", sent ? "Check your email" : "Unable to send the email. Please try again later.", UIAlertControllerStyle.Alert);
 					alert.AddAction(UIAlertAction.Create("Ok", UIAlertActionStyle.Cancel, (alert) => { }));
 					PresentViewController(alert, true, null);
 				});
