@@ -110,13 +110,16 @@ namespace VelriDor
                     try
                     {
                         var receivedMsg = new StringBuilder();
+                        var decoder = Encoding.UTF8.GetDecoder();
+                        var chars = new char[Encoding.UTF8.GetMaxCharCount(buffer.Count)];
                         WebSocketReceiveResult? tmessage;
 
                         // Read the entire message
                         do
                         {
                             tmessage = await webSocket.ReceiveAsync(buffer, receiveCancelTokenSource.Token);
-                            receivedMsg.Append(Encoding.UTF8.GetString(buffer.Array, 0, tmessage.Count));
+                            var n = decoder.GetChars(buffer.Array, 0, tmessage.Count, chars, 0, tmessage.EndOfMessage);
+                            receivedMsg.Append(chars, 0, n);
                         } while (!tmessage.EndOfMessage);
 
                         // Process the complete message
