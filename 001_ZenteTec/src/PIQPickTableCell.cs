@@ -207,10 +207,10 @@ namespace ZenteTec {
 				html = "";
 			}
 
-			// The greedy patterns below remove everything from the first opening tag to the last
-			// closing tag, including any text between separate elements. The order matters: CRLF
-			// is turned into <br> before the HTML parse, so the line breaks survive it.
-			Regex BAD = new Regex("<div.*/div>", RegexOptions.IgnoreCase);
+			// The div and span patterns below are lazy, so each element goes on its own and text
+			// between separate elements stays. The order matters: CRLF is turned into <br> before
+			// the HTML parse, so the line breaks survive it.
+			Regex BAD = new Regex("<div.*?/div>", RegexOptions.IgnoreCase);
 			MatchCollection PROBLEMO = BAD.Matches(html);
 
 			Console.WriteLine("{0} matches found in:\n   {1}", PROBLEMO.Count, html);
@@ -220,7 +220,7 @@ namespace ZenteTec {
 			Regex BAD2 = new Regex(@"\r\n", RegexOptions.IgnoreCase);
 			html = BAD2.Replace (html, "<br>");
 
-			Regex BAD3 = new Regex("<span.*</span>", RegexOptions.IgnoreCase);
+			Regex BAD3 = new Regex("<span.*?</span>", RegexOptions.IgnoreCase);
 			html = BAD3.Replace (html, "");
 
 			Regex BAD4 = new Regex("<p>", RegexOptions.IgnoreCase);
