@@ -373,7 +373,7 @@ namespace ZenteTec
             // The fallback order is the saved primary book, then a book named "fanduel" compared
             // case-insensitively, then the first book in the list. That last step needs
             // allBooksList to hold at least one entry.
-            if (DataManager.Manager?.userPreferenceData?.primaryBook.name != null)
+            if (DataManager.Manager?.userPreferenceData?.primaryBook?.name != null)
             {
 
                 book = DataManager.Manager.userPreferenceData.primaryBook;
