@@ -197,12 +197,12 @@ namespace ZenteTec {
 						key = "away";
 						// sortOrder is the side's parity as a whole-number percentage, with the
 						// fraction dropped. For example, 0.537 becomes 53.
-						sortOrder = (long)(thisProp?.parity?.away * 100);
+						sortOrder = (long)(thisProp?.parity?.away * 100 ?? 0);
 					}else {
-						sortOrder = (long)(thisProp?.parity?.over * 100);
+						sortOrder = (long)(thisProp?.parity?.over * 100 ?? 0);
 					}
 				} else {
-					sortOrder = (long)(thisProp?.parity?.over * 100);
+					sortOrder = (long)(thisProp?.parity?.over * 100 ?? 0);
 				}
 
 
@@ -256,12 +256,12 @@ namespace ZenteTec {
 				if(thisType.Equals("game_line")){
 					if(thisProp.stat.Equals("spread") || thisProp.stat.Equals("moneyline")){
 						key = "home";
-						sortOrder = (long)(thisProp?.parity?.home * 100);
+						sortOrder = (long)(thisProp?.parity?.home * 100 ?? 0);
 					}else {
-						sortOrder = (long)(thisProp?.parity?.under * 100);
+						sortOrder = (long)(thisProp?.parity?.under * 100 ?? 0);
 					}
 				} else {
-					sortOrder = (long)(thisProp?.parity?.under * 100);
+					sortOrder = (long)(thisProp?.parity?.under * 100 ?? 0);
 				}
 
 				var bookName = "betmgm";
@@ -436,11 +436,11 @@ namespace ZenteTec {
 				odds.Text = prop?.over > 0 ? "+" + prop?.over.ToString() : prop?.over.ToString();
 				// Parity is shown as a truncated percentage. For example, 0.537 shows as 53, and
 				// the "%" comes from a separate label.
-				percent.Text = ((long)(prop?.parity?.over * 100)).ToString() ?? "";
+				percent.Text = ((long?)(prop?.parity?.over * 100))?.ToString() ?? "";
 
 				line2.Text = "u" + prop?.value.ToString();
 				odds2.Text = prop?.under > 0 ? "+" + prop?.under.ToString() : prop?.under.ToString();
-				percent2.Text = ((long)(prop?.parity?.under * 100)).ToString() ?? "";
+				percent2.Text = ((long?)(prop?.parity?.under * 100))?.ToString() ?? "";
 
 				team_home_primary_color.Hidden = true;
 				team_home_secondary_color.Hidden = true;
@@ -458,11 +458,11 @@ namespace ZenteTec {
 				// a value of 3.5 and a home favourite, home shows "-3.5" and away shows "+3.5".
 				line2.Text = prop.favorite.Equals("home") ? "-" + prop?.value.ToString() : "+" + prop?.value.ToString();
 				odds2.Text = prop?.home > 0 ? "+" + prop?.home.ToString() : prop?.home.ToString();
-				percent2.Text = ((long)(prop?.parity?.home * 100)).ToString() ?? "";
+				percent2.Text = ((long?)(prop?.parity?.home * 100))?.ToString() ?? "";
 
 				line.Text = prop.favorite.Equals("away") ? "-" + prop?.value.ToString() : "+" + prop?.value.ToString();
 				odds.Text = prop?.away > 0 ? "+" + prop?.away.ToString() : prop?.away.ToString();
-				percent.Text = ((long)(prop?.parity?.away * 100)).ToString() ?? "";
+				percent.Text = ((long?)(prop?.parity?.away * 100))?.ToString() ?? "";
 
 			} else if(prop.stat.Equals("moneyline")) {
 				// A moneyline has no line value, so the line labels are hidden. The odds label is
@@ -478,10 +478,10 @@ namespace ZenteTec {
 				home_name.Text = game?.home?.hashtag;
 
 				odds2.Text = prop?.home > 0 ? "+" + prop?.home.ToString() : prop?.home.ToString();
-				percent2.Text = ((long)(prop?.parity?.home * 100)).ToString() ?? "";
+				percent2.Text = ((long?)(prop?.parity?.home * 100))?.ToString() ?? "";
 
 				odds.Text = prop?.away > 0 ? "+" + prop?.away.ToString() : prop?.away.ToString();
-				percent.Text = ((long)(prop?.parity?.away * 100)).ToString() ?? "";
+				percent.Text = ((long?)(prop?.parity?.away * 100))?.ToString() ?? "";
 
 			}
 		}

@@ -388,9 +388,8 @@ namespace ZenteTec
                     }
 					betOption = "away";
                     // The value passed as odds_long is the parity hit rate times 100 (0.62 becomes
-                    // 62), not the American odds shown in the label. A null parity throws when
-                    // cast.
-                    odds_long = (long)(thisProp?.parity?.away * 100);
+                    // 62), not the American odds shown in the label. A null parity gives 0.
+                    odds_long = (long)(thisProp?.parity?.away * 100 ?? 0);
 				}
 				else
 				{
@@ -398,7 +397,7 @@ namespace ZenteTec
                     {
                         return;
                     }
-                    odds_long = (long)(thisProp?.parity?.over * 100);
+                    odds_long = (long)(thisProp?.parity?.over * 100 ?? 0);
 				}
 			}
 			else
@@ -407,7 +406,7 @@ namespace ZenteTec
                 {
                     return;
                 }
-                odds_long = (long)(thisProp?.parity?.over * 100);
+                odds_long = (long)(thisProp?.parity?.over * 100 ?? 0);
 			}
             // The sport comes from the current preference, not from the game, so it must still
             // match thisGame when the tap happens.
@@ -455,7 +454,7 @@ namespace ZenteTec
                         return;
                     }
 					betOption2 = "home";
-                    odds_long = (long)(thisProp?.parity?.home * 100);
+                    odds_long = (long)(thisProp?.parity?.home * 100 ?? 0);
 				}
 				else
 				{
@@ -463,7 +462,7 @@ namespace ZenteTec
                     {
                         return;
                     }
-                    odds_long = (long)(thisProp?.parity?.under * 100);
+                    odds_long = (long)(thisProp?.parity?.under * 100 ?? 0);
 				}
 			}
 			else
@@ -472,7 +471,7 @@ namespace ZenteTec
                 {
                     return;
                 }
-                odds_long = (long)(thisProp?.parity?.under * 100);
+                odds_long = (long)(thisProp?.parity?.under * 100 ?? 0);
 			}
             SAOParlayMarket m = PIQManager.CreateParlayMarket(DataManager.Manager.PreferredSport.Hashtag.ToLower(), thisGame, bookname, thisProp, betOption2, odds_long);
 
