@@ -175,8 +175,10 @@ namespace ZenteTec
 
 			if (prop.type != null && prop.type.Equals("player_prop"))
 			{
-				// Builds "J. Doe" from the first initial; an empty first name throws here.
-				player_name.Text = prop.odds.player.first_name.ElementAt(0) + ". " + prop?.odds.player.last_name;
+				// Builds "J. Doe" from the first initial; a missing player or first name leaves the
+				// initial out.
+				var first_name = prop?.odds?.player?.first_name;
+				player_name.Text = (string.IsNullOrEmpty(first_name) ? "" : first_name.ElementAt(0) + ". ") + prop?.odds?.player?.last_name;
 
 				if (prop?.odds?.player?.xml_id != null)
 				{

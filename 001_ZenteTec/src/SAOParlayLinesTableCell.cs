@@ -272,9 +272,10 @@ namespace ZenteTec
             }
             else if (type.Equals("player_prop"))
             {
-                // First initial plus last name, e.g. "J. Smith". ElementAt(0) throws on an empty
-                // first_name.
-                player_name.Text = prop?.player?.first_name?.ElementAt(0) + ". " + prop?.player?.last_name;
+                // First initial plus last name, e.g. "J. Smith". A missing first name leaves the
+                // initial out.
+                var first_name = prop?.player?.first_name;
+                player_name.Text = (string.IsNullOrEmpty(first_name) ? "" : first_name.ElementAt(0) + ". ") + prop?.player?.last_name;
 
                 line.Text = "o" + prop?.value;
                 odds.Text = (prop?.over > 0) ? "+" + prop?.over : prop?.over.ToString();

@@ -299,8 +299,10 @@ namespace ZenteTec
             if (prop.type.Equals("player_prop"))
             {
                 // Player name is shown as the first character of the first name, a period and a
-                // space, then the full last name.
-                player_name.Text = prop?.odds.player.first_name.ElementAt(0) + ". " + prop?.odds.player.last_name;
+                // space, then the full last name. A missing player or first name leaves the
+                // initial out.
+                var first_name = prop?.odds?.player?.first_name;
+                player_name.Text = (string.IsNullOrEmpty(first_name) ? "" : first_name.ElementAt(0) + ". ") + prop?.odds?.player?.last_name;
 
                 // Colours follow the side of the player's team. Any other side value leaves the
                 // bars clear from the reset above.

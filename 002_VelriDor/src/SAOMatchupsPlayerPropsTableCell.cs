@@ -729,9 +729,10 @@ namespace VelriDor
         }
         
         xml_id = prop?.player?.xml_id;
-		// Shows the first initial plus the last name, for example "J. Smith". When first_name is
-		// null only ". " and the last name remain.
-		player_name.Text = prop?.player?.first_name?.ElementAt(0) + ". " + prop?.player?.last_name;
+		// Shows the first initial plus the last name, for example "J. Smith". A missing first
+		// name leaves the initial out.
+		var first_name = prop?.player?.first_name;
+		player_name.Text = (string.IsNullOrEmpty(first_name) ? "" : first_name.ElementAt(0) + ". ") + prop?.player?.last_name;
 
         headshot.Image = UIImage.FromBundle("player_portrait_dark");
         List<SAOPlayerImage> playerImages = SAOImageManager.Instance.allPlayerImages.Where(arg => arg.xml_id.Equals(prop?.player?.xml_id)).ToList();
