@@ -146,14 +146,13 @@ public class SAOMLBPlayByPlayTableDataSource : UITableViewSource
             // Default team colours, used when the hex strings are missing.
             UIColor color = Constants.Color.SAOTeam1;
             UIColor color2 = Constants.Color.SAOTeam1Secondary;
-            // The null check looks at the home team's colours while the colour is read from
-            // thisTeam.
-            if (thisGame?.home?.colors?.primary != null)
+            // The null checks and the colours applied both come from the batting team.
+            if (thisTeam?.colors?.primary != null)
             {
                 color = UIColor.Clear.FromHexString(thisTeam?.colors?.primary, 1f);
             }
 
-            if (thisGame?.home?.colors?.secondary != null)
+            if (thisTeam?.colors?.secondary != null)
             {
                 color2 = UIColor.Clear.FromHexString(thisTeam?.colors?.secondary, 1f);
             }
