@@ -1038,7 +1038,7 @@ namespace VelriDor
 							// The spread value arrives unsigned. The sign comes from which side is
 							// the favorite: an away favorite at 3.5 shows "-3.5" on top and "+3.5"
 							// below.
-							if (DataManager.Manager.getFavorite(theseOdds).Equals("away"))
+							if ("away".Equals(DataManager.Manager.getFavorite(theseOdds)))
 							{
 								spread_top.Text = "-" + theseOdds.value.ToString();
 								spread_bottom.Text = "+" + theseOdds.value.ToString();

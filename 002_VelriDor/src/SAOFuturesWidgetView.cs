@@ -674,7 +674,7 @@ namespace VelriDor
 					// The favourite's line is shown with a minus and the underdog's with a plus,
 					// both from the same value; the price itself always comes from the same side's
 					// field.
-					if (DataManager.Manager.getFavorite(theseOdds).Equals("away"))
+					if ("away".Equals(DataManager.Manager.getFavorite(theseOdds)))
 					{
 						topTotal.Text = "-" + theseOdds.value;
 						topOdds.Text = theseOdds.away.Value > 0 ? "+" + theseOdds.away : theseOdds.away.ToString();
@@ -687,7 +687,7 @@ namespace VelriDor
 				}
 				else
 				{
-					if (DataManager.Manager.getFavorite(theseOdds).Equals("home"))
+					if ("home".Equals(DataManager.Manager.getFavorite(theseOdds)))
 					{
 						topTotal.Text = "-" + theseOdds.value;
 						topOdds.Text = theseOdds.home.Value > 0 ? "+" + theseOdds.home : theseOdds.home.ToString();
@@ -797,7 +797,7 @@ namespace VelriDor
 
 					if (theseOdds != null)
 					{
-						if (DataManager.Manager.getFavorite(theseOdds).Equals("away"))
+						if ("away".Equals(DataManager.Manager.getFavorite(theseOdds)))
 						{
 							topTotal.Text = "-" + theseOdds.value;
 							topOdds.Text = theseOdds.away.Value > 0 ? "+" + theseOdds.away : theseOdds.away.ToString();

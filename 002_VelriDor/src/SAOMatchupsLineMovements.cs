@@ -258,7 +258,7 @@ namespace VelriDor
                         {
                             // For example, a spread of 3.5 with the away team favoured is plotted
                             // as -3.5; with the home team favoured it is plotted as 3.5.
-                            if (DataManager.Manager.getFavorite(thisSet.spread).Equals("away"))
+                            if ("away".Equals(DataManager.Manager.getFavorite(thisSet.spread)))
                             {
                                 dVals.Add(thisSet.spread.value * -1);
                             }
@@ -353,7 +353,7 @@ namespace VelriDor
                     {
                         if (thisSet.spread?.date != null)
                         {
-                            if (DataManager.Manager.getFavorite(thisSet.spread).Equals("home"))
+                            if ("home".Equals(DataManager.Manager.getFavorite(thisSet.spread)))
                             {
                                 dVals.Add(thisSet.spread.value * -1);
                             }

@@ -463,7 +463,7 @@ namespace VelriDor
 				String favorite = DataManager.Manager.getFavorite(theseOdds.spread);
 				// Anything other than exactly "away" (including "home" or any other string) puts
 				// the minus on the home line.
-				if (favorite.Equals("away"))
+				if ("away".Equals(favorite))
 				{
 					spread_top.Text = "-" + theseOdds.spread.value.ToString() ;
 					spread_top_odds.Text = theseOdds.spread.away.ToString() ;

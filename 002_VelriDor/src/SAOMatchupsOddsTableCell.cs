@@ -808,7 +808,7 @@ namespace VelriDor
 			}
 
 			if (theseOdds?.spread != null) {
-				if (DataManager.Manager.getFavorite(theseOdds.spread).Equals("away")) {
+				if ("away".Equals(DataManager.Manager.getFavorite(theseOdds.spread))) {
 					spread_top.Text = "-" + theseOdds.spread.value;
 					spread_top_odds.Text = theseOdds.spread.away + "";
 

@@ -984,7 +984,7 @@ namespace VelriDor
 
 			if (theseOdds != null) {
 				if (top) {
-					if (DataManager.Manager.getFavorite (theseOdds).Equals ("away")) {
+					if ("away".Equals (DataManager.Manager.getFavorite (theseOdds))) {
 						max_name.Text = "-" + theseOdds.value.ToString ();
 						max_value.Text = theseOdds.away.Value > 0 ? "+" + theseOdds.away.ToString () : theseOdds.away.ToString ();
 					} else {
@@ -992,7 +992,7 @@ namespace VelriDor
 						max_value.Text = theseOdds.away.Value > 0 ? "+" + theseOdds.away.ToString () : theseOdds.away.ToString ();
 					}
 				} else {
-					if (DataManager.Manager.getFavorite (theseOdds).Equals ("home")) {
+					if ("home".Equals (DataManager.Manager.getFavorite (theseOdds))) {
 						max_name.Text = "-" + theseOdds.value.ToString ();
 						max_value.Text = theseOdds.home.Value > 0 ? "+" + theseOdds.home.ToString () : theseOdds.home.ToString ();
 					} else {
@@ -1116,7 +1116,7 @@ namespace VelriDor
 					if (theseOdds != null) {
 						
 
-						if (DataManager.Manager.getFavorite (theseOdds).Equals ("away")) {
+						if ("away".Equals (DataManager.Manager.getFavorite (theseOdds))) {
 							spread_top.Text = "-" + theseOdds.value.ToString ();
 							spread_top_odds.Text = theseOdds.away.Value > 0 ? "+" + theseOdds.away.ToString () : theseOdds.away.ToString ();
 							spread_bottom.Text = "+" + theseOdds.value.ToString ();

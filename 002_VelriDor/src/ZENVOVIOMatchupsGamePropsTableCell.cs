@@ -139,7 +139,7 @@ namespace VelriDor
 				// The favourite decides which side gets the colour. Current above value colours
 				// the favourite, current below colours the other side, and an exact tie leaves
 				// both in the reset colour.
-				if (DataManager.Manager.getFavorite(prop).Equals("away"))
+				if ("away".Equals(DataManager.Manager.getFavorite(prop)))
 				{
 					if (prop.current > prop.value)
 					{
@@ -181,7 +181,7 @@ namespace VelriDor
 				// The favourite's line is shown with "-" and the other side's with "+". For
 				// example, a value of 3.5 with the away side favoured shows "-3.5" above and
 				// "+3.5" below.
-				if (DataManager.Manager.getFavorite(prop).Equals("away"))
+				if ("away".Equals(DataManager.Manager.getFavorite(prop)))
 				{
 					away_spread.Text = "-" + prop.value;
 					home_spread.Text = "+" + prop.value;
