@@ -268,9 +268,9 @@ namespace ZenteTec
         }
 
         /// <summary>
-        /// Fills the buy button for the monthly product. It starts with the default title and
-        /// subtitle labels, then switches to a single attributed intro-offer title when the product
-        /// has an introductory price.
+        /// Fills the buy button for the monthly product, removing the labels of the earlier call.
+        /// It starts with the default title and subtitle labels, then switches to a single
+        /// attributed intro-offer title when the product has an introductory price.
         /// </summary>
         public void setupBuyButton()
         {
@@ -280,6 +280,12 @@ namespace ZenteTec
 
             currentCTA = iapManager.piq_core_1month;
             
+            foreach (var oldLabel in buyButton.Subviews)
+            {
+                if (oldLabel is UILabel && oldLabel != buyButton.TitleLabel)
+                    oldLabel.RemoveFromSuperview();
+            }
+
             UILabel title_label = new UILabel();
             UILabel subtitle_label = new UILabel();
 
