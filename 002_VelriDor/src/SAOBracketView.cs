@@ -144,9 +144,9 @@ namespace VelriDor
 
             OneSignalSDK.DotNet.OneSignal.User.AddTag("bracket", "" + update_bracket);
 
-            // A blocking network call on the main thread during load. A failure or a body
-            // containing "error" leaves oddsCompareGib null.
-            checkGib();
+            // Runs off the main thread, so the load does not wait for it; oddsCompareGib is read
+            // only when a price is tapped. A failure or a body containing "error" leaves it null.
+            Task.Run(() => checkGib());
 
             View.BackgroundColor = UIColor.Clear.FromHexString("E8EBED", 1);
 
