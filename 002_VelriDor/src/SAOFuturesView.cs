@@ -26,6 +26,7 @@ namespace VelriDor
         UIView horizontal_line2 = new UIView();
         UIView horizontal_line3 = new UIView();
         SAOFuturesRootObject myData2 = new SAOFuturesRootObject();
+        int dataRequest;
 	    UILabel betpercent = new UILabel();
 	    UILabel games_label = new UILabel();
 	    UIView vertline3 = new UIView();
@@ -388,8 +389,16 @@ namespace VelriDor
         /// </summary>
         private void getData(string futuresKey = null)
         {
+            // Only the latest request keeps its answer, so a slower earlier one cannot show the
+            // futures of a sport that is no longer selected.
+            int request = System.Threading.Interlocked.Increment(ref dataRequest);
             Task<SAOFuturesRootObject> task = Task.Run(() => DataManager.Manager.getSAOFuturesOdds("sports/" + DataManager.Manager.PreferredSport.Hashtag.ToLower() + "/futures"));
-            myData2 = task.Result;
+            SAOFuturesRootObject result = task.Result;
+            if (request != dataRequest)
+            {
+                return;
+            }
+            myData2 = result;
             myBookslist = ((UIApplication.SharedApplication?.Delegate as AppDelegate).myBooksData?.data);
             if (myBookslist == null)
             {

@@ -21,6 +21,7 @@ namespace VelriDor
 	public class SAOPropsView : RGViewController
 	{
         SAOPropsRootObject myData;
+        int dataRequest;
         NSObject observer3 = null;
         SAOMatchupsPlayerPropsTableDataSource playerDataSource = null;
         UIView buttonView = new UIView();
@@ -738,12 +739,19 @@ namespace VelriDor
         void getData()
         {
             // This runs on a worker thread, and .Result blocks that thread until the props arrive.
-            // setupProps touches UIKit, so it must be posted to the main thread.
+            // setupProps touches UIKit, so it must be posted to the main thread. Only the latest
+            // request keeps its answer, so a slower earlier one cannot show another sport's props.
+            int request = System.Threading.Interlocked.Increment(ref dataRequest);
             Task<SAOPropsRootObject> data1 = Task.Run(() =>
             {
                 return DataManager.Manager.getSAOProps("sports/" + DataManager.Manager.PreferredSport.Hashtag.ToLower() + "/props");
             });
-            myData = data1.Result;
+            SAOPropsRootObject result = data1.Result;
+            if (request != dataRequest)
+            {
+                return;
+            }
+            myData = result;
 
             BeginInvokeOnMainThread(() =>
             {
