@@ -216,6 +216,10 @@ namespace VelriDor
 			{
 				NSNotificationCenter.DefaultCenter.RemoveObserver(observer2);
 			}
+			if(betListObserver!=null)
+			{
+				NSNotificationCenter.DefaultCenter.RemoveObserver(betListObserver);
+			}
 			// The matchup timer belongs to a singleton, so it must be invalidated and cleared
 			// here. Otherwise it keeps calling refreshPage on this screen after the screen is
 			// dismissed.

@@ -210,6 +210,11 @@ namespace VelriDor
             closeButton.SetTitleColor(Constants.Color.SAODarkAccent, UIControlState.Normal);
             closeButton.TouchUpInside += delegate
             {
+                // Each visit builds a new screen, so its bet slip observer goes with it.
+                if (betListObserver != null)
+                {
+                    NSNotificationCenter.DefaultCenter.RemoveObserver(betListObserver);
+                }
                 DismissModalViewController(true);
             };
             View.AddSubview(closeButton);
