@@ -20,9 +20,10 @@ namespace Tests
             var scores = JsonConvert.DeserializeObject<SAOScoresData>(@"{""status"":1,""data"":[
                 {""id"":7,""date"":1700000000,""away"":{""key"":""NYJ"",""score"":null,""colors"":{""primary"":""#112233""}},
                  ""home"":{""key"":""BUF"",""score"":21},""metadata"":[1,2],""odds"":{""current"":{""spread"":{""away"":-3.5}}}},
-                {""id"":8,""metadata"":{""deeplink"":5,""home"":""h""}}]}", AppSettings);
+                {""id"":8,""metadata"":{""deeplink"":5,""home"":""h""}},
+                {""id"":9,""metadata"":{""deeplink"":null,""home"":""h""},""home"":{""key"":""MIA""}}]}", AppSettings);
 
-            Assert.Equal(2, scores.data.Count);
+            Assert.Equal(3, scores.data.Count);
             var game = scores.data[0];
             Assert.Equal(1700000000, game.date);
             Assert.Null(game.away.score);
@@ -30,6 +31,7 @@ namespace Tests
             Assert.Equal("#112233", game.away.colors.primary);
             Assert.Null(game.metadata);                       // array-shaped metadata becomes null
             Assert.Equal(5, scores.data[1].metadata.deeplink); // object-shaped metadata is read
+            Assert.Equal("MIA", scores.data[2].home.key);       // unreadable metadata is passed over whole
             Assert.Equal(0, game.eventCardAd);
 
             var picks = JsonConvert.DeserializeObject<SAOEventPicksRootObject>(

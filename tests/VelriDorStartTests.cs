@@ -117,13 +117,17 @@ namespace Tests
             Assert.Contains("Username", File.ReadAllText(Path.Combine(app.Home, "keychain.json")));
 
             // A new login screen (the settings build their rows on each appearance) signs out; the reset
-            // answers for a known email.
+            // answers for a known email, and an error for an unknown one.
             app.Send("tap Back");
             app.Screen("PropCast");
             app.Send("tap 1");
             app.Tap("Logout");
             app.Tap("Forgot password");
             app.Screen("Send Email");
+            app.Send("type 1 " + NewEmail());
+            app.Send("tap Send Email");
+            app.Screen("Unable to send the email");
+            app.Send("tap Ok");
             app.Send("type 1 " + email);
             app.Send("tap Send Email");
             app.Screen("Please check your email");
@@ -158,6 +162,11 @@ namespace Tests
             app.Tap("Back");
             app.Tap("Primary Book");
             app.Tap("Eastbook");
+            app.Tap("Back");
+            app.Tap("Favorite Teams");
+            app.Screen("BOS Bears");
+            app.Send("tap MLB");                                    // no MLB teams in the sample data: the grid empties
+            Assert.True(SpinWait.SpinUntil(() => !app.Screen().Contains("BOS Bears"), 10000));
             app.Tap("Back");
             app.Tap("Privacy Policy");
             app.Screen("WKWebView: <link");
@@ -234,6 +243,7 @@ namespace Tests
                 app.Tap("action: Allow");
                 SkipPages(app, "Get Access");
                 VelriDorGamesTests.TapPromotion(app);
+                app.Tap("Premium Alerts");                          // the tab it opens on, with no location table to hide
                 var s = app.Screen("PushNotificationTableCell: NFL Picks | off");
                 device = Regex.Match(app.Output, "randomize--- (\\w+)").Groups[1].Value;
                 Assert.True(PushServiceHolds(device, "SAO-news", true));   // the device is registered, then subscribed to the news

@@ -102,6 +102,8 @@ namespace Tests
                 Assert.Contains("UILabel: LAS @ MIA", listing);
                 Assert.Contains("| LAS | SPREAD", listing);
                 Assert.DoesNotContain("UILabel: NYA @ BOS", listing);
+                Assert.DoesNotContain("Touchdowns", listing);                   // NFL's tables and roadblock are gone
+                Assert.Single(Regex.Matches(listing, "Unlock Expert Picks"));
 
                 app.Send("tap " + LastButton(listing));
                 app.Tap("Eastbook");
@@ -245,7 +247,12 @@ namespace Tests
             app.Tap("Logout");
             app.Tap("Forgot password?");
             listing = app.Screen("Send Email");
-            app.Send("type " + Num(listing, @"UITextField: Email\r?\n\s+\[\d+\] UIButton: Send Email") + " ann@mail.example");
+            var email = Num(listing, @"UITextField: Email\r?\n\s+\[\d+\] UIButton: Send Email");
+            app.Send("type " + email + " nobody@mail.example");             // no such account: the service refuses
+            app.Send("tap Send Email");
+            Assert.Contains("Unable to send the email", app.Screen("UIAlertController: Error"));
+            app.Tap("Ok");
+            app.Send("type " + email + " ann@mail.example");
             app.Send("tap Send Email");
             Assert.Contains("Check your email", app.Screen("UIAlertController: Sent"));
             app.Tap("Ok");
