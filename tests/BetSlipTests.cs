@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Job Z5: the bet slip's rules (PIQManager).
+    // The bet slip's rules (PIQManager).
     public class BetSlipTests
     {
         static SAOOdds Spread() => new SAOOdds { id = "m1", stat = "spread", home = -110, away = 120, parity = new SAOTrendData { home = 0.537, away = 0.463 } };

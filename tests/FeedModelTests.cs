@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Job C1: the feeds' JSON read into 003's models with the settings the apps use.
+    // The feeds' JSON read into 003's models with the settings the apps use.
     public class FeedModelTests
     {
         static readonly JsonSerializerSettings AppSettings = new JsonSerializerSettings

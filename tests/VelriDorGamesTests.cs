@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    // The VelriDor app's games jobs (V7-V10, V18), its banner and promotion (V20) and the bracket the promotion opens (V11), run from its Main on the stand-ins with the sample data.
+    // The VelriDor app's games, Hub, My Games, matchup and ZenteTec tabs, its banner and promotion and the bracket the promotion opens, run from its Main on the stand-ins with the sample data.
     public class VelriDorGamesTests
     {
         static int IndexOf(string listing, string text)
@@ -149,7 +149,7 @@ namespace Tests
             }
         }
 
-        // V20: the store's homepage banner shows on the games tab as an image button and opens its page.
+        // The store's homepage banner shows on the games tab as an image button and opens its page.
         [Fact]
         public void GamesTabShowsTheStoresBannerWhichOpensItsPage()
         {
@@ -184,7 +184,7 @@ namespace Tests
             Assert.Fail("no promotion on PropCast");
         }
 
-        // V20: the ad server's promotion shows on PropCast, and its "bracket" link opens the bracket.
+        // The ad server's promotion shows on PropCast, and its "bracket" link opens the bracket.
         [Fact]
         public void PropCastShowsTheAdServersPromotionWhoseLinkOpensTheBracket()
         {
@@ -198,7 +198,7 @@ namespace Tests
             }
         }
 
-        // V11: each game goes to its region's cell in its round, beside the next round's game.
+        // Each game goes to its region's cell in its round, beside the next round's game.
         [Fact]
         public void BracketPlacesEachGameInItsRegionAndRound()
         {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    // The VelriDor app's market jobs (V12-V17), run from its Main on the stand-ins with the sample data of
+    // The VelriDor app's compare odds, futures, premium picks, parlay, props and splits screens, run from its Main on the stand-ins with the sample data of
     // the network stand-in, each from a copy of the settings that one first run (its onboarding) made.
     public class VelriDorMarketsTests
     {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    // The VelriDor app's start, onboarding, accounts, settings, purchases and push settings (V1-V6, V19),
+    // The VelriDor app's start, onboarding, accounts, settings, purchases and push settings,
     // run from its Main on the stand-ins.
     public class VelriDorStartTests
     {

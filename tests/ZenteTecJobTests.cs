@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    // The ZenteTec app's jobs (Z1-Z9), run from its Main on the stand-ins, with the sample data.
+    // The ZenteTec app's screens, run from its Main on the stand-ins, with the sample data.
     public class ZenteTecJobTests
     {
         // The number of the first touchable thing whose listing line (from its type on) matches the pattern.
