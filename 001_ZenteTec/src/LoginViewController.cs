@@ -362,8 +362,8 @@ namespace ZenteTec
 				BeginInvokeOnMainThread(() =>
 				{
 					hud?.Hide(true);
-					var test1 = "Invalid email format. Please check it and try again.";
-					var alert = UIAlertController.Create("Error", test1, UIAlertControllerStyle.Alert);
+					var message = "Invalid email format. Please check it and try again.";
+					var alert = UIAlertController.Create("Error", message, UIAlertControllerStyle.Alert);
 					alert.AddAction(UIAlertAction.Create("Ok", UIAlertActionStyle.Default, alert => { }));
 					PresentViewController(alert, true, null);
 
@@ -395,8 +395,8 @@ namespace ZenteTec
 
 				BeginInvokeOnMainThread(() =>
 					{
-						var test1 = sent ? "Check your email" : "Unable to send the email. Please try again later.";
-						var alert = UIAlertController.Create(sent ? "Sent" : "Error", test1, UIAlertControllerStyle.Alert);
+						var message = sent ? "Check your email" : "Unable to send the email. Please try again later.";
+						var alert = UIAlertController.Create(sent ? "Sent" : "Error", message, UIAlertControllerStyle.Alert);
 						alert.AddAction(UIAlertAction.Create("Ok", UIAlertActionStyle.Default, alert => { }));
 						PresentViewController(alert, true, null);
 
@@ -407,8 +407,8 @@ namespace ZenteTec
 
 				BeginInvokeOnMainThread(() =>
 				{
-					var test1 = e.ToString();
-					var alert = UIAlertController.Create("Error", test1, UIAlertControllerStyle.Alert);
+					var message = e.ToString();
+					var alert = UIAlertController.Create("Error", message, UIAlertControllerStyle.Alert);
 					alert.AddAction(UIAlertAction.Create("Ok", UIAlertActionStyle.Default, alert => { }));
 					PresentViewController(alert, true, null);
 
@@ -633,8 +633,8 @@ namespace ZenteTec
 					{
 						BeginInvokeOnMainThread(() =>
 						{
-							var test1 = "Login error. Please check your username and password and try again later";
-							var alert = UIAlertController.Create("Error", test1, UIAlertControllerStyle.Alert);
+							var message = "Login error. Please check your username and password and try again later";
+							var alert = UIAlertController.Create("Error", message, UIAlertControllerStyle.Alert);
 							alert.AddAction(UIAlertAction.Create("Ok", UIAlertActionStyle.Default, alert => { }));
 							PresentViewController(alert, true, null);
 
@@ -674,8 +674,8 @@ namespace ZenteTec
 
 						BeginInvokeOnMainThread(() =>
 						{
-							var test1 = "Login error. Please check your username and password and try again later";
-							var alert = UIAlertController.Create("Error", test1, UIAlertControllerStyle.Alert);
+							var message = "Login error. Please check your username and password and try again later";
+							var alert = UIAlertController.Create("Error", message, UIAlertControllerStyle.Alert);
 							alert.AddAction(UIAlertAction.Create("Ok", UIAlertActionStyle.Default, alert => { }));
 							PresentViewController(alert, true, null);
 
@@ -714,8 +714,8 @@ namespace ZenteTec
 				BeginInvokeOnMainThread(() =>
 				{
 					hud?.Hide(true);
-					var test1 = e.ToString();
-					var alert = UIAlertController.Create("Error", test1, UIAlertControllerStyle.Alert);
+					var message = e.ToString();
+					var alert = UIAlertController.Create("Error", message, UIAlertControllerStyle.Alert);
 					alert.AddAction(UIAlertAction.Create("Ok", UIAlertActionStyle.Default, alert => { }));
 					PresentViewController(alert, true, null);
 
@@ -761,8 +761,8 @@ namespace ZenteTec
 				BeginInvokeOnMainThread(() =>
 				{
 					hud?.Hide(true);
-					var test1 = "Username can only include letters, numbers, and underscores";
-					var alert = UIAlertController.Create("Error", test1, UIAlertControllerStyle.Alert);
+					var message = "Username can only include letters, numbers, and underscores";
+					var alert = UIAlertController.Create("Error", message, UIAlertControllerStyle.Alert);
 					alert.AddAction(UIAlertAction.Create("Ok", UIAlertActionStyle.Default, alert => { }));
 					PresentViewController(alert, true, null);
 
@@ -775,8 +775,8 @@ namespace ZenteTec
 				BeginInvokeOnMainThread(() =>
 				{
 					hud?.Hide(true);
-					var test1 = "Invalid email format. Please check it and try again.";
-					var alert = UIAlertController.Create("Error", test1, UIAlertControllerStyle.Alert);
+					var message = "Invalid email format. Please check it and try again.";
+					var alert = UIAlertController.Create("Error", message, UIAlertControllerStyle.Alert);
 					alert.AddAction(UIAlertAction.Create("Ok", UIAlertActionStyle.Default, alert => { }));
 					PresentViewController(alert, true, null);
 
@@ -790,8 +790,8 @@ namespace ZenteTec
 				BeginInvokeOnMainThread(() =>
 				{
 					hud?.Hide(true);
-					var test1 = "Password can't be empty.";
-					var alert = UIAlertController.Create("Error", test1, UIAlertControllerStyle.Alert);
+					var message = "Password can't be empty.";
+					var alert = UIAlertController.Create("Error", message, UIAlertControllerStyle.Alert);
 					alert.AddAction(UIAlertAction.Create("Ok", UIAlertActionStyle.Default, alert => { }));
 					PresentViewController(alert, true, null);
 

@@ -169,11 +169,11 @@ namespace ZenteTec
             this.View.AddSubview(betslip_bottom_view);
             arrow.Image = UIImage.FromBundle("arrow_up");
             this.View.AddSubview(arrow);
-            // lhs is a transparent button over the whole 60-point header, so a tap anywhere on the
+            // headerToggleButton is a transparent button over the whole 60-point header, so a tap anywhere on the
             // header toggles the slip. It is added after the labels so it sits on top of them.
-            UIButton lhs = new UIButton();
-            lhs.Frame = new CGRect(0, 0, this.View.Frame.Size.Width, 60);
-            this.View.AddSubview(lhs);
+            UIButton headerToggleButton = new UIButton();
+            headerToggleButton.Frame = new CGRect(0, 0, this.View.Frame.Size.Width, 60);
+            this.View.AddSubview(headerToggleButton);
 
             clearBetslip.SetTitle("Clear", UIControlState.Normal);
             clearBetslip.TitleLabel.Font = UIFont.SystemFontOfSize(13.0f);
@@ -194,7 +194,7 @@ namespace ZenteTec
                 NSNotificationCenter.DefaultCenter.PostNotificationName("BETSLIP_UPDATE", NSObject.FromObject(this));
             };
            
-            lhs.TouchUpInside += (sender, e) =>
+            headerToggleButton.TouchUpInside += (sender, e) =>
             {
                 // The flag flips before show or hide runs, so the flag always describes the target
                 // state.
@@ -210,7 +210,7 @@ namespace ZenteTec
             };
 
             // Dragging a finger out of the header also toggles the slip, the same way a tap does.
-            lhs.TouchDragExit += (sender, e) =>
+            headerToggleButton.TouchDragExit += (sender, e) =>
             {
                 this.betslip_is_collapsed = !this.betslip_is_collapsed;
                 if (this.betslip_is_collapsed)
@@ -407,9 +407,9 @@ namespace ZenteTec
             // appears in currentBets.
             var groups = from bet in PIQManager.Manager.currentBets group bet by bet.book?.ToLower();
 
-            var steakLists = from @group in groups select @group.ToList();
+            var legsByBook = from @group in groups select @group.ToList();
             // A new data source is created on every update and replaces the previous one.
-            dataSource.propsList = steakLists.ToList();
+            dataSource.propsList = legsByBook.ToList();
             //update model
             dataSource.isBetslip = true;
             betslipTable.Source = dataSource;
@@ -552,8 +552,7 @@ namespace ZenteTec
 
         private UIImage takeScreenshot()
         {
-            var SquaredContext = UIScreen.MainScreen.Capture();
-            return SquaredContext;
+            return UIScreen.MainScreen.Capture();
         }
 
         /// <summary>

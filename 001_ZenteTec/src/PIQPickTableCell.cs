@@ -210,27 +210,27 @@ namespace ZenteTec {
 			// The div and span patterns below are lazy, so each element goes on its own and text
 			// between separate elements stays. The order matters: CRLF is turned into <br> before
 			// the HTML parse, so the line breaks survive it.
-			Regex BAD = new Regex("<div.*?/div>", RegexOptions.IgnoreCase);
-			MatchCollection PROBLEMO = BAD.Matches(html);
+			Regex removeDiv = new Regex("<div.*?/div>", RegexOptions.IgnoreCase);
+			MatchCollection divFound = removeDiv.Matches(html);
 
-			Console.WriteLine("{0} matches found in:\n   {1}", PROBLEMO.Count, html);
+			Console.WriteLine("{0} matches found in:\n   {1}", divFound.Count, html);
 
-			html = BAD.Replace (html, "");
+			html = removeDiv.Replace (html, "");
 
-			Regex BAD2 = new Regex(@"\r\n", RegexOptions.IgnoreCase);
-			html = BAD2.Replace (html, "<br>");
+			Regex crlfToBreak = new Regex(@"\r\n", RegexOptions.IgnoreCase);
+			html = crlfToBreak.Replace (html, "<br>");
 
-			Regex BAD3 = new Regex("<span.*?</span>", RegexOptions.IgnoreCase);
-			html = BAD3.Replace (html, "");
+			Regex removeSpan = new Regex("<span.*?</span>", RegexOptions.IgnoreCase);
+			html = removeSpan.Replace (html, "");
 
-			Regex BAD4 = new Regex("<p>", RegexOptions.IgnoreCase);
-			html = BAD4.Replace (html, "");
+			Regex removeP = new Regex("<p>", RegexOptions.IgnoreCase);
+			html = removeP.Replace (html, "");
 
-			Regex BAD5 = new Regex("</p>", RegexOptions.IgnoreCase);
-			html = BAD5.Replace (html, "");
+			Regex removePEnd = new Regex("</p>", RegexOptions.IgnoreCase);
+			html = removePEnd.Replace (html, "");
 
-			Regex BAD6 = new Regex("<iframe.*</iframe>", RegexOptions.IgnoreCase);
-			html = BAD6.Replace (html, "");
+			Regex removeIFrame = new Regex("<iframe.*</iframe>", RegexOptions.IgnoreCase);
+			html = removeIFrame.Replace (html, "");
             
 			// Parsed as HTML from UTF-16 bytes, matching NSStringEncoding.Unicode. Any parse error
 			// lands in attribError and is not checked.

@@ -319,7 +319,7 @@ namespace ZenteTec
 
             // EV ranking uses getEVFloat on each market's book odds and its win percent. Only the
             // first 20 are kept.
-            listMarket = listMarket.OrderByDescending(arg => DataManager.Manager.getEVFloat(PIQManager.getOdds(arg), (long)arg.percent)).ToList();
+            listMarket = listMarket.OrderByDescending(arg => DataManager.Manager.getEVFloat(PIQManager.getOdds(arg), arg.percent)).ToList();
 
             if (listMarket.Count > 20)
                 listMarket.RemoveRange(20, listMarket.Count - 20);
@@ -327,7 +327,7 @@ namespace ZenteTec
 
             // The same markets ranked by win percent alone. This list can contain different
             // markets from the EV top 20.
-            listMarket_per = listMarket_per.OrderByDescending(arg => (long)arg.percent).ToList();
+            listMarket_per = listMarket_per.OrderByDescending(arg => arg.percent).ToList();
             if (listMarket_per.Count > 20)
                 listMarket_per.RemoveRange(20, listMarket_per.Count - 20);
 
@@ -348,12 +348,12 @@ namespace ZenteTec
 
             // Stat names are matched exactly and are case sensitive. A stat spelled any other way
             // falls out of every prop page and shows only on the all-suggestions page.
-            sortedTTD = sortedTTD.Where(arg => arg.odds.stat.Equals("touchdowns")).OrderByDescending(arg => DataManager.Manager.getEVFloat(PIQManager.getOdds(arg), (long)arg.percent)).ToList();
+            sortedTTD = sortedTTD.Where(arg => arg.odds.stat.Equals("touchdowns")).OrderByDescending(arg => DataManager.Manager.getEVFloat(PIQManager.getOdds(arg), arg.percent)).ToList();
             if (sortedTTD.Count > 20)
                 sortedTTD.RemoveRange(20, sortedTTD.Count - 20);
             // The EV and percent lists for a page are filtered on the same stat, so both cover the
             // same pool of markets before trimming.
-            sortedTTD_per = sortedTTD_per.Where(arg => arg.odds.stat.Equals("touchdowns")).OrderByDescending(arg => (long)arg.percent).ToList();
+            sortedTTD_per = sortedTTD_per.Where(arg => arg.odds.stat.Equals("touchdowns")).OrderByDescending(arg => arg.percent).ToList();
             if (sortedTTD_per.Count > 20)
                 sortedTTD_per.RemoveRange(20, sortedTTD_per.Count - 20);
             //default to ev view/order
@@ -369,10 +369,10 @@ namespace ZenteTec
 
             //pts only/all
             SAOParlaySuggestionsTableDataSource tableDataPts = new SAOParlaySuggestionsTableDataSource(betslipView);
-            sortedPts = sortedPts.Where(arg => arg.odds.stat.Equals("points")).OrderByDescending(arg => DataManager.Manager.getEVFloat(PIQManager.getOdds(arg), (long)arg.percent)).ToList();
+            sortedPts = sortedPts.Where(arg => arg.odds.stat.Equals("points")).OrderByDescending(arg => DataManager.Manager.getEVFloat(PIQManager.getOdds(arg), arg.percent)).ToList();
             if (sortedPts.Count > 20)
                 sortedPts.RemoveRange(20, sortedPts.Count - 20);
-            sortedPts_per = sortedPts_per.Where(arg => arg.odds.stat.Equals("points")).OrderByDescending(arg => (long)arg.percent).ToList();
+            sortedPts_per = sortedPts_per.Where(arg => arg.odds.stat.Equals("points")).OrderByDescending(arg => arg.percent).ToList();
             if (sortedPts_per.Count > 20)
                 sortedPts_per.RemoveRange(20, sortedPts_per.Count - 20);
             
@@ -390,10 +390,10 @@ namespace ZenteTec
             //pra
             SAOParlaySuggestionsTableDataSource tableDataPra = new SAOParlaySuggestionsTableDataSource(betslipView);
             // The stat must match this full text, punctuation and spacing included.
-            sortedPra = sortedPra.Where(arg => arg.odds.stat.Equals("points, rebounds, & assists")).OrderByDescending(arg => DataManager.Manager.getEVFloat(PIQManager.getOdds(arg), (long)arg.percent)).ToList();
+            sortedPra = sortedPra.Where(arg => arg.odds.stat.Equals("points, rebounds, & assists")).OrderByDescending(arg => DataManager.Manager.getEVFloat(PIQManager.getOdds(arg), arg.percent)).ToList();
             if (sortedPra.Count > 20)
                 sortedPra.RemoveRange(20, sortedPra.Count - 20);
-            sortedPra_per = sortedPra_per.Where(arg => arg.odds.stat.Equals("points, rebounds, & assists")).OrderByDescending(arg => (long)arg.percent).ToList();
+            sortedPra_per = sortedPra_per.Where(arg => arg.odds.stat.Equals("points, rebounds, & assists")).OrderByDescending(arg => arg.percent).ToList();
             if (sortedPra_per.Count > 20)
                 sortedPra_per.RemoveRange(20, sortedPra_per.Count - 20);
             
@@ -412,10 +412,10 @@ namespace ZenteTec
             SAOParlaySuggestionsTableDataSource tableDataGamelines = new SAOParlaySuggestionsTableDataSource(betslipView);
             // No stat filter is needed here, because both game-line lists were already filtered
             // above.
-            sortedGamelines = sortedGamelines.OrderByDescending(arg => DataManager.Manager.getEVFloat(PIQManager.getOdds(arg), (long)arg.percent)).ToList();
+            sortedGamelines = sortedGamelines.OrderByDescending(arg => DataManager.Manager.getEVFloat(PIQManager.getOdds(arg), arg.percent)).ToList();
             if (sortedGamelines.Count > 20)
                 sortedGamelines.RemoveRange(20, sortedGamelines.Count - 20);
-            sortedGamelines_per = sortedGamelines_per.OrderByDescending(arg => (long)arg.percent).ToList();
+            sortedGamelines_per = sortedGamelines_per.OrderByDescending(arg => arg.percent).ToList();
             if (sortedGamelines_per.Count > 20)
                 sortedGamelines_per.RemoveRange(20, sortedGamelines_per.Count - 20);
             
@@ -434,10 +434,10 @@ namespace ZenteTec
             SAOParlaySuggestionsTableDataSource tableDataKs = new SAOParlaySuggestionsTableDataSource(betslipView);
             // Every table is filled for every sport. A table with no frame or parent for the
             // current sport is filled but never shown.
-            sortedKs = sortedKs.Where(arg => arg.odds.stat.Equals("strikeouts")).OrderByDescending(arg => DataManager.Manager.getEVFloat(PIQManager.getOdds(arg), (long)arg.percent)).ToList();
+            sortedKs = sortedKs.Where(arg => arg.odds.stat.Equals("strikeouts")).OrderByDescending(arg => DataManager.Manager.getEVFloat(PIQManager.getOdds(arg), arg.percent)).ToList();
             if (sortedKs.Count > 20)
                 sortedKs.RemoveRange(20, sortedKs.Count - 20);
-            sortedKs_per = sortedKs_per.Where(arg => arg.odds.stat.Equals("strikeouts")).OrderByDescending(arg => (long)arg.percent).ToList();
+            sortedKs_per = sortedKs_per.Where(arg => arg.odds.stat.Equals("strikeouts")).OrderByDescending(arg => arg.percent).ToList();
            if (sortedKs_per.Count > 20)
                 sortedKs_per.RemoveRange(20, sortedKs_per.Count - 20);
             

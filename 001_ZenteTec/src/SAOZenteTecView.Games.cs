@@ -251,8 +251,8 @@ namespace ZenteTec {
                     if (root?.meta?.subset != null && root?.meta?.sims != null) {
                         // Both values are cast to float before dividing. For example, a subset of
                         // 1250 out of 10000 sims gives 0.125, which shows as 12%.
-                        float pers = (float)root.meta.subset / (float)root.meta.sims;
-                        subSetPercent = pers;
+                        float subsetFraction = (float)root.meta.subset / (float)root.meta.sims;
+                        subSetPercent = subsetFraction;
                         if (subSetPercent > 0) {
                             americanString = DataManager.Manager.getImplied(subSetPercent);
                         }

@@ -308,7 +308,7 @@ namespace ZenteTec
 			if (height * ratio > viewHeight - 60)
 			{
 				
-				ratio = (float)((viewHeight - 60) / height);
+				ratio = (viewHeight - 60) / height;
 
 
 				float actualHorizontalPadding = (((float)View.Frame.Size.Width - (width * ratio)) / 2);

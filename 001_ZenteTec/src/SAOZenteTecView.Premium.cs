@@ -21,11 +21,11 @@ namespace ZenteTec
     {
         public void getPremium(Sport sport)
         {
-            var responsef = Task.Run(() =>
+            var picksResponse = Task.Run(() =>
             {
                 return DataManager.Manager.getSAOPicks("sports/" + sport.Hashtag.ToLower() + "/picks");
             }).Result;
-            premiumPicks = DataManager.Manager.getPremiumPicksList(responsef);
+            premiumPicks = DataManager.Manager.getPremiumPicksList(picksResponse);
         }
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace ZenteTec
         private void pageControlValueChanged(object sender, EventArgs e)
         {
             // Page n scrolls to x = n times the view width, with animation.
-            homeScrollView.SetContentOffset(new CGPoint((nint)pageControl.CurrentPage * homeScrollView.Frame.Size.Width, 0), true);
+            homeScrollView.SetContentOffset(new CGPoint(pageControl.CurrentPage * homeScrollView.Frame.Size.Width, 0), true);
 
         }
 

@@ -33,7 +33,7 @@ namespace ZenteTec
 		
 			singleGameView.BackgroundColor = UIColor.White;
 			UIButton suggestions = new UIButton();
-			UIButton logicals = new UIButton();
+			UIButton dollarPicksButton = new UIButton();
 			UIButton game_lines = new UIButton();
 			UIButton team_props = new UIButton();
 			UIButton player_props = new UIButton();
@@ -49,13 +49,13 @@ namespace ZenteTec
 			suggestions.BackgroundColor = UIColor.White;
 			singleGameView.AddSubview (suggestions);
 		
-			logicals.SetTitle ("$ Picks", UIControlState.Normal);
-			logicals.TitleLabel.Font = UIFont.SystemFontOfSize (12);
-			logicals.Layer.CornerRadius = 15;
-			logicals.Layer.MasksToBounds = true;
-			logicals.SetTitleColor (UIColor.White, UIControlState.Normal);
-			logicals.BackgroundColor = UIColor.Clear.FromHexString("00b118");
-			singleGameView.AddSubview (logicals);
+			dollarPicksButton.SetTitle ("$ Picks", UIControlState.Normal);
+			dollarPicksButton.TitleLabel.Font = UIFont.SystemFontOfSize (12);
+			dollarPicksButton.Layer.CornerRadius = 15;
+			dollarPicksButton.Layer.MasksToBounds = true;
+			dollarPicksButton.SetTitleColor (UIColor.White, UIControlState.Normal);
+			dollarPicksButton.BackgroundColor = UIColor.Clear.FromHexString("00b118");
+			singleGameView.AddSubview (dollarPicksButton);
 		
 			team_props.SetTitle ("Team Props", UIControlState.Normal);
 			team_props.TitleLabel.Font = UIFont.SystemFontOfSize (12);
@@ -89,16 +89,16 @@ namespace ZenteTec
 			player_props.Frame = new CGRect((View.Frame.Size.Width / tabs) * 3, 67, View.Frame.Size.Width / tabs, 44);
 			// The picks button is a 30pt pill at y 74, which centres it vertically in the 44pt row
 			// (67 + 7). It is placed in the fifth slot only so that SizeToFit keeps that origin.
-			logicals.Frame = new CGRect((View.Frame.Size.Width / tabs) * 4, 74, View.Frame.Size.Width / tabs, 30);
-			logicals.SizeToFit();
+			dollarPicksButton.Frame = new CGRect((View.Frame.Size.Width / tabs) * 4, 74, View.Frame.Size.Width / tabs, 30);
+			dollarPicksButton.SizeToFit();
 		
 			// The pill width is the fitted title width plus 15pt of padding. It is then centred in
 			// its slot. With a 375pt view and a fitted width of 50, w is 65 and x is 300 + 37.5 -
 			// 32.5 = 305.
-			var w = (float)logicals.Frame.Width + 15;
-			var x = (float)logicals.Frame.X + (View.Frame.Size.Width / tabs / 2) - (w / 2); 
+			var w = (float)dollarPicksButton.Frame.Width + 15;
+			var x = (float)dollarPicksButton.Frame.X + (View.Frame.Size.Width / tabs / 2) - (w / 2); 
 		
-			logicals.Frame = new CGRect(x, 74, w, 30);
+			dollarPicksButton.Frame = new CGRect(x, 74, w, 30);
 		
 			currentSelection.Frame = new CGRect(0, 109, (View.Frame.Size.Width - 22) / tabs, 2);
 		
@@ -184,7 +184,7 @@ namespace ZenteTec
 		
 			// The picks pill keeps its green fill and white title on every selection. No handler
 			// changes its colours, so only the selection bar shows that it is active.
-			logicals.TouchUpInside += (sender, e) => {
+			dollarPicksButton.TouchUpInside += (sender, e) => {
 				currentTab = 4;
 				suggestions.SetTitleColor (Constants.Color.EBDarkText, UIControlState.Normal);
 				suggestions.BackgroundColor = UIColor.Clear;

@@ -64,9 +64,9 @@ namespace ZenteTec
             // A JSON round trip gives copies that share no references with the input. Members that
             // Newtonsoft does not serialize come back at their defaults.
             var res = JsonConvert.DeserializeObject<List<SAOParlayMarket>>(JsonConvert.SerializeObject(a));
-            List<SAOParlayMarket> oClonedValue = new List<SAOParlayMarket>();
-            oClonedValue.AddRange(res);
-            return oClonedValue;
+            List<SAOParlayMarket> clones = new List<SAOParlayMarket>();
+            clones.AddRange(res);
+            return clones;
 
         }
 

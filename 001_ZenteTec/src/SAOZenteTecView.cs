@@ -381,10 +381,10 @@ namespace ZenteTec
             }
             else
             {
-                var temp = DataManager.Manager.allBooksList.Where(arg => arg.name.ToLower().Equals("fanduel")).ToList<SAOBookObject>();
-                if (temp != null && temp.Count > 0)
+                var fanduelBooks = DataManager.Manager.allBooksList.Where(arg => arg.name.ToLower().Equals("fanduel")).ToList<SAOBookObject>();
+                if (fanduelBooks != null && fanduelBooks.Count > 0)
                 {
-                    book = temp[0];
+                    book = fanduelBooks[0];
                 }
                 else
                 {
