@@ -164,7 +164,7 @@ namespace VelriDor
 		{
 			get
 			{
-				var ret = (string) NSUserDefaults.StandardUserDefaults.StringForKey("Key");
+				var ret = NSUserDefaults.StandardUserDefaults.StringForKey("Key");
 				if (ret == null) {
 					return "";
 				}
@@ -232,14 +232,14 @@ namespace VelriDor
 							if (marketingId.Contains("matchup"))
 							{
 
-								var fuckers = marketingId.Replace("app://", "").Split("/");
-								if (fuckers.Count() >= 3)
+								var routeParts = marketingId.Replace("app://", "").Split("/");
+								if (routeParts.Count() >= 3)
 								{
 
 									
 									
-									string sportHash = fuckers[1];
-									string gameId = fuckers[2];
+									string sportHash = routeParts[1];
+									string gameId = routeParts[2];
 									// For another sport, the app switches to the premium tab and
 									// changes sport there, and does not look up the game.
 									if (!DataManager.Manager.PreferredSport.Hashtag.ToLower().Equals(sportHash))

@@ -235,7 +235,7 @@ namespace VelriDor
                     OneSignalSDK.DotNet.OneSignal.User.AddTag("parlays", num.ToString());
                     break;
                 case 4:
-                    ((ZenteTec.SAOZenteTecView)(object)tab4).setSport(DataManager.Manager.PreferredSport.Id);
+                    ((ZenteTec.SAOZenteTecView)tab4).setSport(DataManager.Manager.PreferredSport.Id);
                     currentView.RemoveFromSuperview();
                     tabBar.SelectedItem = tab4.TabBarItem;
                    
@@ -391,8 +391,7 @@ namespace VelriDor
 
         public SAOMainZenteTec GetZenteTecView()
         {
-            SAOMainZenteTec v = new SAOMainZenteTec() { Title = "ZenteTec" };
-            return v;
+            return new SAOMainZenteTec() { Title = "ZenteTec" };
         }
 
         public SAOScoresView GetScoresView()

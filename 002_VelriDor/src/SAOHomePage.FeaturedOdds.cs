@@ -142,10 +142,10 @@ namespace VelriDor
 
             // Each invisible button copies its label's frame, so this must run after the label
             // frames are set above.
-            var spree_top_button = new UIButton();
-			spree_top_button.Frame = spread_top.Frame;
-			var spree_bottom_button = new UIButton();
-			spree_bottom_button.Frame = spread_bottom.Frame;
+            var spread_top_button = new UIButton();
+			spread_top_button.Frame = spread_top.Frame;
+			var spread_bottom_button = new UIButton();
+			spread_bottom_button.Frame = spread_bottom.Frame;
 			var total_top_button = new UIButton();
 			total_top_button.Frame = total_top.Frame;
 			var total_bottom_button = new UIButton();
@@ -157,9 +157,9 @@ namespace VelriDor
 
 			// These buttons are added after the labels so they sit on top and receive the taps
 			// that the labels would otherwise swallow.
-			featured_view.AddSubviews(spree_top_button, spree_bottom_button, total_top_button, total_bottom_button, moneyline_top_button, moneyline_bottom_button);
+			featured_view.AddSubviews(spread_top_button, spread_bottom_button, total_top_button, total_bottom_button, moneyline_top_button, moneyline_bottom_button);
 
-			spree_top_button.TouchUpInside += (sender, e) =>
+			spread_top_button.TouchUpInside += (sender, e) =>
 			{
 				// The market is stored before the postgame check, so even an ignored tap leaves
 				// the field set for updateLabels.
@@ -186,7 +186,7 @@ namespace VelriDor
 					spread_top.TextColor = UIColor.Black;
 				}
 			};
-			spree_bottom_button.TouchUpInside += (sender, e) =>
+			spread_bottom_button.TouchUpInside += (sender, e) =>
 			{
 				spreadBottomMarket = AppHelper.GetSpreadBottomMarket(game);
                 if(game?.state !=null && game.state.ToLower().Equals("postgame"))

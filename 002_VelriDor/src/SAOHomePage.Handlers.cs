@@ -17,29 +17,28 @@ namespace VelriDor
 
     EventHandler TotalBottomClickHandler (SAOGame game)
     {
-      var aux = this;
       return (sender, e) =>
       {
         // The market is stored before the postgame check, so it is refreshed even when the tap is
         // ignored.
-        aux.totalBottomMarket = AppHelper.GetTotalBottomMarket (game);
+        this.totalBottomMarket = AppHelper.GetTotalBottomMarket (game);
         // Taps on a finished game change nothing; the state compare ignores case, and a null game
         // or state lets the tap through.
         if ((game?.state != null) && game.state.ToLower().Equals("postgame"))
           return;
-        AppHelper.HandleBetClick (aux.totalBottomMarket);
+        AppHelper.HandleBetClick (this.totalBottomMarket);
         // The picked look follows whether the market is on the slip after the toggle, not the tap
         // count, so the label always matches the slip.
-        if (((JallaTra.Core.Data.PIQManager) ZenteTec.PIQManager.Manager).CheckBet (aux.totalBottomMarket))
+        if (((JallaTra.Core.Data.PIQManager) ZenteTec.PIQManager.Manager).CheckBet (this.totalBottomMarket))
         {
-          aux.total_bottom.BackgroundColor = UIColor.Black;
-          aux.total_bottom.TextColor = UIColor.White;
+          this.total_bottom.BackgroundColor = UIColor.Black;
+          this.total_bottom.TextColor = UIColor.White;
         }
         else
         {
           // Unpicked style: light grey fill with black text; picked is black with white text.
-          aux.total_bottom.BackgroundColor = UIColor.Clear.FromHexString ("F2F2F2", 1);
-          aux.total_bottom.TextColor = UIColor.Black;
+          this.total_bottom.BackgroundColor = UIColor.Clear.FromHexString ("F2F2F2", 1);
+          this.total_bottom.TextColor = UIColor.Black;
         }
       };
     }
@@ -47,22 +46,21 @@ namespace VelriDor
 
     EventHandler MoneylineTopClickHandler (SAOGame game)
     {
-      var aux = this;
       return (sender, e) =>
       {
-        aux.moneylineTopMarket = AppHelper.GetMoneyLineTopMarket (game);
+        this.moneylineTopMarket = AppHelper.GetMoneyLineTopMarket (game);
         if ((game?.state != null) && game.state.ToLower().Equals("postgame"))
           return;
-        AppHelper.HandleBetClick (aux.moneylineTopMarket);
-        if (((JallaTra.Core.Data.PIQManager) ZenteTec.PIQManager.Manager).CheckBet (aux.moneylineTopMarket))
+        AppHelper.HandleBetClick (this.moneylineTopMarket);
+        if (((JallaTra.Core.Data.PIQManager) ZenteTec.PIQManager.Manager).CheckBet (this.moneylineTopMarket))
         {
-          aux.moneyline_top.BackgroundColor = UIColor.Black;
-          aux.moneyline_top.TextColor = UIColor.White;
+          this.moneyline_top.BackgroundColor = UIColor.Black;
+          this.moneyline_top.TextColor = UIColor.White;
         }
         else
         {
-          aux.moneyline_top.BackgroundColor = UIColor.Clear.FromHexString ("F2F2F2", 1);
-          aux.moneyline_top.TextColor = UIColor.Black;
+          this.moneyline_top.BackgroundColor = UIColor.Clear.FromHexString ("F2F2F2", 1);
+          this.moneyline_top.TextColor = UIColor.Black;
         }
       };
     }
@@ -70,22 +68,21 @@ namespace VelriDor
 
     EventHandler MoneylineBottomClickHandler (SAOGame game)
     {
-      var aux = this;
       return (sender, e) =>
       {
-        aux.moneylineBottomMarket = AppHelper.GetMoneyLineBottomMarket (game);
+        this.moneylineBottomMarket = AppHelper.GetMoneyLineBottomMarket (game);
         if ((game?.state != null) && game.state.ToLower().Equals("postgame"))
           return;
-        AppHelper.HandleBetClick (aux.moneylineBottomMarket);
-        if (((JallaTra.Core.Data.PIQManager) ZenteTec.PIQManager.Manager).CheckBet (aux.moneylineBottomMarket))
+        AppHelper.HandleBetClick (this.moneylineBottomMarket);
+        if (((JallaTra.Core.Data.PIQManager) ZenteTec.PIQManager.Manager).CheckBet (this.moneylineBottomMarket))
         {
-          aux.moneyline_bottom.BackgroundColor = UIColor.Black;
-          aux.moneyline_bottom.TextColor = UIColor.White;
+          this.moneyline_bottom.BackgroundColor = UIColor.Black;
+          this.moneyline_bottom.TextColor = UIColor.White;
         }
         else
         {
-          aux.moneyline_bottom.BackgroundColor = UIColor.Clear.FromHexString ("F2F2F2", 1);
-          aux.moneyline_bottom.TextColor = UIColor.Black;
+          this.moneyline_bottom.BackgroundColor = UIColor.Clear.FromHexString ("F2F2F2", 1);
+          this.moneyline_bottom.TextColor = UIColor.Black;
         }
       };
     }

@@ -68,21 +68,21 @@ namespace VelriDor
 
             // Continues only when at least one prop key exists. The first key picks the category
             // shown in the preview.
-            if (myData2?.data?.props is not null &&
-               myData2.data.props.Keys is not null &&
-               myData2.data.props.Keys.ToList() is var list &&
+            if (propsData?.data?.props is not null &&
+               propsData.data.props.Keys is not null &&
+               propsData.data.props.Keys.ToList() is var list &&
                list is not null &&
                list.Count > 0)
             {
                 var morePropKey = list[0];
                 if (playerPopDataSource == null)
                 {
-                    playerPopDataSource = new SAOMatchupsPlayerPropsTableDataSource(this, myData2?.data?.books);
+                    playerPopDataSource = new SAOMatchupsPlayerPropsTableDataSource(this, propsData?.data?.books);
                 }
 
                 // The lookup lowercases the key, so a key stored with capitals finds nothing.
                 // big5Props then becomes null and both lists stay empty.
-                myData2.data.props.TryGetValue(morePropKey.ToLower(), out big5Props);
+                propsData.data.props.TryGetValue(morePropKey.ToLower(), out big5Props);
 
                 if (big5Props != null)
                 {
@@ -143,9 +143,9 @@ namespace VelriDor
 
             // The data source gets every prop from every key, not just the three in the preview.
             var allProps = new List<SAOOdds>();
-            if (myData2?.data?.props?.Values is not null)
+            if (propsData?.data?.props?.Values is not null)
             {
-                foreach (var properties in myData2?.data?.props?.Values?.ToList())
+                foreach (var properties in propsData?.data?.props?.Values?.ToList())
                 {
                     allProps.AddRange(properties);
                 }
@@ -473,7 +473,7 @@ namespace VelriDor
             var picks = Task.Run(() => DataManager.Manager.getSAOPicks("sports/" +  DataManager.Manager.PreferredSport.Hashtag.ToLower() + "/picks"));
             task5 = Task.Run(() => DataManager.Manager.getSAOFuturesOdds("sports/" + DataManager.Manager.PreferredSport.Hashtag.ToLower() + "/futures"));
             myData = schedule.Result;
-            myData2 = props.Result;
+            propsData = props.Result;
             allData = parlay.Result;
 
             var pickData = picks.Result;

@@ -168,7 +168,7 @@ namespace VelriDor
 			
 			string longString = "";
 
-			var temproua = VIPropFormatter.combinedLinesForBooksProp(prop, VICommon.SAODefaultBooks.ToList());
+			var combinedLines = VIPropFormatter.combinedLinesForBooksProp(prop, VICommon.SAODefaultBooks.ToList());
 
 
 			// Book id 12 always shows its own best over price instead of the combined
@@ -184,24 +184,24 @@ namespace VelriDor
 					longString = $"{oddsPair.top?.over}";
 				}	
 			}
-			else if (temproua != null && temproua.TotalValue != 0 && temproua.Vsorder)
+			else if (combinedLines != null && combinedLines.TotalValue != 0 && combinedLines.IsAtPropLine)
 			{
-				if (temproua.TotalValue > 0)
+				if (combinedLines.TotalValue > 0)
 				{
-					longString = "+" + temproua.TotalValue + "";
+					longString = "+" + combinedLines.TotalValue + "";
 				}
 				else {
-					longString = $"{temproua.TotalValue}";
+					longString = $"{combinedLines.TotalValue}";
 				}	
 			}
-			else if (temproua != null && temproua.MLValue != 0) {
+			else if (combinedLines != null && combinedLines.MLValue != 0) {
 
-				if (temproua.MLValue > 0)
+				if (combinedLines.MLValue > 0)
 				{
-					longString = "+" + temproua.MLValue;
+					longString = "+" + combinedLines.MLValue;
 				}
 				else {
-					longString = $"{temproua.MLValue}";
+					longString = $"{combinedLines.MLValue}";
 				}
 			}
 			else {

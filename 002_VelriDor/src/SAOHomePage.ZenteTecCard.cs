@@ -82,9 +82,9 @@ namespace VelriDor
 
             // The data source reports bet-slip changes back to this page through
             // IBetSlipChangeListener.
-            SAOParlaySuggestionsTableDataSource dataSource2 = new SAOParlaySuggestionsTableDataSource((IBetSlipChangeListener)this);
-            List<SAOParlayMarket> list = new List<SAOParlayMarket>();
-            List<SAOParlayMarket> list2 = new List<SAOParlayMarket>();
+            SAOParlaySuggestionsTableDataSource dataSource2 = new SAOParlaySuggestionsTableDataSource(this);
+            List<SAOParlayMarket> topByEv = new List<SAOParlayMarket>();
+            List<SAOParlayMarket> topByPercent = new List<SAOParlayMarket>();
 
             // One candidate is built for each suggestion that has both a stat and a delta; the
             // favored side from delta decides which parity value becomes the percent.
@@ -123,7 +123,7 @@ namespace VelriDor
                                             suggestion.percent = (long)(odds?.parity?.under * (double)100);
                                         }
                                         suggestion.game = game;
-                                        list.Add(suggestion);
+                                        topByEv.Add(suggestion);
                                     }
                                     else if (odds?.stat != null && (odds.stat.Equals("spread") || odds.stat.Equals("moneyline")))
                                     {
@@ -142,7 +142,7 @@ namespace VelriDor
                                             suggestion.percent = (long)(odds?.parity?.away * (double)100);
                                         }
                                         suggestion.game = game;
-                                        list.Add(suggestion);
+                                        topByEv.Add(suggestion);
                                     }
                                     else if (odds?.stat != null && odds.stat.Equals("team total"))
                                     {
@@ -159,7 +159,7 @@ namespace VelriDor
                                             suggestion.percent = (long)(odds?.parity?.under * (double)100);
                                         }
                                         suggestion.game = game;
-                                        list.Add(suggestion);
+                                        topByEv.Add(suggestion);
                                     }
                                     else
                                     {
@@ -176,7 +176,7 @@ namespace VelriDor
                                             suggestion.percent = (long)(odds?.parity?.under * (double)100);
                                         }
                                         suggestion.game = game;
-                                        list.Add(suggestion);
+                                        topByEv.Add(suggestion);
                                     }
                                 }
                             }
@@ -188,32 +188,32 @@ namespace VelriDor
             }
 
             // No candidates means null, so setupViews leaves the card out.
-            if (list.Count() > 0)
+            if (topByEv.Count() > 0)
             {
-                // list2 is a copy made before sorting, so the two rankings below are independent.
-                list2 = list.ToList();
+                // topByPercent is a copy made before sorting, so the two rankings below are independent.
+                topByPercent = topByEv.ToList();
                 // First ranking: descending expected value from the chosen side's odds and
                 // percent, kept to the top three.
-                list = list.OrderByDescending(arg => DataManager.Manager.getEVFloat(this.getOdds(arg), arg.percent)).ToList();
-                if (list.Count() > 3)
+                topByEv = topByEv.OrderByDescending(arg => DataManager.Manager.getEVFloat(this.getOdds(arg), arg.percent)).ToList();
+                if (topByEv.Count() > 3)
                 {
-                    list.RemoveRange(3, list.Count() - 3);
+                    topByEv.RemoveRange(3, topByEv.Count() - 3);
                 }
 
                 // Second ranking: descending win percent, also kept to the top three; one game can
                 // appear in both.
-                list2 = list2.OrderByDescending(arg => arg.percent).ToList();
-                if (list2.Count() > 3)
+                topByPercent = topByPercent.OrderByDescending(arg => arg.percent).ToList();
+                if (topByPercent.Count() > 3)
                 {
-                    list2.RemoveRange(3, list2.Count() - 3);
+                    topByPercent.RemoveRange(3, topByPercent.Count() - 3);
                 }
 
                 dataSource2.sortedByPercent = false;
                 dataSource2.isAllGames = true;
-                dataSource2.propsList = list;
+                dataSource2.propsList = topByEv;
                 // propsList and evList share the same list instance.
-                dataSource2.evList = list;
-                dataSource2.percentList = list2;
+                dataSource2.evList = topByEv;
+                dataSource2.percentList = topByPercent;
                 tableview.Source = dataSource2;
                 tableview.ReloadData();
 
@@ -387,14 +387,14 @@ namespace VelriDor
         {
         }
 
-        private void st(System.Object sender, System.EventArgs e)
+        private void ShowFuturesView(System.Object sender, System.EventArgs e)
         {
             SAOFuturesView viewToShow = new SAOFuturesView();
             viewToShow.ModalPresentationStyle = UIModalPresentationStyle.FullScreen;
             PresentViewController(viewToShow, true, null);
         }
 
-        private float ti(SAOParlayMarket arg)
+        private float ExpectedValueOf(SAOParlayMarket arg)
         {
             return DataManager.Manager.getEVFloat(this.getOdds(arg), arg.percent);
         }

@@ -35,7 +35,7 @@ namespace VelriDor
 		SAOScoresData myData = new SAOScoresData ();
 		SAOScoresData allData = new SAOScoresData ();
 		UIButton moreButton = new UIButton ();
-		SAOPropsRootObject myData2;
+		SAOPropsRootObject propsData;
 		SAOFuturesRootObject futuresData = new SAOFuturesRootObject ();
 		NSObject betListObserver;
 		Task<SAOFuturesRootObject> task5;
@@ -223,9 +223,9 @@ namespace VelriDor
 				totalmatch.Frame = new CGRect (10, 23, 200, 22);
 				totalview.AddSubview (totalmatch);
 
-				var monelinematch = getLabel(UIFont.SystemFontOfSize (10, UIFontWeight.Regular), matchup, UITextAlignment.Left, UIColor.Black, 1);
-				monelinematch.Frame = new CGRect (10, 23, 200, 22);
-				moneylineview.AddSubview (monelinematch);
+				var moneylineMatchupLabel = getLabel(UIFont.SystemFontOfSize (10, UIFontWeight.Regular), matchup, UITextAlignment.Left, UIColor.Black, 1);
+				moneylineMatchupLabel.Frame = new CGRect (10, 23, 200, 22);
+				moneylineview.AddSubview (moneylineMatchupLabel);
 
 				// The moneyline box names the favourite's mascot above its price.
 				var favTeam = getFavorite (featuredGame);

@@ -252,7 +252,7 @@ namespace VelriDor
             // the marker sits at 60.
             if (ballsTerrgory && ballsPoss) {
                 yardLine = 100 - (status?.yardline ?? 0);
-                ballone = (float)yardLine - (status?.distance ?? 0);
+                ballone = yardLine - (status?.distance ?? 0);
                 firstdown = yardLine + 2;
             }
             else if (!ballsTerrgory && !ballsPoss) {
@@ -274,7 +274,7 @@ namespace VelriDor
             }
             else {
                 yardLine = 100 - (status?.yardline ?? 0);
-                ballone = (float)yardLine + (status?.distance ?? 0);
+                ballone = yardLine + (status?.distance ?? 0);
                 firstdown = yardLine - 1;
                 if (ballone >= 100) {
                     ballsView.Hidden = true;
@@ -289,7 +289,7 @@ namespace VelriDor
             UIImageView ballview = new UIImageView();
             // The spot maps linearly onto the field: a 300-wide field and a spot of 70 give an x
             // offset of 210.
-            ballview.Frame = new CGRect(fieldViewRedZone.Frame.X + fieldViewRedZone.Frame.Width * ((float)yardLine/100), yOfFieldView, 4, heightOfView);
+            ballview.Frame = new CGRect(fieldViewRedZone.Frame.X + fieldViewRedZone.Frame.Width * (yardLine/100), yOfFieldView, 4, heightOfView);
             ballview.BackgroundColor = UIColor.Blue;
             thisView.AddSubview(ballview);
             

@@ -13,7 +13,7 @@ namespace VelriDor
 {
     public partial class SAOMatchupsGameSummary
     {
-		private sealed partial class fm
+		private sealed partial class SpreadMarketHandlers
 		{
 			/// <summary>
 			/// Order matters here. HandleBetClick toggles the market in the slip first, so CheckBet
@@ -26,24 +26,24 @@ namespace VelriDor
 				// When selected, the cell gets a dark fill and border, white spread text and odds
 				// in SAOLosingScore.
 				if (((JallaTra.Core.Data.PIQManager)ZenteTec.PIQManager.Manager).CheckBet(spreadTopMarket)) {
-					bde.liveAway.BackgroundColor = Constants.Color.SAODarkTabColor;
-					bde.liveAway.Layer.BorderColor = Constants.Color.SAODarkTabColor.CGColor;
+					scope.liveAway.BackgroundColor = Constants.Color.SAODarkTabColor;
+					scope.liveAway.Layer.BorderColor = Constants.Color.SAODarkTabColor.CGColor;
 					liveAwaySpread.TextColor = UIColor.White;
 					liveAwayOdds.TextColor = Constants.Color.SAOLosingScore;
 
-					// The check mark is shown only when the market's book equals bde.bookname.
+					// The check mark is shown only when the market's book equals scope.bookname.
 					// Markets from other books highlight without a check.
-					if (spreadTopMarket.book.Equals(bde.bookname))
+					if (spreadTopMarket.book.Equals(scope.bookname))
 					{
-						bde.liveAway.AddSubview(spreadTopCheck);
+						scope.liveAway.AddSubview(spreadTopCheck);
 						spreadTopCheck.Hidden = false;
 					}
 				} else {
 					// When deselected, the check is removed before the neutral colours go back, so
 					// a stale check never stays over a grey cell.
 					spreadTopCheck.RemoveFromSuperview();
-					bde.liveAway.BackgroundColor = Constants.Color.SAOLightGray;
-					bde.liveAway.Layer.BorderColor = Constants.Color.SAOGrayBorder.CGColor;
+					scope.liveAway.BackgroundColor = Constants.Color.SAOLightGray;
+					scope.liveAway.Layer.BorderColor = Constants.Color.SAOGrayBorder.CGColor;
 					liveAwaySpread.TextColor = Constants.Color.EBDarkText;
 					liveAwayOdds.TextColor = Constants.Color.EBDarkText;
 
@@ -53,17 +53,17 @@ namespace VelriDor
 						// The third argument picks the side: false in the away (top) handler and
 						// true in the home (bottom) handler. Keep it matched to the cell being
 						// recoloured.
-						if (DataManager.Manager.isBestSpread(bde.bdd.thisGame?.odds?.current?.spread?.comparison,
-						                                     bde.theseOdds?.live?.spread,
+						if (DataManager.Manager.isBestSpread(scope.summary.thisGame?.odds?.current?.spread?.comparison,
+						                                     scope.theseOdds?.live?.spread,
 						                                     false,
-						                                     bde.bookname,
+						                                     scope.bookname,
 						                                     true)) {
-							bde.liveAway.BackgroundColor = Constants.Color.SAOGoldBG;
-							bde.liveAway.Layer.BorderColor = Constants.Color.SAOGoldBorder.CGColor;
+							scope.liveAway.BackgroundColor = Constants.Color.SAOGoldBG;
+							scope.liveAway.Layer.BorderColor = Constants.Color.SAOGoldBorder.CGColor;
 						}
 					} else {
-						bde.liveAway.BackgroundColor = Constants.Color.SAOWinningBackground;
-						bde.liveAway.Layer.BorderColor = Constants.Color.SAOWinningBet.CGColor;
+						scope.liveAway.BackgroundColor = Constants.Color.SAOWinningBackground;
+						scope.liveAway.Layer.BorderColor = Constants.Color.SAOWinningBet.CGColor;
 					}
 				}
 			}
@@ -77,36 +77,36 @@ namespace VelriDor
 				AppHelper.HandleBetClick(spreadBottomMarket);
 
 				if (((JallaTra.Core.Data.PIQManager)ZenteTec.PIQManager.Manager).CheckBet(spreadBottomMarket)) {
-					bde.liveHome.BackgroundColor = Constants.Color.SAODarkTabColor;
-					bde.liveHome.Layer.BorderColor = Constants.Color.SAODarkTabColor.CGColor;
+					scope.liveHome.BackgroundColor = Constants.Color.SAODarkTabColor;
+					scope.liveHome.Layer.BorderColor = Constants.Color.SAODarkTabColor.CGColor;
 					liveHomeSpread.TextColor = UIColor.White;
 					liveHomeOdds.TextColor = Constants.Color.SAOLosingScore;
 
-					if (spreadBottomMarket.book.Equals(bde.bookname))
+					if (spreadBottomMarket.book.Equals(scope.bookname))
 					{
-						bde.liveHome.AddSubview(spreadBottomCheck);
+						scope.liveHome.AddSubview(spreadBottomCheck);
 						spreadBottomCheck.Hidden = false;
 					}
 				} else {
 					spreadBottomCheck.RemoveFromSuperview();
-					bde.liveHome.BackgroundColor = Constants.Color.SAOLightGray;
-					bde.liveHome.Layer.BorderColor = Constants.Color.SAOGrayBorder.CGColor;
+					scope.liveHome.BackgroundColor = Constants.Color.SAOLightGray;
+					scope.liveHome.Layer.BorderColor = Constants.Color.SAOGrayBorder.CGColor;
 					liveHomeSpread.TextColor = Constants.Color.EBDarkText;
 					liveHomeOdds.TextColor = Constants.Color.EBDarkText;
 
 					// best_home takes priority over the gold best-price check.
 					if (!best_home) {
-						if (DataManager.Manager.isBestSpread(bde.bdd.thisGame?.odds?.current?.spread?.comparison,
-						                                     bde.theseOdds?.live?.spread,
+						if (DataManager.Manager.isBestSpread(scope.summary.thisGame?.odds?.current?.spread?.comparison,
+						                                     scope.theseOdds?.live?.spread,
 						                                     true,
-						                                     bde.bookname,
+						                                     scope.bookname,
 						                                     true)) {
-							bde.liveHome.BackgroundColor = Constants.Color.SAOGoldBG;
-							bde.liveHome.Layer.BorderColor = Constants.Color.SAOGoldBorder.CGColor;
+							scope.liveHome.BackgroundColor = Constants.Color.SAOGoldBG;
+							scope.liveHome.Layer.BorderColor = Constants.Color.SAOGoldBorder.CGColor;
 						}
 					} else {
-						bde.liveHome.BackgroundColor = Constants.Color.SAOWinningBackground;
-						bde.liveHome.Layer.BorderColor = Constants.Color.SAOWinningBet.CGColor;
+						scope.liveHome.BackgroundColor = Constants.Color.SAOWinningBackground;
+						scope.liveHome.Layer.BorderColor = Constants.Color.SAOWinningBet.CGColor;
 					}
 				}
 			}
@@ -129,7 +129,7 @@ namespace VelriDor
 			public UILabel liveUnder;
 			public UILabel liveUnderOdds;
 			public bool best_under;
-			public fl scope;
+			public LiveOddsScope scope;
 
 			/// <summary>
 			/// The over price lives in scope.liveAway and the under price in scope.liveHome. Each
@@ -166,7 +166,7 @@ namespace VelriDor
 						// The over handler passes true as the side argument and the under handler
 						// passes false. Swapping them would judge the best price for the wrong
 						// side.
-						if (DataManager.Manager.isBestTotal(scope.bdd.thisGame?.odds?.live?.total?.comparison,
+						if (DataManager.Manager.isBestTotal(scope.summary.thisGame?.odds?.live?.total?.comparison,
 						                                    scope.theseOdds?.live?.total,
 						                                    true,
 						                                    scope.bookname,
@@ -209,7 +209,7 @@ namespace VelriDor
 
 					// best_under takes priority over the gold best-price check.
 					if (!best_under) {
-						if (DataManager.Manager.isBestTotal(scope.bdd.thisGame?.odds?.live?.total?.comparison,
+						if (DataManager.Manager.isBestTotal(scope.summary.thisGame?.odds?.live?.total?.comparison,
 						                                    scope.theseOdds?.live?.total,
 						                                    false,
 						                                    scope.bookname,
@@ -239,7 +239,7 @@ namespace VelriDor
 			public UILabel liveHomeMoney;
 			public UIImageView moneylineBottomCheck;
 			public bool best_home;
-			public fl scope;
+			public LiveOddsScope scope;
 
 			internal void OnMoneylineTopClick(object sender, EventArgs args)
 			{
@@ -441,7 +441,7 @@ namespace VelriDor
 			var border = new UIView();
 			border.BackgroundColor = Constants.Color.SAOTableBG;
 			// The border is placed at y 29 with height 1, so it is the header's bottom line.
-			border.Frame = new CGRect(0, 29, (nfloat)tableView.Frame.Size.Width, 1);
+			border.Frame = new CGRect(0, 29, tableView.Frame.Size.Width, 1);
 			HeaderView.AddSubview(border);
 
 			var headerLabelOne = new UILabel();

@@ -131,18 +131,18 @@ namespace VelriDor
         /// <summary>
         /// What the odds handlers share from setupOdds: the two live cells, the book and the odds.
         /// </summary>
-        private sealed class fl
+        private sealed class LiveOddsScope
         {
             public UIView liveAway;
             public UIView liveHome;
             public string bookname;
-            public SAOMatchupsGameSummary bdd;
+            public SAOMatchupsGameSummary summary;
             public SAOAllOdds theseOdds;
         }
 
-        private sealed partial class fm
+        private sealed partial class SpreadMarketHandlers
         {
-            public fl bde;
+            public LiveOddsScope scope;
             public SAOParlayMarket spreadTopMarket;
             public SAOParlayMarket spreadBottomMarket;
             public UILabel liveAwaySpread;

@@ -346,16 +346,16 @@ namespace VelriDor
                 row.AddSubviews(new UIView[] { awayAbb, homeAbb});
             }
 
-            UILabel oddsswhere = new UILabel();
-            oddsswhere.Text = "CLOSING";
-            oddsswhere.TextAlignment = UITextAlignment.Center;
-            oddsswhere.TextColor = Constants.Color.EBDarkText;
-            oddsswhere.Font = UIFont.SystemFontOfSize(13, UIFontWeight.Semibold);
-            oddsswhere.Lines = 1;
+            UILabel closingHeaderLabel = new UILabel();
+            closingHeaderLabel.Text = "CLOSING";
+            closingHeaderLabel.TextAlignment = UITextAlignment.Center;
+            closingHeaderLabel.TextColor = Constants.Color.EBDarkText;
+            closingHeaderLabel.Font = UIFont.SystemFontOfSize(13, UIFontWeight.Semibold);
+            closingHeaderLabel.Lines = 1;
             // The closing header starts two columns in, plus 30 for the margins.
             nfloat middle = (float)boxWidth * 2;
-            oddsswhere.Frame = new CGRect(middle + 30, 10, boxWidth, 30);
-            row.AddSubview(oddsswhere);
+            closingHeaderLabel.Frame = new CGRect(middle + 30, 10, boxWidth, 30);
+            row.AddSubview(closingHeaderLabel);
 
             UILabel liveText = new UILabel();
             // The live check lowercases the state, while the Postgame checks compare the exact

@@ -175,14 +175,14 @@ namespace VelriDor
 				// If there are no game props, the list is empty, the table shows no rows and
 				// tapping does nothing. Matching on stat is case-sensitive, and an odds entry with
 				// a null stat throws inside this filter.
-				List<SAOOdds> returnThings = (thisGame?.odds?.game_props != null) ? DeepClone(thisGame?.odds?.game_props) : new List<SAOOdds>();
-				returnThings = returnThings.Where(arg => arg.stat.Equals("moneyline")).ToList();
+				List<SAOOdds> gamePropList = (thisGame?.odds?.game_props != null) ? DeepClone(thisGame?.odds?.game_props) : new List<SAOOdds>();
+				gamePropList = gamePropList.Where(arg => arg.stat.Equals("moneyline")).ToList();
 
 				// Each tab tap builds a new data source, and each constructor adds another hidden
 				// odds view to the parent. Repeated taps pile these views up in the parent.
 				gameDataSource = new SAOMatchupsGamePropsTableDataSource(parent, oddsCompareGib, mybooks);
 				gameDataSource.thisGame = DeepCloneGame(thisGame);
-				gameDataSource.propList = returnThings;
+				gameDataSource.propList = gamePropList;
 				// The isSpread and isTotal flags only pick the extra header column. If both are
 				// false, the header is the moneyline one.
 				gameDataSource.isSpread = false;
@@ -201,12 +201,12 @@ namespace VelriDor
 				total.SetTitleColor(Constants.Color.EBDarkText, UIControlState.Normal);
 				moneyline.SetTitleColor(Constants.Color.EBDarkText, UIControlState.Normal);
 			
-				List<SAOOdds> returnThings = (thisGame?.odds?.game_props != null) ? DeepClone(thisGame?.odds?.game_props) : new List<SAOOdds>();
-				returnThings = returnThings.Where(arg => arg.stat.Equals("spread")).ToList();
+				List<SAOOdds> gamePropList = (thisGame?.odds?.game_props != null) ? DeepClone(thisGame?.odds?.game_props) : new List<SAOOdds>();
+				gamePropList = gamePropList.Where(arg => arg.stat.Equals("spread")).ToList();
 
 				gameDataSource = new SAOMatchupsGamePropsTableDataSource(parent, oddsCompareGib, mybooks);
 				gameDataSource.thisGame = DeepCloneGame(thisGame);
-				gameDataSource.propList = returnThings;
+				gameDataSource.propList = gamePropList;
 				gameDataSource.isSpread = true;
 				gameDataSource.isTotal = false;
 
@@ -222,12 +222,12 @@ namespace VelriDor
 				spread.SetTitleColor(Constants.Color.EBDarkText, UIControlState.Normal);
 				moneyline.SetTitleColor(Constants.Color.EBDarkText, UIControlState.Normal);
 			   
-				List<SAOOdds> returnThings = (thisGame?.odds?.game_props != null) ? DeepClone(thisGame?.odds?.game_props) : new List<SAOOdds>();
-				returnThings = returnThings.Where(arg => arg.stat.Equals("total")).ToList();
+				List<SAOOdds> gamePropList = (thisGame?.odds?.game_props != null) ? DeepClone(thisGame?.odds?.game_props) : new List<SAOOdds>();
+				gamePropList = gamePropList.Where(arg => arg.stat.Equals("total")).ToList();
 
 				gameDataSource = new SAOMatchupsGamePropsTableDataSource(parent, oddsCompareGib, mybooks);
 				gameDataSource.thisGame = DeepCloneGame(thisGame);
-				gameDataSource.propList = returnThings;
+				gameDataSource.propList = gamePropList;
 				gameDataSource.isSpread = false;
 				gameDataSource.isTotal = true;
 
@@ -243,7 +243,7 @@ namespace VelriDor
 				gameDataSource = new SAOMatchupsGamePropsTableDataSource(parent, oddsCompareGib,mybooks);
 			}
 
-			List<SAOOdds> returnGameThings = (thisGame?.odds?.game_props != null) ? DeepClone(thisGame?.odds?.game_props) : new List<SAOOdds>();
+			List<SAOOdds> gamePropList = (thisGame?.odds?.game_props != null) ? DeepClone(thisGame?.odds?.game_props) : new List<SAOOdds>();
 
 			// This must stay in step with the constructor's selection values. A value other than
 			// 0, 1 or 2 leaves the list unfiltered and both header flags false.
@@ -255,7 +255,7 @@ namespace VelriDor
 				gameDataSource.isSpread = false;
 				gameDataSource.isTotal = false;
 
-				returnGameThings = returnGameThings.Where(arg => arg.stat.Equals("moneyline")).ToList();
+				gamePropList = gamePropList.Where(arg => arg.stat.Equals("moneyline")).ToList();
 			}
 			else if (gameLineSelection == 1)
 			{
@@ -264,7 +264,7 @@ namespace VelriDor
 				moneyline.SetTitleColor(Constants.Color.EBDarkText, UIControlState.Normal);
 				gameDataSource.isSpread = true;
 				gameDataSource.isTotal = false;
-				returnGameThings = returnGameThings.Where(arg => arg.stat.Equals("spread")).ToList();
+				gamePropList = gamePropList.Where(arg => arg.stat.Equals("spread")).ToList();
 			}
 			else if (gameLineSelection == 2)
 			{
@@ -273,12 +273,12 @@ namespace VelriDor
 				moneyline.SetTitleColor(Constants.Color.EBDarkText, UIControlState.Normal);
 				gameDataSource.isSpread = false;
 				gameDataSource.isTotal = true;
-				returnGameThings = returnGameThings.Where(arg => arg.stat.Equals("total")).ToList();
+				gamePropList = gamePropList.Where(arg => arg.stat.Equals("total")).ToList();
 			}
 			// The game is cloned separately from the odds list, so the data source's copies don't
 			// share references with thisGame.
 			gameDataSource.thisGame = DeepCloneGame(thisGame);
-			gameDataSource.propList = returnGameThings;
+			gameDataSource.propList = gamePropList;
 			gamePropsTable.Source = gameDataSource;
 			gamePropsTable.ReloadData();
 		

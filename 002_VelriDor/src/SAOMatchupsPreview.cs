@@ -695,20 +695,20 @@ namespace VelriDor
 		/// </summary>
 		VIOddsPair getBestOdds(SAOGame game, string type)
 		{
-            VIOddsPair bestTeamatch = new VIOddsPair();
+            VIOddsPair bestOdds = new VIOddsPair();
             if (type.Equals("moneyline"))
 			{
-				bestTeamatch = DataManager.Manager.getBestOddsList(game?.odds?.current?.moneyline,DataManager.Manager.allBooksList,"moneyline");
+				bestOdds = DataManager.Manager.getBestOddsList(game?.odds?.current?.moneyline,DataManager.Manager.allBooksList,"moneyline");
 			}
 			if (type.Equals("spread"))
 			{
-                bestTeamatch = DataManager.Manager.getBestOddsList(game?.odds?.current?.spread, DataManager.Manager.allBooksList, "spread");
+                bestOdds = DataManager.Manager.getBestOddsList(game?.odds?.current?.spread, DataManager.Manager.allBooksList, "spread");
 			}
 			if (type.Equals("total"))
 			{
-                bestTeamatch = DataManager.Manager.getBestOddsList(game?.odds?.current?.total, DataManager.Manager.allBooksList, "total");
+                bestOdds = DataManager.Manager.getBestOddsList(game?.odds?.current?.total, DataManager.Manager.allBooksList, "total");
             }
-            return bestTeamatch;
+            return bestOdds;
 		}
 
 		/// <summary>
@@ -929,9 +929,9 @@ namespace VelriDor
 			// Each space becomes a line break so first and last names stack within the 2-line,
 			// 76-point-wide name label.
 			myname = myname?.Replace(" ","\n") ?? "";
-			UILabel snedernamelabel = AppHelper.getLabel(UIFont.SystemFontOfSize(12, UIFontWeight.Regular), myname, UITextAlignment.Left, UIColor.Black, 2);
-			snedernamelabel.Frame = new CGRect(64, 18, 76, 30);
-			myview.AddSubview(snedernamelabel);
+			UILabel senderNameLabel = AppHelper.getLabel(UIFont.SystemFontOfSize(12, UIFontWeight.Regular), myname, UITextAlignment.Left, UIColor.Black, 2);
+			senderNameLabel.Frame = new CGRect(64, 18, 76, 30);
+			myview.AddSubview(senderNameLabel);
 
             if (DataManager.Manager.hasProductWithId(1000))
             {
@@ -1113,12 +1113,12 @@ namespace VelriDor
 				}
                 if(allSentProps != null && allSentProps.Count > 0){
                     if(allSentProps[0] != null && allSentProps[0].Count > 0){
-                        var nextGRP = allSentProps[0];
-                        if(nextGRP.Count > 3){
-                            nextGRP = nextGRP.GetRange(0,3).ToList();
-                            allSentProps[0] = nextGRP;
+                        var firstGroup = allSentProps[0];
+                        if(firstGroup.Count > 3){
+                            firstGroup = firstGroup.GetRange(0,3).ToList();
+                            allSentProps[0] = firstGroup;
                         }
-                        sentProps.Add(nextGRP);
+                        sentProps.Add(firstGroup);
                     }
                     else{
                         return null;

@@ -64,14 +64,14 @@ namespace VelriDor
             moneylineview.Layer.MasksToBounds = true;
             moneylineview.Layer.CornerRadius = 5;
 
-            UILabel moneylinetize = new UILabel();
-            moneylinetize.Text = "MONEYLINE";
-            moneylinetize.TextColor = Constants.Color.EBDarkText;
-            moneylinetize.Frame = new CGRect(0, 0, contentView.Frame.Size.Width, 30);
-            moneylinetize.TextAlignment = UITextAlignment.Center;
-            moneylinetize.Font = UIFont.BoldSystemFontOfSize(13);
+            UILabel moneylineTitleLabel = new UILabel();
+            moneylineTitleLabel.Text = "MONEYLINE";
+            moneylineTitleLabel.TextColor = Constants.Color.EBDarkText;
+            moneylineTitleLabel.Frame = new CGRect(0, 0, contentView.Frame.Size.Width, 30);
+            moneylineTitleLabel.TextAlignment = UITextAlignment.Center;
+            moneylineTitleLabel.Font = UIFont.BoldSystemFontOfSize(13);
 
-            moneylineview.AddSubview(moneylinetize);
+            moneylineview.AddSubview(moneylineTitleLabel);
             // The content view is built against the scroll view's width (size.Width - 20), so its
             // inner layout matches the card. The frame set on the next line then widens it to the
             // full outer width. Nothing in it is placed past the narrower width, so clipping hides
@@ -89,14 +89,14 @@ namespace VelriDor
             spreadview.Layer.MasksToBounds = true;
             spreadview.Layer.CornerRadius = 5;
 
-            UILabel spreadtize = new UILabel();
-            spreadtize.Text = "SPREAD";
-            spreadtize.TextColor = Constants.Color.EBDarkText;
-            spreadtize.Frame = new CGRect(0, 0, contentView.Frame.Size.Width, 30);
-            spreadtize.TextAlignment = UITextAlignment.Center;
-            spreadtize.Font = UIFont.BoldSystemFontOfSize(13);
+            UILabel spreadTitleLabel = new UILabel();
+            spreadTitleLabel.Text = "SPREAD";
+            spreadTitleLabel.TextColor = Constants.Color.EBDarkText;
+            spreadTitleLabel.Frame = new CGRect(0, 0, contentView.Frame.Size.Width, 30);
+            spreadTitleLabel.TextAlignment = UITextAlignment.Center;
+            spreadTitleLabel.Font = UIFont.BoldSystemFontOfSize(13);
 
-            spreadview.AddSubview(spreadtize);
+            spreadview.AddSubview(spreadTitleLabel);
             UIView spreadContent = getSpreadView(contentView.Frame.Size, game,myBooks,oddsCompareGib);
             spreadContent.Frame = new CGRect(0, 30, size.Width, 150);
             spreadview.AddSubview(spreadContent);
@@ -109,14 +109,14 @@ namespace VelriDor
             totalview.Layer.MasksToBounds = true;
             totalview.Layer.CornerRadius = 5;
 
-            UILabel totaltize = new UILabel();
-            totaltize.Text = "TOTAL";
-            totaltize.TextColor = Constants.Color.EBDarkText;
-            totaltize.Frame = new CGRect(0, 0, contentView.Frame.Size.Width, 30);
-            totaltize.TextAlignment = UITextAlignment.Center;
-            totaltize.Font = UIFont.BoldSystemFontOfSize(13);
+            UILabel totalTitleLabel = new UILabel();
+            totalTitleLabel.Text = "TOTAL";
+            totalTitleLabel.TextColor = Constants.Color.EBDarkText;
+            totalTitleLabel.Frame = new CGRect(0, 0, contentView.Frame.Size.Width, 30);
+            totalTitleLabel.TextAlignment = UITextAlignment.Center;
+            totalTitleLabel.Font = UIFont.BoldSystemFontOfSize(13);
 
-            totalview.AddSubview(totaltize);
+            totalview.AddSubview(totalTitleLabel);
             UIView totalContent = getTotalView(contentView.Frame.Size, game,myBooks,oddsCompareGib);
             totalContent.Frame = new CGRect(0, 30, size.Width, 150);
             totalview.AddSubview(totalContent);
@@ -147,8 +147,8 @@ namespace VelriDor
             UIView bottomUnder = new UIView();
             UIView topOver = new UIView();
             UIView bottomOver = new UIView();
-            UILabel totaltizeUnder = new UILabel();
-            UILabel totaltizeOver = new UILabel();
+            UILabel underHeaderLabel = new UILabel();
+            UILabel overHeaderLabel = new UILabel();
             // Both sides start from the same default colour, so they look alike unless the game
             // supplies primary colours. The away colour fills the left side and the home colour
             // the right, in every market.
@@ -194,19 +194,19 @@ namespace VelriDor
             // are not added at all. The percentage rows and bars below are still drawn.
             if (game?.odds?.current != null)
             {
-                totaltizeUnder.Text = "UNDER " + game?.odds?.current?.total?.value;
-                totaltizeUnder.TextColor = Constants.Color.EBDarkText;
-                totaltizeUnder.Frame = new CGRect(10, 0, 100, 20);
-                totaltizeUnder.TextAlignment = UITextAlignment.Left;
-				totaltizeUnder.Font = UIFont.BoldSystemFontOfSize(12);
-                returnView.AddSubview(totaltizeUnder);
+                underHeaderLabel.Text = "UNDER " + game?.odds?.current?.total?.value;
+                underHeaderLabel.TextColor = Constants.Color.EBDarkText;
+                underHeaderLabel.Frame = new CGRect(10, 0, 100, 20);
+                underHeaderLabel.TextAlignment = UITextAlignment.Left;
+				underHeaderLabel.Font = UIFont.BoldSystemFontOfSize(12);
+                returnView.AddSubview(underHeaderLabel);
 
-                totaltizeOver.Text = "OVER " + game?.odds?.current?.total?.value;
-                totaltizeOver.TextColor = Constants.Color.EBDarkText;
-                totaltizeOver.Frame = new CGRect(size.Width - 110, 0, 100, 20);
-                totaltizeOver.TextAlignment = UITextAlignment.Right;
-				totaltizeOver.Font = UIFont.BoldSystemFontOfSize(12);
-                returnView.AddSubview(totaltizeOver);
+                overHeaderLabel.Text = "OVER " + game?.odds?.current?.total?.value;
+                overHeaderLabel.TextColor = Constants.Color.EBDarkText;
+                overHeaderLabel.Frame = new CGRect(size.Width - 110, 0, 100, 20);
+                overHeaderLabel.TextAlignment = UITextAlignment.Right;
+				overHeaderLabel.Font = UIFont.BoldSystemFontOfSize(12);
+                returnView.AddSubview(overHeaderLabel);
             }
 
             // Parity values are fractions from 0 to 1. Adding .5 before the int cast rounds half
@@ -635,8 +635,8 @@ namespace VelriDor
             UIView bottomAway = new UIView();
             UIView topHome = new UIView();
             UIView bottomHome = new UIView();
-            UILabel totaltizeAway = new UILabel();
-            UILabel totaltizeHome = new UILabel();
+            UILabel awayHeaderLabel = new UILabel();
+            UILabel homeHeaderLabel = new UILabel();
             UIColor team1Color = Constants.Color.SAOTeam1;
             UIColor team2Color = Constants.Color.SAOTeam1;
 
@@ -698,19 +698,19 @@ namespace VelriDor
                     }
                 }
 
-                totaltizeAway.Text = game?.away?.hashtag + " " + spreadAway;
-                totaltizeAway.TextColor = Constants.Color.EBDarkText;
-                totaltizeAway.Frame = new CGRect(10, 0, 100, 20);
-                totaltizeAway.TextAlignment = UITextAlignment.Left;
-				totaltizeAway.Font = UIFont.BoldSystemFontOfSize(12);
-                returnView.AddSubview(totaltizeAway);
+                awayHeaderLabel.Text = game?.away?.hashtag + " " + spreadAway;
+                awayHeaderLabel.TextColor = Constants.Color.EBDarkText;
+                awayHeaderLabel.Frame = new CGRect(10, 0, 100, 20);
+                awayHeaderLabel.TextAlignment = UITextAlignment.Left;
+				awayHeaderLabel.Font = UIFont.BoldSystemFontOfSize(12);
+                returnView.AddSubview(awayHeaderLabel);
 
-                totaltizeHome.Text = game?.home?.hashtag + " " + spreadHome;
-                totaltizeHome.TextColor = Constants.Color.EBDarkText;
-                totaltizeHome.Frame = new CGRect(size.Width - 110, 0, 100, 20);
-                totaltizeHome.TextAlignment = UITextAlignment.Right;
-				totaltizeHome.Font = UIFont.BoldSystemFontOfSize(12);
-                returnView.AddSubview(totaltizeHome);
+                homeHeaderLabel.Text = game?.home?.hashtag + " " + spreadHome;
+                homeHeaderLabel.TextColor = Constants.Color.EBDarkText;
+                homeHeaderLabel.Frame = new CGRect(size.Width - 110, 0, 100, 20);
+                homeHeaderLabel.TextAlignment = UITextAlignment.Right;
+				homeHeaderLabel.Font = UIFont.BoldSystemFontOfSize(12);
+                returnView.AddSubview(homeHeaderLabel);
             }
 
             percentageAway.Text = ((int)(.5 + ((game?.odds?.current?.spread?.parity?.away ?? 0.00) * 100))).ToString() + "%";
@@ -1086,8 +1086,8 @@ namespace VelriDor
             UIView bottomAway = new UIView();
             UIView topHome = new UIView();
             UIView bottomHome = new UIView();
-            UILabel totaltizeAway = new UILabel();
-            UILabel totaltizeHome = new UILabel();
+            UILabel awayHeaderLabel = new UILabel();
+            UILabel homeHeaderLabel = new UILabel();
             UIColor team1Color = Constants.Color.SAOTeam1;
             UIColor team2Color = Constants.Color.SAOTeam1;
 
@@ -1164,12 +1164,12 @@ namespace VelriDor
                     home = "+" + homeNew;
                 }
 
-                totaltizeAway.Text = game?.away?.hashtag + " " + home;
-                totaltizeAway.TextColor = Constants.Color.EBDarkText;
-                totaltizeAway.Frame = new CGRect(10, 0, 100, 20);
-                totaltizeAway.TextAlignment = UITextAlignment.Left;
-                totaltizeAway.Font = UIFont.BoldSystemFontOfSize(12);
-                returnView.AddSubview(totaltizeAway);
+                awayHeaderLabel.Text = game?.away?.hashtag + " " + home;
+                awayHeaderLabel.TextColor = Constants.Color.EBDarkText;
+                awayHeaderLabel.Frame = new CGRect(10, 0, 100, 20);
+                awayHeaderLabel.TextAlignment = UITextAlignment.Left;
+                awayHeaderLabel.Font = UIFont.BoldSystemFontOfSize(12);
+                returnView.AddSubview(awayHeaderLabel);
 
                 long homeNew2 = game?.odds?.current?.moneyline?.home ?? 0;
                 string thisHome2 = homeNew2.ToString();
@@ -1177,12 +1177,12 @@ namespace VelriDor
                 {
                     thisHome2 = "+" + homeNew2;
                 }
-                totaltizeHome.Text = game?.home?.hashtag + " " + thisHome2;
-                totaltizeHome.TextColor = Constants.Color.EBDarkText;
-                totaltizeHome.Frame = new CGRect(size.Width - 110, 0, 100, 20);
-                totaltizeHome.TextAlignment = UITextAlignment.Right;
-                totaltizeHome.Font = UIFont.BoldSystemFontOfSize(12);
-                returnView.AddSubview(totaltizeHome);
+                homeHeaderLabel.Text = game?.home?.hashtag + " " + thisHome2;
+                homeHeaderLabel.TextColor = Constants.Color.EBDarkText;
+                homeHeaderLabel.Frame = new CGRect(size.Width - 110, 0, 100, 20);
+                homeHeaderLabel.TextAlignment = UITextAlignment.Right;
+                homeHeaderLabel.Font = UIFont.BoldSystemFontOfSize(12);
+                returnView.AddSubview(homeHeaderLabel);
             }
             // Same bar geometry as the other cards: 50pt gutters, with the right bar anchored at
             // width - 50.

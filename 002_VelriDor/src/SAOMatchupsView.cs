@@ -76,8 +76,8 @@ namespace VelriDor
 		private bool pregame = true;
 		private bool hasSetupBetslip = false;
 		private bool locked = false;
-		private int already_here;
-		private int not_here;
+		private int refreshesWhileBusy;
+		private int refreshesStarted;
 		private List<SAOParlayMarket> premiumPicksParlayMarkets = new List<SAOParlayMarket>();
 		private Task<SAOMatchupsRootObject> matchupsTask;
 		private Task gibTask;
@@ -165,14 +165,14 @@ namespace VelriDor
 				{
 					if(locked)
 					{
-						already_here++;
+						refreshesWhileBusy++;
 					}					
 					else
 					{
-						not_here++;
+						refreshesStarted++;
 					}
-					// Setting locked only records that a refresh is in flight. already_here counts
-					// messages that arrive while one is already running and not_here counts those
+					// Setting locked only records that a refresh is in flight. refreshesWhileBusy counts
+					// messages that arrive while one is already running and refreshesStarted counts those
 					// that start one, but neither count stops getData from running again.
 					locked=true;
 					Task.Run(()=>
@@ -354,7 +354,7 @@ namespace VelriDor
 				
 				foreach(SAOPremiumPick pick in premiumPicks)
 				{
-					var task = Task.Run(() => DataManager.Manager.GetParlayMarket(pick, (JallaTra.Core.Models.Sport)(object)DataManager.Manager.PreferredSport));					
+					var task = Task.Run(() => DataManager.Manager.GetParlayMarket(pick, (JallaTra.Core.Models.Sport)DataManager.Manager.PreferredSport));					
 					tasks.Add(task);
 				}
 
@@ -529,13 +529,12 @@ namespace VelriDor
             request.Method = "GET";
             try
             {
-                using (var twitpicResponse = (HttpWebResponse)request.GetResponse())
+                using (var response = (HttpWebResponse)request.GetResponse())
                 {
-                    using (var reader = new StreamReader(twitpicResponse.GetResponseStream()))
+                    using (var reader = new StreamReader(response.GetResponseStream()))
                     {
                         var webString = reader.ReadToEnd();
-                        var SAORootObject = JsonConvert.DeserializeObject<SAOMarketOddsData>(webString, DefaultSerializerSettings);
-						return SAORootObject;
+                        return JsonConvert.DeserializeObject<SAOMarketOddsData>(webString, DefaultSerializerSettings);
                     }
                 }
             }
@@ -569,39 +568,39 @@ namespace VelriDor
 			{
 				if(thisOddsGame?.status?.timeouts?.away!=null && thisOddsGame.status.timeouts.away>(long)i)
 				{
-					UIView temp = new UIView();
-					temp.BackgroundColor = UIColor.Clear.FromHexString("ffd32e");
-					temp.Frame = new CGRect(add,0,10,10);
-					temp.Layer.CornerRadius=5;
-					temp.Layer.MasksToBounds=true;
-					away_timeouts.AddSubview(temp);
+					UIView timeoutDot = new UIView();
+					timeoutDot.BackgroundColor = UIColor.Clear.FromHexString("ffd32e");
+					timeoutDot.Frame = new CGRect(add,0,10,10);
+					timeoutDot.Layer.CornerRadius=5;
+					timeoutDot.Layer.MasksToBounds=true;
+					away_timeouts.AddSubview(timeoutDot);
 				}
 				else
 				{
-					UIView temp = new UIView();
-					temp.BackgroundColor = UIColor.LightGray;
-					temp.Frame = new CGRect(add,0,10,10);
-					temp.Layer.CornerRadius=5;
-					temp.Layer.MasksToBounds=true;
-					away_timeouts.AddSubview(temp);
+					UIView timeoutDot = new UIView();
+					timeoutDot.BackgroundColor = UIColor.LightGray;
+					timeoutDot.Frame = new CGRect(add,0,10,10);
+					timeoutDot.Layer.CornerRadius=5;
+					timeoutDot.Layer.MasksToBounds=true;
+					away_timeouts.AddSubview(timeoutDot);
 				}
 				if(thisOddsGame?.status?.timeouts?.home!=null && thisOddsGame.status.timeouts.home>(long)i)
 				{
-					UIView temp = new UIView();
-					temp.BackgroundColor = UIColor.Clear.FromHexString("ffd32e");
-					temp.Frame = new CGRect(subtract,0,10,10);
-					temp.Layer.CornerRadius=5;
-					temp.Layer.MasksToBounds=true;
-					home_timeouts.AddSubview(temp);
+					UIView timeoutDot = new UIView();
+					timeoutDot.BackgroundColor = UIColor.Clear.FromHexString("ffd32e");
+					timeoutDot.Frame = new CGRect(subtract,0,10,10);
+					timeoutDot.Layer.CornerRadius=5;
+					timeoutDot.Layer.MasksToBounds=true;
+					home_timeouts.AddSubview(timeoutDot);
 				}
 				else
 				{
-					UIView temp = new UIView();
-					temp.BackgroundColor = UIColor.LightGray;
-					temp.Frame = new CGRect(subtract,0,10,10);
-					temp.Layer.CornerRadius=5;
-					temp.Layer.MasksToBounds=true;
-					home_timeouts.AddSubview(temp);
+					UIView timeoutDot = new UIView();
+					timeoutDot.BackgroundColor = UIColor.LightGray;
+					timeoutDot.Frame = new CGRect(subtract,0,10,10);
+					timeoutDot.Layer.CornerRadius=5;
+					timeoutDot.Layer.MasksToBounds=true;
+					home_timeouts.AddSubview(timeoutDot);
 				}
 				subtract-=13;
 				add+=13;
@@ -614,83 +613,83 @@ namespace VelriDor
 			home_record.Hidden=false;
 			away_timeouts.Hidden=true;
 			home_timeouts.Hidden=true;
-			string string1 = "";
+			string awayRecord = "";
 			if(thisOddsGame?.away?.records?.moneyline?.wins != null)
 			{
-				string1=thisOddsGame.away.records.moneyline.wins.ToString();
+				awayRecord=thisOddsGame.away.records.moneyline.wins.ToString();
 			}
 			else
 			{
-				string1="0";
+				awayRecord="0";
 			}
 			
 			
-			string string2;
+			string awayLosses;
 			if(thisOddsGame?.away?.records?.moneyline?.losses!=null)
 			{
-				string2=thisOddsGame.away.records.moneyline.losses.ToString();
+				awayLosses=thisOddsGame.away.records.moneyline.losses.ToString();
 			}
 			else
 			{
-				string2="0";
+				awayLosses="0";
 			}
 			
-			string string3;
+			string awayTies;
 			if(thisOddsGame?.away?.records?.moneyline?.ties!=null)
 			{
-				string3=thisOddsGame.away.records.moneyline.ties.ToString();
+				awayTies=thisOddsGame.away.records.moneyline.ties.ToString();
 			}
 			else
 			{
-				string3="0";
+				awayTies="0";
 			}
 			
 			// Records read wins-losses. For sport ids 1 and 4 ties are added, for example 10-5-1.
 			// Any missing count shows as 0.
-			string1 = string1 + "-" + string2;
+			awayRecord = awayRecord + "-" + awayLosses;
 
             if (DataManager.Manager.PreferredSport.Id == 1 || DataManager.Manager.PreferredSport.Id == 4)
 			{
-				string1 = string1 + "-" + string3;
+				awayRecord = awayRecord + "-" + awayTies;
 			}
-			away_record.Text=string1;
+			away_record.Text=awayRecord;
 
-			string string11 = "";			
+			string homeRecord = "";			
 			if(thisOddsGame?.home?.records?.moneyline?.wins != null)
 			{
-				string11=thisOddsGame.home.records.moneyline.wins.ToString();
+				homeRecord=thisOddsGame.home.records.moneyline.wins.ToString();
 			}
 			else
 			{
-				string11="0";
+				homeRecord="0";
 			}
-			string string21;
+			string homeLosses;
 			
 			if(thisOddsGame?.home?.records?.moneyline?.losses!=null)
 			{
-				string21=thisOddsGame.home.records.moneyline.losses.ToString();
+				homeLosses=thisOddsGame.home.records.moneyline.losses.ToString();
 			}
 			else
 			{
-				string21="0";
+				homeLosses="0";
 			}
-			string string31;
+			string homeTies;
 			if(thisOddsGame?.home?.records?.moneyline?.ties!=null)
 			{
-				string31=thisOddsGame.home.records.moneyline.ties.ToString();
+				homeTies=thisOddsGame.home.records.moneyline.ties.ToString();
 			}
 			else
 			{
-				string31="0";
+				homeTies="0";
 			}
 			
-			string11 = string11 + "-" + string21;
+			homeRecord = homeRecord + "-" + homeLosses;
 
             if (DataManager.Manager.PreferredSport.Id == 1 || DataManager.Manager.PreferredSport.Id == 4)
 			{
-				string11 = string11 + "-" + string31;
+				homeRecord = homeRecord + "-" + homeTies;
             }
-			home_record.Text=string11;			
+			home_record.Text=homeRecord;			
 			if(thisOddsGame?.state!=null)
 			{
 				if(thisOddsGame.state.ToLower().Equals("pregame"))
@@ -1362,10 +1361,10 @@ namespace VelriDor
 				}
 				else
 				{
-					SAOSavedGame temp = new SAOSavedGame();
-					temp.date=thisGame.date;
-					temp.gameid=thisGame.id;
-					current_user_games.Add(temp);
+					SAOSavedGame savedGame = new SAOSavedGame();
+					savedGame.date=thisGame.date;
+					savedGame.gameid=thisGame.id;
+					current_user_games.Add(savedGame);
 					DataManager.Manager.myGamesData.games[league] = current_user_games;
 					OneSignal.User.AddTag("event_"+league+"_"+thisGame.id.ToString(),"1");
 					Task.Run(()=>DataManager.Manager.writeMyGamesData()).ContinueWith(task => {

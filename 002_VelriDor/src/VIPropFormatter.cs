@@ -15,7 +15,7 @@ namespace VelriDor
 		/// <summary>
 		/// True when TotalValue comes from a line equal to the prop's own value.
 		/// </summary>
-		public bool Vsorder;
+		public bool IsAtPropLine;
 		/// <summary>
 		/// Best price of a prop without a line (value 0).
 		/// </summary>
@@ -53,7 +53,7 @@ namespace VelriDor
 				else if (line.value == prop.value && (lines.TotalValue == 0 || line.over.Value > lines.TotalValue))
 				{
 					lines.TotalValue = line.over.Value;
-					lines.Vsorder = true;
+					lines.IsAtPropLine = true;
 				}
 			}
 			return lines;
