@@ -21,7 +21,7 @@ namespace VelriDor
         UILabel topLabel = new UILabel();
 
         SAOBracketRootObject myData = new SAOBracketRootObject();
-        SAOEventPicksRootObject myData2 = new SAOEventPicksRootObject();
+        SAOEventPicksRootObject picksData = new SAOEventPicksRootObject();
 
         UIScrollView roundsScroll = new UIScrollView();
         List<UIButton> roundsButtons = new List<UIButton>();
@@ -439,9 +439,9 @@ namespace VelriDor
 
             var task2 = tasks[0] as Task<SAOEventPicksRootObject>;
 
-            myData2 = task2.Result;
+            picksData = task2.Result;
 
-            premiumPicks = DataManager.Manager.getPremiumPicksList(myData2);
+            premiumPicks = DataManager.Manager.getPremiumPicksList(picksData);
 
             var gameList = myData?.data?.events;
 
@@ -491,7 +491,7 @@ namespace VelriDor
 
                         // The next round is passed along as well, presumably for the cells to show
                         // where winners advance. It is empty when no later round exists.
-                        if (games_by_round.Count > (int)currentRound + 1)
+                        if (games_by_round.Count > currentRound + 1)
                         {
                             gamesGroupedBySpot2 = games_by_round[currentRound + 1]
                                                   .GroupBy(arg => arg.spot.Split('.')[0])
@@ -524,7 +524,7 @@ namespace VelriDor
 
                         List<List<SAOGame>> gamesGroupedBySpot2 = new List<List<SAOGame>>();
 
-                        if (games_by_round.Count > (int)currentRound + 1)
+                        if (games_by_round.Count > currentRound + 1)
                         {
                             gamesGroupedBySpot2 = games_by_round[currentRound + 1]
                                                   .GroupBy(arg => arg.spot.Split('.')[0])
@@ -811,7 +811,7 @@ namespace VelriDor
                         premiumIconBg.UserInteractionEnabled = false;
                         premium_btn.AddSubview(premiumIconBg);
 
-                        int count = (int)matchup_premium_picks.Count;
+                        int count = matchup_premium_picks.Count;
 
                         var tempString = count + " Expert Pick";
 

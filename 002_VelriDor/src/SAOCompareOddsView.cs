@@ -31,7 +31,7 @@ namespace VelriDor
 		private UIView horizontal_line2 = new UIView();
 		private UIView horizontal_line3 = new UIView();
 		private SAOScoresData myData = new SAOScoresData();
-		private SAOFuturesRootObject myData2 = new SAOFuturesRootObject();
+		private SAOFuturesRootObject futuresData = new SAOFuturesRootObject();
 		private UILabel betpercent = new UILabel();
 		private UILabel games_label = new UILabel();
 		private UIView vertline3 = new UIView();
@@ -242,8 +242,7 @@ namespace VelriDor
 		/// </summary>
 		private static UIActivityIndicatorView ShowHUD(UIView view, string title, string message)
 		{
-			UIActivityIndicatorView reval = new UIActivityIndicatorView();
-			return reval;
+			return new UIActivityIndicatorView();
 		}
 
 		/// <summary>

@@ -186,17 +186,17 @@ namespace VelriDor
                         dataSource.myView.PresentViewController(alert, true, null);
                     return;
                 }
-                var tagsT = OneSignal.User.GetTags ();
-                string keyT = "action_" + thisPick.user.guid + "_picks";
-                var karmaT = false;
-                if (tagsT.ContainsKey(keyT) && tagsT[keyT] != null && tagsT [keyT].ToString ().Equals ("1"))
-					karmaT = true;
-				karmaT = !karmaT;
-				if (karmaT == true) {
-					OneSignal.User.AddTag (keyT, "1");
+                var currentTags = OneSignal.User.GetTags ();
+                string expertTagKey = "action_" + thisPick.user.guid + "_picks";
+                var isFollowing = false;
+                if (currentTags.ContainsKey(expertTagKey) && currentTags[expertTagKey] != null && currentTags [expertTagKey].ToString ().Equals ("1"))
+					isFollowing = true;
+				isFollowing = !isFollowing;
+				if (isFollowing == true) {
+					OneSignal.User.AddTag (expertTagKey, "1");
 					bell.SetImage(UIImage.FromBundle ("bell_full"), UIControlState.Normal);
 				} else {
-					OneSignal.User.RemoveTag (keyT);
+					OneSignal.User.RemoveTag (expertTagKey);
 					bell.SetImage(UIImage.FromBundle ("bell_empty"), UIControlState.Normal);
 				}
 			};
@@ -281,7 +281,7 @@ namespace VelriDor
                     else
                     {
                         SAOSavedProp saoSaved = new SAOSavedProp();
-                        saoSaved.date = (long)(thisGame?.date ?? 0);
+                        saoSaved.date = thisGame?.date ?? 0;
                         saoSaved.propid = thisPick?.market?.id;
                         currentSavedProps.Add(saoSaved);
                         favorite.SetBackgroundImage(UIImage.FromBundle("star_icon_full"), UIControlState.Normal);
@@ -301,7 +301,7 @@ namespace VelriDor
                         keyList.Add(new NSString("EVENT"));
                         valueList.Add(new NSString(parts[1]));
                         keyList.Add(new NSString("PROPTYPE"));
-                        valueList.Add(new NSString((string)thisPick?.market?.stat));
+                        valueList.Add(new NSString(thisPick?.market?.stat));
                         keyList.Add(new NSString("PROP_ID"));
                         valueList.Add(new NSString(thisPick?.market?.id));
                         keyList.Add(new NSString("TEAM"));
@@ -467,8 +467,7 @@ namespace VelriDor
             // HTML-encoding the URL keeps quotes in it from breaking out of the src attribute.
             // Only absolute http/https URLs get this far.
             var encodedUrl = System.Net.WebUtility.HtmlEncode(url);
-            var iframe = "<iframe style='width:100%; height: 315px' src='"+ encodedUrl + "' title=\"Video Pick of the Day\" frameborder='0' allow='accelerometer; autoplay; clipboard-write; encrypted-media; gyroscope; picture-in-picture' allowfullscreen></iframe>";
-            return iframe;
+            return "<iframe style='width:100%; height: 315px' src='"+ encodedUrl + "' title=\"Video Pick of the Day\" frameborder='0' allow='accelerometer; autoplay; clipboard-write; encrypted-media; gyroscope; picture-in-picture' allowfullscreen></iframe>";
         }
 
         public static NSAttributedString GetAttributedStringFromHtml(string html)
@@ -488,8 +487,8 @@ namespace VelriDor
 
             // CRLF line breaks become <br> before HTML parsing, because the parser would otherwise
             // fold them into spaces.
-            Regex removeBreak = new Regex("\r\n", RegexOptions.IgnoreCase);
-            html = removeBreak.Replace(html, "<br>");
+            Regex crlfToBreak = new Regex("\r\n", RegexOptions.IgnoreCase);
+            html = crlfToBreak.Replace(html, "<br>");
 
             Regex removeSpan = new Regex("<span.*?</span>", RegexOptions.IgnoreCase);
             html = removeSpan.Replace(html, "");

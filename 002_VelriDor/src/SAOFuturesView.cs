@@ -25,7 +25,7 @@ namespace VelriDor
         UIView horizontal_line = new UIView();
         UIView horizontal_line2 = new UIView();
         UIView horizontal_line3 = new UIView();
-        SAOFuturesRootObject myData2 = new SAOFuturesRootObject();
+        SAOFuturesRootObject futuresData = new SAOFuturesRootObject();
         int dataRequest;
 	    UILabel betpercent = new UILabel();
 	    UILabel games_label = new UILabel();
@@ -114,9 +114,9 @@ namespace VelriDor
 	        ISport sport = DataManager.Manager.Sports[0];
             for (int i = 0; i < DataManager.Manager.Sports.Count; i++)
             {
-				ISport temp = DataManager.Manager.Sports[i];
-				if(temp.Hashtag.ToLower().Equals(hashtag.ToLower())){
-					sport = temp;
+				ISport candidate = DataManager.Manager.Sports[i];
+				if(candidate.Hashtag.ToLower().Equals(hashtag.ToLower())){
+					sport = candidate;
 					break;
 				}
             }
@@ -318,9 +318,9 @@ namespace VelriDor
             {
                 UIAlertController actionSheetAlert = UIAlertController.Create("Select Bet Type", "", UIAlertControllerStyle.ActionSheet);
                 actionSheetAlert.View.TintColor = Constants.Color.SAOLightAccent;
-                if (myData2?.data?.futures?.ToList() != null)
+                if (futuresData?.data?.futures?.ToList() != null)
                 {
-                    foreach (var prop in myData2.data.futures.ToList())
+                    foreach (var prop in futuresData.data.futures.ToList())
                     {
                         // prop is a fresh variable in each foreach pass, so every action loads its
                         // own bet type.
@@ -398,7 +398,7 @@ namespace VelriDor
             {
                 return;
             }
-            myData2 = result;
+            futuresData = result;
             myBookslist = ((UIApplication.SharedApplication?.Delegate as AppDelegate).myBooksData?.data);
             if (myBookslist == null)
             {
@@ -419,21 +419,21 @@ namespace VelriDor
                     var futuresList = new List<SAOOdds>();
                     // With no futures, the table is given an empty list and the title keeps its
                     // previous text.
-                    if (myData2?.data?.futures != null && myData2.data.futures.Count > 0)
+                    if (futuresData?.data?.futures != null && futuresData.data.futures.Count > 0)
                     {
 						// An unknown or null key falls back to the first bet type, so a stale
 						// selection after a sport change still shows data.
-						if (futuresKey != null && myData2?.data?.futures?.ContainsKey(futuresKey) == true)
+						if (futuresKey != null && futuresData?.data?.futures?.ContainsKey(futuresKey) == true)
 						{
-							futuresList = myData2.data.futures[futuresKey];
+							futuresList = futuresData.data.futures[futuresKey];
 							futures_selection.SetTitle("Bet Type: " + futuresKey.ToUpper(), UIControlState.Normal);
 						}
 						else
 						{
 							// "First" is whatever order the futures dictionary enumerates in, so
 							// the default bet type follows that order.
-							futuresList = myData2?.data?.futures?.ToList()[0].Value;
-						    futures_selection.SetTitle("Bet Type: " + myData2?.data?.futures?.ToList()[0].Key.ToUpper(), UIControlState.Normal);
+							futuresList = futuresData?.data?.futures?.ToList()[0].Value;
+						    futures_selection.SetTitle("Bet Type: " + futuresData?.data?.futures?.ToList()[0].Key.ToUpper(), UIControlState.Normal);
                         }
                     }
                     dataSource.futuresList = futuresList;

@@ -506,11 +506,11 @@ namespace VelriDor
 				over_label.Layer.BorderColor = Constants.Color.SAODarkTabColor.CGColor;
 				if (this_prop?.over != null && this_prop?.value != null)
 				{
-					string temp = "o" + this_prop?.value;
+					string lineText = "o" + this_prop?.value;
 					// Positive odds get a leading plus sign, so 120 shows as "+120" and -110 stays
 					// "-110".
-					string temp2 = this_prop?.over > 0 ? "+" + this_prop?.over : this_prop?.over.ToString();
-					over_label.AttributedText = getPropText(temp, temp2, true);
+					string priceText = this_prop?.over > 0 ? "+" + this_prop?.over : this_prop?.over.ToString();
+					over_label.AttributedText = getPropText(lineText, priceText, true);
 				}
 				else
 				{
@@ -524,9 +524,9 @@ namespace VelriDor
 				over_label.Layer.BorderColor = UIColor.Clear.CGColor;
 				if (this_prop?.over != null && this_prop?.value != null)
 				{
-					string temp = "o" + this_prop?.value;
-					string temp2 = this_prop?.over > 0 ? "+" + this_prop?.over : this_prop?.over.ToString();
-					over_label.AttributedText = getPropText(temp, temp2);
+					string lineText = "o" + this_prop?.value;
+					string priceText = this_prop?.over > 0 ? "+" + this_prop?.over : this_prop?.over.ToString();
+					over_label.AttributedText = getPropText(lineText, priceText);
 				}
 				else
 				{
@@ -543,9 +543,9 @@ namespace VelriDor
 				under_label.Layer.BorderColor = Constants.Color.SAODarkTabColor.CGColor;
 				if (this_prop?.under != null && this_prop?.value != null)
 				{
-					string temp = "u" + this_prop?.value;
-					string temp2 = this_prop?.under > 0 ? "+" + this_prop?.under : this_prop?.under.ToString();
-					under_label.AttributedText = getPropText(temp, temp2, true);
+					string lineText = "u" + this_prop?.value;
+					string priceText = this_prop?.under > 0 ? "+" + this_prop?.under : this_prop?.under.ToString();
+					under_label.AttributedText = getPropText(lineText, priceText, true);
 
 				}
 				else
@@ -560,9 +560,9 @@ namespace VelriDor
 				under_label.Layer.BorderColor = UIColor.Clear.CGColor;
 				if (this_prop?.under != null && this_prop?.value != null)
 				{
-					string temp = "u" + this_prop?.value;
-					string temp2 = this_prop?.under > 0 ? "+" + this_prop?.under : this_prop?.under.ToString();
-					under_label.AttributedText = getPropText(temp, temp2);
+					string lineText = "u" + this_prop?.value;
+					string priceText = this_prop?.under > 0 ? "+" + this_prop?.under : this_prop?.under.ToString();
+					under_label.AttributedText = getPropText(lineText, priceText);
 
 				}
 				else
@@ -787,9 +787,9 @@ namespace VelriDor
 
 		if (prop?.under != null && prop.value != null)
 		{
-			string temp = "u" + prop.value;
-			string temp2 = prop.under > 0 ? "+" + prop.under : prop.under.ToString();
-			under_label.AttributedText = getPropText(temp, temp2);
+			string lineText = "u" + prop.value;
+			string priceText = prop.under > 0 ? "+" + prop.under : prop.under.ToString();
+			under_label.AttributedText = getPropText(lineText, priceText);
 		}
 		else
 		{
@@ -798,9 +798,9 @@ namespace VelriDor
 
 		if (prop?.over != null && prop.value != null)
 		{
-			string temp = "o" + prop.value;
-			string temp2 = prop.over > 0 ? "+" + prop.over : prop.over.ToString();
-			over_label.AttributedText = getPropText(temp, temp2);
+			string lineText = "o" + prop.value;
+			string priceText = prop.over > 0 ? "+" + prop.over : prop.over.ToString();
+			over_label.AttributedText = getPropText(lineText, priceText);
 		}
 		else
 		{
@@ -984,7 +984,7 @@ namespace VelriDor
         }
         else
         {
-	        leftSide = (double)current / (double)prop.value * totalWidth;
+	        leftSide = (double)current / prop.value * totalWidth;
         }
         double rightSide = progress * totalWidth;
 

@@ -50,7 +50,7 @@ namespace VelriDor
 
         List<SAOGame> allGames = new List<SAOGame>();
         List<SAOOdds> myPropsList = new List<SAOOdds>();
-        SAOPropsFavRootObject myData2 = new SAOPropsFavRootObject();
+        SAOPropsFavRootObject favoritePropsData = new SAOPropsFavRootObject();
         List<SAOPremiumPick> premiumPicks = new List<SAOPremiumPick>();
         public UITableView scoresTable = new UITableView();
         private UITableView playerPropsTable = new UITableView();
@@ -365,8 +365,7 @@ namespace VelriDor
 
             if (games != null)
             {
-                var newgames = games;
-                tmp_list = setupGames(newgames);
+                tmp_list = setupGames(games);
             }
 
             this.BeginInvokeOnMainThread(() => {
@@ -653,12 +652,12 @@ namespace VelriDor
 
         public void getPremium()
         {
-            var dataTemp = Task.Run(async () =>
+            var picksRoot = Task.Run(async () =>
             {
                 return await DataManager.Manager.getSAOPicks("sports/" + DataManager.Manager.PreferredSport.Hashtag.ToLower() + "/picks", false, true);
             }).Result;
 
-            premiumPicks = DataManager.Manager.getPremiumPicksList(dataTemp);
+            premiumPicks = DataManager.Manager.getPremiumPicksList(picksRoot);
         }
 
         public void getData(DateTime thisDate)
@@ -667,25 +666,25 @@ namespace VelriDor
             // Scores wait for the saved-games read started in ViewDidAppear, so the events query
             // runs against the user's stored list rather than racing it.
             if (all_games_task != null) all_games_task.Wait();
-            var dataTemp = Task.Run(async () =>
+            var scoresTask = Task.Run(async () =>
             {
                 return await DataManager.Manager.getSAOExtendedScores("events", currentDate.ToString("yyyy-MM-dd"), DataManager.Manager.PreferredSport.Id, true, true, is_all_sports);
             });
 
-            var dataTemp2 = Task.Run(async () =>
+            var favoritePropsTask = Task.Run(async () =>
             {
                 return await DataManager.Manager.getSAOPropsFavorites("props", DataManager.Manager.PreferredSport.Id, is_all_sports);
             });
 
             // Assigned before the date check, so even a discarded refresh replaces myData that
             // updateGames and refreshData later read.
-            myData = dataTemp.Result;
+            myData = scoresTask.Result;
 
             // A refresh started for another date discards its result here; only the date that is
             // still current goes on to read props and update the tables.
             if (thisDate != currentDate) return;
 
-            myData2 = dataTemp2.Result;
+            favoritePropsData = favoritePropsTask.Result;
 
             this.BeginInvokeOnMainThread(() => {
                 dataSource = new SAOScoresTableDataSource(this, false);
@@ -749,7 +748,7 @@ namespace VelriDor
         /// </summary>
         private void setupProps()
         {
-            if (myData2?.data != null && myData2?.data.Count > 0)
+            if (favoritePropsData?.data != null && favoritePropsData?.data.Count > 0)
             {
                 if (playerDataSource == null)
                 {
@@ -763,7 +762,7 @@ namespace VelriDor
                 List<SAOOdds> liveList = new List<SAOOdds>();
                 List<SAOOdds> postList = new List<SAOOdds>();
 
-                allProps = myData2.data;
+                allProps = favoritePropsData.data;
                 myPropsList = allProps;
 
                 if (allProps != null && allProps.Count > 0)

@@ -54,7 +54,7 @@ namespace VelriDor
         public SKProduct currentCTA;
         private bool firstTime = true;
         private bool myOnlyLast = false;
-        private bool showTest;
+        private bool showLongOnboarding;
 
         public SAOOnboardingView(bool onlyLast = false)
         {
@@ -128,11 +128,11 @@ namespace VelriDor
             onboarding1 = getImageView("onboarding1");
             onboarding2 = getImageView("onboarding2");
 
-            // A coin flip chooses the A/B variant. The same showTest value also picks the product
+            // A coin flip chooses the A/B variant. The same showLongOnboarding value also picks the product
             // in setupBuyButton, so the image shown and the product sold always stay matched.
-            showTest = AppHelper.IsRandomNumberEven();
+            showLongOnboarding = AppHelper.IsRandomNumberEven();
 
-            if(showTest == false)
+            if(showLongOnboarding == false)
             {
                 Firebase.Analytics.Analytics.LogEvent("onboarding_short_shown", (NSDictionary<NSString, NSObject>)null);
                 onboarding3 = getImageView("onboarding3");
@@ -285,7 +285,7 @@ namespace VelriDor
             string CTA1 = (UIApplication.SharedApplication?.Delegate as AppDelegate).getRemoteConfig("SalesButtonTrialCTA1");
             string CTA2 = (UIApplication.SharedApplication?.Delegate as AppDelegate).getRemoteConfig("SalesButtonTrialCTA2");
 
-            if (showTest == false)
+            if (showLongOnboarding == false)
             {
                 currentCTA = iapManager.sao_core_1month_trial;
             } 

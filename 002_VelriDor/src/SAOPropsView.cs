@@ -305,10 +305,10 @@ namespace VelriDor
             var thisSport = DataManager.Manager.SAOPropSports[0];
             for (int i = 0; i < DataManager.Manager.SAOPropSports.Count; i++)
             {
-                var testSport = DataManager.Manager.SAOPropSports[i];
-                if (testSport.Hashtag.ToLower().Equals(hashtag.ToLower()))
+                var sport = DataManager.Manager.SAOPropSports[i];
+                if (sport.Hashtag.ToLower().Equals(hashtag.ToLower()))
                 {
-                    thisSport = testSport;
+                    thisSport = sport;
                 }
             }
             DataManager.Manager.PreferredSport = DataManager.Manager.GetSport(thisSport.Id);
@@ -777,14 +777,14 @@ namespace VelriDor
                 }
                 float xOffset = 0;
                 foreach (var type in propTypes) {
-                    UIButton testButton = new UIButton();
-                    testButton.SetTitle(type.ToUpper(), UIControlState.Normal);
-                    testButton.TitleLabel.Font = UIFont.SystemFontOfSize(13);
-                    testButton.Layer.CornerRadius = 15.0F;
-                    testButton.Layer.MasksToBounds = true;
-                    testButton.Frame = new CGRect(0, 0, 65, 30);
-                    testButton.SizeToFit();
-                    xOffset = (float)(xOffset + testButton.Frame.Size.Width);
+                    UIButton measureButton = new UIButton();
+                    measureButton.SetTitle(type.ToUpper(), UIControlState.Normal);
+                    measureButton.TitleLabel.Font = UIFont.SystemFontOfSize(13);
+                    measureButton.Layer.CornerRadius = 15.0F;
+                    measureButton.Layer.MasksToBounds = true;
+                    measureButton.Frame = new CGRect(0, 0, 65, 30);
+                    measureButton.SizeToFit();
+                    xOffset = (float)(xOffset + measureButton.Frame.Size.Width);
                 }
 
                 // Spare width left after the natural title widths is shared equally among the

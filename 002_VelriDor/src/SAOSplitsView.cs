@@ -229,11 +229,11 @@ namespace VelriDor
             View.AddSubview(moreButton);
             moreButton.TouchUpInside += delegate
             {
-                MoreViewController mmvc = new MoreViewController();
-                mmvc.View.BackgroundColor = UIColor.White;
-                mmvc.Title = "More";
-                mmvc.ModalPresentationStyle = UIModalPresentationStyle.FullScreen;
-                PresentViewController(mmvc, true, null);
+                MoreViewController moreViewController = new MoreViewController();
+                moreViewController.View.BackgroundColor = UIColor.White;
+                moreViewController.Title = "More";
+                moreViewController.ModalPresentationStyle = UIModalPresentationStyle.FullScreen;
+                PresentViewController(moreViewController, true, null);
             };
 
             myGamesButton.SetImage(UIImage.FromBundle("star_icon"), UIControlState.Normal);
@@ -242,10 +242,10 @@ namespace VelriDor
             View.AddSubview(myGamesButton);
             myGamesButton.TouchUpInside += delegate
             {
-                SAOMyGamesView mmmvc = new SAOMyGamesView();
-                mmmvc.View.BackgroundColor = UIColor.White;
-                mmmvc.ModalPresentationStyle = UIModalPresentationStyle.FullScreen;
-                PresentViewController(mmmvc, true, null);
+                SAOMyGamesView myGamesViewController = new SAOMyGamesView();
+                myGamesViewController.View.BackgroundColor = UIColor.White;
+                myGamesViewController.ModalPresentationStyle = UIModalPresentationStyle.FullScreen;
+                PresentViewController(myGamesViewController, true, null);
             };
 
             sportsScroll.Frame = new CoreGraphics.CGRect(0, 20, View.Frame.Size.Width, 40);
