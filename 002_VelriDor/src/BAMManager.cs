@@ -43,8 +43,7 @@ namespace VelriDor
                         // treated as a failure.
                         if (!result.Contains("error"))
                         {
-                            var obj = JsonConvert.DeserializeObject<BAMRoot>(result, DefaultSerializerSettings);
-                            return obj;
+                            return JsonConvert.DeserializeObject<BAMRoot>(result, DefaultSerializerSettings);
                         }
                         else
                         {
@@ -590,9 +589,9 @@ namespace VelriDor
                         if (myGames.Where(arg => arg.gameid == game.id).ToList().Count <= 0 && teams.Any(team => game.away.hashtag.ToLower().Equals(team) || game.home.hashtag.ToLower().Equals(team)))
                         {
                             //add as a saved game
-                            var savevar = new SAOSavedGame() { date = game.date, gameid = game.id };
+                            var savedGame = new SAOSavedGame() { date = game.date, gameid = game.id };
                         
-                            myGames.Add(savevar);
+                            myGames.Add(savedGame);
 
                             //add as a tag
                             OneSignalSDK.DotNet.OneSignal.User.AddTag("event_" + sport.Hashtag.ToLower() + "_" + game.id, "1");

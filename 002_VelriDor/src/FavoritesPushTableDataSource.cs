@@ -37,9 +37,7 @@ namespace VelriDor
 
 		public override UIView GetViewForHeader(UITableView tableView, nint section) 
 		{
-			var view = new UIView (new CGRect (0f, 0f, tableView.Frame.Size.Width, 0f));
-
-			return view;
+			return new UIView (new CGRect (0f, 0f, tableView.Frame.Size.Width, 0f));
 		}
         
 		public override nint NumberOfSections(UITableView tableView)

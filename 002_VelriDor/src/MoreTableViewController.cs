@@ -310,11 +310,11 @@ namespace VelriDor
             // divider spans the full width to close the section.
             if (indexPath.Row != moreList[indexPath.Section].Count - 1)
             {
-                cell.line.Frame = new CGRect((double)44, (double)43.5, (double)(tableView.Frame.Size.Width - 44), (double)0.5);
+                cell.line.Frame = new CGRect((double)44, 43.5, (double)(tableView.Frame.Size.Width - 44), 0.5);
             }
             else
             {
-                cell.line.Frame = new CGRect(0, (double)43.5, (double)tableView.Frame.Size.Width, (double)0.5);
+                cell.line.Frame = new CGRect(0, 43.5, (double)tableView.Frame.Size.Width, 0.5);
             }
             
             return cell;

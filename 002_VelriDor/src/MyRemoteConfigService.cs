@@ -43,8 +43,7 @@ namespace VelriDor
 
             // Returns the active value, falling back to the plist default when the key was not
             // fetched.
-            var value = RemoteConfig.SharedInstance[key].StringValue;
-            return value;
+            return RemoteConfig.SharedInstance[key].StringValue;
         }
     }
 }

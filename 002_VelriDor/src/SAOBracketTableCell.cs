@@ -492,7 +492,7 @@ namespace VelriDor
             UIView content = new UIView();
 
             UILabel readLabel = new UILabel();
-            UIView tempview = new UIView();
+            UIView expertsView = new UIView();
 
             readLabel.TextAlignment = UITextAlignment.Right;
             readLabel.TextColor = Constants.Color.EBDarkText;
@@ -514,7 +514,7 @@ namespace VelriDor
 
                 if (allpicks != null && allpicks.Count > 0)
                 {
-                    tempview.AddSubview(readLabel);
+                    expertsView.AddSubview(readLabel);
                     readLabel.Frame = new CoreGraphics.CGRect(frame.Size.Width - 125, 0, 100, 60);
 
                     float x = 20;
@@ -547,7 +547,7 @@ namespace VelriDor
                             });
                         }
                         avatar.Frame = new CoreGraphics.CGRect(x, 15, 30, 30);
-                        tempview.AddSubview(avatar);
+                        expertsView.AddSubview(avatar);
 
                         x += 23;
                     }
@@ -566,7 +566,7 @@ namespace VelriDor
                     expertCounter.Font = UIFont.SystemFontOfSize(12, UIFontWeight.Regular);
                     expertCounter.Lines = 0;
                     expertCounter.Frame = new CoreGraphics.CGRect(x + 15, 0, 200, 60);
-                    tempview.AddSubview(expertCounter);
+                    expertsView.AddSubview(expertCounter);
 
                 }
             }

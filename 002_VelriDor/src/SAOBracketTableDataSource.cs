@@ -48,7 +48,7 @@ namespace VelriDor
             }
 
             // Each row shows two games of this round, so an odd game count drops the last game.
-            return (int)gamesList[(int)section].Count / 2;
+            return gamesList[(int)section].Count / 2;
         }
 
         public override nint NumberOfSections(UITableView tableView)

@@ -223,14 +223,14 @@ namespace VelriDor
                 });
             }
 
-            SAOMatchupsTrends mData = new SAOMatchupsTrends(null);
+            SAOMatchupsTrends trends = new SAOMatchupsTrends(null);
             // The old odds view is pulled out before a new one is built, otherwise each update
             // would stack another view inside bestOddsView.
             bestOdds.RemoveFromSuperview();
             if (prop.value == 0) //moneyline
-                bestOdds = mData.getBestFuturesMoneyline(new CGRect(0, 0, 120, 40), oddsPair.top);
+                bestOdds = trends.getBestFuturesMoneyline(new CGRect(0, 0, 120, 40), oddsPair.top);
             else
-                bestOdds = mData.getBestTotal(new CGRect(0, 0, 120, 40), oddsPair.top);
+                bestOdds = trends.getBestTotal(new CGRect(0, 0, 120, 40), oddsPair.top);
             bestOddsView.AddSubview(bestOdds);
             // Touches must pass through to bestOddsButton, which sits beneath the newly added odds
             // view.

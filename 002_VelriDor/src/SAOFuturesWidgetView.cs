@@ -52,8 +52,8 @@ namespace VelriDor
 		private void addToggle(UIView content)
 		{
 			var background = new UIView();
-			UIColor darkalt = UIColor.Clear.FromHexString("91b7fc");
-			background.BackgroundColor = darkalt;
+			UIColor backgroundColor = UIColor.Clear.FromHexString("91b7fc");
+			background.BackgroundColor = backgroundColor;
 			background.Frame = new CGRect(content.Frame.Size.Width / 2 - 75, 5, 150, 25);
 			background.Layer.CornerRadius = 12.5f;
 			background.ClipsToBounds = true;
@@ -1769,13 +1769,13 @@ namespace VelriDor
 			if(oddsCompareGib != null)
 			{
 				string currentState;
-				SAOGibObject thisGItem;
+				SAOGibObject stateGib;
 				currentState = this.SettingsManager.Read<string>("STATE");
 				// A missing or empty saved state means no link is opened.
 				if (currentState != null && !currentState.Equals(""))
 				{
-					oddsCompareGib.TryGetValue(currentState, out thisGItem);
-					if (thisGItem != null && thisGItem.active)
+					oddsCompareGib.TryGetValue(currentState, out stateGib);
+					if (stateGib != null && stateGib.active)
 					{
 						if (side != null && odds != null)
 						{
@@ -2032,7 +2032,7 @@ namespace VelriDor
 			if (futuresOdds.value == 0)
             {
 
-				var wagerView = getFuturesOddsCompare(futuresOdds, (float)width, books, "moneyline");
+				var wagerView = getFuturesOddsCompare(futuresOdds, width, books, "moneyline");
 				if (wagerView != null)
 				{
 					// The 137.5 height matches 45 + 92.5, and the view starts 148.5 above the
@@ -2044,7 +2044,7 @@ namespace VelriDor
 			else
             {
 				
-				var wagerView = getFuturesOddsCompare(futuresOdds, (float)width, books, "total");
+				var wagerView = getFuturesOddsCompare(futuresOdds, width, books, "total");
 				if (wagerView != null)
 				{
 					wagerView.Frame = new CGRect(0, contentView.Frame.Size.Height - 148.5, contentView.Frame.Size.Width, 137.5);

@@ -71,8 +71,8 @@ namespace VelriDor
 
 						var origFrame = ad.Frame;
 
-						var img_w = (float)(float)ad.Image.Size.Width;
-						var img_h = (float)(float)ad.Image.Size.Height;
+						var img_w = (float)ad.Image.Size.Width;
+						var img_h = (float)ad.Image.Size.Height;
 						// Scales the icon to a fixed height of 40 points. For example, a 120x60
 						// image gives a ratio of 0.667 and a frame 80 wide and 40 high.
 						var ratio = (float)40.0 / img_h;
@@ -115,10 +115,10 @@ namespace VelriDor
 					var image = new UIImage();
 					// The cache is checked only after the download, so a cache hit still costs one
 					// network fetch.
-					var bookem = allBookImages.Where(arg => arg.icon.Equals(icon)).ToList();
-					if (bookem != null && bookem.Count > 0)
+					var cachedBookImages = allBookImages.Where(arg => arg.icon.Equals(icon)).ToList();
+					if (cachedBookImages != null && cachedBookImages.Count > 0)
 					{
-						book.Image = bookem[0].book;
+						book.Image = cachedBookImages[0].book;
 						return;
 					}
 

@@ -49,8 +49,7 @@ namespace VelriDor
         {
             this.book = book;
 
-            var name = book.name;
-            siteLabel.Text = name;
+            siteLabel.Text = book.name;
             
             // A cached image whose icon matches is used first. If none matches, a blank image is
             // shown while the icon is fetched in the background, and nothing is fetched when the

@@ -100,7 +100,7 @@ namespace VelriDor
             // is the sum of the gaps plus margin. At a width of 375, spreadWidth is 187 and the
             // piece width is (187 - 17) / 3 = 56, so the headers start at x = 187, 246 and 305.
             int spreadWidth = (int)(size.Width / 2);
-            int spreadPieceWidth = ((int)spreadWidth - 17) / 3;
+            int spreadPieceWidth = (spreadWidth - 17) / 3;
             spreadHeader.Frame = new CGRect(spreadWidth, 5, spreadPieceWidth, 15);
             totalHeader.Frame = new CGRect(spreadWidth + spreadPieceWidth + 3, 5, spreadPieceWidth, 15);
             moneylineHeader.Frame = new CGRect(spreadWidth + (spreadPieceWidth + 3) * 2, 5, spreadPieceWidth, 15);

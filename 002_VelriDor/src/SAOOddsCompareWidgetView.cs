@@ -661,10 +661,10 @@ namespace VelriDor
 					image.Layer.MasksToBounds = true;
 					sitesScroll.AddSubview(image);
 
-					UIButton butt = new UIButton();
-					butt.Frame = image.Frame;
-					sitesScroll.AddSubview(butt);
-					butt.TouchUpInside += (sender, e) => {
+					UIButton bookButton = new UIButton();
+					bookButton.Frame = image.Frame;
+					sitesScroll.AddSubview(bookButton);
+					bookButton.TouchUpInside += (sender, e) => {
 						openAffiliatePage(book.Value.name.ToLower(), myOddsCompareGib, null, null);
 					};
 					// This 44.5 step must equal the column step in setupOdds, or the icons drift
@@ -2097,7 +2097,7 @@ namespace VelriDor
 
 			betScroll.AddSubviews(gameTime, shape3, shape4, shape1, shape2, away_logo, home_logo, away, away_proj, home, home_proj);
 
-			betScroll.ContentSize = new CGSize ((double)betWidth, (double)92.5);
+			betScroll.ContentSize = new CGSize ((double)betWidth, 92.5);
 			// The height is set while the width already computed by setupOdds is kept.
 			oddsScroll.ContentSize = new CGSize (oddsScroll.ContentSize.Width, 92.5);
 		}

@@ -147,10 +147,10 @@ namespace VelriDor
             {
                 if (DataManager.Manager.allBooksList != null && DataManager.Manager.allBooksList.Count > 0)
                 {
-                    List<SAOBookObject> temp = DataManager.Manager.allBooksList.Where(arg => arg.@default == true).ToList();
-                    if (temp != null && temp.Count > 0)
+                    List<SAOBookObject> defaultBooks = DataManager.Manager.allBooksList.Where(arg => arg.@default == true).ToList();
+                    if (defaultBooks != null && defaultBooks.Count > 0)
                     {
-                        currentBook = temp[0];
+                        currentBook = defaultBooks[0];
                     }
                     else
                     {
@@ -766,10 +766,10 @@ namespace VelriDor
             {
                 DataManager.Manager.allBooksList = ((AppDelegate)UIApplication.SharedApplication.Delegate).myBooksData.data;
                 ZenteTec.DataManager.Manager.allBooksList = DataManager.Manager.allBooksList;
-                List<SAOBookObject> temp = DataManager.Manager.allBooksList.Where(arg => arg.@default == true).ToList();
-                if (temp != null && temp.Count > 0)
+                List<SAOBookObject> defaultBooks = DataManager.Manager.allBooksList.Where(arg => arg.@default == true).ToList();
+                if (defaultBooks != null && defaultBooks.Count > 0)
                 {
-                    currentBook = temp[0];
+                    currentBook = defaultBooks[0];
                 }
                 else
                 {

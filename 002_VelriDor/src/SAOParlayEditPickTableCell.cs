@@ -140,8 +140,8 @@ namespace VelriDor
 				blurLock.Hidden = false;
 
 				dataSource.rowHeights[indexPath.Row] = 50;
-				blurBackground.Frame = new CGRect(0, 0, ContentView.Frame.Width, (float)dataSource.rowHeights[indexPath.Row]);
-				blurLock.Frame = new CGRect((ContentView.Frame.Width - 36) / 2, ((float)dataSource.rowHeights[indexPath.Row] - 36) / 2, 36, 36);
+				blurBackground.Frame = new CGRect(0, 0, ContentView.Frame.Width, dataSource.rowHeights[indexPath.Row]);
+				blurLock.Frame = new CGRect((ContentView.Frame.Width - 36) / 2, (dataSource.rowHeights[indexPath.Row] - 36) / 2, 36, 36);
 				// Returning early leaves thisPick, the title and the images from the previous
 				// binding. They stay hidden, and their buttons are hidden too.
 				return;

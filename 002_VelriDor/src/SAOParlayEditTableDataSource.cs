@@ -150,8 +150,7 @@ namespace VelriDor
         {
             if(rowHeights != null && rowHeights.Count > indexPath.Row)
             {
-                nfloat thisHeight = rowHeights[(int)indexPath.Row];
-                return thisHeight;
+                return rowHeights[(int)indexPath.Row];
             }
             return 50;
         }

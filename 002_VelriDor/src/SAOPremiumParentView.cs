@@ -543,7 +543,7 @@ public class SAOPremiumParentView : RGViewController
 		NSLayoutConstraint.ActivateConstraints(new NSLayoutConstraint[]
 		{
 				imageView.WidthAnchor.ConstraintEqualTo(this.View.Frame.Size.Width),
-				imageView.HeightAnchor.ConstraintEqualTo((float)height * ratio)
+				imageView.HeightAnchor.ConstraintEqualTo(height * ratio)
 		});
 
 

@@ -832,7 +832,7 @@ namespace VelriDor
             currentSportSelection.Frame = new CGRect(0, 38, 65, 2);
             currentSportSelection.BackgroundColor = UIColor.White;
             sportsScroll.AddSubview(currentSportSelection);
-            float cspot = 0;
+            float buttonX = 0;
             current_sport = DataManager.Manager.PreferredSport.Id;
             for (int i = 0; i < DataManager.Manager.SAOPremiumSports.Count; i++)
             {
@@ -840,12 +840,12 @@ namespace VelriDor
                 UIButton button = new UIButton();
 				
                 button.SetTitle(sport.Hashtag, UIControlState.Normal);
-                button.Frame = new CGRect(cspot, 0, 65, 40);
+                button.Frame = new CGRect(buttonX, 0, 65, 40);
                 // Each sport button is sized to its title plus 20pt of padding. The buttons are
-                // laid end to end, and cspot becomes the total scroll width.
+                // laid end to end, and buttonX becomes the total scroll width.
                 button.SizeToFit();
-                button.Frame = new CGRect(cspot, 0, button.Frame.Size.Width + 20, 44);
-                cspot += (float)button.Frame.Size.Width;
+                button.Frame = new CGRect(buttonX, 0, button.Frame.Size.Width + 20, 44);
+                buttonX += (float)button.Frame.Size.Width;
                 sportsScroll.AddSubview(button);
                 sportsButtons.Add(button);
                 if (sport.Id == current_sport)
@@ -894,7 +894,7 @@ namespace VelriDor
 
                 };
             }
-            sportsScroll.ContentSize = new CGSize(cspot, 40);
+            sportsScroll.ContentSize = new CGSize(buttonX, 40);
 
             picksTable = new UITableView();
             picksTable.BackgroundColor = UIColor.White;
@@ -1187,7 +1187,7 @@ namespace VelriDor
     		// Scales the image to the roadblock width while keeping its aspect ratio. For example,
     		// a 750x1500 image on a 375pt width gives a ratio of 0.5 and a 750pt height.
     		float ratio = (float)(roadBlock.Frame.Size.Width) / newImageWidth;
-    		salesImage.Frame = new CGRect(0, 0, roadBlock.Frame.Size.Width, (float)(newImageHeight*ratio));
+    		salesImage.Frame = new CGRect(0, 0, roadBlock.Frame.Size.Width, newImageHeight*ratio);
 
     		salesImage.ContentMode = UIViewContentMode.ScaleAspectFit;
     		salesImage.Layer.MasksToBounds = true;
@@ -1200,7 +1200,7 @@ namespace VelriDor
     		NSLayoutConstraint.ActivateConstraints(new[]
     		{
     			salesImage.WidthAnchor.ConstraintEqualTo(roadBlock.Frame.Size.Width),
-    			salesImage.HeightAnchor.ConstraintEqualTo((float)(newImageHeight*ratio))
+    			salesImage.HeightAnchor.ConstraintEqualTo(newImageHeight*ratio)
     		});
         }
         public void cancel()

@@ -54,7 +54,7 @@ namespace VelriDor
         }
         public override nint NumberOfSections(UITableView tableView)
         {
-            return (int) gamesList.Count;
+            return gamesList.Count;
         }
         public override UITableViewCell GetCell(UITableView tableView, NSIndexPath indexPath)
         {

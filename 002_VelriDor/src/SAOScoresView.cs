@@ -329,8 +329,7 @@ namespace VelriDor
 					using (var streamReader = new StreamReader(response.GetResponseStream()))
 					{
 						var responseText = streamReader.ReadToEnd();
-                        var gib = JsonConvert.DeserializeObject<SAOBannerObject>(responseText, DefaultSerializerSettings);
-                        return gib;
+                        return JsonConvert.DeserializeObject<SAOBannerObject>(responseText, DefaultSerializerSettings);
                     }
                 }
             }
@@ -666,8 +665,7 @@ namespace VelriDor
             ad.Layer.MasksToBounds = true;
             ad.Frame = new CGRect(5, 5, this.View.Frame.Size.Width - 10, 145);
 			HtmlDocument doc = new HtmlDocument();
-			string htmlContent = html;
-			doc.LoadHtml(htmlContent);
+			doc.LoadHtml(html);
 			var allElements = doc.DocumentNode.SelectNodes("//img");
 			if (allElements == null)
 			{
@@ -731,7 +729,7 @@ namespace VelriDor
 			var _height = (float)logo.Image.Size.Height;
 			// Scales the image to the card's width. A 600×290 image on a 365 card is about 176
 			// high.
-			var ratio = (float)((float)ad.Frame.Size.Width / _width);
+			var ratio = (float)ad.Frame.Size.Width / _width;
 			logo.Frame = new CGRect(0, 0, ad.Frame.Size.Width, _height * ratio);
 			logo.ContentMode = UIViewContentMode.ScaleAspectFit;
 			logo.Layer.MasksToBounds = true;
@@ -826,8 +824,7 @@ namespace VelriDor
 						var responseText = streamReader.ReadToEnd();
                         if (!responseText.Contains("error"))
                         {
-                            var thisGib = JsonConvert.DeserializeObject<Dictionary<string, SAOGibObject>>(responseText, DefaultSerializerSettings);
-                            return thisGib;
+                            return JsonConvert.DeserializeObject<Dictionary<string, SAOGibObject>>(responseText, DefaultSerializerSettings);
                         }
                         else
                         {
@@ -918,7 +915,7 @@ namespace VelriDor
                     image = UIImage.LoadFromData(img, 3);
                     float width = (float)image.Size.Width;
                     float image_height = (float)image.Size.Height;
-                    float ratio = (float)((float)View.Frame.Size.Width / width);
+                    float ratio = (float)View.Frame.Size.Width / width;
                     // Banner height scales the image to full view width. A 300×50 image on a 375
                     // view gives 62.5.
                     this.image_height = image_height * ratio;
@@ -1149,7 +1146,7 @@ namespace VelriDor
             var image = header_logo.Frame;
             float width = (float)header_logo.Image.Size.Width;
             float height = (float)header_logo.Image.Size.Height;
-            float ratio = (float)((float)View.Frame.Size.Width / width);
+            float ratio = (float)View.Frame.Size.Width / width;
             header_logo.Frame = new CGRect(0, 0, View.Frame.Size.Width,  height * ratio);
             header_logo.ContentMode = UIViewContentMode.ScaleAspectFit;
             header_logo.Layer.MasksToBounds = true;
@@ -1162,14 +1159,14 @@ namespace VelriDor
 			timer.Layer.BorderWidth = 1;
 			timer.Layer.CornerRadius = 5;
 			timer.Layer.MasksToBounds = true;
-            timer.Frame = new CGRect((float)10, (float)height-40, (float)55, 25);
+            timer.Frame = new CGRect((float)10, height-40, (float)55, 25);
             view.AddSubview(timer);
 
             UILabel watch = AppHelper.getLabel(UIFont.SystemFontOfSize(13, UIFontWeight.Regular), "Get Access Now", UITextAlignment.Center, UIColor.White);
             watch.BackgroundColor = Constants.Color.SAOLightAccent;
             watch.Layer.CornerRadius = 12.5f;
             watch.Layer.MasksToBounds = true;
-            watch.Frame = new CGRect(80, (float)height-40, (float)125, (float)25);
+            watch.Frame = new CGRect(80, height-40, (float)125, (float)25);
 			view.AddSubview(watch);
 
             UIButton ad = new UIButton();
@@ -1261,7 +1258,7 @@ namespace VelriDor
             var frame_ = header_logo.Frame;
             float width = (float)header_logo.Image.Size.Width;
             float height = (float)header_logo.Image.Size.Height;
-            float ratio = (float)((float)View.Frame.Size.Width / width);
+            float ratio = (float)View.Frame.Size.Width / width;
             header_logo.Frame = new CGRect(0, 0, View.Frame.Size.Width, height * ratio);
             header_logo.ContentMode = UIViewContentMode.ScaleAspectFit;
             header_logo.Layer.MasksToBounds = true;
@@ -3071,8 +3068,7 @@ namespace VelriDor
 				var newGames = new List<List<SAOGame>>();
 				if (myData?.data != null)
 				{
-					var games = myData.data;
-					newGames = setupGames(games);
+					newGames = setupGames(myData.data);
 				}
 				dataSource.gamesList = newGames;
 				dataSource.oddsCompareGib = oddsCompareGib;

@@ -109,7 +109,7 @@ namespace VelriDor
             base.LayoutSubviews();
             // Half-point divider pinned to the bottom of the content view, recomputed on every
             // layout so it follows the row height.
-            line.Frame = new CGRect((double)0, (double)(this.ContentView.Frame.Size.Height - 0.5), (double)this.ContentView.Frame.Size.Width, (double)0.5);
+            line.Frame = new CGRect((double)0, (double)(this.ContentView.Frame.Size.Height - 0.5), (double)this.ContentView.Frame.Size.Width, 0.5);
             topic_name.Frame = new CGRect(15, 10, 200, 30);            
             // Switch placed 70 points in from the right edge.
             subscribe_switch.Frame = new CGRect(ContentView.Frame.Size.Width-70, 10, 80, 30);
