@@ -283,7 +283,7 @@ namespace VelriDor
                 else if (alt_link.ToLower().Contains("bracket"))
                 {
                     // Sport id 8 is set as preferred before the bracket view opens.
-                    DataManager.Manager.PreferredSport = DataManager.Manager.GetSport(8);
+                    DataManager.Manager.PreferredSport = DataManager.Manager.GetSport((long)Constants.Sport.NCAAB);
                     var bracketView = new SAOBracketView();
                     bracketView.ModalPresentationStyle = UIModalPresentationStyle.FullScreen;
                     mycontroller.PresentViewController(bracketView, true, null);

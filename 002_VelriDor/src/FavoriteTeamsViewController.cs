@@ -180,7 +180,7 @@ namespace VelriDor {
             };
 
             sportsScroll = new UIScrollView();
-            currentSport = (Sport)DataManager.Manager.GetSport(1);
+            currentSport = (Sport)DataManager.Manager.GetSport((long)Constants.Sport.NFL);
             List<UIButton> sportsButtons = new List<UIButton>();
             float w = 0;
 

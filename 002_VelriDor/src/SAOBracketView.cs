@@ -718,7 +718,7 @@ namespace VelriDor
 
                         // Sport ids 1 and 7 add field position to the status text. That path uses
                         // game.status without a null check.
-                        if (DataManager.Manager.PreferredSport.Id == 1 || DataManager.Manager.PreferredSport.Id == 7)
+                        if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NFL || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB)
                         {
                             lowerStr = lowerStr + " " + game.status.territory + " " + game.status.yardline + " ";
                         }
@@ -1103,7 +1103,7 @@ namespace VelriDor
 
             record = away_won + "-" + away_loss;
 
-            if (DataManager.Manager.PreferredSport.Id == 1 || DataManager.Manager.PreferredSport.Id == 4)
+            if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NFL || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NHL)
             {
                 record = record + "-" + away_tie;
             }
@@ -1148,7 +1148,7 @@ namespace VelriDor
 
             record = home_won + "-" + home_loss;
 
-            if (DataManager.Manager.PreferredSport.Id == 1 || DataManager.Manager.PreferredSport.Id == 4)
+            if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NFL || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NHL)
             {
                 record = record + "-" + home_tie;
             }

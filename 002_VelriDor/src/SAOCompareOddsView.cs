@@ -1981,7 +1981,7 @@ namespace VelriDor
 					// These two sport ids open on the moneyline tab and all others on spread. The
 					// tab buttons are restyled here to match, because setupOdds does not touch
 					// them.
-					if (DataManager.Manager.PreferredSport.Id == 2 || DataManager.Manager.PreferredSport.Id == 4)
+					if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.MLB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NHL)
 					{
 						setupOdds("moneyline");
 						moneyline.SetTitleColor(Constants.Color.SAOLightAccent, UIControlState.Normal);

@@ -623,7 +623,7 @@ namespace VelriDor
                 string homeMascot = game?.home?.mascot != null ? game.home.mascot : "";
                 // Sport ids 7 and 8 label teams by city rather than mascot. The game title appears
                 // only when both names are non-empty.
-                if (DataManager.Manager.PreferredSport.Id == 7 || DataManager.Manager.PreferredSport.Id == 8)
+                if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NCAAB)
                 {
                     awayMascot = game?.away?.city != null ? game.away.city : "";
                     homeMascot = game?.home?.city != null ? game.home.city : "";

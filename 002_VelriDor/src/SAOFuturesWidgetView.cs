@@ -1516,7 +1516,7 @@ namespace VelriDor
 
 			// For sport ids 7 and 8 the team line shows the city, blank when null; other sports
 			// show the mascot.
-			if (DataManager.Manager.PreferredSport.Id == 7 || DataManager.Manager.PreferredSport.Id == 8)
+			if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NCAAB)
 			{
 				awayTeam.Text = game?.away?.city == null ? "" : game?.away?.city;
 			}
@@ -1613,7 +1613,7 @@ namespace VelriDor
 			awayTeam.Text = game.away.hashtag;
 			homeTeam.Text = game.home.hashtag;
 
-			if (DataManager.Manager.PreferredSport.Id == 7 || DataManager.Manager.PreferredSport.Id == 8)
+			if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NCAAB)
 			{
 				homeTeam.Text = game?.home?.city == null ? "" : game?.home?.city;
 			}
@@ -2015,7 +2015,7 @@ namespace VelriDor
 				team_name.Font = UIFont.BoldSystemFontOfSize(14);
 				contentView.AddSubview(team_name);
 
-				if (DataManager.Manager.PreferredSport.Id == 7 || DataManager.Manager.PreferredSport.Id == 8)
+				if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NCAAB)
 				{
 					team_name.Text = futuresOdds?.team?.city == null ? "" : futuresOdds?.team?.city;
 				}

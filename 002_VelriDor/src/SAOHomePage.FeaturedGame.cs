@@ -266,7 +266,7 @@ namespace VelriDor
                     // For preferred sports with Id 1 or 7, the territory and yardline are
                     // appended. Null values add nothing but still leave their spaces, and the
                     // result always ends in a space.
-                    if(preferredSport.Id == 1 || preferredSport.Id == 7)
+                    if(preferredSport.Id == (long)Constants.Sport.NFL || preferredSport.Id == (long)Constants.Sport.CFB)
                     {
                         scoreString = scoreString + " " + game.status.territory + " " + game.status.yardline + " ";
                     }

@@ -36,7 +36,7 @@ namespace VelriDor
 			string away_ties = game?.away?.records?.moneyline?.ties != null ?  game?.away?.records?.moneyline?.ties.ToString() : "0";
 			record = $"{away_wins}-{away_losses}";
 			// Only sports with Id 1 or 4 append a third, ties figure, such as "3-2-1".
-			if (DataManager.Manager.PreferredSport.Id == 1 || DataManager.Manager.PreferredSport.Id == 4)
+			if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NFL || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NHL)
 				record += $"-{away_ties}";
 			var away_record_label = getLabel(UIFont.SystemFontOfSize(12, UIFontWeight.Regular), record, UITextAlignment.Left, UIColor.Clear.FromHexString("A5A6A7"));
 			away_record_label.Frame = new CGRect(15, 151, 100, 16);
@@ -47,7 +47,7 @@ namespace VelriDor
 			string home_losses = game?.home?.records?.moneyline?.losses != null ? game?.home?.records?.moneyline?.losses.ToString() : "0";
 			string home_ties = game?.home?.records?.moneyline?.ties != null ? game?.home?.records?.moneyline?.ties.ToString() : "0";
 			record = $"{home_wins}-{home_losses}";
-			if (DataManager.Manager.PreferredSport.Id == 1 || DataManager.Manager.PreferredSport.Id == 4)
+			if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NFL || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NHL)
 				record += $"-{home_ties}";
 			var home_record_label = getLabel(UIFont.SystemFontOfSize(12, UIFontWeight.Regular), record, UITextAlignment.Right, UIColor.Clear.FromHexString("A5A6A7"));
 			// Mirrors the away label: 15 points from the right edge, with a 100-wide frame.

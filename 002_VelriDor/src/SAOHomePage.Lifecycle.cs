@@ -240,7 +240,7 @@ namespace VelriDor
                     currentDate = DateTime.UtcNow.AddHours(-10);
                     // If the sport's override date is later, that date is used instead, which
                     // covers off-season sports. Sport 1 never takes the override.
-                    if (currentDate < DataManager.Manager.PreferredSport.OverrideDate && DataManager.Manager.PreferredSport.Id != 1)
+                    if (currentDate < DataManager.Manager.PreferredSport.OverrideDate && DataManager.Manager.PreferredSport.Id != (long)Constants.Sport.NFL)
                         currentDate = DataManager.Manager.PreferredSport.OverrideDate;
 
                     this.BeginInvokeOnMainThread(() =>
@@ -281,7 +281,7 @@ namespace VelriDor
                             sport.OverrideDate = DateTime.Parse(data.date);
                             sport.CurrentSeason = DateTime.Parse(data.date).Year;
                             // Only sports 1 and 7 take the server date as their season start.
-                            if (sport.Id == 1 || sport.Id == 7)
+                            if (sport.Id == (long)Constants.Sport.NFL || sport.Id == (long)Constants.Sport.CFB)
                                 sport.SeasonStart = DateTime.Parse(data.date);
                         }
                     }
@@ -292,7 +292,7 @@ namespace VelriDor
                         {
                             sport.OverrideDate = DateTime.Parse(data.date);
                             sport.CurrentSeason = DateTime.Parse(data.date).Year;
-                            if (sport.Id == 1 || sport.Id == 7)
+                            if (sport.Id == (long)Constants.Sport.NFL || sport.Id == (long)Constants.Sport.CFB)
                                 sport.SeasonStart = DateTime.Parse(data.date);
                         }
                     }
@@ -303,7 +303,7 @@ namespace VelriDor
             DataManager.Manager.PreferredSport = DataManager.Manager.GetSport(DataManager.Manager.PreferredSport.Id);
 
             currentDate = DateTime.UtcNow.AddHours(-10);
-            if (currentDate < DataManager.Manager.PreferredSport.OverrideDate && DataManager.Manager.PreferredSport.Id != 1)
+            if (currentDate < DataManager.Manager.PreferredSport.OverrideDate && DataManager.Manager.PreferredSport.Id != (long)Constants.Sport.NFL)
                 currentDate = DataManager.Manager.PreferredSport.OverrideDate;
 
         }
@@ -384,7 +384,7 @@ namespace VelriDor
                 // matching button always exists.
                 if (DataManager.Manager.SAODashboardSports.Where(arg => arg.Id == DataManager.Manager.PreferredSport.Id).ToList().Count == 0)
                 {
-                    DataManager.Manager.PreferredSport = DataManager.Manager.GetSport(1);
+                    DataManager.Manager.PreferredSport = DataManager.Manager.GetSport((long)Constants.Sport.NFL);
                 }
 
                 for (int i = 0; i < DataManager.Manager.SAODashboardSports.Count; i++)

@@ -460,7 +460,7 @@ namespace VelriDor
 					
 					// For sport ids 7 and 8 the subtitle uses cities instead of mascots. A missing
 					// side falls back to an empty string, so the subtitle can read " @ X".
-					if (DataManager.Manager.PreferredSport.Id == 7 || DataManager.Manager.PreferredSport.Id == 8) {
+					if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NCAAB) {
 						away_mascot = pick?.market?.meta?.@event?.away?.city == null ? "" : pick?.market?.meta?.@event?.away?.city;
 						home_mascot = pick?.market?.meta?.@event?.home?.city == null ? "" : pick?.market?.meta?.@event?.home?.city;
 					}

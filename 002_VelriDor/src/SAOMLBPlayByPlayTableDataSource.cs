@@ -180,7 +180,7 @@ public class SAOMLBPlayByPlayTableDataSource : UITableViewSource
         v.AddSubview(inn_name_label);
         // Sport 2 is the only sport this source is used for in the screen shown, so this hashtag
         // block is skipped there.
-        if (DataManager.Manager.PreferredSport.Id != 2)
+        if (DataManager.Manager.PreferredSport.Id != (long)Constants.Sport.MLB)
         {
             UILabel label2 = new UILabel();
             label2 = new UILabel();

@@ -240,7 +240,7 @@ namespace VelriDor
             roadBlock.AddSubview(cta_background);
 
             // Sport Id 3 gets the piq_sales_nba image. Every other sport gets piq_sales_nfl.
-            if (DataManager.Manager.PreferredSport.Id == 3)
+            if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NBA)
             {
                 makeSalesView("piq_sales_nba");
             } else

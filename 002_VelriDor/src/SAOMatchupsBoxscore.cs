@@ -99,7 +99,7 @@ namespace VelriDor{
 
                 // For these sport ids the buttons show the city, with null turned into an empty
                 // string. Otherwise they show the mascot, which overrides the titles set above.
-                if(DataManager.Manager.PreferredSport.Id == 7 || DataManager.Manager.PreferredSport.Id == 8){
+                if(DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NCAAB){
                     string awayName = game?.away?.city == null ? "" : game?.away?.city;
                     string homeName = game?.home?.city == null ? "" : game?.home?.city;
                     awayTeam.SetTitle(awayName, UIControlState.Normal);

@@ -39,7 +39,7 @@ namespace VelriDor
                 
                 // For sports 7 and 8, possession is also matched against the home key, which can
                 // switch the team to home.
-                if (DataManager.Manager.PreferredSport.Id == 7 || DataManager.Manager.PreferredSport.Id == 8)
+                if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NCAAB)
                 {
                     if (status?.possession != null && status.possession.Equals(game.home.key))
                     {
@@ -233,7 +233,7 @@ namespace VelriDor
             bool ballsTerrgory = game.home.hashtag.Equals(status?.territory);
             // For sports 7 and 8, possession and territory are matched against the team key
             // instead of the hashtag, the same rule as in the logo choice above.
-            if (DataManager.Manager.PreferredSport.Id == 7 || DataManager.Manager.PreferredSport.Id == 8)
+            if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NCAAB)
             {
                 ballsPoss = game.home.key.Equals(status?.possession);
                 ballsTerrgory = game.home.key.Equals(status?.territory);

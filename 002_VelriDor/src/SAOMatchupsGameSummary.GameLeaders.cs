@@ -26,7 +26,7 @@ namespace VelriDor
             scoringSummaryTable.Bounces = false;
             float scoringSummaryTableHeight = 0;
 
-            if (DataManager.Manager.PreferredSport.Id == 2)
+            if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.MLB)
             {
                 //Baseball
                 SAOMLBPlayByPlayTableDataSource mlbPbpDataSource = new SAOMLBPlayByPlayTableDataSource(game, true);
@@ -62,7 +62,7 @@ namespace VelriDor
                 // its height was measured from.
                 scoringSummaryTable.ReloadData();
             }
-            else if (DataManager.Manager.PreferredSport.Id == 1 || DataManager.Manager.PreferredSport.Id == 7)
+            else if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NFL || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB)
             {
 				//Football or NCAAF
 
@@ -90,7 +90,7 @@ namespace VelriDor
                     scoringSummaryTableHeight += nflPbpDataSource.rowHeights[i];     
                 }
             }
-            else if (DataManager.Manager.PreferredSport.Id == 4)
+            else if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NHL)
             {
 				//NHL
 
@@ -188,27 +188,27 @@ namespace VelriDor
             List<string> stats = new List<string>();
 
             // Pull stats based on sport.
-            if (DataManager.Manager.PreferredSport.Id == 1 || DataManager.Manager.PreferredSport.Id == 7)
+            if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NFL || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB)
             {
 				//NFL or NCAAF
 				stats.Add("Passing");
 				stats.Add("Rushing");
                 stats.Add("Receiving");
             }
-            else if (DataManager.Manager.PreferredSport.Id == 2)
+            else if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.MLB)
             {
                 //MLB
                 stats.Add("Hitting");
                 stats.Add("Pitching");
             }
-            else if (DataManager.Manager.PreferredSport.Id == 3 || DataManager.Manager.PreferredSport.Id == 8)
+            else if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NBA || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NCAAB)
             {
 				//NBA and NCAAB
 				stats.Add("Points");
                 stats.Add("Rebounds");
                 stats.Add("Assists");
             }
-            else if (DataManager.Manager.PreferredSport.Id == 4)
+            else if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NHL)
             {
                 //NHL
                 stats.Add("Goals");

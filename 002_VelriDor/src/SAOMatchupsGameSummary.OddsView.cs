@@ -231,7 +231,7 @@ namespace VelriDor
            
             // Sports 7 and 8 label teams by city, with a null city shown as empty text. All other
             // sports use the mascot.
-            if (DataManager.Manager.PreferredSport.Id == 7 || DataManager.Manager.PreferredSport.Id == 8)
+            if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NCAAB)
             {
                 awayName.Text = (game?.away?.city == null?"":game?.away?.city);
                 homeName.Text = (game?.home?.city == null?"":game?.home?.city);
@@ -311,7 +311,7 @@ namespace VelriDor
             
             // Sports 2 and 4 open on the moneyline tab and all others on spread. The styling must
             // match the tab handlers, or the first tap would jump visibly.
-            if (DataManager.Manager.PreferredSport.Id == 2 || DataManager.Manager.PreferredSport.Id == 4)
+            if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.MLB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NHL)
             {
                 moneyline.BackgroundColor = UIColor.White;
                 spread.BackgroundColor = UIColor.Clear;

@@ -90,7 +90,7 @@ namespace VelriDor
 
             // For sport ids 2 and 4, the cards run moneyline, total, spread. For every other id,
             // they run spread, total, moneyline. The total card is always in the middle.
-            if (DataManager.Manager.PreferredSport.Id == 2 || DataManager.Manager.PreferredSport.Id == 4)
+            if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.MLB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NHL)
             {
                 UIView moneyline = makeOddsView(game, theseOdds, "moneyline");
                 moneyline.Layer.CornerRadius = 5;
@@ -122,7 +122,7 @@ namespace VelriDor
 
             // This must test the same ids as the first branch, so each card type is added exactly
             // once.
-            if (DataManager.Manager.PreferredSport.Id == 2 || DataManager.Manager.PreferredSport.Id == 4)
+            if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.MLB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NHL)
             {
                 UIView spread = makeOddsView(game, theseOdds, "spread");
                 spread.Layer.CornerRadius = 5;
@@ -311,7 +311,7 @@ namespace VelriDor
 
                 // For sport ids 7 and 8, the rows show the city. Every other sport shows the
                 // mascot.
-                if (DataManager.Manager.PreferredSport.Id == 7 || DataManager.Manager.PreferredSport.Id == 8) {
+                if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NCAAB) {
                     homeAbb.Text = (game?.away?.city == null) ? "" : game?.away?.city;
                     awayAbb.Text = (game?.home?.city == null) ? "" : game?.home?.city;
                 }

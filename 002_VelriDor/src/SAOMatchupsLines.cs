@@ -50,7 +50,7 @@ namespace VelriDor
 			parent = main;
 
 			//start gamelineselection based on sport
-			if (DataManager.Manager.PreferredSport.Id == 2)
+			if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.MLB)
 			{
 				// Sport id 2 opens on the moneyline tab (0). Every other sport opens on spread
 				// (1), and total (2) is never the starting tab.

@@ -45,15 +45,15 @@ public class SAOMatchupsPlayByPlay
 
         // Ids 1 and 7 use drive layout, 2 uses half-innings, and 3, 4, 8 and 13 use period tabs;
         // any other id leaves the table with whatever source it had.
-        if (DataManager.Manager.PreferredSport.Id == 1 || DataManager.Manager.PreferredSport.Id == 7)
+        if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NFL || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB)
         {
             getNFLData(game);
         }
-        else if (DataManager.Manager.PreferredSport.Id == 2)
+        else if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.MLB)
         {
             getMLBData(game);
         }
-        else if (DataManager.Manager.PreferredSport.Id == 3 || DataManager.Manager.PreferredSport.Id == 4 || DataManager.Manager.PreferredSport.Id == 8 || DataManager.Manager.PreferredSport.Id == 13)
+        else if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NBA || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NHL || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NCAAB || DataManager.Manager.PreferredSport.Id == 13)
         {
             getNBAandNHLData(game, size);
         }

@@ -313,7 +313,7 @@ namespace VelriDor
             SAOMatchupsTrends trends = new SAOMatchupsTrends(null);
             // For sports 2 and 4 the moneyline split is shown; every other sport shows the spread
             // split.
-            if(DataManager.Manager.PreferredSport.Id == 2 || DataManager.Manager.PreferredSport.Id == 4)
+            if(DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.MLB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NHL)
             {
 				UIView moneylineView = trends.getMoneylineView(size, thisGame, DataManager.Manager.allBooksList);
 				moneylineView.Frame = new CGRect(0, 50, size.Width, 160);
@@ -971,7 +971,7 @@ namespace VelriDor
                 var homemascot = pick?.market?.meta?.@event?.home?.mascot == null ? "" : pick?.market?.meta?.@event?.home?.mascot;
                 // For sports 7 and 8 the event is labelled by city; all other sports use mascots.
                 // A missing name becomes an empty string, giving for example " @ Giants".
-                if(DataManager.Manager.PreferredSport.Id == 7 || DataManager.Manager.PreferredSport.Id == 8){
+                if(DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NCAAB){
                     awaymascot = pick?.market?.meta?.@event?.away?.city == null ? "" : pick?.market?.meta?.@event?.away?.city;
                     homemascot = pick?.market?.meta?.@event?.home?.city == null ? "" : pick?.market?.meta?.@event?.home?.city;
                 }

@@ -76,7 +76,7 @@ namespace VelriDor
             parent = main;
 
             // Sport id 2 opens game lines on moneyline. Every other sport opens on spread.
-            if (DataManager.Manager.PreferredSport.Id == 2)
+            if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.MLB)
             {
                 gameLineSelection = 0;
             }

@@ -198,7 +198,7 @@ namespace VelriDor
             team_hashtag.Text = prop.team.hashtag;
             team_mascot.Text = prop.team.mascot;
             // For sport ids 7 and 8 the city replaces the mascot text set on the line above.
-            if (DataManager.Manager.PreferredSport.Id == 7 || DataManager.Manager.PreferredSport.Id == 8)
+            if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NCAAB)
             {
                 team_mascot.Text = prop?.team?.city;
             }

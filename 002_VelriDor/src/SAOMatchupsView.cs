@@ -107,7 +107,7 @@ namespace VelriDor
             myHistory = history;
             thisGame = game;
 			premiumPicks = (picks ?? new List<SAOPremiumPick>()).Where(arg => arg.market.event_id == thisGame.id).ToList();
-			if(DataManager.Manager.PreferredSport.Id == 7 || DataManager.Manager.PreferredSport.Id == 8)
+			if(DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NCAAB)
 			{
 				pregameTabs = new List<string>() { "PREVIEW","ODDS", "SPLITS", "$ PICKS","MOVEMENTS"};
 				ingameTabs = new List<string>() { "GAME", "ODDS", "BOXSCORE", "PLAY BY PLAY","$ PICKS","MOVEMENTS" };
@@ -338,7 +338,7 @@ namespace VelriDor
                 string team2 = thisGame?.home?.mascot;
                 // For sport ids 7 and 8, teams are identified by city instead of mascot when the
                 // matchup path is built.
-                if (DataManager.Manager.PreferredSport.Id == 7 || DataManager.Manager.PreferredSport.Id == 8)
+                if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NCAAB)
                 {
                     team1 = thisGame?.away?.city;
                     team2 = thisGame?.home?.city;
@@ -648,7 +648,7 @@ namespace VelriDor
 			// Any missing count shows as 0.
 			awayRecord = awayRecord + "-" + awayLosses;
 
-            if (DataManager.Manager.PreferredSport.Id == 1 || DataManager.Manager.PreferredSport.Id == 4)
+            if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NFL || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NHL)
 			{
 				awayRecord = awayRecord + "-" + awayTies;
 			}
@@ -685,7 +685,7 @@ namespace VelriDor
 			
 			homeRecord = homeRecord + "-" + homeLosses;
 
-            if (DataManager.Manager.PreferredSport.Id == 1 || DataManager.Manager.PreferredSport.Id == 4)
+            if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NFL || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NHL)
 			{
 				homeRecord = homeRecord + "-" + homeTies;
             }
@@ -716,7 +716,7 @@ namespace VelriDor
 					home_record.Hidden=true;
 					away_timeouts.Hidden=false;
 					home_timeouts.Hidden=false;
-					if(DataManager.Manager.PreferredSport.Id == 1)
+					if(DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NFL)
 					{
 						down_distance.Hidden=false;
 						setupTimeouts();
@@ -759,7 +759,7 @@ namespace VelriDor
 					// The possession marker is shown only for sport ids 1 and 7. It sits under the
 					// mascot of the team whose key matches status.possession, and is hidden when
 					// there is no match.
-					if(DataManager.Manager.PreferredSport.Id == 1 || DataManager.Manager.PreferredSport.Id == 7)
+					if(DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NFL || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB)
 					{
 						possession.Hidden=false;
 						if(thisOddsGame?.status?.possession!=null)

@@ -99,7 +99,7 @@ public class SAONBAPlayByPlayTableDataSource : UITableViewSource
         v.AddSubview(label);
         // Sport 2 does not use this source in the screen shown, so the hashtag columns appear for
         // the period sports.
-        if (DataManager.Manager.PreferredSport.Id != 2)
+        if (DataManager.Manager.PreferredSport.Id != (long)Constants.Sport.MLB)
         {
             UILabel label2 = new UILabel();
             label2 = new UILabel();

@@ -1228,7 +1228,7 @@ namespace VelriDor
 			main_view.BackgroundColor = UIColor.White;
 			// The page always starts on the sport with id 1, matching the "nfl" teams fetched in
 			// ViewDidLoad; teamtask is not refetched here.
-			currentSport = (Sport)DataManager.Manager.GetSport(1);
+			currentSport = (Sport)DataManager.Manager.GetSport((long)Constants.Sport.NFL);
 
 			SAOTeamRecordsRootObject current_teams_root = new SAOTeamRecordsRootObject();
 

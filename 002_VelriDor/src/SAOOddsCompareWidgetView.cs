@@ -2070,7 +2070,7 @@ namespace VelriDor
 			}
 
 			// For sports 7 and 8 the bold line shows the city instead of the mascot.
-			if (DataManager.Manager.PreferredSport.Id == 7 || DataManager.Manager.PreferredSport.Id == 8) {
+			if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NCAAB) {
 				away_proj.Text = game?.away?.city == null ? "" : game?.away?.city;
 				home_proj.Text = game?.home?.city == null ? "" : game?.home?.city;
 			} else {

@@ -180,7 +180,7 @@ namespace VelriDor
                 var hometeam = game?.home?.mascot ?? "";
 
 				// For sport ids 7 and 8 the game line uses city names instead of mascots.
-				if (DataManager.Manager.PreferredSport.Id == 7 || DataManager.Manager.PreferredSport.Id == 8)
+				if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NCAAB)
 				{
 					awayteam = game?.away?.city ?? "";
 					hometeam = game?.home?.city ?? "";

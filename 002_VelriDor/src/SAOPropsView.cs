@@ -265,12 +265,12 @@ namespace VelriDor
 
             // Sport ids 7 and 4 are replaced with sport 1, and id 8 with sport 3, before the tabs
             // are highlighted. This code always swaps those ids and does not highlight them.
-            if (DataManager.Manager.PreferredSport.Id == 7 || DataManager.Manager.PreferredSport.Id == 4)
+            if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NHL)
             {
-                DataManager.Manager.PreferredSport = DataManager.Manager.GetSport(1);
+                DataManager.Manager.PreferredSport = DataManager.Manager.GetSport((long)Constants.Sport.NFL);
             }
 
-            if (DataManager.Manager.PreferredSport.Id == 8)
+            if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NCAAB)
             {
                 DataManager.Manager.PreferredSport = DataManager.Manager.GetSport(3);
             }

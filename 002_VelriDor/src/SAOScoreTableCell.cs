@@ -1344,7 +1344,7 @@ namespace VelriDor
                 setFavoriteImage();
 
                 // Sports 7 and 8 use city names with rank or seed instead of mascots and hashtags.
-                if (currentSport.Id == 7 || currentSport.Id == 8)
+                if (currentSport.Id == (long)Constants.Sport.CFB || currentSport.Id == (long)Constants.Sport.NCAAB)
                 {
                     away_hashtag.Hidden = true;
                     home_hashtag.Hidden = true;
@@ -1459,7 +1459,7 @@ namespace VelriDor
                     // Row heights go back to the data source, which sizes the row. This cell does
                     // not size itself.
                     dataSource.rowHeights[section][row] = 130;
-                    if (currentSport.Id == 7 || currentSport.Id == 8)
+                    if (currentSport.Id == (long)Constants.Sport.CFB || currentSport.Id == (long)Constants.Sport.NCAAB)
                     {
                         away_name.Text = game?.away?.city == null ? "" : game?.away?.city;
                         home_name.Text = game?.home?.city == null ? "" : game?.home?.city;
@@ -1473,7 +1473,7 @@ namespace VelriDor
                     away_hashtag.Text = game?.away?.hashtag == null ? "" : game?.away?.hashtag;
                     home_hashtag.Text = game?.home?.hashtag == null ? "" : game?.home?.hashtag;
 
-                    if (currentSport.Id == 7 || currentSport.Id == 8)
+                    if (currentSport.Id == (long)Constants.Sport.CFB || currentSport.Id == (long)Constants.Sport.NCAAB)
                     {
                         string awayseed = game?.away?.rank != null ? ("(" + game?.away?.rank + ") ") : "";
                         string homeseed = game?.home?.rank != null ? ("(" + game?.home?.rank + ") ") : "";
@@ -1610,7 +1610,7 @@ namespace VelriDor
 
                                 // Baseball (sport 2) shows the price under the spread line. Other
                                 // sports show the line only.
-                                if (currentSport.Id == 2)
+                                if (currentSport.Id == (long)Constants.Sport.MLB)
                                 {
                                     spread_top.AttributedText = setSpreadWithOdds("-" + game.odds.current.spread.value.ToString() + "\n" + (game.odds.current.spread.away > 0 ? ("+" + game.odds.current.spread.away.ToString()) : game.odds.current.spread.away.ToString() ?? ""), TOP);
                                     spread_bottom.AttributedText = setSpreadWithOdds("+" + game.odds.current.spread.value.ToString() + "\n" + (game.odds.current.spread.home > 0 ? ("+" + game.odds.current.spread.home.ToString()) : game.odds.current.spread.home.ToString() ?? ""), BOTTOM);
@@ -1655,7 +1655,7 @@ namespace VelriDor
 
                                 }
 
-                                if (currentSport.Id == 2)
+                                if (currentSport.Id == (long)Constants.Sport.MLB)
                                 {
                                     spread_top.AttributedText = setSpreadWithOdds("+" + game.odds.current.spread.value.ToString() + "\n" + (game.odds.current.spread.away > 0 ? ("+" + game.odds.current.spread.away.ToString()) : game.odds.current.spread.away.ToString() ?? ""), TOP);
                                     spread_bottom.AttributedText = setSpreadWithOdds("-" + game.odds.current.spread.value.ToString() + "\n" + (game.odds.current.spread.home > 0 ? ("+" + game.odds.current.spread.home.ToString()) : game.odds.current.spread.home.ToString() ?? ""), BOTTOM);
@@ -1827,11 +1827,11 @@ namespace VelriDor
                     }
                     else
                     {
-                        if (currentSport.Id == 1 || currentSport.Id == 7)
+                        if (currentSport.Id == (long)Constants.Sport.NFL || currentSport.Id == (long)Constants.Sport.CFB)
                         {
                             possession.Hidden = false;
                         }
-                        if (currentSport.Id == 2)
+                        if (currentSport.Id == (long)Constants.Sport.MLB)
                         {
                             bases.Hidden = false;
                             // Bases are drawn at 8pt and rotated -45 degrees so the three squares
@@ -1892,7 +1892,7 @@ namespace VelriDor
                             }
                         }
                         // Sports 1 and 7 add field position to the status.
-                        if (currentSport.Id == 1 || currentSport.Id == 7)
+                        if (currentSport.Id == (long)Constants.Sport.NFL || currentSport.Id == (long)Constants.Sport.CFB)
                         {
                             timeString = timeString + " " + game.status.territory + " " + game.status.yardline.ToString();
 
@@ -2185,7 +2185,7 @@ namespace VelriDor
                 {
                     if (DataManager.Manager.getFavorite(game?.odds?.current.spread).Equals("away"))
                     {
-                        if (currentSport.Id == 2)
+                        if (currentSport.Id == (long)Constants.Sport.MLB)
                         {
                             spread_top.AttributedText = setSpreadWithOdds("-" + game.odds.current.spread.value.ToString() + "\n" + (game.odds.current.spread.away > 0 ? ("+" + game.odds.current.spread.away.ToString()) : game.odds.current.spread.away.ToString() ?? ""), TOP);
                             spread_bottom.AttributedText = setSpreadWithOdds("+" + game.odds.current.spread.value.ToString() + "\n" + (game.odds.current.spread.home > 0 ? ("+" + game.odds.current.spread.home.ToString()) : game.odds.current.spread.home.ToString() ?? ""), BOTTOM);
@@ -2224,7 +2224,7 @@ namespace VelriDor
                 }
 
 
-                if (currentSport.Id == 2)
+                if (currentSport.Id == (long)Constants.Sport.MLB)
                 {
                     spread_top.AttributedText = setSpreadWithOdds("+" + game.odds.current.spread.value.ToString() + "\n" + (game.odds.current.spread.away > 0 ? ("+" + game.odds.current.spread.away.ToString()) : game.odds.current.spread.away.ToString() ?? ""), TOP);
                     spread_bottom.AttributedText = setSpreadWithOdds("-" + game.odds.current.spread.value.ToString() + "\n" + (game.odds.current.spread.home > 0 ? ("+" + game.odds.current.spread.home.ToString()) : game.odds.current.spread.home.ToString() ?? ""), BOTTOM);
@@ -2263,7 +2263,7 @@ namespace VelriDor
                 {
                     if (DataManager.Manager.getFavorite(game?.odds?.live.spread).Equals("away"))
                     {
-                        if (currentSport.Id == 2)
+                        if (currentSport.Id == (long)Constants.Sport.MLB)
                         {
                             spread_top.AttributedText = setSpreadWithOdds("-" + game.odds.live.spread.value.ToString() + "\n" + (game.odds.live.spread.away > 0 ? ("+" + game.odds.live.spread.away.ToString()) : game.odds.live.spread.away.ToString() ?? ""), TOP);
                             spread_bottom.AttributedText = setSpreadWithOdds("+" + game.odds.live.spread.value.ToString() + "\n" + (game.odds.live.spread.home > 0 ? ("+" + game.odds.live.spread.home.ToString()) : game.odds.live.spread.home.ToString() ?? ""), BOTTOM);
@@ -2302,7 +2302,7 @@ namespace VelriDor
                 }
 
 
-                if (currentSport.Id == 2)
+                if (currentSport.Id == (long)Constants.Sport.MLB)
                 {
                     spread_top.AttributedText = setSpreadWithOdds("+" + game.odds.live.spread.value.ToString() + "\n" + (game.odds.live.spread.away > 0 ? ("+" + game.odds.live.spread.away.ToString()) : game.odds.live.spread.away.ToString() ?? ""), TOP);
                     spread_bottom.AttributedText = setSpreadWithOdds("-" + game.odds.live.spread.value.ToString() + "\n" + (game.odds.live.spread.home > 0 ? ("+" + game.odds.live.spread.home.ToString()) : game.odds.live.spread.home.ToString() ?? ""), BOTTOM);
@@ -2504,7 +2504,7 @@ namespace VelriDor
             home_name.Frame = new CGRect(32, 72, 110, 15);
 
 
-            if (currentSport.Id == 7 || currentSport.Id == 8)
+            if (currentSport.Id == (long)Constants.Sport.CFB || currentSport.Id == (long)Constants.Sport.NCAAB)
             {
 
                 away_name.Frame = new CGRect(32, 24, 130, 20);
@@ -2623,7 +2623,7 @@ namespace VelriDor
             
             away_closing_line.Frame = new CGRect((nfloat)(width + ((size + 1) - 80)), 27, 35, 16);
             home_closing_line.Frame = new CGRect((nfloat)(width + ((size + 1) - 80)), 65, 35, 16);
-            if (currentSport.Id == 1 || currentSport.Id == 7)
+            if (currentSport.Id == (long)Constants.Sport.NFL || currentSport.Id == (long)Constants.Sport.CFB)
             {
                 // The possession ball sits to the left of the closing-line label of the team whose
                 // key matches. If neither key matches, the ball is hidden.

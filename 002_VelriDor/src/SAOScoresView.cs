@@ -1271,7 +1271,7 @@ namespace VelriDor
             view.AddSubview(ad);
             ad.TouchUpInside += (object sender, EventArgs e) =>
             {
-                DataManager.Manager.PreferredSport = DataManager.Manager.GetSport(8);
+                DataManager.Manager.PreferredSport = DataManager.Manager.GetSport((long)Constants.Sport.NCAAB);
                 var bracketView = new SAOBracketView();
 				bracketView.ModalPresentationStyle = UIModalPresentationStyle.FullScreen;
                 PresentViewController(bracketView, true, null);
@@ -1502,7 +1502,7 @@ namespace VelriDor
 
             // The filter button only appears for sports 7 and 8, which carry rankings and
             // conferences.
-            if (currentSport.Id == 7 || currentSport.Id == 8)
+            if (currentSport.Id == (long)Constants.Sport.CFB || currentSport.Id == (long)Constants.Sport.NCAAB)
             {
                 filterButton.Hidden = false;
             } else {
@@ -1686,26 +1686,26 @@ namespace VelriDor
 						golf_selection_view.Hidden = true;
 					}
                     currentDate = DateTime.UtcNow.AddHours(-10);
-                    if (currentDate < currentSport.OverrideDate && currentSport.Id != 1)
+                    if (currentDate < currentSport.OverrideDate && currentSport.Id != (long)Constants.Sport.NFL)
                     {
                         currentDate = currentSport.OverrideDate;
-                    } else if (currentSport.Id == 1) {
+                    } else if (currentSport.Id == (long)Constants.Sport.NFL) {
                         if (DataManager.Manager.getSAOSportWeekFromDate(currentDate, currentSport) == 0)
                         {
                             currentDate = currentSport.SeasonStart;
 						}
                     }
-                    if (currentSport.Id == 1)
+                    if (currentSport.Id == (long)Constants.Sport.NFL)
                     {
                         setNFLWeekDisplay();
                     }
-                    else if (currentSport.Id == 7)
+                    else if (currentSport.Id == (long)Constants.Sport.CFB)
                     {
                         setNCAAFWeekDisplay();
                     } else {
                         setCurrentDateLabels();
                     }
-					if (currentSport.Id == 7 || currentSport.Id == 8)
+					if (currentSport.Id == (long)Constants.Sport.CFB || currentSport.Id == (long)Constants.Sport.NCAAB)
 					{
 						filterButton.Hidden = false;
 					}
@@ -1966,7 +1966,7 @@ namespace VelriDor
 						{
                             sport.OverrideDate = DateTime.Parse(thisData.date);
                             sport.CurrentSeason = DateTime.Parse(thisData.date).Year;
-                            if (sport.Id == 1 || sport.Id == 7)
+                            if (sport.Id == (long)Constants.Sport.NFL || sport.Id == (long)Constants.Sport.CFB)
                             {
                                 sport.SeasonStart = DateTime.Parse(thisData.date);
                             }
@@ -1979,7 +1979,7 @@ namespace VelriDor
 						{
 							sport.OverrideDate = DateTime.Parse(thisData.date);
 							sport.CurrentSeason = DateTime.Parse(thisData.date).Year;
-                            if (sport.Id == 1 || sport.Id == 7)
+                            if (sport.Id == (long)Constants.Sport.NFL || sport.Id == (long)Constants.Sport.CFB)
 							{
 								sport.SeasonStart = DateTime.Parse(thisData.date);
 							}
@@ -1992,17 +1992,17 @@ namespace VelriDor
             // Ten hours behind UTC, so late-night games still count as the previous day.
             currentDate = DateTime.UtcNow.AddHours(-10);
             var date = currentSport.OverrideDate;
-            if (currentDate < currentSport.OverrideDate && currentSport.Id != 1)
+            if (currentDate < currentSport.OverrideDate && currentSport.Id != (long)Constants.Sport.NFL)
             {
                 currentDate = currentSport.OverrideDate;
             }
             BeginInvokeOnMainThread(() =>
             {
-                if (currentSport.Id == 1)
+                if (currentSport.Id == (long)Constants.Sport.NFL)
 				{
 					setNFLWeekDisplay();
 				}
-				else if (currentSport.Id == 7)
+				else if (currentSport.Id == (long)Constants.Sport.CFB)
 				{
 					setNCAAFWeekDisplay();
 				}
@@ -2223,7 +2223,7 @@ namespace VelriDor
         /// </summary>
         private void leftArrowClicked()
         {
-            if (currentSport.Id == 1)
+            if (currentSport.Id == (long)Constants.Sport.NFL)
             {
                 var week = DataManager.Manager.getSAOSportWeekFromDate(currentDate, currentSport);
                 if (week > -4)
@@ -2237,7 +2237,7 @@ namespace VelriDor
                         currentDate = currentDate.AddDays(-7);
                     }
                 }
-            } else if (currentSport.Id == 7) {
+            } else if (currentSport.Id == (long)Constants.Sport.CFB) {
                 currentDate = currentDate.AddDays(-7);
 
 			}
@@ -2247,15 +2247,15 @@ namespace VelriDor
             }
             // Clamps to season start for every sport but NFL, which is bounded by the week check
             // above.
-            if (currentDate < currentSport.SeasonStart && currentSport.Id != 1)
+            if (currentDate < currentSport.SeasonStart && currentSport.Id != (long)Constants.Sport.NFL)
             {
                 currentDate = currentSport.SeasonStart;
             }
-            if (currentSport.Id == 1)
+            if (currentSport.Id == (long)Constants.Sport.NFL)
 			{
 				setNFLWeekDisplay();
 			}
-			else if (currentSport.Id == 7)
+			else if (currentSport.Id == (long)Constants.Sport.CFB)
 			{
 				setNCAAFWeekDisplay();
 			}
@@ -2278,7 +2278,7 @@ namespace VelriDor
 		/// </summary>
 		private void rightArrowClicked()
 		{
-            if (currentSport.Id == 1)
+            if (currentSport.Id == (long)Constants.Sport.NFL)
             {
                 var week = DataManager.Manager.getSAOSportWeekFromDate(currentDate, currentSport);
                 if (week >= 22)
@@ -2292,7 +2292,7 @@ namespace VelriDor
                     currentDate = currentDate.AddDays(7);
                 }
             }
-			else if (currentSport.Id == 7)
+			else if (currentSport.Id == (long)Constants.Sport.CFB)
 			{
                 var week = DataManager.Manager.getSAOSportWeekFromDate(currentDate, currentSport);
                 if (week >= 17) {
@@ -2305,11 +2305,11 @@ namespace VelriDor
             {
                 currentDate = currentDate.AddDays(1);
             }
-            if (currentSport.Id == 1)
+            if (currentSport.Id == (long)Constants.Sport.NFL)
 			{
 				setNFLWeekDisplay();
 			}
-			else if (currentSport.Id == 7)
+			else if (currentSport.Id == (long)Constants.Sport.CFB)
 			{
 				setNCAAFWeekDisplay();
 			}
@@ -2425,20 +2425,20 @@ namespace VelriDor
 			}
 
 
-			if (currentDate < currentSport.SeasonStart && currentSport.Id != 1)
+			if (currentDate < currentSport.SeasonStart && currentSport.Id != (long)Constants.Sport.NFL)
 			{
 				currentDate = currentSport.SeasonStart;
-			} else if (currentSport.Id == 1) {
+			} else if (currentSport.Id == (long)Constants.Sport.NFL) {
                 if (DataManager.Manager.getSAOSportWeekFromDate(currentDate, currentSport) == 0)
                 {
 					currentDate = currentSport.SeasonStart;
 				}
 			}
-			if (currentSport.Id == 1)
+			if (currentSport.Id == (long)Constants.Sport.NFL)
 			{
 				setNFLWeekDisplay();
 			}
-			else if (currentSport.Id == 7)
+			else if (currentSport.Id == (long)Constants.Sport.CFB)
 			{
 				setNCAAFWeekDisplay();
 			}
@@ -2719,7 +2719,7 @@ namespace VelriDor
                     // every refresh after it has been created.
                     if (bracketShowing)
                     {
-                        if (currentSport != null && currentSport.Id == 8) {
+                        if (currentSport != null && currentSport.Id == (long)Constants.Sport.NCAAB) {
                             if (topView != null) {
                                 topView.Hidden = false;
                             }

@@ -617,7 +617,7 @@ namespace VelriDor
 
             // For sport ids 7 and 8 the city is shown instead of the mascot. The next block then
             // adds a rank prefix, for example "(3) " followed by the city.
-            if (DataManager.Manager.PreferredSport.Id == 7 || DataManager.Manager.PreferredSport.Id == 8)
+            if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NCAAB)
             {
                 awayTeamText.Text = thisGame?.away?.city == null ? "" : thisGame?.away?.city;
                 homeTeamText.Text = thisGame?.home?.city == null ? "" : thisGame?.home?.city;
@@ -628,7 +628,7 @@ namespace VelriDor
                 homeTeamText.Text = thisGame?.home?.mascot;
             }
 
-            if (DataManager.Manager.PreferredSport.Id == 7 || DataManager.Manager.PreferredSport.Id == 8)
+            if (DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.CFB || DataManager.Manager.PreferredSport.Id == (long)Constants.Sport.NCAAB)
             {
 
                 var awayrank = thisGame?.away?.rank != null ? "(" + thisGame?.away?.rank + ") " : "";
