@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
+using System.Net.Http;
 using System.Text.RegularExpressions;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
@@ -49,6 +51,19 @@ namespace Tests
                 Assert.DoesNotContain("Vey", app.Screen("Holt | +500"));
                 app.Tap("Holt | +500");
                 app.Screen("UIButton: +450");
+            }
+        }
+
+        // College basketball has no games in the sample data; its sort button still opens.
+        [Fact]
+        public void CollegeSortButtonOpensWithoutGames()
+        {
+            using (var app = AppRun.VelriDorAfterFirstRun())
+            {
+                app.Tap("NCAAB");
+                app.Screen("UILabel: TODAY");
+                app.Send("tap 4");
+                app.Screen("Sort games by");
             }
         }
 
@@ -202,6 +217,23 @@ namespace Tests
         [Fact]
         public void BracketPlacesEachGameInItsRegionAndRound()
         {
+            // A feed without events shows the empty bracket; a play-in game (round 0) has no place in it.
+            const string url = "http://api-p.sportsdata.example/sports/ncaab/tournament?season=2024";
+            using var http = new HttpClient();
+            var feed = JObject.Parse(http.GetStringAsync(url).Result);
+            var events = (JArray)feed["data"]["events"];
+            feed["data"]["events"] = null;
+            http.PutAsync(url, new StringContent(feed.ToString())).Result.EnsureSuccessStatusCode();
+            using (var app = AppRun.VelriDorAfterFirstRun())
+            {
+                TapPromotion(app);
+                app.Screen("SAOBracketTableCell: TBD | TBD");
+            }
+            var playIn = (JObject)events[0].DeepClone();
+            playIn["spot"] = "east.0.1";
+            events.Add(playIn);
+            feed["data"]["events"] = events;
+            http.PutAsync(url, new StringContent(feed.ToString())).Result.EnsureSuccessStatusCode();
             using (var app = AppRun.VelriDorAfterFirstRun())
             {
                 TapPromotion(app);

@@ -68,6 +68,10 @@ namespace Tests
         [Fact]
         public void OnboardingSignsUpAndStoresStateBooksAndTeams()
         {
+            // NHL's teams, PUT here, have no logos.
+            using (var http = new HttpClient())
+                http.PutAsync("http://api-p.sportsdata.example/sports/nhl/teams",
+                    new StringContent("{\"data\":[{\"city\":\"Tacoma\",\"mascot\":\"Tides\",\"hashtag\":\"TAC\"}]}")).Result.EnsureSuccessStatusCode();
             using var app = SignUpInOnboarding();
             app.Tap("New Jersey");
             app.Send("tap Continue");
@@ -79,6 +83,10 @@ namespace Tests
             app.Send("tap Continue");
             app.Screen("BOS Bears");
             app.Send("tap 3");
+            app.Send("tap NHL");
+            var tides = Regex.Match(app.Screen("TAC Tides"), @"TAC Tides\s+\[(\d+)\] UIButton").Groups[1].Value;
+            app.Send("tap " + tides);                               // chosen, then dropped
+            app.Send("tap " + tides);
             app.Send("tap Continue");
             app.Tap("Allow Notifications");
             app.Tap("action: Don't Allow");
@@ -90,6 +98,8 @@ namespace Tests
             Assert.Matches("PrimaryBook\":\"[^\"]*Northbook", defaults);
             Assert.Matches("SecondaryBooks\":\"[^\"]*Eastbook", defaults);
             Assert.Matches("Teams\":\"[^\"]*Bears", defaults);
+            Assert.DoesNotContain("Tides", defaults);
+            Assert.DoesNotContain("Exception", app.Output);
         }
 
         [Fact]

@@ -120,7 +120,7 @@ namespace ZenteTec
         /// A null xmlID shows the bundled placeholder. Otherwise sport must be non-null and xmlID
         /// non-empty, because First() throws on an empty string.
         /// </summary>
-        public void getPlayerData(string xmlID, string sport, UIImageView headshot)
+        public void getPlayerData(string xmlID, string sport, UIImageView headshot, Func<bool> stillShown = null)
         {
             if (xmlID == null)
             {
@@ -144,7 +144,9 @@ namespace ZenteTec
                     store.xml_id = xmlID;
                     store.headshot = uiimg;
                     allPlayerImages.Add(store);
-                    headshot.Image = uiimg;
+                    // A reused view that shows something else by now keeps its image.
+                    if (stillShown == null || stillShown())
+                        headshot.Image = uiimg;
                 }
             });
 		}
@@ -152,7 +154,7 @@ namespace ZenteTec
         /// No cache lookup here. Each successful call appends a new entry, even for a URL that is
         /// already listed.
         /// </summary>
-        public void getTeamData(string teamUrl, UIImageView thisImage)
+        public void getTeamData(string teamUrl, UIImageView thisImage, Func<bool> stillShown = null)
         {
             NSUrl thisTeamData = new NSUrl(teamUrl);
             NSData img = NSData.FromUrl(thisTeamData);
@@ -168,7 +170,8 @@ namespace ZenteTec
                     SAOTeamImage store = new SAOTeamImage();
                     store.teamurl = teamUrl;
                     store.image = uiimg;
-                    thisImage.Image = uiimg;
+                    if (stillShown == null || stillShown())
+                        thisImage.Image = uiimg;
                     allTeamImages.Add(store);
                 }
             });

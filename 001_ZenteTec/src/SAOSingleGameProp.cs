@@ -136,10 +136,9 @@ namespace ZenteTec
                     else
                     {
 						headshot.Image = UIImage.FromBundle("player_portrait_dark");
-						// Runs the fetch off the main thread and hands it the image view to fill
-						// in. Because cards are reused, the fetch may finish after this card shows
-						// a different pick.
-						Task.Run(() => SAOImageManager.Instance.getPlayerData(prop?.odds?.player?.xml_id, prop?.sport.ToLower(), headshot));
+						// Runs the fetch off the main thread; it fills the image view only while
+						// this card still shows this pick.
+						Task.Run(() => SAOImageManager.Instance.getPlayerData(prop?.odds?.player?.xml_id, prop?.sport.ToLower(), headshot, () => thisProp == prop));
                     }
                 }
 
@@ -189,7 +188,7 @@ namespace ZenteTec
 					else
 					{
 						logo.Image = new UIImage();
-						Task.Run(() => SAOImageManager.Instance.getTeamData(prop?.odds?.team?.logo, logo));
+						Task.Run(() => SAOImageManager.Instance.getTeamData(prop?.odds?.team?.logo, logo, () => thisProp == prop));
 					}
 				}
 
@@ -285,7 +284,7 @@ namespace ZenteTec
 							else
 							{
 								logo.Image = new UIImage();
-								Task.Run(() => SAOImageManager.Instance.getTeamData(prop?.game?.home?.logo, logo));
+								Task.Run(() => SAOImageManager.Instance.getTeamData(prop?.game?.home?.logo, logo, () => thisProp == prop));
 							}
 						}
                         return;
@@ -302,7 +301,7 @@ namespace ZenteTec
 						else
 						{
 							logo.Image = new UIImage();
-							Task.Run(() => SAOImageManager.Instance.getTeamData(prop?.game?.away?.logo, logo));
+							Task.Run(() => SAOImageManager.Instance.getTeamData(prop?.game?.away?.logo, logo, () => thisProp == prop));
 						}
 					}
 					player_name.Text = prop?.game?.away?.hashtag;
@@ -335,7 +334,7 @@ namespace ZenteTec
 							else
 							{
 								logo.Image = new UIImage();
-								Task.Run(() => SAOImageManager.Instance.getTeamData(prop?.game?.home?.logo, logo));
+								Task.Run(() => SAOImageManager.Instance.getTeamData(prop?.game?.home?.logo, logo, () => thisProp == prop));
 							}
 						}
 						player_name.Text = prop?.game?.home?.hashtag;
@@ -353,7 +352,7 @@ namespace ZenteTec
 						else
 						{
 							logo.Image = new UIImage();
-							Task.Run(() => SAOImageManager.Instance.getTeamData(prop?.game?.away?.logo, logo));
+							Task.Run(() => SAOImageManager.Instance.getTeamData(prop?.game?.away?.logo, logo, () => thisProp == prop));
 						}
 					}
 					player_name.Text = prop?.game?.away?.hashtag;

@@ -185,8 +185,8 @@ namespace VelriDor
             iapManager = new SAOIAPManager();
 
             // The login check runs on the thread pool, and the Wait further down blocks launch on
-            // it. login uses a synchronous web request, so launch waits for the auth call to
-            // finish or fail.
+            // it for at most five seconds. login uses a synchronous web request, so a slow auth
+            // call finishes after launch.
             var checkLoginTask = Task.Run(() => checkStatusAndLogin());
 
             UIApplication.SharedApplication.IdleTimerDisabled = true;
@@ -245,7 +245,7 @@ namespace VelriDor
                 }
             });
 
-            checkLoginTask.Wait();
+            checkLoginTask.Wait(TimeSpan.FromSeconds(5));
 
             Window = new UIWindow();
             return true;

@@ -386,14 +386,13 @@ namespace VelriDor
                 return new List<List<SAOGame>>();
             }
 
-            // games must not be null; getData passes the feed event list, which may be null when
-            // loading fails.
-            foreach (var game in games)
+            // getData passes the feed event list, which is null when the feed has no events.
+            foreach (var game in games ?? new List<SAOGame>())
             {
                 var parts = game.spot.Split('.');
-                // The second dotted part is the round number, 1 to 6. A round of 0 or above 6
-                // would index outside the six round lists.
-                if (parts.Length >= 2 && int.TryParse(parts[1], out int position))
+                // The second dotted part is the round number, 1 to 6. A game of another round
+                // (a play-in game's 0) has no slot and is dropped.
+                if (parts.Length >= 2 && int.TryParse(parts[1], out int position) && position >= 1 && position <= bracketGroup.Count)
                 {
                     position--; // Convert to zero-based index
 

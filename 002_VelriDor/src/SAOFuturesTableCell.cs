@@ -135,6 +135,8 @@ namespace VelriDor
             if (prop.value == 0)
                 oddsPair = DataManager.Manager.getBestFuturesOdds(prop, books, "moneyline");
             else oddsPair = DataManager.Manager.getBestFuturesOdds(prop, books, "total");
+            // The loads below fill their view only while the cell still shows this row.
+            var shownPair = oddsPair;
             
             // Player wins over team when a prop carries both.
             if (prop?.player != null)
@@ -156,9 +158,7 @@ namespace VelriDor
                     headshot.Image = UIImage.FromBundle("player_portrait_dark"); //default player color
                     //load pregame image from network
                     Task.Run(() => {
-                        // The image view itself is handed over, so if this cell is reused before
-                        // the load finishes the image can land on another row.
-                        SAOImageManager.Instance.getPlayerData(prop.player.xml_id, DataManager.Manager.PreferredSport.Hashtag.ToLower(), headshot);
+                        SAOImageManager.Instance.getPlayerData(prop.player.xml_id, DataManager.Manager.PreferredSport.Hashtag.ToLower(), headshot, null, () => oddsPair == shownPair);
                     });
                 }
             }
@@ -182,7 +182,7 @@ namespace VelriDor
                         team_logo.Image = new UIImage();
 
                         Task.Run(() => {
-                            SAOImageManager.Instance.getTeamData(prop.team.logo, team_logo);
+                            SAOImageManager.Instance.getTeamData(prop.team.logo, team_logo, () => oddsPair == shownPair);
                         });
                     }
                 }
@@ -219,7 +219,7 @@ namespace VelriDor
                 bestBookImage.Image = new UIImage();
 
                 Task.Run(() => {
-                    SAOImageManager.Instance.getBookIcon(bestBookImage, oddsPair?.topBook?.icon);
+                    SAOImageManager.Instance.getBookIcon(bestBookImage, shownPair?.topBook?.icon, () => oddsPair == shownPair);
                 });
             }
 

@@ -98,7 +98,7 @@ namespace VelriDor
 			}
 		}
 
-		public void getBookIcon(UIImageView book, string icon)
+		public void getBookIcon(UIImageView book, string icon, Func<bool> stillShown = null)
 		{
 			try
 			{
@@ -118,7 +118,9 @@ namespace VelriDor
 					var cachedBookImages = allBookImages.Where(arg => arg.icon.Equals(icon)).ToList();
 					if (cachedBookImages != null && cachedBookImages.Count > 0)
 					{
-						book.Image = cachedBookImages[0].book;
+						// A reused view that shows something else by now keeps its image.
+						if (stillShown == null || stillShown())
+							book.Image = cachedBookImages[0].book;
 						return;
 					}
 
@@ -132,7 +134,8 @@ namespace VelriDor
 						bookImg.icon = icon;
 						bookImg.book = image;
 						allBookImages.Add(bookImg);
-						book.Image = image;
+						if (stillShown == null || stillShown())
+							book.Image = image;
 
 
 
@@ -151,7 +154,7 @@ namespace VelriDor
 
 
 
-		public void getPlayerData(string xmlID, string sport, UIImageView headshot, SAOMatchupsPlayerPropsTableCell cell = null)
+		public void getPlayerData(string xmlID, string sport, UIImageView headshot, SAOMatchupsPlayerPropsTableCell cell = null, Func<bool> stillShown = null)
 		{
 			// A missing id shows the bundled placeholder and skips the download.
 			if (xmlID == null || xmlID.Equals(""))
@@ -189,7 +192,7 @@ namespace VelriDor
 						}
 
 					}
-					else
+					else if (stillShown == null || stillShown())
 					{
 						headshot.Image = image;
 					}
@@ -200,7 +203,7 @@ namespace VelriDor
 			});
 		}
 
-		public void getTeamData(string teamUrl, UIImageView thisImage)
+		public void getTeamData(string teamUrl, UIImageView thisImage, Func<bool> stillShown = null)
 		{
 			NSUrl url;
 
@@ -218,7 +221,8 @@ namespace VelriDor
 					var newImage = new SAOTeamImage();
 					newImage.teamurl = teamUrl;
 					newImage.image = image;
-					thisImage.Image = image;
+					if (stillShown == null || stillShown())
+						thisImage.Image = image;
 					allTeamImages.Add(newImage);
 
 

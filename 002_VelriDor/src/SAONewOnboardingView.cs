@@ -1196,12 +1196,12 @@ namespace VelriDor
 			}
 			else
 			{
-				// Deselect matches on the logo URL ignoring case and removes only the first match;
-				// a team with a null logo throws here.
+				// Deselect matches the same team, or the logo URL ignoring case, and removes only the
+				// first match.
 				SAOTeam selected = null;
 				foreach (SAOTeam current in selectedTeams)
 				{
-					if (current.logo.ToLower().Equals(team.logo.ToLower()))
+					if (current == team || (current.logo != null && current.logo.ToLower().Equals(team.logo?.ToLower())))
 					{
 						selected = current;
 						break;

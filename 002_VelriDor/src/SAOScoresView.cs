@@ -402,7 +402,7 @@ namespace VelriDor
             ad.AddSubview(header);
 			var logo = new UIImageView();
             // Uses a cached logo when there is one. Otherwise it loads the logo in the background,
-            // and the frame below uses the empty image's zero size.
+            // and the frame below uses the empty (or missing) image's zero size.
             var thisarray = SAOImageManager.Instance.allAdImages.Where(arg => arg.icon.Equals(saoBanner.logo)).ToList();
             if (thisarray.Count > 0)
 			{
@@ -417,8 +417,8 @@ namespace VelriDor
                 });
             }
             var image = logo.Frame;
-			var _width = (float)logo.Image.Size.Width;
-			var _height = (float)logo.Image.Size.Height;
+			var _width = (float)(logo.Image?.Size.Width ?? 0);
+			var _height = (float)(logo.Image?.Size.Height ?? 0);
             var ratio = (float)40 / _height;
             // Scales the logo to 40 points high. For a zero-size image it falls back to 107×40.
             if (_width > 0 && _height > 0)
@@ -1527,7 +1527,7 @@ namespace VelriDor
                 List<string> conferences = new List<string>();
                 // The conference list is built from every loaded game, with duplicates removed,
                 // each time the sheet opens.
-                foreach (var game in myData.data)
+                foreach (var game in myData?.data ?? new List<SAOGame>())
                 {
                     if (game?.away?.conference != null)
                     {
@@ -2319,9 +2319,7 @@ namespace VelriDor
 			}
 			BeginInvokeOnMainThread(() =>
 			{
-				// Unlike the left arrow, this passes null instead of the existing hud, so a fresh
-				// HUD is always created.
-				hud = ShowHUD(View, "Please Wait", "Loading Games", null);
+				hud = ShowHUD(View, "Please Wait", "Loading Games", hud);
 			});
 			dataTask = Task.Run(() =>
 			{

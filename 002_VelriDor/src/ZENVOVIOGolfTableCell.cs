@@ -137,6 +137,8 @@ namespace VelriDor
             bestBookImage.Image = new UIImage();
 
             bestOddsPair = DataManager.Manager.getBestGolfOdds(prop.comparison, books);
+            // The loads below fill their view only while the cell still shows this row.
+            var shownPair = bestOddsPair;
 
             // The newline puts first and last name on the two lines player_name allows.
             player_name.Text = prop.player.first_name + "\n" + prop.player.last_name;
@@ -158,14 +160,14 @@ namespace VelriDor
                 {
                     Task.Run(() =>
                     {
-                        SAOImageManager.Instance.getPlayerData(prop.player.xml_id, "pga", headshot);
+                        SAOImageManager.Instance.getPlayerData(prop.player.xml_id, "pga", headshot, null, () => bestOddsPair == shownPair);
                     });
                 }
                 else if (currentSport.Id == 5)
                 {
                     Task.Run(() =>
                     {
-                        SAOImageManager.Instance.getPlayerData(prop.player.xml_id, "nascar", headshot);
+                        SAOImageManager.Instance.getPlayerData(prop.player.xml_id, "nascar", headshot, null, () => bestOddsPair == shownPair);
                     });
                 }
 
@@ -184,7 +186,7 @@ namespace VelriDor
                 bestBookImage.Image = new UIImage();
                 Task.Run(() =>
                 {
-                    SAOImageManager.Instance.getBookIcon(bestBookImage, bestOddsPair?.bestbook.Value?.icon);
+                    SAOImageManager.Instance.getBookIcon(bestBookImage, shownPair?.bestbook.Value?.icon, () => bestOddsPair == shownPair);
                 });
             }
 
