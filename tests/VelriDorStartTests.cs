@@ -17,6 +17,18 @@ namespace Tests
 
         static string Defaults(AppRun app) => File.ReadAllText(Path.Combine(app.Home, "defaults.json"));
 
+        // On a favourite teams grid: NHL's teams, PUT here, have no logos; one is chosen, then dropped.
+        static void ChooseAndDropATeamWithoutLogo(AppRun app)
+        {
+            using (var http = new HttpClient())
+                http.PutAsync("http://api-p.sportsdata.example/sports/nhl/teams",
+                    new StringContent("{\"data\":[{\"city\":\"Tacoma\",\"mascot\":\"Tides\",\"hashtag\":\"TAC\"}]}")).Result.EnsureSuccessStatusCode();
+            app.Send("tap NHL");
+            var tides = Regex.Match(app.Screen("TAC Tides"), @"TAC Tides\s+\[(\d+)\] UIButton").Groups[1].Value;
+            app.Send("tap " + tides);
+            app.Send("tap " + tides);
+        }
+
         // Skips the onboarding's pages that are left (after sign-up: location, two book pages, teams,
         // notifications, upsell) and opens the settings from the Games tab's header.
         static void SkipToSettings(AppRun app, int pages)
@@ -68,10 +80,6 @@ namespace Tests
         [Fact]
         public void OnboardingSignsUpAndStoresStateBooksAndTeams()
         {
-            // NHL's teams, PUT here, have no logos.
-            using (var http = new HttpClient())
-                http.PutAsync("http://api-p.sportsdata.example/sports/nhl/teams",
-                    new StringContent("{\"data\":[{\"city\":\"Tacoma\",\"mascot\":\"Tides\",\"hashtag\":\"TAC\"}]}")).Result.EnsureSuccessStatusCode();
             using var app = SignUpInOnboarding();
             app.Tap("New Jersey");
             app.Send("tap Continue");
@@ -83,10 +91,7 @@ namespace Tests
             app.Send("tap Continue");
             app.Screen("BOS Bears");
             app.Send("tap 3");
-            app.Send("tap NHL");
-            var tides = Regex.Match(app.Screen("TAC Tides"), @"TAC Tides\s+\[(\d+)\] UIButton").Groups[1].Value;
-            app.Send("tap " + tides);                               // chosen, then dropped
-            app.Send("tap " + tides);
+            ChooseAndDropATeamWithoutLogo(app);
             app.Send("tap Continue");
             app.Tap("Allow Notifications");
             app.Tap("action: Don't Allow");
@@ -177,6 +182,7 @@ namespace Tests
             app.Screen("BOS Bears");
             app.Send("tap MLB");                                    // no MLB teams in the sample data: the grid empties
             Assert.True(SpinWait.SpinUntil(() => !app.Screen().Contains("BOS Bears"), 10000));
+            ChooseAndDropATeamWithoutLogo(app);
             app.Tap("Back");
             app.Tap("Privacy Policy");
             app.Screen("WKWebView: <link");
@@ -189,6 +195,8 @@ namespace Tests
             var defaults = Defaults(app);
             Assert.Contains("STATE\":\"\\u0022OH\\u0022", defaults);
             Assert.Matches("PrimaryBook\":\"[^\"]*Eastbook", defaults);
+            Assert.DoesNotContain("Tides", defaults);
+            Assert.DoesNotContain("Exception", app.Output);
         }
 
         [Fact]

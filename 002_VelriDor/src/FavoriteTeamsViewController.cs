@@ -388,10 +388,10 @@ namespace VelriDor {
             else {
                 SAOTeam t = null;
                 foreach (SAOTeam saoTeam in selectedTeams) {
-                    // Teams are matched by logo, ignoring case, rather than by reference, because
-                    // saved teams and grid teams are separate objects. Only the first match is
-                    // removed.
-                    if (saoTeam.logo.ToLower().Equals(team.logo.ToLower())) {
+                    // Teams are matched by logo, ignoring case (by city and mascot without a logo),
+                    // rather than by reference, because saved teams and grid teams are separate
+                    // objects. Only the first match is removed.
+                    if (saoTeam.logo != null ? saoTeam.logo.ToLower().Equals(team.logo?.ToLower()) : saoTeam.city == team.city && saoTeam.mascot == team.mascot) {
                         t = saoTeam;
                         break;
                     }

@@ -78,7 +78,7 @@ namespace VelriDor
 					logo.Image = new UIImage();
 					Task.Run(() =>
 					{
-						SAOImageManager.Instance.getBookIcon(logo, book?.icon);
+						SAOImageManager.Instance.getBookIcon(logo, book?.icon, () => book_name.Text == book.name);
 					});
 				}
 			}

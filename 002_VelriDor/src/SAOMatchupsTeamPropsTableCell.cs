@@ -216,7 +216,7 @@ namespace VelriDor
 					// Clears any previous team's logo while the image loads in the background.
 					logo.Image = new UIImage();
 					// The task is started and not awaited. getTeamData is handed the image view.
-					var t = System.Threading.Tasks.Task.Run(() => SAOImageManager.Instance.getTeamData(prop.team.logo, logo));
+					var t = System.Threading.Tasks.Task.Run(() => SAOImageManager.Instance.getTeamData(prop.team.logo, logo, () => this_prop == prop));
 				}
 			}
 

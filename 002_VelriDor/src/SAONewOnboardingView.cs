@@ -1196,12 +1196,12 @@ namespace VelriDor
 			}
 			else
 			{
-				// Deselect matches the same team, or the logo URL ignoring case, and removes only the
-				// first match.
+				// Deselect matches on the logo URL ignoring case (on city and mascot for a team
+				// without a logo) and removes only the first match.
 				SAOTeam selected = null;
 				foreach (SAOTeam current in selectedTeams)
 				{
-					if (current == team || (current.logo != null && current.logo.ToLower().Equals(team.logo?.ToLower())))
+					if (current.logo != null ? current.logo.ToLower().Equals(team.logo?.ToLower()) : current.city == team.city && current.mascot == team.mascot)
 					{
 						selected = current;
 						break;

@@ -1376,7 +1376,7 @@ namespace VelriDor
                         {
                             home_logo.Image = UIImage.FromBundle("placeholder_image");
                             Task.Run( () => {
-                                SAOImageManager.Instance.getTeamData(game.home.logo, home_logo);
+                                SAOImageManager.Instance.getTeamData(game.home.logo, home_logo, () => thisGame == game);
                                                         });
                         }
                         teamImages = SAOImageManager.Instance.allTeamImages.Where(arg => arg.teamurl.Equals(game.away.logo)).ToList();
@@ -1388,7 +1388,7 @@ namespace VelriDor
                         {
                             away_logo.Image = UIImage.FromBundle("placeholder_image");
                             Task.Run(() => {
-                                SAOImageManager.Instance.getTeamData(game.away.logo, away_logo);
+                                SAOImageManager.Instance.getTeamData(game.away.logo, away_logo, () => thisGame == game);
                                                             });
                         }
                     } else {

@@ -151,7 +151,7 @@ namespace VelriDor
 					// background thread.
 					Task.Run(() =>
 					{
-						SAOImageManager.Instance.getTeamData(team.logo, this.LogoImageView);
+						SAOImageManager.Instance.getTeamData(team.logo, this.LogoImageView, () => thisTeam == team);
 					});
 				}
 			}
